@@ -1,0 +1,226 @@
+using System;
+using FlatRedBall;
+using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.Animation;
+using System.Xml.Serialization;
+using IxnoVik.Entities.Enemies;
+using IxnoVik.Screens;
+using Microsoft.Xna.Framework;
+using NorroLor;
+using FlatRedBall.Math.Geometry;
+using FlatRedBall.Worlds;
+#if FRB_MDX
+using Microsoft.DirectX;
+using Microsoft.DirectX.Direct3D;
+#else
+using Microsoft.Xna.Framework.Graphics;
+using Matrix = Microsoft.Xna.Framework.Matrix;
+using Vector2 = Microsoft.Xna.Framework.Vector2;
+using Vector3 = Microsoft.Xna.Framework.Vector3;
+#endif
+
+namespace IxnoVik.Entities.AI
+{
+	public class GrapinAI : BaseAI, IDestroyable
+	{
+        public static new string ContentManagerName
+        {
+            get { return BaseAI.ContentManagerName; }
+            set { BaseAI.ContentManagerName = value; }
+        }
+
+        public GrapinAI(string contentManagerName)
+            : this(contentManagerName, true)
+        {
+        }
+        public float GrapinDistance = 8;
+
+        public GrapinAI(string contentManagerName, bool addToManagers)
+            : base(contentManagerName, addToManagers)
+        {
+
+            ContentManagerName = contentManagerName;
+
+
+        }
+
+
+        protected override void InitializeEntity(bool addToManagers)
+        {
+            LoadStaticContent(ContentManagerName);
+            
+
+
+            base.InitializeEntity(addToManagers);
+        }
+
+
+
+
+        public override void AddToManagers(Layer layerToAddTo)
+        {
+            LayerProvidedByContainer = layerToAddTo;
+            base.AddToManagers(layerToAddTo);
+            CustomInitialize();
+        }
+
+
+        public override void Activity()
+        {
+            base.Activity();
+            CustomActivity();
+        }
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            CustomDestroy();
+        }
+
+        public override void PostInitialize()
+        {
+            base.PostInitialize();
+            MaxSpeed = 8;
+            MaxTurnSpeed = 0.5f;
+            CircleDistance = 20;
+            CircleRadius = 3;
+            WanderTimeOut = 2;
+            WanderingTurnSpeedCoeff = 0.0f;
+            WanderingTurnSpeedCoeffLim = 0.0f;
+            EMPDuration = 3f;
+            GrapinDistance = 8;
+        }
+
+        public override void AddToManagersBottomUp(Layer layerToAddTo)
+        {
+            base.AddToManagersBottomUp(layerToAddTo);
+            float rotationX = this.RotationX;
+            float rotationY = this.RotationY;
+            float rotationZ = this.RotationZ;
+            float positionX = this.X;
+            float positionY = this.Y;
+            float positionZ = this.Z;
+            this.X = 0;
+            this.Y = 0;
+            this.Z = 0;
+            this.RotationX = 0;
+            this.RotationY = 0;
+            this.RotationZ = 0;
+            this.X = positionX;
+            this.Y = positionY;
+            this.Z = positionZ;
+            this.RotationX = rotationX;
+            this.RotationY = rotationY;
+            this.RotationZ = rotationZ;
+        }
+
+        public override void ConvertToManuallyUpdated()
+        {
+            base.ConvertToManuallyUpdated();
+            this.ForceUpdateDependenciesDeep();
+            SpriteManager.ConvertToManuallyUpdated(this);
+        }
+
+        public static void LoadStaticContent(string contentManagerName)
+        {
+            ContentManagerName = contentManagerName;
+            if (!IsStaticContentLoaded)
+            {
+                IsStaticContentLoaded = true;
+                lock (mLockObject)
+                {
+                    if (!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                    {
+                        FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("GrapinAIStaticUnload", UnloadStaticContent);
+                        mHasRegisteredUnload = true;
+                    }
+                }
+                #region loading singleTexture section
+                bool registerUnload = false;
+                #endregion
+                #region loading fileName section
+                if (registerUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                {
+                    lock (mLockObject)
+                    {
+                        if (!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                        {
+                            FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("GrapinAIStaticUnload", UnloadStaticContent);
+                            mHasRegisteredUnload = true;
+                        }
+                    }
+                }
+                #endregion
+                CustomLoadStaticContent(contentManagerName);
+            }
+        }
+
+        public static void UnloadStaticContent()
+        {
+            IsStaticContentLoaded = false;
+
+
+            #region Fields to re-null
+
+            mHasRegisteredUnload = false;
+
+            #endregion
+
+        }
+
+
+        private object GetMember(string memberName)
+        {
+            switch (memberName)
+            {
+
+            }
+            return null;
+        }
+
+
+
+
+        private void CustomInitialize()
+        {
+
+        }
+
+        private void CustomActivity()
+        {
+            if (!(Parent as BaseEnemy).IsActive)
+            {
+                return;
+            }
+            if (_current_state == EnnemyState.EMP)
+            {
+                EMPWonder();
+                return;
+            }
+            float tempSpeed = 0;
+            if (Vector3.Distance(this.TargetPosition, this.Position) > GrapinDistance && !(Parent as GrapinEnemy).IsGrapinActive)
+                tempSpeed = MaxSpeed;
+            _orientation = SPG_MathUtils.TurnToFace(Position, this.TargetPosition, _orientation, _max_turn_speed);
+            Vector2 _sight = new Vector2((float)Math.Cos(_orientation), (float)Math.Sin(_orientation));
+            tempSpeed *= _slow_power;
+            Parent.XVelocity = _sight.X * tempSpeed;
+            Parent.YVelocity = _sight.Y * tempSpeed;
+            Parent.RotationZ = _orientation;
+
+        }
+
+        private void CustomDestroy()
+        {
+
+        }
+
+        private static void CustomLoadStaticContent(string contentManagerName)
+        {
+        }
+
+        private static object mLockObject = new object();
+        private static bool mHasRegisteredUnload = false;
+        private static bool IsStaticContentLoaded = false;
+
+    }
+}

@@ -1,0 +1,236 @@
+using FlatRedBall;
+using FlatRedBall.Input;
+using FlatRedBall.Instructions;
+using FlatRedBall.AI.Pathfinding;
+using FlatRedBall.Graphics.Animation;
+using FlatRedBall.Graphics;
+using FlatRedBall.Audio;
+using FlatRedBall.ManagedSpriteGroups;
+using FlatRedBall.Localization;
+using FlatRedBall.Graphics.Model;
+using FlatRedBall.Math.Geometry;
+using Microsoft.Xna.Framework.Graphics;
+using Color = Microsoft.Xna.Framework.Color;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Audio;
+using FlatRedBall.Math;
+using FlatRedBall.Screens;
+
+
+
+using IxnoVik.Screens;
+using IxnoVik.GlobalDataClasses;
+using IxnoVik.Locales;
+using IxnoVik.Entities;
+
+namespace IxnoVik.Entities.BonusActions
+{
+    /// <summary>
+    /// Poison-kill challenge. When NbEnemiesDeadByPoison reaches DeathByPoison (12), it sets entry
+    /// 25 of ArcadeDatas.BonusActions, shows the validation and restarts the count.
+    /// </summary>
+    public class BA_Slow : GenericBonusAction, FlatRedBall.Graphics.IDestroyable
+	{
+		/// <summary>
+		/// This forwards to the GenericBonusAction static, so setting it here changes the value for
+		/// every class that shares it.
+		/// </summary>
+		public static string ContentManagerName
+        { 
+            get
+            {
+                return GenericBonusAction.ContentManagerName;
+            }
+            set
+            {
+                GenericBonusAction.ContentManagerName = value; 
+            }
+        } 
+        public BA_Slow(string contentManagerName) : 
+            this(contentManagerName, true)
+        {
+        }
+
+        public BA_Slow(string contentManagerName, bool addToManagers) : 
+            base(contentManagerName, addToManagers)
+        {
+            ContentManagerName = contentManagerName;
+        }
+		
+		protected override void InitializeEntity (bool addToManagers)
+		{
+			LoadStaticContent(ContentManagerName);
+            base.InitializeEntity(addToManagers);
+		}
+        #region Public Methods
+        public override void AddToManagers (FlatRedBall.Graphics.Layer layerToAddTo)
+		{
+			LayerProvidedByContainer = layerToAddTo;
+            base.AddToManagers (layerToAddTo);
+            // CustomInitialize runs after base.AddToManagers, so adding any instance resets the
+            // shared counter to 0.
+            CustomInitialize();
+		}
+        
+		public override void Activity()
+		{
+			base.Activity();
+            CustomActivity();
+		}
+        
+		public override void Destroy()
+		{
+			base.Destroy();
+            CustomDestroy();
+		}
+        
+		/// <summary>
+		/// These values are set after base.PostInitialize, so they override whatever the base
+		/// assigned.
+		/// </summary>
+		public override void PostInitialize ()
+		{
+			base.PostInitialize();
+			BonusPoints = 500;
+			Repetable = true;
+        }
+        /// <summary>
+        /// Nothing is attached between saving and restoring, so the transform ends unchanged.
+        /// </summary>
+        public override void AddToManagersBottomUp (FlatRedBall.Graphics.Layer layerToAddTo)
+		{
+			base.AddToManagersBottomUp(layerToAddTo);
+            // We move the instance to (0,0,0) so that the shape will be in the correct position 
+            // and we save the position to restore it after we attach it and add it to the manager.
+            float oldRotationX = RotationX;
+            float oldRotationY = RotationY;
+            float oldRotationZ = RotationZ;
+            float oldX = X;
+            float oldY = Y;
+            float oldZ = Z;
+
+            X = 0;
+            Y = 0;
+            Z = 0;
+            RotationX = 0;
+            RotationY = 0;
+            RotationZ = 0;
+			
+
+            // Restore the Shape's position now that everything is attached and managed.
+            X = oldX;
+            Y = oldY;
+            Z = oldZ;
+            RotationX = oldRotationX;
+            RotationY = oldRotationY;
+            RotationZ = oldRotationZ;
+		}
+		
+
+		public override void ConvertToManuallyUpdated () 
+        {
+            base.ConvertToManuallyUpdated();
+            this.ForceUpdateDependenciesDeep();
+            SpriteManager.ConvertToManuallyUpdated(this);
+			
+		}
+		
+        public static void LoadStaticContent (string contentManagerName)
+		{
+			ContentManagerName = contentManagerName;
+			if (!IsStaticContentLoaded)
+			{
+                IsStaticContentLoaded = true;
+                lock (mLockObject)
+                {
+                    if (!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                    {
+                        FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("BA_SlowStaticUnload", UnloadStaticContent);
+                        mHasRegisteredUnload = true;
+                    }
+                }
+				
+				bool shapeCollectionExists = false;
+				if (shapeCollectionExists && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+				{
+					lock (mLockObject)
+                    {
+                        if (!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                        {
+                            FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("BA_SlowStaticUnload", UnloadStaticContent);
+                            mHasRegisteredUnload = true;
+                        }
+                    }
+				}
+				CustomLoadStaticContent(contentManagerName);
+			}
+		}
+		
+        public static void UnloadStaticContent ()
+        {
+            IsStaticContentLoaded = false;
+            mHasRegisteredUnload = false;
+				        }
+		
+		object GetMember (string memberName)
+		{
+			switch(memberName)
+			{
+			}
+			return null;
+		}
+        #endregion
+        
+        
+        static object mLockObject = new object();
+        static bool mHasRegisteredUnload = false;
+        protected FlatRedBall.Graphics.Layer LayerProvidedByContainer = null;
+        static bool IsStaticContentLoaded = false;
+
+        // Place here vars modifier from edition
+        public static int DeathByPoison = 12;
+        /// <summary>
+        /// Public and static, so every instance shares one counter. It is a float compared against
+        /// the int DeathByPoison.
+        /// </summary>
+        public static float NbEnemiesDeadByPoison = 0;
+
+        private void CustomInitialize()
+        {
+            NbEnemiesDeadByPoison = 0;
+        }
+
+        private void CustomActivity()
+        {
+            // The check uses >= so a count that passes 12 in a single frame still validates.
+            // Resetting to 0 drops the excess: 14 kills validate once and 2 are lost.
+            if (NbEnemiesDeadByPoison >= BA_Slow.DeathByPoison)
+            {
+                GlobalDatas.Instance.ArcadeDatas.BonusActions[25] = true;
+                DisplayBonusActionValidation();
+                NbEnemiesDeadByPoison = 0;
+            }
+        }
+
+        private void CustomDestroy()
+        {
+        }
+
+        private static void CustomLoadStaticContent(string contentManagerName)
+        {
+        }
+        /// <summary>
+        /// The score-screen name appends the base's _nb_actions count, e.g. " x3".
+        /// </summary>
+        public override string GetName(bool score_screen)
+        {
+            if (score_screen)
+            {
+                return Strings.BA_Slow + " x" + _nb_actions;
+            }
+
+            return Strings.BA_Slow;
+        }
+    }
+}

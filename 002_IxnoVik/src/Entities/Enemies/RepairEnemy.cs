@@ -1,0 +1,43 @@
+using FlatRedBall;
+using FlatRedBall.Graphics.Animation;
+using FlatRedBall.Math.Geometry;
+using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.Particle;
+using FlatRedBall.Input;
+using FlatRedBall.Screens;
+using FlatRedBall.Audio;
+using FlatRedBall.Localization;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+#if FRB_XNA || SILVERLIGHT
+using Keys = Microsoft.Xna.Framework.Input.Keys;
+#endif
+using MeltaTiaEngine.Entities;
+using MeltaTiaEngine.Screens;
+using MeltaTiaEngine.Components;
+using MeltaTiaEngine.Messages;
+using MeltaTiaEngine.Factories;
+using MeltaTiaEngine.ObjectMovements;
+using MeltaTiaEngine.ObjectStats;
+using MeltaTiaEngine.Gui;
+using MeltaTiaEngine.Effects;
+using MeltaTiaEngine.MapDrawing;
+using MeltaTiaEngine.Constants;
+using MeltaTiaEngine.Performance;
+using MeltaTiaEngine.Items;
+using MeltaTiaEngine.Leaderboards;
+using MeltaTiaEngine.TileGraphics;
+using MeltaTiaEngine.Replay;
+using MeltaTiaEngine.GameSaving;
+using FlatRedBall.Instructions;
+
+namespace IxnoVik.Entities.Enemies
+{
+	public partial class RepairEnemy
+	{
+		partial void CustomInitialize();
+        partial void CustomActivity();
+		partial void CustomDestroy();
+        static partial void CustomLoadStaticContent(string contentManagerName);
+	}
+}

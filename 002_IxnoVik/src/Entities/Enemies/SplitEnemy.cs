@@ -1,0 +1,381 @@
+#if ANDROID || IOS
+#define REQUIRES_PRIMARY_THREAD_LOADING
+#endif
+using System;
+using FlatRedBall;
+using FlatRedBall.Input;
+using FlatRedBall.Instructions;
+using FlatRedBall.AI.Pathfinding;
+using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.Animation;
+using FlatRedBall.Graphics.Particle;
+using FlatRedBall.Math.Geometry;
+using FlatRedBall.Math.Splines;
+using FlatRedBall.Content;
+using FlatRedBall.Screens;
+using IxnoVik.Entities.AI;
+using IxnoVik.Entities.Bullets;
+using IxnoVik.Entities.Loots;
+using IxnoVik.Factories;
+using IxnoVik.Performance;
+using Microsoft.Xna.Framework; // For Quaternion.
+using Color = Microsoft.Xna.Framework.Graphics.Color; // To avoid ambiguous references with System.Drawing.
+using APoint = FlatRedBall.Math.Geometry.Point;
+
+namespace IxnoVik.Entities.Enemies
+{
+	public class SplitEnemy : BaseEnemy, IDestroyable, IPoolable
+	{
+		// This is made global so that static lazy-loaded content can access it.
+		public static new string ContentManagerName
+		{
+			get { return BaseEnemy.ContentManagerName; }
+			set { BaseEnemy.ContentManagerName = value; }
+		}
+        private EvadeAI mAI;
+        public EvadeAI AI
+        {
+            get { return mAI; } 
+        }
+		static object mLockObject = new object();
+		static bool mHasRegisteredUnload = false;
+		static bool IsStaticContentLoaded = false;
+        private static ShapeCollection CollisionFile;
+        private static float AIXReset;
+        private static float AIYReset;
+        private static float AIZReset;
+        private static float AIXVelocityReset;
+        private static float AIYVelocityReset;
+        private static float AIZVelocityReset;
+        private static float AIRotationXReset;
+        private static float AIRotationYReset;
+        private static float AIRotationZReset;
+        private static float AIRotationXVelocityReset;
+        private static float AIRotationYVelocityReset;
+        private static float AIRotationZVelocityReset;
+        private static float LootXReset;
+        private static float LootYReset;
+        private static float LootZReset;
+        private static float LootXVelocityReset;
+        private static float LootYVelocityReset;
+        private static float LootZVelocityReset;
+        private static float LootRotationXReset;
+        private static float LootRotationYReset;
+        private static float LootRotationZReset;
+        private static float LootRotationXVelocityReset;
+        private static float LootRotationYVelocityReset;
+        private static float LootRotationZVelocityReset;
+
+		private void CustomInitialize()
+		{
+		}
+		private void CustomActivity()
+		{
+
+			
+		}
+		
+		private void CustomDestroy()
+		{
+
+		
+		}
+        private static void CustomLoadStaticContent(string contentManagerName)
+        {
+
+        }
+
+
+        public override void KilledByPlayer()
+        {
+            for (int i = 0; i < NbSpawned; ++i)
+            {
+                ChaseEnemy splitChild = ChaseEnemyFactory.CreateNew();
+                splitChild.Position = this.Position;
+                splitChild.AI.Target = this.AI.Target;
+                splitChild.AI.WanderZone = this.AI.WanderZone;
+                splitChild.Activity();
+            }
+            Destroy();
+        }
+	
+        #region Variables
+        // Variables introduced in Glue
+        public int NbSpawned = 2;
+        public static new int ArcadeWeight = 2;
+        #endregion
+
+		/// <summary>
+		/// Creates a new SplitEnemy object and places it in the CurrentScreen's managers.
+		/// </summary>
+		public SplitEnemy(string contentManagerName) : 
+			this(contentManagerName, true)
+		{
+
+		}
+
+		public SplitEnemy(string contentManagerName, bool addToManagers) : 
+			base(contentManagerName, addToManagers)
+		{
+			ContentManagerName = contentManagerName;
+		}
+
+        public int Index { get; set; }
+        public bool Used { get; set; }
+		protected override void InitializeEntity(bool addToManagers)
+		{
+			LoadStaticContent(ContentManagerName);
+            mCollision = CollisionFile.Clone();
+            mAI = new EvadeAI(ContentManagerName, false);
+            mAI.Name = "mAI";
+            mLoot = new NoLoot(ContentManagerName, false);
+            mLoot.Name = "mLoot";
+			AIXReset = AI.X;
+			AIYReset = AI.Y;
+			AIZReset = AI.Z;
+			AIXVelocityReset = AI.XVelocity;
+			AIYVelocityReset = AI.YVelocity;
+			AIZVelocityReset = AI.ZVelocity;
+			AIRotationXReset = AI.RotationX;
+			AIRotationYReset = AI.RotationY;
+			AIRotationZReset = AI.RotationZ;
+			AIRotationXVelocityReset = AI.RotationXVelocity;
+			AIRotationYVelocityReset = AI.RotationYVelocity;
+			AIRotationZVelocityReset = AI.RotationZVelocity;
+			LootXReset = Loot.X;
+			LootYReset = Loot.Y;
+			LootZReset = Loot.Z;
+			LootXVelocityReset = Loot.XVelocity;
+			LootYVelocityReset = Loot.YVelocity;
+			LootZVelocityReset = Loot.ZVelocity;
+			LootRotationXReset = Loot.RotationX;
+			LootRotationYReset = Loot.RotationY;
+			LootRotationZReset = Loot.RotationZ;
+			LootRotationXVelocityReset = Loot.RotationXVelocity;
+			LootRotationYVelocityReset = Loot.RotationYVelocity;
+			LootRotationZVelocityReset = Loot.RotationZVelocity;
+
+			base.InitializeEntity(addToManagers);
+		}
+		
+		public override void AddToManagers (FlatRedBall.Graphics.Layer layerToAddTo)
+		{
+            LayerProvidedByContainer = layerToAddTo;
+			base.AddToManagers(layerToAddTo);
+			CustomInitialize();
+		}
+		
+		
+		
+		
+		
+		
+		
+		
+		
+		public override void Activity()
+		{
+			// We do this first because some of the other
+			// activity functions rely on the collision
+			// information.
+			base.Activity();
+            mAI.Activity();
+            Loot.Activity();
+			CustomActivity();
+
+
+		}
+
+		public override void Destroy()
+		{
+			base.Destroy();
+            if(Used)
+            {
+                SplitEnemyFactory.MakeUnused(this, false);
+            }
+            if (mAI != null)
+            {
+                mAI.Destroy();
+            }
+            if (Loot != null)
+            {
+                Loot.Destroy();
+            }
+
+
+			if(Collision != null)
+			{
+
+				Collision.RemoveFromManagers(clearThis:false);
+			}
+
+
+			CustomDestroy();
+		}
+
+        public override void PostInitialize ()
+        {
+            base.PostInitialize();
+            this.X = 0f;
+            this.Y = 0f;
+            this.NbSpawned = 2;
+            this.model_name = "ship8";
+            this.Life = 10;
+            this.HitRecoveryTime = 0.5f;
+            this.FirePower = 5;
+            this.Weight = 1f;
+            this.DodgeDistance = 2f;
+            this.ScorePoints = 1;
+            this.FloatLife = 10f;
+            this.IsElite = false;
+            this.IsKamikaze = false;
+            this.IsGhost = false;
+            this.IsMovable = true;
+        }
+
+		public override void AddToManagersBottomUp (FlatRedBall.Graphics.Layer layerToAddTo)
+		{
+			base.AddToManagersBottomUp(layerToAddTo);
+			// Forces us to ignore the Z position of the entity.
+			// AddToManagers will automatically take the Z position
+			// set in Glue/CreateAndAdd and apply it to the entity so
+			// that things in front/behind the entity can appear above/below it.
+			// You can disable this functionality under Screens (expand Gameplay)/
+			// Entities, select the entity, change UsesLayerZ to False, and save
+			// changes.
+			float storeZ = RotationX;
+			float storeRy = RotationY;
+			float storeRz = RotationZ;
+            float storeX = X;
+            float storeY = Y;
+            float storeZ1 = Z;
+
+            X = 0;
+            Y = 0;
+            Z = 0;
+
+            RotationX = 0;
+            RotationY = 0;
+            RotationZ = 0;
+            mAI.AddToManagers(layerToAddTo);
+            AI.X = AIXReset;
+			AI.Y = AIYReset;
+			AI.Z = AIZReset;
+			AI.XVelocity = AIXVelocityReset;
+			AI.YVelocity = AIYVelocityReset;
+			AI.ZVelocity = AIZVelocityReset;
+			AI.RotationX = AIRotationXReset;
+			AI.RotationY = AIRotationYReset;
+			AI.RotationZ = AIRotationZReset;
+			AI.RotationXVelocity = AIRotationXVelocityReset;
+			AI.RotationYVelocity = AIRotationYVelocityReset;
+			AI.RotationZVelocity = AIRotationZVelocityReset;
+			if (mAI.Parent == null)
+			{
+				mAI.AttachTo(this, true);
+			}
+            mLoot.AddToManagers(layerToAddTo);
+			Loot.X = LootXReset;
+			Loot.Y = LootYReset;
+			Loot.Z = LootZReset;
+			Loot.XVelocity = LootXVelocityReset;
+			Loot.YVelocity = LootYVelocityReset;
+			Loot.ZVelocity = LootZVelocityReset;
+			Loot.RotationX = LootRotationXReset;
+			Loot.RotationY = LootRotationYReset;
+			Loot.RotationZ = LootRotationZReset;
+			Loot.RotationXVelocity = LootRotationXVelocityReset;
+			Loot.RotationYVelocity = LootRotationYVelocityReset;
+			Loot.RotationZVelocity = LootRotationZVelocityReset;
+			if (mLoot.Parent == null)
+			{
+				mLoot.AttachTo(this, true);
+			}
+			mCollision.AddToManagers(layerToAddTo);
+			mCollision.AttachAllDetachedTo(this, true);
+            this.X = storeX;
+            this.Y = storeY;
+            this.Z = storeZ1;
+			this.RotationX = storeZ;
+			this.RotationY = storeRy;
+			this.RotationZ = storeRz;
+		}
+		
+		public override void ConvertToManuallyUpdated()
+		{ 
+			base.ConvertToManuallyUpdated();
+			this.ForceUpdateDependenciesDeep();
+			FlatRedBall.SpriteManager.ConvertToManuallyUpdated(this);
+            mAI.ConvertToManuallyUpdated();
+            Loot.ConvertToManuallyUpdated();
+		}
+		
+		public static void LoadStaticContent(string contentManagerName)
+		{
+			ContentManagerName = contentManagerName;
+			if (IsStaticContentLoaded == false)
+			{
+				IsStaticContentLoaded = true;
+                lock (mLockObject)
+                {
+				    if(!mHasRegisteredUnload && ContentManagerName != FlatRedBall.FlatRedBallServices.GlobalContentManager)
+				    {
+					    FlatRedBall.FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("SplitEnemyStaticUnload", UnloadStaticContent);
+					    mHasRegisteredUnload = true;
+				    }
+                }
+				{
+					bool registerUnload = false;
+					if (!FlatRedBallServices.IsLoaded<FlatRedBall.Math.Geometry.ShapeCollection>(@"content/entities/enemies/splitenemy/collisionfile.shcx", ContentManagerName))
+					{
+						registerUnload = true;
+					}
+					CollisionFile = FlatRedBallServices.Load<FlatRedBall.Math.Geometry.ShapeCollection>(@"content/entities/enemies/splitenemy/collisionfile.shcx", ContentManagerName);
+                    EvadeAI.LoadStaticContent(contentManagerName);
+                    NoLoot.LoadStaticContent(contentManagerName);
+					if (registerUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+					{
+						lock (mLockObject)
+						{
+							if(!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+							{
+								FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("SplitEnemyStaticUnload", UnloadStaticContent);
+								mHasRegisteredUnload = true;
+							}
+						}
+					}
+				}
+				CustomLoadStaticContent(contentManagerName);
+			}
+		}
+
+		public static new void UnloadStaticContent()
+		{
+			IsStaticContentLoaded = false;
+			mHasRegisteredUnload = false;
+            if (CollisionFile != null)
+            {
+
+                CollisionFile.RemoveFromManagers(clearAssociatedContent: ContentManagerName != "Global");
+                CollisionFile = null;
+            }
+        }
+
+        public static new object GetStaticMember(string memberName)
+        {
+            switch(memberName)
+            {
+                case "CollisionFile":
+                    return CollisionFile;
+            }
+            return null;
+        }
+        object GetMember(string memberName)
+        {
+            switch(memberName)
+            {
+            }
+            return null;
+        }
+	}
+}

@@ -1,0 +1,428 @@
+using System;
+using System.Collections.Generic;
+using FlatRedBall;
+using FlatRedBall.Input;
+using FlatRedBall.Instructions;
+using FlatRedBall.AI.Pathfinding;
+using FlatRedBall.Graphics.Animation;
+using FlatRedBall.Graphics.Particle;
+using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.Model;
+using FlatRedBall.Math.Geometry;
+using FlatRedBall.Math.Splines;
+using FlatRedBall.Gui;
+using GueLibrary003;
+using FlatRedBall.Sounds;
+using Microsoft.Xna.Framework.Graphics;
+using BitmapFont = FlatRedBall.Graphics.BitmapFont;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
+using Vector3 = Microsoft.Xna.Framework.Vector3;
+using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
+using IxnoVik.Entities.Enemies;
+using IxnoVik.Entities.Decor;
+using IxnoVik.Screens;
+using IxnoVik.Factories;
+using IxnoVik.Entities.BonusActions;
+
+using IxnoVik.Performance;
+
+namespace IxnoVik.Entities.ItemManagement.Droppables
+{
+	/// <summary>
+	/// Pooled zone whose EffectArea circle grows from radius 0 every frame. Enemies it reaches are
+	/// EMPed through ApplyZoneEffect, or all enemies at once when InstantFreezeAll is set. The
+	/// music stays lowered while it exists.
+	/// </summary>
+	public class EMPZone : GenericZone, IDestroyable, IPoolable
+	{
+        private NorroLor.SPG_EMPBomb _bomb;
+        public float ExpandSpeed = 25.0f;
+        private bool _launched;
+        public bool InstantFreezeAll = false;
+        private void CustomInitialize()
+		{
+            EffectArea.Visible = false;
+            EffectArea.Radius = 0;
+
+            // A new bomb is made on each reuse from the pool. ExpandSpeed is passed by value, so
+            // later changes to the field alter the circle's growth but not the bomb.
+            _bomb = new NorroLor.SPG_EMPBomb(ExpandSpeed);
+            _launched = false;
+
+            InstantFreezeAll = false;
+
+            // Paired with the reset to 1.0 in CustomDestroy. Both calls set an absolute volume.
+            SP_Game.AudioManager.SetMusicVolume(0.6f);
+			
+		}
+
+		private void CustomActivity()
+		{
+            // The bomb starts on the first Activity rather than in CustomInitialize, so it uses
+            // the position the zone has by then, not the one it had when added to managers.
+            if (!_launched)
+            {
+                _bomb.Activate(this.Position);
+                _launched = true;
+
+                // InstantFreezeAll is read only on this first frame, and CustomInitialize resets
+                // it to false. It must be set after the zone is added and before its first
+                // Activity.
+                if (InstantFreezeAll)
+                {
+                    // The cast throws if the current screen is not a GameplayScreen.
+                    GameplayScreen _Gameplay = (GameplayScreen) ScreenManager.CurrentScreen;
+                    
+                    for (int i = 0; i < _Gameplay.Enemies.Count; i++)
+                    {
+                        _Gameplay.Enemies[i].ActivateEMP();
+                    }
+                }
+            }
+            
+            _bomb.Update();
+            // The radius grows linearly from 0: at 25 per second, 1.5 seconds of frames give a
+            // radius of 37.5.
+            EffectArea.Radius += ExpandSpeed * TimeManager.SecondDifference;
+
+
+		}
+
+		private void CustomDestroy()
+		{
+            _bomb.Desactive();
+            _bomb.Remove();
+
+            SP_Game.AudioManager.SetMusicVolume(1.0f);
+		}
+
+        private static void CustomLoadStaticContent(string contentManagerName)
+        {
+
+
+        }
+
+        public override void ApplyZoneEffect(BaseEnemy enemyReference, Player playerReference, DestructibleObject destr_object)
+        {
+            // With InstantFreezeAll every enemy was already EMPed on the first frame, so per-enemy
+            // effects are skipped. Null or inactive enemies are ignored.
+            if (!InstantFreezeAll && enemyReference != null && enemyReference.IsActive)
+            {
+                enemyReference.ActivateEMP();
+            }
+        }
+
+        #region IPoolable
+
+        public int Index
+        {
+            get;
+            set;
+        }
+
+        public bool Used
+        {
+            get;
+            set;
+        }
+
+        #endregion
+
+        private static ShapeCollection CollisionFile;
+        private static float EffectAreaXReset;
+        private static float EffectAreaYReset;
+        private static float EffectAreaZReset;
+        private static float EffectAreaXVelocityReset;
+        private static float EffectAreaYVelocityReset;
+        private static float EffectAreaZVelocityReset;
+        private static float EffectAreaRotationXReset;
+        private static float EffectAreaRotationYReset;
+        private static float EffectAreaRotationZReset;
+        private static float EffectAreaRotationXVelocityReset;
+        private static float EffectAreaRotationYVelocityReset;
+        private static float EffectAreaRotationZVelocityReset;
+        private static float CollisionXReset;
+        private static float CollisionYReset;
+        private static float CollisionZReset;
+        private static float CollisionXVelocityReset;
+        private static float CollisionYVelocityReset;
+        private static float CollisionZVelocityReset;
+        private static float CollisionRotationXReset;
+        private static float CollisionRotationYReset;
+        private static float CollisionRotationZReset;
+        private static float CollisionRotationXVelocityReset;
+        private static float CollisionRotationYVelocityReset;
+        private static float CollisionRotationZVelocityReset;
+
+        private static object mLockObject = new object();
+        private static bool mHasRegisteredUnload = false;
+        private static bool IsStaticContentLoaded = false;
+
+        /// <summary>
+        /// This forwards to GenericZone's static name, so setting it here changes it for every
+        /// GenericZone subclass.
+        /// </summary>
+        public static new string ContentManagerName
+        {
+            get
+            {
+                return GenericZone.ContentManagerName;
+            }
+            set
+            {
+                GenericZone.ContentManagerName = value;
+            }
+        }
+
+        public EMPZone(string contentManagerName)
+            : this(contentManagerName, true)
+        {
+        }
+
+        public EMPZone(string contentManagerName, bool addToManagers)
+            : base(contentManagerName, addToManagers)
+        {
+            ContentManagerName = contentManagerName;
+        }
+
+        protected override void InitializeEntity(bool addToManagers)
+        {
+            LoadStaticContent(ContentManagerName);
+            // Clones are taken so each instance can resize and move its circles without changing
+            // the shared CollisionFile. LoadStaticContent must run first, or CollisionFile is
+            // null.
+            mEffectArea = CollisionFile.Circles.FindByName("EffectArea").Clone();
+            mCollision = CollisionFile.Circles.FindByName("Collision").Clone();
+
+            // The reset values are static and shared by all instances. Each instance writes the
+            // same file values here, and AddToManagersBottomUp puts them back on every reuse.
+            EffectAreaXReset = EffectArea.X;
+            EffectAreaYReset = EffectArea.Y;
+            EffectAreaZReset = EffectArea.Z;
+            EffectAreaXVelocityReset = EffectArea.XVelocity;
+            EffectAreaYVelocityReset = EffectArea.YVelocity;
+            EffectAreaZVelocityReset = EffectArea.ZVelocity;
+            EffectAreaRotationXReset = EffectArea.RotationX;
+            EffectAreaRotationYReset = EffectArea.RotationY;
+            EffectAreaRotationZReset = EffectArea.RotationZ;
+            EffectAreaRotationXVelocityReset = EffectArea.RotationXVelocity;
+            EffectAreaRotationYVelocityReset = EffectArea.RotationYVelocity;
+            EffectAreaRotationZVelocityReset = EffectArea.RotationZVelocity;
+
+            CollisionXReset = Collision.X;
+            CollisionYReset = Collision.Y;
+            CollisionZReset = Collision.Z;
+            CollisionXVelocityReset = Collision.XVelocity;
+            CollisionYVelocityReset = Collision.YVelocity;
+            CollisionZVelocityReset = Collision.ZVelocity;
+            CollisionRotationXReset = Collision.RotationX;
+            CollisionRotationYReset = Collision.RotationY;
+            CollisionRotationZReset = Collision.RotationZ;
+            CollisionRotationXVelocityReset = Collision.RotationXVelocity;
+            CollisionRotationYVelocityReset = Collision.RotationYVelocity;
+            CollisionRotationZVelocityReset = Collision.RotationZVelocity;
+
+            base.InitializeEntity(addToManagers);
+        }
+
+        public override void AddToManagers(Layer layerToAddTo)
+        {
+            LayerProvidedByContainer = layerToAddTo;
+            base.AddToManagers(layerToAddTo);
+            CustomInitialize();
+        }
+
+        public override void Activity()
+        {
+            base.Activity();
+            CustomActivity();
+        }
+
+        public override void Destroy()
+        {
+            // The zone goes back to EMPZoneFactory only while still marked Used. Its shapes then
+            // leave ShapeManager, and the music volume is restored last.
+            base.Destroy();
+
+            if (Used)
+            {
+                EMPZoneFactory.MakeUnused(this, false);
+            }
+
+            if (EffectArea != null)
+            {
+                ShapeManager.Remove(EffectArea);
+            }
+            if (Collision != null)
+            {
+                ShapeManager.Remove(Collision);
+            }
+
+            CustomDestroy();
+        }
+
+        public override void PostInitialize()
+        {
+            base.PostInitialize();
+            X = 0f;
+            Y = 0f;
+            LifeTime = 1.5f;
+            ExpandSpeed = 25f;
+            EffectArea.Visible = false;
+            Collision.Visible = false;
+        }
+
+        public override void AddToManagersBottomUp(Layer layerToAddTo)
+        {
+            base.AddToManagersBottomUp(layerToAddTo);
+
+            float oldRotationX = RotationX;
+            float oldRotationY = RotationY;
+            float oldRotationZ = RotationZ;
+            float oldX = X;
+            float oldY = Y;
+            float oldZ = Z;
+
+            // The entity sits at the origin with no rotation while attaching, so AttachTo with
+            // true gives relative offsets equal to the reset values. The saved position and
+            // rotation are restored below.
+            X = 0f;
+            Y = 0f;
+            Z = 0f;
+            RotationX = 0f;
+            RotationY = 0f;
+            RotationZ = 0f;
+
+            ShapeManager.AddToLayer(mEffectArea, layerToAddTo);
+            mEffectArea.Visible = false;
+            EffectArea.X = EffectAreaXReset;
+            EffectArea.Y = EffectAreaYReset;
+            EffectArea.Z = EffectAreaZReset;
+            EffectArea.XVelocity = EffectAreaXVelocityReset;
+            EffectArea.YVelocity = EffectAreaYVelocityReset;
+            EffectArea.ZVelocity = EffectAreaZVelocityReset;
+            EffectArea.RotationX = EffectAreaRotationXReset;
+            EffectArea.RotationY = EffectAreaRotationYReset;
+            EffectArea.RotationZ = EffectAreaRotationZReset;
+            EffectArea.RotationXVelocity = EffectAreaRotationXVelocityReset;
+            EffectArea.RotationYVelocity = EffectAreaRotationYVelocityReset;
+            EffectArea.RotationZVelocity = EffectAreaRotationZVelocityReset;
+            // On reuse from the pool the circle is still attached, so it is attached only once.
+            if (mEffectArea.Parent == null)
+            {
+                mEffectArea.AttachTo(this, true);
+            }
+
+            ShapeManager.AddToLayer(mCollision, layerToAddTo);
+            mCollision.Visible = false;
+            Collision.X = CollisionXReset;
+            Collision.Y = CollisionYReset;
+            Collision.Z = CollisionZReset;
+            Collision.XVelocity = CollisionXVelocityReset;
+            Collision.YVelocity = CollisionYVelocityReset;
+            Collision.ZVelocity = CollisionZVelocityReset;
+            Collision.RotationX = CollisionRotationXReset;
+            Collision.RotationY = CollisionRotationYReset;
+            Collision.RotationZ = CollisionRotationZReset;
+            Collision.RotationXVelocity = CollisionRotationXVelocityReset;
+            Collision.RotationYVelocity = CollisionRotationYVelocityReset;
+            Collision.RotationZVelocity = CollisionRotationZVelocityReset;
+            if (mCollision.Parent == null)
+            {
+                mCollision.AttachTo(this, true);
+            }
+
+            X = oldX;
+            Y = oldY;
+            Z = oldZ;
+            RotationX = oldRotationX;
+            RotationY = oldRotationY;
+            RotationZ = oldRotationZ;
+        }
+
+        public override void ConvertToManuallyUpdated()
+        {
+            base.ConvertToManuallyUpdated();
+            // Dependencies are updated before the engine stops updating this entity, so attached
+            // shapes keep their current absolute positions.
+            this.ForceUpdateDependenciesDeep();
+            SpriteManager.ConvertToManuallyUpdated(this);
+        }
+
+        public static void LoadStaticContent(string contentManagerName)
+        {
+            ContentManagerName = contentManagerName;
+
+            if (!IsStaticContentLoaded)
+            {
+                // The flag is set before loading, so a call made during the load skips this block.
+                IsStaticContentLoaded = true;
+
+                lock (mLockObject)
+                {
+                    // Content in the global manager is never unloaded, so no unload hook is
+                    // registered for it. mHasRegisteredUnload limits the hook to one registration
+                    // until UnloadStaticContent clears it.
+                    if (!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                    {
+                        FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("EMPZoneStaticUnload", UnloadStaticContent);
+                        mHasRegisteredUnload = true;
+                    }
+                }
+
+                bool registerUnload = false;
+                if (!FlatRedBallServices.IsLoaded<ShapeCollection>("content/entities/itemmanagement/droppables/empzone/collisionfile.shcx", ContentManagerName))
+                {
+                    registerUnload = true;
+                }
+                CollisionFile = FlatRedBallServices.Load<ShapeCollection>("content/entities/itemmanagement/droppables/empzone/collisionfile.shcx", ContentManagerName);
+
+                if (registerUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                {
+                    lock (mLockObject)
+                    {
+                        if (!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                        {
+                            FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("EMPZoneStaticUnload", UnloadStaticContent);
+                            mHasRegisteredUnload = true;
+                        }
+                    }
+                }
+
+                CustomLoadStaticContent(contentManagerName);
+            }
+        }
+
+        public static void UnloadStaticContent()
+        {
+            // Clearing both flags lets the next LoadStaticContent reload the file and register the
+            // hook again.
+            IsStaticContentLoaded = false;
+            mHasRegisteredUnload = false;
+
+            if (CollisionFile != null)
+            {
+                CollisionFile.RemoveFromManagers(ContentManagerName != "Global");
+                CollisionFile = null;
+            }
+        }
+
+        /// <summary>
+        /// Any name other than "CollisionFile" returns null.
+        /// </summary>
+        public static object GetStaticMember(string memberName)
+        {
+            switch (memberName)
+            {
+                case "CollisionFile":
+                    return CollisionFile;
+            }
+            return null;
+        }
+
+        private object GetMember(string memberName)
+        {
+            return null;
+        }
+    }
+}

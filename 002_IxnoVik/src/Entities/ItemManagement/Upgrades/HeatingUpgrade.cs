@@ -1,0 +1,195 @@
+using FlatRedBall;
+using FlatRedBall.Input;
+using FlatRedBall.Instructions;
+using FlatRedBall.AI.Pathfinding;
+using FlatRedBall.Graphics.Animation;
+using FlatRedBall.Graphics.Particle;
+using IxnoVik.Entities;
+using IxnoVik.Screens;
+using IxnoVik.GraphicEngine;
+using Microsoft.Xna.Framework;
+using IxnoVik.Factories;
+using FlatRedBall.Math.Geometry;
+using IxnoVik.Entities.ItemManagement.Items;
+
+namespace IxnoVik.Entities.ItemManagement.Upgrades
+{
+	/// <summary>
+	/// Shop upgrade priced at 350 that sets the shared heating modifier on GenericItem when applied
+	/// to the player.
+	/// </summary>
+	public class HeatingUpgrade : GenericUpgrade, FlatRedBall.Graphics.IDestroyable
+	{
+
+		//This is made global so that static lazy-loaded content can access it.
+
+        static object mLockObject = new object();
+        static bool mHasRegisteredUnload = false;
+
+        static bool IsStaticContentLoaded = false;
+        /// <summary>
+        /// This forwards to GenericUpgrade's static, so setting it here changes it for every
+        /// upgrade type.
+        /// </summary>
+        public static new string ContentManagerName
+        {
+            get { return GenericUpgrade.ContentManagerName; }
+            set { GenericUpgrade.ContentManagerName = value; }
+        }
+        
+        public HeatingUpgrade(string contentManagerName) :
+            this(contentManagerName, true)
+        {
+        }
+        /// <summary>
+        /// This defaults to 1.34. PostInitialize sets it back to 1.34, and the copy constructor
+        /// takes the source item's value.
+        /// </summary>
+        public float HeatingDiviser = 1.34f;
+
+        public HeatingUpgrade(string contentManagerName, bool addToManagers) : 
+            base(contentManagerName, addToManagers)
+		{
+            ContentManagerName = contentManagerName;
+		}
+        protected override void InitializeEntity(bool addToManagers)
+        {
+            LoadStaticContent(ContentManagerName);
+            base.InitializeEntity(addToManagers);
+
+			
+        }
+        public override void AddToManagers (FlatRedBall.Graphics.Layer layerToAddTo)
+        {
+            LayerProvidedByContainer = layerToAddTo;
+            base.AddToManagers(layerToAddTo);
+            CustomInitialize();
+        }
+        public override void Activity()
+        {
+            base.Activity();
+            CustomActivity();
+		}
+        public override void Destroy()
+        {
+            base.Destroy();
+            CustomDestroy();
+        }
+        public override void PostInitialize()
+        {
+            base.PostInitialize();
+            Icon = @"Upgrade_Heat";
+            HeatingDiviser = 1.34f;
+            Price = 350;
+            New = false;
+        }
+        public override void AddToManagersBottomUp(FlatRedBall.Graphics.Layer layerToAddTo)
+        {
+            // With no shapes to attach, zeroing and restoring leaves position and rotation as they
+            // were.
+            base.AddToManagersBottomUp(layerToAddTo);
+            float tempPosition0 = base.RotationX;
+            float tempPosition1 = base.RotationY;
+            float tempPosition2 = base.RotationZ;
+            float tempPosition3 = base.X;
+            float tempPosition4 = base.Y;
+            float tempPosition5 = base.Z;
+            this.X = 0;
+            this.Y = 0;
+            this.Z = 0;
+            this.RotationX = 0;
+            this.RotationY = 0;
+            this.RotationZ = 0;
+            X = tempPosition3;
+            Y = tempPosition4;
+            Z = tempPosition5;
+            RotationX = tempPosition0;
+            RotationY = tempPosition1;
+            RotationZ = tempPosition2;
+
+        }
+        public override void ConvertToManuallyUpdated()
+        {
+            base.ConvertToManuallyUpdated();
+            this.ForceUpdateDependenciesDeep();
+            FlatRedBall.SpriteManager.ConvertToManuallyUpdated(this);
+        }
+
+        /// <summary>
+        /// No files are loaded for this type. The call only records the content manager name and
+        /// registers the unload callback for non-global managers.
+        /// </summary>
+        public static void LoadStaticContent(string contentManagerName)
+        {
+            ContentManagerName = contentManagerName;
+
+
+            if (!IsStaticContentLoaded)
+            {
+                IsStaticContentLoaded = true;
+                lock (mLockObject)
+                {
+                    if (mHasRegisteredUnload == false && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                    {
+                        FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("HeatingUpgradeStaticUnload", UnloadStaticContent);
+                        mHasRegisteredUnload = true;
+                    }
+                }
+
+                //Initialize End
+                CustomLoadStaticContent(ContentManagerName);
+            }
+
+        }
+        /// <summary>
+        /// This only clears the flags, so the next load registers the callback again.
+        /// </summary>
+        public static void UnloadStaticContent()
+        {
+            IsStaticContentLoaded = false;
+            mHasRegisteredUnload = false;
+        }
+        private object GetMember(string memberName)
+        {
+            switch (memberName)
+            {
+            }
+            return null;
+        }
+
+        public HeatingUpgrade(HeatingUpgrade item, bool addToManagers) : base(item, addToManagers)
+		{
+            // The divisor is copied so a copy keeps the source's value rather than the field
+            // default.
+            HeatingDiviser = item.HeatingDiviser;
+		}
+
+
+        private void CustomInitialize()
+        {
+
+        }
+
+
+		private void CustomActivity()
+		{
+		}
+
+		private void CustomDestroy()
+		{
+		}
+        private static void CustomLoadStaticContent(string contentManagerName)
+        {
+
+
+        }
+
+        public override void ApplyModifierOnPlayer(Player playerReference)
+        {
+            // HeatingModifier is static on GenericItem, so this affects every item at once, and
+            // nothing in this class sets it back.
+            GenericItem.HeatingModifier = HeatingDiviser;
+            
+        }
+	}
+}

@@ -1,0 +1,330 @@
+#if ANDROID || IOS || DESKTOP_GL || STANDARD
+#define GLUT
+#endif
+using System;
+using FlatRedBall;
+using FlatRedBall.Instructions;
+using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.Particle;
+using FlatRedBall.Graphics.Model;
+using FlatRedBall.Graphics.Animation;
+using FlatRedBall.Math.Splines;
+using FlatRedBall;
+using Microsoft.Xna.Framework;
+using Color = Microsoft.Xna.Framework.Color;
+using Microsoft.Xna.Framework.Graphics;
+using Vector3 = Microsoft.Xna.Framework.Vector3;
+using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
+using IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen;
+using IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen;
+using IxnoVik.Entities.WaveManagement.RoomWaves.ArcadeMode;
+
+namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen
+{
+    public partial class Junk_S_4 : BaseRoomWaves, FlatRedBall.Graphics.IDestroyable
+	{
+        #region Fields
+        static object mLockObject = new object();
+        static bool mHasRegisteredUnload = false;
+        static bool IsStaticContentLoaded = false;
+        #endregion
+
+        #region Properties
+
+		public static string ContentManagerName
+		{
+			get
+			{
+				return IxnoVik.Entities.WaveManagement.RoomWaves.BaseRoomWaves.ContentManagerName;
+			}
+			set
+			{
+				IxnoVik.Entities.WaveManagement.RoomWaves.BaseRoomWaves.ContentManagerName = value;
+			}
+		}
+
+        #endregion
+
+        #region Events
+
+        #endregion
+        // Generated Fields
+
+		// End Generated Fields
+		
+		#region Methods ScoreLevel
+        private ScoreLevel Level1;
+        private ScoreLevel Level2;
+        private ScoreLevel Level3;
+        private ScoreLevel Level4;
+        private ScoreLevel Level5;
+
+		#endregion
+
+
+
+        #region Methods
+
+		public Junk_S_4(string contentManagerName) : 
+				this(contentManagerName, true)
+		{
+
+		}
+
+		public Junk_S_4(string contentManagerName, bool addToManagers) : 
+				base(contentManagerName, addToManagers)
+		{
+			ContentManagerName = contentManagerName;
+		}
+
+		protected override void InitializeEntity(bool addToManagers)
+		{
+			LoadStaticContent(ContentManagerName);
+			mWaves = new FlatRedBall.Math.PositionedObjectList<Wave>();
+			mScoreLevels = new FlatRedBall.Math.PositionedObjectList<ScoreLevel>();
+			Level1 = new ScoreLevel(ContentManagerName, false);
+			Level1.Name = "Level1";
+			Level2 = new ScoreLevel(ContentManagerName, false);
+			Level2.Name = "Level2";
+			Level3 = new ScoreLevel(ContentManagerName, false);
+			Level3.Name = "Level3";
+			Level4 = new ScoreLevel(ContentManagerName, false);
+			Level4.Name = "Level4";
+			Level5 = new ScoreLevel(ContentManagerName, false);
+			Level5.Name = "Level5";
+			mObjectToDestroyList = new FlatRedBall.Math.PositionedObjectList<DestructibleObjectPointer>();
+			mObjectToDefendList = new FlatRedBall.Math.PositionedObjectList<DestructibleObjectPointer>();
+			
+			ScoreLevels.Add(Level1);
+			ScoreLevels.Add(Level2);
+			ScoreLevels.Add(Level3);
+			ScoreLevels.Add(Level4);
+			ScoreLevels.Add(Level5);
+			base.InitializeEntity(addToManagers);
+		}
+
+        public override void AddToManagers (FlatRedBall.Graphics.Layer layerToAddTo)
+        {
+            LayerProvidedByContainer = layerToAddTo;
+            base.AddToManagers(layerToAddTo);
+            CustomInitialize();
+        }
+
+
+        public override void Activity()
+        {
+            base.Activity();
+            
+			for (int i = this.ScoreLevels.Count - 1; i > -1; i--)
+			{
+				if (i < this.ScoreLevels.Count)
+				{
+					// This is done so that if an Activity call destroys any entities,
+					// we don't skip over any Activity calls
+					this.ScoreLevels[i].Activity();
+				}
+			}
+
+			for (int i = this.ObjectToDestroyList.Count - 1; i > -1; i--)
+			{
+				if (i < this.ObjectToDestroyList.Count)
+				{
+					// This is done so that if an Activity call destroys any entities,
+					// we don't skip over any Activity calls
+					this.ObjectToDestroyList[i].Activity();
+				}
+			}
+
+			for (int i = this.ObjectToDefendList.Count - 1; i > -1; i--)
+			{
+				if (i < this.ObjectToDefendList.Count)
+				{
+					// This is done so that if an Activity call destroys any entities,
+					// we don't skip over any Activity calls
+					this.ObjectToDefendList[i].Activity();
+				}
+			}
+
+
+
+            CustomActivity();
+
+
+        }
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            
+			for (int i = this.Waves.Count - 1; i > -1; i--)
+			{
+				this.Waves[i].Destroy();
+			}
+
+
+			for (int i = this.ScoreLevels.Count - 1; i > -1; i--)
+			{
+				this.ScoreLevels[i].Destroy();
+			}
+
+
+			for (int i = this.ObjectToDestroyList.Count - 1; i > -1; i--)
+			{
+				this.ObjectToDestroyList[i].Destroy();
+			}
+
+
+			for (int i = this.ObjectToDefendList.Count - 1; i > -1; i--)
+			{
+				this.ObjectToDefendList[i].Destroy();
+			}
+
+
+
+            CustomDestroy();
+        }
+
+        public override void PostInitialize()
+        {
+            base.PostInitialize();
+            
+                this.RoomName = "Junk_S_4";
+                this.BackgroundName = "Junk_Up";
+                this.CameraMinimumX = -10F;
+                this.CameraMinimumY = -38F;
+                this.CameraMaximumX = 10F;
+                this.CameraMaximumY = -12F;
+                this.TimeBeforeExitAvailable = 190F;
+                this.CountDown = 0F;
+                this.UnlockedItem = "Supply_Repair_Kit";
+                this.HasLight = false;
+                this.Level1.MoneyReward = 50;
+                this.Level1.ScoreValue = 0;
+                this.Level2.MoneyReward = 20;
+                this.Level2.ScoreValue = 7500;
+                this.Level3.MoneyReward = 15;
+                this.Level3.ScoreValue = 10000;
+                this.Level4.MoneyReward = 10;
+                this.Level4.ScoreValue = 12500;
+                this.Level5.MoneyReward = 5;
+                this.Level5.ScoreValue = 15000;
+        }
+
+        public override void AddToManagersBottomUp (FlatRedBall.Graphics.Layer layerToAddTo)
+        {
+            base.AddToManagersBottomUp(layerToAddTo);
+            float oldRotationX = RotationX;
+            float oldRotationY = RotationY;
+            float oldRotationZ = RotationZ;
+            float oldX = X;
+            float oldY = Y;
+            float oldZ = Z;
+            
+            
+            
+            this.X = 0f;
+            this.Y = 0f;
+            this.Z = 0f;
+            this.RotationX = 0f;
+            this.RotationY = 0f;
+            this.RotationZ = 0f;
+            Level1.AddToManagers(layerToAddTo);
+            Level1.MoneyReward = 50;
+            Level1.ScoreValue = 0;
+            if (Level1.Parent == null)
+            {
+                Level1.AttachTo(this, true);
+            }
+            Level2.AddToManagers(layerToAddTo);
+            Level2.MoneyReward = 20;
+            Level2.ScoreValue = 7500;
+            if (Level2.Parent == null)
+            {
+                Level2.AttachTo(this, true);
+            }
+            Level3.AddToManagers(layerToAddTo);
+            Level3.MoneyReward = 15;
+            Level3.ScoreValue = 10000;
+            if (Level3.Parent == null)
+            {
+                Level3.AttachTo(this, true);
+            }
+            Level4.AddToManagers(layerToAddTo);
+            Level4.MoneyReward = 10;
+            Level4.ScoreValue = 12500;
+            if (Level4.Parent == null)
+            {
+                Level4.AttachTo(this, true);
+            }
+            Level5.AddToManagers(layerToAddTo);
+            Level5.MoneyReward = 5;
+            Level5.ScoreValue = 15000;
+            if (Level5.Parent == null)
+            {
+                Level5.AttachTo(this, true);
+            }
+            this.X = oldX;
+            this.Y = oldY;
+            this.Z = oldZ;
+            this.RotationX = oldRotationX;
+            this.RotationY = oldRotationY;
+            this.RotationZ = oldRotationZ;
+        }
+
+
+        public override void ConvertToManuallyUpdated () 
+        {
+            base.ConvertToManuallyUpdated();
+            this.ForceUpdateDependenciesDeep();
+            FlatRedBall.SpriteManager.ConvertToManuallyUpdated(this);
+            for (int i = 0; i < this.Waves.Count; i++)
+            {
+                this.Waves[i].ConvertToManuallyUpdated();
+            }
+            for (int i = 0; i < this.ScoreLevels.Count; i++)
+            {
+                this.ScoreLevels[i].ConvertToManuallyUpdated();
+            }
+            for (int i = 0; i < this.ObjectToDestroyList.Count; i++)
+            {
+                this.ObjectToDestroyList[i].ConvertToManuallyUpdated();
+            }
+            for (int i = 0; i < this.ObjectToDefendList.Count; i++)
+            {
+                this.ObjectToDefendList[i].ConvertToManuallyUpdated();
+            }
+        }
+        public static void LoadStaticContent (string contentManagerName)
+        {
+            ContentManagerName = contentManagerName;
+            if (!IsStaticContentLoaded)
+            {
+                IsStaticContentLoaded = true;
+                lock (mLockObject)
+                {
+                    if (!mHasRegisteredUnload && ContentManagerName != FlatRedBall.FlatRedBallServices.GlobalContentManager)
+                    {
+                        FlatRedBall.FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("Junk_S_4StaticUnload", UnloadStaticContent);
+                        mHasRegisteredUnload = true;
+                    }
+                }
+                CustomLoadStaticContent(contentManagerName);
+            }
+        }
+        public static void UnloadStaticContent ()
+        {
+            IsStaticContentLoaded = false;
+            mHasRegisteredUnload = false;
+        }
+
+        private object GetMember(string memberName)
+        {
+            return null;
+        }
+		
+
+        #endregion
+
+	}
+
+}

@@ -1,0 +1,133 @@
+using System;
+using FlatRedBall;
+using FlatRedBall.Graphics;
+using FlatRedBall.Input;
+using FlatRedBall.Instructions;
+using FlatRedBall.AI.Pathfinding;
+using FlatRedBall.Graphics.Animation;
+using FlatRedBall.Graphics.Particle;
+using FlatRedBall.Graphics.Model;
+
+using FlatRedBall.Math;
+using FlatRedBall.Math.Geometry;
+using FlatRedBall.Math.Splines;
+
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework;
+using FlatRedBall.Performance.Measurement;
+using IxnoVik.Performance;
+
+using IxnoVik.Entities.Player;
+using IxnoVik.Entities.Misc;
+using IxnoVik.Entities.Fx;
+using IxnoVik.Entities.Enemies;
+namespace IxnoVik.Factories
+{
+	/// <summary>
+	/// Pooled spawner for EMPBarrel, which is listed among the enemies; it must be initialized with
+	/// a content manager name before CreateNew is called.
+	/// </summary>
+	public static class EMPBarrelFactory
+	{
+		static string mContentManagerName;
+		static PositionedObjectList<IxnoVik.Entities.Enemies.EMPBarrel> mScreenListReference;
+		static PositionedObjectList<IxnoVik.Entities.Enemies.BaseEnemy> mBaseScreenListReference;
+    static PoolList<EMPBarrel> mPool = new PoolList<EMPBarrel>();
+		public static System.Action<IxnoVik.Entities.Enemies.EMPBarrel> EntitySpawned;
+		
+		public static IxnoVik.Entities.Enemies.EMPBarrel CreateNew()
+		{
+			return CreateNew(null);
+		}
+		
+		public static IxnoVik.Entities.Enemies.EMPBarrel CreateNew(Layer layer)
+		{ 
+		 	if (string.IsNullOrEmpty(mContentManagerName))
+		 	{
+				throw new Exception("You must first initialize the factory to use it.");
+			}
+            
+			IxnoVik.Entities.Enemies.EMPBarrel instanceToReturn = null;
+      // Reuses a pooled barrel when one is free; the pool grows one at a time only when all are in
+      // use.
+      instanceToReturn = mPool.GetNextAvailable();
+      
+      if (instanceToReturn == null)
+      {
+			  mPool.AddToPool(new EMPBarrel(mContentManagerName, false));
+			  instanceToReturn = mPool.GetNextAvailable();
+			}
+			// Reused instances are added back to the managers on every spawn, so MakeUnused has to
+			// take them out again, by default through Destroy.
+			instanceToReturn.AddToManagers(layer);
+				
+			if (mScreenListReference != null)
+			{
+				mScreenListReference.Add(instanceToReturn);
+			}
+			if (mBaseScreenListReference != null)
+			{
+				// With both overloads of Initialize called, a spawn goes into both the EMPBarrel
+				// list and the BaseEnemy list.
+				mBaseScreenListReference.Add(instanceToReturn);
+			}
+			if(EntitySpawned != null)
+			{
+				EntitySpawned(instanceToReturn);
+			}
+			return instanceToReturn;
+		}
+		
+		public static void Initialize(PositionedObjectList<IxnoVik.Entities.Enemies.EMPBarrel> listFromScreen, string contentManager)
+		{
+			mContentManagerName = contentManager;
+			mScreenListReference = listFromScreen;
+			FactoryInitialize();
+		}
+        
+        public static void Initialize(PositionedObjectList<IxnoVik.Entities.Enemies.BaseEnemy> listFromScreen, string contentManager)
+		{
+			mContentManagerName = contentManager;
+			mBaseScreenListReference = listFromScreen;
+			FactoryInitialize();
+		}
+        
+		public static void Destroy()
+		{
+			mContentManagerName = null;
+			// mBaseScreenListReference is left as it is here, so a later Initialize with the typed
+			// list also keeps adding to the old base list.
+			mScreenListReference = null;
+      mPool.Clear();
+			EntitySpawned = null;
+		}
+		
+		private static void FactoryInitialize()
+		{
+      // Creates 20 barrels in advance so early spawns need no construction; each Initialize call
+      // adds another 20.
+      for (int i = 0; i < 20; i++)
+      {
+			  EMPBarrel newEntity = new EMPBarrel(mContentManagerName, false);
+        mPool.AddToPool(newEntity);
+			}
+		}
+		
+		public static void MakeUnused(IxnoVik.Entities.Enemies.EMPBarrel objectToMakeUnused)
+		{
+			MakeUnused(objectToMakeUnused, true);
+		}
+
+		public static void MakeUnused(IxnoVik.Entities.Enemies.EMPBarrel objectToMakeUnused, bool callDestroy)
+		{
+      mPool.MakeUnused(objectToMakeUnused);
+			
+			if (callDestroy)
+			{
+				objectToMakeUnused.Destroy();
+			}
+		}
+	}
+}

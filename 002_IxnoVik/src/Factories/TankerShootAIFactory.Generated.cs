@@ -1,0 +1,124 @@
+using System;
+using FlatRedBall;
+using FlatRedBall.Instructions;
+using FlatRedBall.Graphics.Animation;
+namespace IxnoVik.Factories
+{
+	/// <summary>
+	/// Static pool for TankerShootAI. Initialize must run before CreateNew, and Destroy resets
+	/// every field, so a new screen must call Initialize again.
+	/// </summary>
+	public static class TankerShootAIFactory
+	{
+		static string mContentManagerName;
+		static FlatRedBall.Math.PositionedObjectList<IxnoVik.Entities.AI.TankerShootAI> mScreenListReference;
+		static FlatRedBall.Math.PositionedObjectList<IxnoVik.Entities.AI.BaseAI> mBaseScreenListReference;
+		
+		static Performance.PoolList<IxnoVik.Entities.AI.TankerShootAI> mPool = new Performance.PoolList<IxnoVik.Entities.AI.TankerShootAI>();
+        public static System.Action<IxnoVik.Entities.AI.TankerShootAI> EntitySpawned;
+		
+		public static IxnoVik.Entities.AI.TankerShootAI CreateNew()
+		{
+			return CreateNew(null);
+		}
+		
+		public static IxnoVik.Entities.AI.TankerShootAI CreateNew(FlatRedBall.Graphics.Layer layer)
+		{
+			// An empty or null content manager name marks the class as uninitialized or destroyed;
+			// Initialize with an empty name still leaves it unusable.
+			if (string.IsNullOrEmpty(mContentManagerName))
+			{
+				throw new Exception("You must first initialize the factory to use it.");
+			}
+			
+			IxnoVik.Entities.AI.TankerShootAI toReturn = null;
+			toReturn = mPool.GetNextAvailable();
+			
+			// When all pooled instances are in use, the pool grows by one; it is never capped.
+			if (toReturn == null)
+			{
+				mPool.AddToPool(new IxnoVik.Entities.AI.TankerShootAI(mContentManagerName, false));
+				toReturn = mPool.GetNextAvailable();
+			}
+			// Managers are added before the lists and listeners see the object, so EntitySpawned
+			// handlers get one already in the engine.
+			toReturn.AddToManagers(layer);
+			if (mScreenListReference != null)
+			{
+				mScreenListReference.Add(toReturn);
+			}
+			
+			// Both lists are filled when both Initialize overloads were called, so the object then
+			// appears in two screen lists.
+			if (mBaseScreenListReference != null)
+			{
+				mBaseScreenListReference.Add(toReturn);
+			}
+
+			if (EntitySpawned != null)
+			{
+				EntitySpawned(toReturn);
+			}
+			
+			return toReturn;
+		}
+		
+		public static void Initialize(FlatRedBall.Math.PositionedObjectList<IxnoVik.Entities.AI.TankerShootAI> listFromScreen, string contentManager)
+		{
+			mContentManagerName = contentManager;
+			mScreenListReference = listFromScreen;
+			FactoryInitialize();
+		}
+		
+		
+		/// <summary>
+		/// Each Initialize call runs FactoryInitialize again, so calling both overloads pre-creates
+		/// 40 instances, not 20.
+		/// </summary>
+		public static void Initialize(FlatRedBall.Math.PositionedObjectList<IxnoVik.Entities.AI.BaseAI> listFromScreen, string contentManager)
+		{
+			mContentManagerName = contentManager;
+			mBaseScreenListReference = listFromScreen;
+			FactoryInitialize();
+		}
+
+		public static void Destroy()
+		{
+			mContentManagerName = null;
+			mScreenListReference = null;
+			mBaseScreenListReference = null;
+			mPool.Clear();
+            EntitySpawned = null;
+		}
+		
+		private static void FactoryInitialize()
+		{
+
+			// Twenty instances are built up front so early spawns reuse them instead of
+			// constructing during play.
+			for (int i = 0; i < 20; i++)
+			{
+				IxnoVik.Entities.AI.TankerShootAI newEntity = new IxnoVik.Entities.AI.TankerShootAI(mContentManagerName, false);
+				mPool.AddToPool(newEntity);
+			}
+		}
+
+		public static void MakeUnused(IxnoVik.Entities.AI.TankerShootAI objectToMakeUnused)
+		{
+			MakeUnused(objectToMakeUnused, true);
+		}
+
+		/// <summary>
+		/// Pass callDestroy false when the caller has already destroyed the object, so Destroy is
+		/// not run twice.
+		/// </summary>
+		public static void MakeUnused(IxnoVik.Entities.AI.TankerShootAI objectToMakeUnused, bool callDestroy)
+		{
+			mPool.MakeUnused(objectToMakeUnused);
+			if (callDestroy)
+			{
+				objectToMakeUnused.Destroy();
+			}
+		}
+	}
+}
