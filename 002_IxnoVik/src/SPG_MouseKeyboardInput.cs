@@ -1,5 +1,4 @@
 namespace IxnoVik {
-    using IxnoVik.Inputs;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Input;
     using FlatRedBall;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
-using SharedData.Global;
 
 namespace IxnoVik.BossEditor
 {

@@ -19,9 +19,6 @@ using Microsoft.Xna.Framework;
 using FlatRedBall.Performance.Measurement;
 using IxnoVik.Performance;
 
-using IxnoVik.Entities.Player;
-using IxnoVik.Entities.Misc;
-using IxnoVik.Entities.Fx;
 using IxnoVik.Entities.Enemies;
 namespace IxnoVik.Factories
 {

@@ -8,9 +8,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using IxnoVik.Entities.Player;
-using IxnoVik.Entities.Misc;
-using IxnoVik.Entities.Fx;
 using IxnoVik.Performance;
 using System;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using IxnoVik.TestCollision;
 using IxnoVik.Entities.ItemManagement.Droppables;
 using IxnoVik.Performance;
 

@@ -5,7 +5,6 @@ using FlatRedBall;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using IxnoVik.Maps;
 using IxnoVik.Performance;
 
 

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Media;
 using DraleTor;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using IxnoVikClientServerLib.Controls;
 using NorroLor;
 using FlatRedBall.Performance;
 using FlatRedBall.Utilities;

@@ -15,7 +15,6 @@ namespace NorroLor
 	using FlatRedBall.Graphics;
 	using FlatRedBall.Graphics.Model;
 	using FlatRedBall.Math.Geometry;
-	using IxnoVik.Test;
 
 
 	/// <summary>

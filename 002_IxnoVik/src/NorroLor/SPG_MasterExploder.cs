@@ -4,7 +4,6 @@ using FlatRedBall;
 using Microsoft.Xna.Framework;
 using IxnoVik;
 using IxnoVik.GraphicEngine;
-using IxnoVik.SP_Game;
 
 namespace NorroLor
 {

@@ -15,21 +15,15 @@ using IxnoVik;
 using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
-using IxnoVik.Entities.ItemManagement.PowerUps;
-using IxnoVik.Entities.ItemManagement.PowerUps.PowerUpActions;
 using IxnoVik.HUD;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Locales;
-using IxnoVik.Systems;
 using IxnoVik.Factories;
 
 using IxnoVik.Entities.Enemies;
 using FlatRedBall.Input.SpecializedXnaControls;
-using IxnoVik.Entities.PowerUpsHud;
-using CustomSaveLoad;
 using IxnoVik.WaveGeneration;
 using IxnoVik.Entities.Decor;
-using StringLeakTest;
 
 
 

@@ -18,7 +18,6 @@ namespace IxnoVik.Screens
     using FlatRedBall.Input;
     using System.Diagnostics;
     using IxnoVik.Locales;
-    using StringLeakTest;
     #endregion
 
     public class AttackRoomScreen : GameplayScreen

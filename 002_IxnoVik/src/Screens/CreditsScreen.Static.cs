@@ -15,9 +15,6 @@ using IxnoVik.Entities.AI;
 using IxnoVik.GraphicEngine;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.HUD;
-using IxnoVik.HUD.Menus;
-using IxnoVik.Sound;
-using IxnoVik.Tools.Input;
 using IxnoVik.Locales;
 
 using DraleTor;

@@ -11,9 +11,6 @@ using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Screens;
 
-using IxnoVik.HUD.Menus;
-using IxnoVik.Sound;
-using IxnoVik.Tools.Input;
 using IxnoVik.Locales;
 using IxnoVik.HUD;
 using IxnoVik.GraphicEngine;

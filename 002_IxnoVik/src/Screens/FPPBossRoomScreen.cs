@@ -20,7 +20,6 @@ using IxnoVik.GlobalDataClasses;
 using IxnoVik.HUD;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.WaveManagement;
-using IxnoVik.Entities.Weapons;
 using IxnoVik.BossEditor;
 using IxnoVik.Factories;
 using NorroLor;
@@ -30,10 +29,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Matrix = Microsoft.Xna.Framework.Matrix;
-using KevinCoreSPG;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Entities.Bullets;
-using IxnoVik.Menus;
 using IxnoVik.Locales;
 
 namespace IxnoVik.Screens

@@ -4,7 +4,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.AI.Pathfinding;
 using IxnoVik.GlobalDataClasses;
-using IxnoVik.ContentList.SpriteList;
 using IxnoVik.HUD;
 using IxnoVik.Locales;
 using Microsoft.Xna.Framework;

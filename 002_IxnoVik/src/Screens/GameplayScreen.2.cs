@@ -23,15 +23,9 @@ using Microsoft.Xna.Framework.Media;
 
 using CommunityExpress.Async;
 using EasyPak;
-using EasyPak.Xna;
-using IxnoVik.Content;
 using IxnoVik.Entities.Bullets;
 
 using IxnoVik.GraphicEngine;
-using IxnoVik.CollisionEngine;
-using IxnoVik.Saves;
-using IxnoVik.Camera;
-using IxnoVik.Effects;
 #endregion
 
 namespace IxnoVik.Screens

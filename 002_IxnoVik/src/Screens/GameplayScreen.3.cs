@@ -20,13 +20,10 @@ using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;
 using IxnoVik.HUD;
 using IxnoVik.Entities.Decor;
-using IxnoVik.Entities.Projectiles;
 using FlatRedBall.Screens;
 using NorroLor;
-using TelnevexCore.IO;
 using FlatRedBall.IO;
 using FlatRedBall.Localization;
-using TelnevexCore.Sounds;
 
 namespace IxnoVik.Screens
 {

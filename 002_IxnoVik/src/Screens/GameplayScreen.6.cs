@@ -11,26 +11,18 @@ using FlatRedBall.Math;
 using FlatRedBall.Gui;
 using IxnoVik.Entities;
 using Microsoft.Xna.Framework;
-using IxnoVik.Entities.Ennemies;
 using DraleTor;
 using IxnoVik.Entities.ItemManagement;
 using IxnoVik.Entities.ItemManagement.Supplies;
 using IxnoVik.Entities.ItemManagement.Upgrades;
-using IxnoVik.Entities.Ennemies.Bosses;
 using IxnoVik.Entities.ItemManagement.Items;
-using IxnoVik.Entities.Ennemies.Fishes;
 using System.Collections.Generic;
 using IxnoVik.Entities.Decor;
 using IxnoVik.GraphicEngine;
 using IxnoVik.HUD;
-using IxnoVik.Entities.Controls;
 using Microsoft.Xna.Framework.Input;
-using IxnoVik.BonusRoom;
-using IxnoVik.HexodiusControl;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Entities.Events;
-using IxnoVik.GlobalDataClasses.Xbox360;
-using DraleTor.level_elements;
 
 namespace IxnoVik.Screens
 {

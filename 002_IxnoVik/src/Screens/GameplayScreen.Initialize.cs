@@ -10,18 +10,13 @@ using IxnoVik.Entities.WaveManagement;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
-using IxnoVik.Entities.Effects;
 using NorroLor;
 using EasyPak;
 using FlatRedBall.Input;
 using IxnoVik.GraphicEngine;
 using WaveUtilities = IxnoVik.Entities.WaveManagement.Enemies.Waves.WaveUtilities;
-using IxnoVik.Entities.WaveManagement.Enemies;
-using IxnoVik.HighscoreManager;
-using IxnoVik.Stats;
 using IxnoVik.Locales;
 using IxnoVik.HUD;
-using IxnoVik.Entities.Effects.AmbiantEffects;
 using FlatRedBall.Input.Xbox360;
 using IxnoVik.Entities;
 

@@ -24,14 +24,11 @@ using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.ItemManagement.Droppables;
 using IxnoVik.Entities;
-using IxnoVik.Entities.Rooms;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using DraleTor;
 using NorroLor;
-using IxnoVik.Managers;
 using IxnoVik.Entities.Events;
-using IxnoVik.Entities.Base;
 using SharedData;
 
 namespace IxnoVik.Screens

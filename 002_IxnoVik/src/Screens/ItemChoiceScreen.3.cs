@@ -9,7 +9,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Screens;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using IxnoVik.Manager;
 using IxnoVik.HUD;
 using IxnoVik.Locales;
 using IxnoVik.Entities.ItemManagement.Items;

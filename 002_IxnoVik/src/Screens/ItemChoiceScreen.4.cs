@@ -8,14 +8,9 @@ using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Screens;
 using Microsoft.Xna.Framework;
 using IxnoVik.HUD;
-using IxnoVik.PersistentData;
-using IxnoVik.AI;
-using IxnoVik.AI.StateMachine;
-using IxnoVik.Entities.Cameras;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Upgrades;
 using IxnoVik.GlobalDataClasses;
-using IxnoVik.GameObject;
 
 namespace IxnoVik.Screens
 {

@@ -1,19 +1,13 @@
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using BigEgg;
 using FlatRedBall.Instructions;
 using FlatRedBall.IO;
 using FlatRedBall.Input;
 using FlatRedBall.Math;
 using IxnoVik.GlobalDataClasses;
 using FlatRedBall.Audio;
-using IxnoVik.FlatRedBallProject.Entities;
 using CommunityExpress;
-using IxnoVik.Items;
-using IxnoVik.Items.Upgrade;
-using IxnoVik.Items.Equipment;
 using IxnoVik.HUD;
-using IxnoVik.Items.Display;
 
 namespace IxnoVik.Screens
 {

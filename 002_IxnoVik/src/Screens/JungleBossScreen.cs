@@ -13,19 +13,15 @@ using IxnoVik.Entities;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.PowerUp;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using IxnoVik.Factories;
-using IxnoVik.GameStateManagement;
 using IxnoVik.HUD;
 using IxnoVik.Screens;
 using IxnoVik.Entities.AI;
 using IxnoVik.Locales;
 using IxnoVik.GraphicEngine;
-using IxnoVik.SPG_Managers;
 using IxnoVik.GlobalDataClasses;
-using IxnoVik.Entities.Obstacle;
 
 using NorroLor;
 

@@ -9,23 +9,16 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using IxnoVik.Entities.HUD;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using IxnoVik.Entities.ItemManagement;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Droppables;
-using IxnoVik.Entities.Characters;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.Lasers;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Decor;
-using IxnoVik.Entities.Decor.Sections;
-using IxnoVik.Entities.Shooter.Ammo;
-using IxnoVik.Entities.Shooter.Weapons;
 using IxnoVik.Entities.BonusActions;
 using IxnoVik.GlobalDataClasses;
-using IxnoVik.GlobalDataClasses.Abilitys;
 using IxnoVik.Factories;
 
 using FlatRedBall;

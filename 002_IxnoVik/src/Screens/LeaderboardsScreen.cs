@@ -14,10 +14,8 @@ namespace IxnoVik.Screens
     using FlatRedBall.Localization;
     using FlatRedBall.IO;
     using FlatRedBall.Screens;
-    using IxnoVikEntities;
     using NorroLor;
     using DraleTor;
-    using IxnoVik.Scripting.ScriptNodes;
     
     // For Custom Screen Code
 using System;
@@ -36,17 +34,12 @@ using FlatRedBall.Graphics.Particle;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Entities;
-using IxnoVik.Entities.EnvDecoration;
-using IxnoVik.Entities.HUD;
 using IxnoVik.Entities.ItemManagement;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Upgrades;
-using IxnoVik.Entities.ItemManagement.Items.InGame;
-using IxnoVik.Entities.ItemManagement.Upgrades.InGame;
 using IxnoVik.Entities.Shop;
 using IxnoVik.HUD;
 using IxnoVik.Locales;
-using IxnoVik.Prompts;
 
 using CommunityExpressNS;
 

@@ -25,14 +25,11 @@ using System.IO;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Supplies;
 using IxnoVik.Entities.ItemManagement.Upgrades;
-using IxnoVik.Entities.ScoreManagement;
 using IxnoVik.Entities.WaveManagement;
 using Microsoft.Xna.Framework.Audio;
 using DraleTor;
 using DraleTor.Objects;
 using IxnoVik.LevelEditor.Objects;
-using NorroLor.Materials;
-using StringLeakTest;
 
 using Cue = Microsoft.Xna.Framework.Audio.Cue;
 using EasyPak;

@@ -14,8 +14,6 @@ using FlatRedBall.Localization;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Locales;
 using IxnoVik.GraphicEngine.DrawableBatches;
-using IxnoVik.GameDatas;
-using IxnoVik.GraphicEngine.UserControl;
 using IxnoVik.HUD;
 using IxnoVik.GlobalDataClasses;
 

@@ -8,7 +8,6 @@ using System.Globalization;
 using GDB = IxnoVik.GlobalDataClasses;
 using HUD = IxnoVik.HUD;
 
-using SpriteEditor;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Particle;
 

@@ -18,31 +18,14 @@ using CommunityExpress.GameLibraries.Graphics.Screens;
 
 using SharedData;
 
-using SP_Game.Cores.XBoard;
-using SP_Game.Cores.Saving;
-using SP_Game.Cores.Strokes;
 
 using IxnoVik.GlobalDataClasses;
-using IxnoVik.GlobalDataClasses.Resources;
 using IxnoVik.Entities;
 using IxnoVik.Factories;
 
-using IxnoVik.Logic;
 
-using IxnoVik.Utils;
-using IxnoVik.Utils.Debug;
-using IxnoVik.Utils.Cameras;
 
-using IxnoVik.Levels.Level_Arcade;
-using IxnoVik.Levels.Level_BossRush;
-using IxnoVik.Levels.Level_Final;
-using IxnoVik.Levels.Level_SearchHexodius;
-using IxnoVik.Levels.Level_StageSelect;
 
-using SP_Game;
-using SP_Game.Logic.Movements;
-using SP_Game.Logic.Responders;
-using SP_Game.HexTile;
 
 namespace IxnoVik.Screens
 {

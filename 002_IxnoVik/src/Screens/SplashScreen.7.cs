@@ -2,7 +2,6 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Localization;
-using IxnoVik.SourceData;
 using IxnoVik;
 using IxnoVik.Locales;
 using FlatRedBall.Graphics.Animation;
@@ -14,14 +13,10 @@ using Microsoft.Xna.Framework.Storage;
 
 using FlatRedBall.Math.Geometry;
 using IxnoVik.Entities;
-using IxnoVik.Levels;
 
-using SP_Game;
 
 using IxnoVik.HUD;
-using IxnoVik.Buildings;
 using IxnoVik.GlobalDataClasses;
-using IxnoVik.EntityCollider;
 using EasyPak;
 
 namespace IxnoVik.Screens

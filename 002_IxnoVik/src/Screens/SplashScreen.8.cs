@@ -13,11 +13,9 @@ using IxnoVik;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.HUD;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Input;
 using IxnoVik.Locales;
 using System.Globalization;
 using SP_Game = IxnoVik.BaseClasses.Game;
-using IxnoVik.Screens.MainMenus;
 
 namespace IxnoVik.Screens
 {

@@ -13,10 +13,8 @@ using FlatRedBall.Graphics.Particle;
 
 using IxnoVik;
 using IxnoVik.Entities;
-using IxnoVik.GameCode;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.HUD;
-using IxnoVik.PathFinding;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Locales;
 

@@ -1,10 +1,5 @@
 namespace IxnoVik.Screens
 {
-    using GlobalDataClasses;
-    using GraphicEngine;
-    using GraphicEngine.DrawableBatches;
-    using HUD;
-    using Locales;
     using FlatRedBall;
     using FlatRedBall.Content.Scene;
     using FlatRedBall.Graphics;
@@ -21,12 +16,10 @@ namespace IxnoVik.Screens
     using FlatRedBall.Screens;
     using FlatRedBall.Utilities;
     using Microsoft.Xna.Framework.Graphics;
-    using PostProcessingEffects;
     using NorroLor;
     using System;
     using System.Diagnostics;
     using System.Xml.Serialization;
-    using EditorObjects;
     using FlatRedBall.Math.Geometry;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Media;

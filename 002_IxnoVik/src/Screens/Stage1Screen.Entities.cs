@@ -13,15 +13,9 @@ using FlatRedBall.Graphics;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Debugging;
 using IxnoVik.Entities;
-using IxnoVik.Enums;
-using IxnoVik.Scripts;
-using IxnoVik.Scripts.BehaviorTree;
-using IxnoVik.Scripts.BehaviorTree.BehaviorTreeNodes;
 using IxnoVik;
 using IxnoVik.Screens;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Scripts.QuestSystem;
-using IxnoVik.Utils;
 using IxnoVik.GlobalDataClasses;
 
 #endregion

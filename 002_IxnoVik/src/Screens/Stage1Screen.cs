@@ -13,9 +13,7 @@ using FlatRedBall.Math.Splines;
 using FlatRedBall.Debugging;
 
 using IxnoVik.Entities;
-using IxnoVik.Enums;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Utils;
 using IxnoVik.Screens;
 
 #endregion

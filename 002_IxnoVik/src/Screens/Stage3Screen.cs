@@ -18,9 +18,6 @@ using FlatRedBall.Math.Splines;
 using Cursor = FlatRedBall.Gui.Cursor;
 using GuiManager = FlatRedBall.Gui.GuiManager;
 using FlatRedBall.SpecializedXnaControls.RegionSelection;
-using SP_Game;
-using IxnoVik.GameScreens;
-using IxnoVik.GameScreens.WorldMap;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;
 

@@ -19,17 +19,10 @@ using FlatRedBall.Math.Splines;
 using Cursor = FlatRedBall.Gui.Cursor;
 using GuiManager = FlatRedBall.Gui.GuiManager;
 using FlatRedBall.SpecializedXnaControls.RegionSelection;
-using SP_Game;
 using IxnoVik.Entities.Bullets;
-using IxnoVik.Entities.Cores;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.Generique;
-using IxnoVik.GameScreens;
-using IxnoVik.GameScreens.WorldMap;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;
-using IxnoVik.GraphicEngine.Particles.Factory;
-using IxnoVik.Factories.Bullets;
 using FlatRedBall.Utilities;
 
 namespace IxnoVik.Screens

@@ -19,7 +19,6 @@ using Cue = FlatRedBall.Audio.Cue;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
-using ixnoVik.Entities.HUD;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Entities.WaveManagement;

@@ -8,7 +8,6 @@ using FlatRedBall.Screens;
 using FlatRedBall.Input;
 using IxnoVik.HUD;
 using FlatRedBall.DataStructures;
-using IxnoVik.Entities.Boss;
 using FlatRedBall.Graphics;
 using System.Xml.Serialization; 
 using IxnoVik.Entities;

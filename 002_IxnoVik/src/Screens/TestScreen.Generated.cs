@@ -7,7 +7,6 @@ using FlatRedBall.Screens;
 using DraleTor;
 using NorroLor;
 using IxnoVik.Entities;
-using DraleTor.Entities;
 using Microsoft.Xna.Framework;
 namespace IxnoVik.Screens
 {

@@ -9,7 +9,6 @@ namespace IxnoVik.Screens
 	using FlatRedBall.Math.Splines;
 	using NorroLor;
 	using IxnoVik.GraphicEngine;
-	using IxnoVik.GraphicEngine.SceneManagement;
 	using Microsoft.Xna.Framework;
 	using FlatRedBall.Graphics;
 	using FlatRedBall.AI.Pathfinding;
@@ -21,7 +20,6 @@ namespace IxnoVik.Screens
 	using Color = Microsoft.Xna.Framework.Color;
 	using IxnoVik.HUD;
 	using IxnoVik.GlobalDataClasses;
-	using StringLeakTest;
 	
 	public partial class TutorialSlideScreen : Screen
 	{

@@ -6,7 +6,6 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework;
-using SharedData.ModelEncoding;
 using IxnoVik.Entities;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Decor;

@@ -2,7 +2,6 @@ using FlatRedBall.Math.Geometry;
 using System.Xml.Serialization;
 using FlatRedBall.Graphics.Model;
 using IxnoVik.GraphicEngine;
-using IxnoVik.EntityInstructions;
 using Microsoft.Xna.Framework;
 
 namespace DraleTor.Objects

@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using Color = Microsoft.Xna.Framework.Color;
 
 using IxnoVik;
-using IxnoVikData;
 using NorroLor;
 using IxnoVik.GraphicEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Utilities;
 using DraleTor.Objects;
 
 namespace DraleTor.Objects

@@ -1,8 +1,6 @@
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using IxnoVik.GraphicEngine;
-using DraleTor.LE_Map;
-using IxnoVik.Utilities;
 
 namespace DraleTor.Objects
 {

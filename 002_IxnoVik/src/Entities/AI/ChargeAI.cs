@@ -20,7 +20,6 @@ namespace IxnoVik.Entities.AI
     using IxnoVik.Entities.Enemies;
     using Microsoft.Xna.Framework;
     using IxnoVik;
-    using IxnoVik.ProgramTypes;
     using NorroLor;
     using Color = Microsoft.Xna.Framework.Graphics.Color;
 

@@ -11,7 +11,6 @@ using FlatRedBall.Audio;
 using FlatRedBall.Instructions;
 using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Scripting;
-using EditorObjects.IoC;
 using FlatRedBall.Graphics.Particle;
 using System.Xml.Serialization;
 using FlatRedBall.Debugging;
@@ -19,11 +18,8 @@ using FlatRedBall.Debugging;
 using Microsoft.Xna.Framework.Audio;
 
 using IxnoVik.Screens;
-using IxnoVik.Helpers;
 using IxnoVik.Entities;
-using IxnoVik.Entities.InformationBoards;
 using FlatRedBall.Math;
-using IxnoVik.Scripting;
 namespace IxnoVik.Entities.AI
 {
 	// message-driven state-machine

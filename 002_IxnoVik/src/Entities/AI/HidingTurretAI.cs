@@ -8,8 +8,6 @@ using NorroLor;
 using IxnoVik.Screens;
 using IxnoVik.Entities;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.FSM;
-using IxnoVik.Entities.FSM.Transitions ;
 
 namespace IxnoVik.Entities.AI
 {

@@ -22,7 +22,6 @@ using IxnoVik.GraphicEngine;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.AI;
 
-using SwarmUtilities.Data;
 
 namespace IxnoVik.Entities.AI
 {

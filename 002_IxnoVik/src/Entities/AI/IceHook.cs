@@ -6,7 +6,6 @@ using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics.Animation;
 using IxnoVik.Screens;
 using IxnoVik.Entities;
-using IxnoVik.GameplayGlobals;
 using IxnoVik.GlobalDataClasses;
 using FlatRedBall.Utilities;
 

@@ -5,7 +5,6 @@ using FlatRedBall.Instructions;
 using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Model;
-using IxnoVik.Entities.Boss;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.AI

@@ -4,7 +4,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics.Animation;
-using IxnoVik.Entities.Boss;
 using IxnoVik.GlobalDataClasses;
 
 namespace IxnoVik.Entities.AI

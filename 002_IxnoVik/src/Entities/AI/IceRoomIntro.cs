@@ -5,7 +5,6 @@ using FlatRedBall.Instructions;
 using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics.Animation;
 using IxnoVik.Screens;
-using IxnoVik.Entities.Boss;
 
 namespace IxnoVik.Entities.AI
 {

@@ -5,7 +5,6 @@ using FlatRedBall.Instructions;
 using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework;
-using IxnoVik.Entities.Boss;
 using IxnoVik.GlobalDataClasses;
 
 namespace IxnoVik.Entities.AI

@@ -7,9 +7,6 @@ using Microsoft.Xna.Framework.Audio;
 using NorroLor;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Screens;
-using IxnoVik.Entities.FSM.Transitions;
-using IxnoVik.Entities.FSM;
-using NorroLor.SPG_AI;
 
 namespace IxnoVik.Entities.AI
 {

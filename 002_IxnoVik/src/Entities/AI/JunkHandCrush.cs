@@ -5,7 +5,6 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework.Graphics;
-using TELNEVEXFramework.Structure;
 using IxnoVik.GlobalDataClasses;
 
 namespace IxnoVik.Entities.AI

@@ -1,7 +1,6 @@
 using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Misc.TetrominoCollection;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.AI

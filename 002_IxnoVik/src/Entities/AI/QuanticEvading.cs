@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using SP_Game;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Factories;

@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Misc;
-using IxnoVik.Misc.TetrominoCollection;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.AI

@@ -1,9 +1,6 @@
 using FlatRedBall.Input;
-using IxnoVik.Collisions.CollisionHelper;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using IxnoVik.Gameplay;
-using IxnoVik.Core.Utils;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.AI

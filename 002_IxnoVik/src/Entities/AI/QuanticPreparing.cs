@@ -1,9 +1,7 @@
 using System;
 using FlatRedBall.Input;
-using IxnoVik.Collisions.CollisionHelper;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using IxnoVik.Core.Utils;
 using FlatRedBall;
 
 namespace IxnoVik.Entities.AI

@@ -1,10 +1,7 @@
 using FlatRedBall.Input;
-using IxnoVik.Collisions.CollisionHelper;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Core.Utils;
-using IxnoVik.HUD.Dialogs;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.AI

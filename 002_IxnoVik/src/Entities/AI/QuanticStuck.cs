@@ -1,11 +1,8 @@
 using FlatRedBall.Input;
-using IxnoVik.Collisions.CollisionHelper;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
-using IxnoVik.Core.Utils;
 using FlatRedBall;
-using IxnoVik.Object;
 
 namespace IxnoVik.Entities.AI
 {

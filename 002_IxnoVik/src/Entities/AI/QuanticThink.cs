@@ -1,10 +1,7 @@
 using FlatRedBall.Input;
-using IxnoVik.Collisions.CollisionHelper;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
-using IxnoVik.Object;
-using IxnoVik.Core.Utils;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.AI

@@ -21,7 +21,6 @@ using FlatRedBall.Input;// Generated
 using FlatRedBall.Screens;// Generated
 using IxnoVik.Screens;// Generated
 using IxnoVik.Entities;// Generated
-using IxnoVik.Scripting;// Generated
 using FlatRedBall.Math.Splines;
 using NorroLor;
 #if FRB_MDX

@@ -17,7 +17,6 @@ using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using IxnoVik.Screens;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.Weapons;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Factories;
 using IxnoVik.Performance;

@@ -7,9 +7,7 @@ using Microsoft.Xna.Framework;
 using IxnoVik.Screens;
 using System;
 
-using IxnoVik.Entities.Entity_Parameters;
 using IxnoVik.GlobalDataClasses;
-using IxnoVik.Managers;
 
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;

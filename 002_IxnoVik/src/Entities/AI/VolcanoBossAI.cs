@@ -18,7 +18,6 @@ using Microsoft.Xna.Framework;
 using FlatRedBall.Audio;
 using IxnoVik.Screens;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.Weapons;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Factories;
 using IxnoVik.Performance;

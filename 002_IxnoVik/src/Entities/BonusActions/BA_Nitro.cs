@@ -14,7 +14,6 @@ using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Graphics.Texture;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using IxnoVik.ExtendedInputs;
 #endregion
 
 namespace IxnoVik.Entities.BonusActions

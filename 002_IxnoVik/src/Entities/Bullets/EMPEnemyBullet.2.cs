@@ -11,11 +11,8 @@ using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Performance;
-using IxnoVik.WorldElements;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.GraphicEngine;
-using SP_Base;
-using IxnoVik.Core;
 using IxnoVik.Entities.ItemManagement.Upgrades;
 
 namespace IxnoVik.Entities.Bullets

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using FlatRedBall;
-using BaseEntitiesLevelEditor;
 using FlatRedBall.Math;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
@@ -23,7 +22,6 @@ using Color = Microsoft.Xna.Framework.Color;
 
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Entities.ItemManagement.Upgrades;
-using GraphicalEnumerations;
 
 // Generated Usings
 using Microsoft.Xna.Framework;
@@ -32,7 +30,6 @@ using FlatRedBall.Utilities;
 using MathHelp = FlatRedBall.Math.MathFunctions;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Factories;
-using IxnoVik.UserCodeHelpers;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Performance;

@@ -11,7 +11,6 @@ using FlatRedBall.Graphics.Animation;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Performance;
-using IxnoVik.WorldElements;
 using Microsoft.Xna.Framework.Graphics;
 using NorroLor;
 using IxnoVik.GraphicEngine;

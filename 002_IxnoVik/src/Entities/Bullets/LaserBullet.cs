@@ -24,15 +24,10 @@ using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Enemies;
 using FlatRedBall.Graphics.Animation;
 using IxnoVik.Entities.ItemManagement;
-using IxnoVik.Parallax;
 using IxnoVik.Performance;
 using NorroLor;
-using Entities.Handler;
-using IxnoVik.WorldElements;
-using Entities.Weather;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Factories;
-using IxnoVik.Entities.UIs;
 using IxnoVik.GraphicEngine;
 
 namespace IxnoVik.Entities.Bullets

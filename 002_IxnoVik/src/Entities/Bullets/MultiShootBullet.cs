@@ -1,14 +1,12 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Math;
-using IxnoVik.Extensions;
 using FlatRedBall.Graphics;
 using System.Collections.Generic;
 using FlatRedBall.Design;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Model;
 using FlatRedBall.Screens;
-using Item;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;
 using IxnoVik.GlobalDataClasses;
@@ -19,7 +17,6 @@ using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Decor;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Performance;
-using IxnoVik.Utils;
 using IxnoVik.Entities.BonusActions;
 using IxnoVik.Factories;
 

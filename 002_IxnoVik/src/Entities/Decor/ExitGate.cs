@@ -26,7 +26,6 @@ using FlatRedBall.Screens;
 using IxnoVik.Screens;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Locales;
-using IxnoVik.GameDatas;
 using IxnoVik.Entities;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.GraphicEngine;

@@ -17,7 +17,6 @@ using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Vector4 = Microsoft.Xna.Framework.Vector4;
 using Color = Microsoft.Xna.Framework.Color;
 
-using BaseEntitiesLevelEditor;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Entities.ItemManagement.Upgrades;
 using IxnoVik.HUD;

@@ -11,7 +11,6 @@ using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using Plane				= FlatRedBall.Math.Geometry.Plane;
 using IxnoVik;
-using IxnoVik.GameCamera;
 using SS				= IxnoVik.GraphicEngine.SPG_Sprite;
 using PS                = IxnoVik.GraphicEngine.SPG_ParticleHandler;
 using IxnoVik.GraphicEngine;

@@ -13,7 +13,6 @@ using FlatRedBall.Utilities;
 using IxnoVik.Entities;
 using IxnoVik.Screens;
 using IxnoVik.Factories;
-using IxnoVik.NorroLor;
 using NorroLor;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using IxnoVik.Entities.GenericEntities;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
@@ -16,14 +15,11 @@ using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Statistics;
 using IxnoVik.Entities.Loots;
-using IxnoVik.Entities.Screens;
 using Microsoft.Xna.Framework.Input;
 using IxnoVik.Entities.AI;
 using IxnoVik.Screens;
-using SP_Commands;
 using FlatRedBall.Particle.Emitters;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.ScreenBuilding;
 using NorroLor;
 using FlatRedBall.Content.Math;
 

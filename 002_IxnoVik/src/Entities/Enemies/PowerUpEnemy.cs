@@ -11,7 +11,6 @@ using FlatRedBall.Collision;
 using SpriteManager = FlatRedBall.SpriteManager;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
-using EditorObjects;
 using FlatRedBall.Input;
 using FlatRedBall.Screens;
 using FlatRedBall.Gui;
@@ -19,20 +18,10 @@ using FlatRedBall.Math.Collision;
 using IxnoVik.Factories;
 using IxnoVik.Entities.AI;
 using IxnoVik.Entities.Bullets;
-using IxnoVik.GameScreens;
 using IxnoVik.Entities;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.Items;
 using IxnoVik.Entities.Loots;
-using IxnoVik.Entities.Shield;
-using IxnoVik.Entities.Terrain;
-using IxnoVik.EventArguments;
-using IxnoVik.Extensions;
-using IxnoVik.Helpers;
-using IxnoVik.Overlay;
 using IxnoVik.Performance;
-using IxnoVik.Performance.Contracts;
-using IxnoVik.Statics;
 
 #if FRB_MDX
 #else

@@ -14,8 +14,6 @@ namespace IxnoVik.Entities.Enemies
     using IxnoVik.GraphicEngine;
     using Microsoft.Xna.Framework.Content;
     using Screens = IxnoVik.Screens;
-    using SP_Game;
-    using SP_Game.HUD;
     using NorroLor;
 
     /// <summary>

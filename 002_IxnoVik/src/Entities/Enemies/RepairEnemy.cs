@@ -12,23 +12,6 @@ using Microsoft.Xna.Framework.Graphics;
 #if FRB_XNA || SILVERLIGHT
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 #endif
-using MeltaTiaEngine.Entities;
-using MeltaTiaEngine.Screens;
-using MeltaTiaEngine.Components;
-using MeltaTiaEngine.Messages;
-using MeltaTiaEngine.Factories;
-using MeltaTiaEngine.ObjectMovements;
-using MeltaTiaEngine.ObjectStats;
-using MeltaTiaEngine.Gui;
-using MeltaTiaEngine.Effects;
-using MeltaTiaEngine.MapDrawing;
-using MeltaTiaEngine.Constants;
-using MeltaTiaEngine.Performance;
-using MeltaTiaEngine.Items;
-using MeltaTiaEngine.Leaderboards;
-using MeltaTiaEngine.TileGraphics;
-using MeltaTiaEngine.Replay;
-using MeltaTiaEngine.GameSaving;
 using FlatRedBall.Instructions;
 
 namespace IxnoVik.Entities.Enemies

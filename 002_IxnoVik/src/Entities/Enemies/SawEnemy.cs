@@ -14,9 +14,7 @@ using FlatRedBall.Audio;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Factories;
-using IxnoVik.SPGModels;
 using IxnoVik.Entities.Loots;
-using NorroLor.GraphicalEnumerations;
 namespace IxnoVik.Entities.Enemies
 {
 	public partial class SawEnemy

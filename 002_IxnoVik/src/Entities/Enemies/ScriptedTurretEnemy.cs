@@ -14,12 +14,8 @@ using FlatRedBall.Audio;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Factories;
-using IxnoVik.Graphics.EnemyModels;
 using System;
-using IxnoVik.ObjectModel;
-using IxnoVik.ObjectModel.Components.DrawableBatches;
 using IxnoVik.Entities.Loots;
-using NorroLor.GraphicalEnumerations;
 namespace IxnoVik.Entities.Enemies
 {
 	public partial class ScriptedTurretEnemy

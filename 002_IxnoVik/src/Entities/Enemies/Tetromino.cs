@@ -9,7 +9,6 @@ using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using IxnoVik;
-using IxnoVik.GameCamera;
 using SS				= IxnoVik.GraphicEngine.SPG_Sprite;
 using PS				= IxnoVik.GraphicEngine.SPG_ParticleHandler;
 using IxnoVik.GraphicEngine;

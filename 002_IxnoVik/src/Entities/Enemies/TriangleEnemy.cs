@@ -17,7 +17,6 @@ using FlatRedBall.Graphics.Model;
 
 using FlatRedBall.Math.Splines;
 using ScreenEvents = IxnoVik.Screens;
-using SP_Game;
 using CommunityExpress;
 
 using NorroLor;
@@ -29,7 +28,6 @@ using IxnoVik.Factories;
 using IxnoVik.Entities.AI;
 using IxnoVik.GraphicEngine;
 using FlatRedBall.Graphics;
-using IxnoVik.Entities.Players;
 
 #endregion
 

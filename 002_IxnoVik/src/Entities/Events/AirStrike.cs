@@ -16,8 +16,6 @@ using IxnoVik.Entities.Decor;
 
 using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
-using IxnoVik.Entities.Projectiles;
-using IxnoVik.Entities.Level;
 
 namespace IxnoVik.Entities.Events
 {

@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework;
 using IxnoVik;
 using IxnoVik.HUD;
 using IxnoVik.Entities.ItemManagement.Items;
-using IxnoVik.Entities.ItemManagement.Features;
 using IxnoVik.Entities.ItemManagement.Upgrades;
 
 namespace IxnoVik.Entities.ItemManagement

@@ -11,7 +11,6 @@ using IxnoVik.Screens;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Factories;
 using FlatRedBall.Math.Geometry;
-using IxnoVik.Content;
 using IxnoVik.Entities.BonusActions;
 using IxnoVik.Entities.Enemies;
 

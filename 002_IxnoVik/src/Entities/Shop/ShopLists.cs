@@ -1,6 +1,5 @@
 namespace IxnoVik.Entities.Shop
 {
-	using AbilityManagement.Abilities;
 	using InstructionManager = FlatRedBall.Instructions.InstructionManager;
 	using IDestroyable = FlatRedBall.Graphics.IDestroyable;
 	using Screen = FlatRedBall.Screens.Screen;	

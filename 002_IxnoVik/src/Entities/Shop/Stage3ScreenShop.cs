@@ -5,7 +5,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Model;
-using EditorObjects;
 using Items = IxnoVik.Entities.ItemManagement.Items;
 using Upgrades = IxnoVik.Entities.ItemManagement.Upgrades;
 using Supplies = IxnoVik.Entities.ItemManagement.Supplies;

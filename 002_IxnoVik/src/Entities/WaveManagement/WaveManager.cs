@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.Projectiles;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
 using Math = System.Math;

@@ -5,7 +5,6 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 
-using DraleTor.LE_Map.Events;
 using NorroLor;
 
 using Microsoft.Xna.Framework;

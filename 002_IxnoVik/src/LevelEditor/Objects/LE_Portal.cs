@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Math.Geometry;
 
 using IxnoVik.GraphicEngine;
-using IxnoVik.Utils;
 
 namespace IxnoVik.LevelEditor.Objects
 {

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
 using FlatRedBall.Math.Geometry;
-using DraleTor.LE_Map;
 using Microsoft.Xna.Framework;
 using NorroLor;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Entities.Projectiles;
-using IxnoVik.Entities.Avatar;
-using IxnoVik.Utilities;
 using DraleTor.Objects;
 
 namespace IxnoVik.LevelEditor.Objects

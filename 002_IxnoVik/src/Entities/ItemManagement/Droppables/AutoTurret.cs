@@ -12,15 +12,12 @@ using FlatRedBall.Content.Instructions;
 using IxnoVik.Screens;
 using IxnoVik.Entities;
 using IxnoVik.Factories;
-using IxnoVik.Graphics.Shaders;
 using IxnoVik.Performance;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.Enemies.MovementBehaviors;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Entities.BonusActions;
 using NorroLor;
-using IxnoVik.Entities.Melee;
 using IxnoVik.Entities.Decor;
 
 namespace IxnoVik.Entities.ItemManagement.Droppables

@@ -11,7 +11,6 @@ using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Gui;
-using GueLibrary003;
 using FlatRedBall.Sounds;
 using Microsoft.Xna.Framework.Graphics;
 using BitmapFont = FlatRedBall.Graphics.BitmapFont;

@@ -13,13 +13,9 @@ using FlatRedBall.Math;
 
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.ItemManagement;
-using IxnoVik.Entities.ItemManagement.Manufactured;
 using IxnoVik.Entities.ItemManagement.Droppables;
 using IxnoVik.Entities.ItemManagement.Upgrades;
-using IxnoVik.Entities.Decor.Items;
-using IxnoVik.GameScreens;
 using IxnoVik.GraphicEngine;
-using IxnoVik.GameScreens.MenuUtilities;
 using IxnoVik.Performance;
 
 
@@ -32,8 +28,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using IxnoVik.Entities.Decor;
-using IxnoVik.Entities.Decor.Sets;
-using IxnoVik.Entities.Decor.Sets.Props;
 
 namespace IxnoVik.Entities.ItemManagement.Droppables
 {

@@ -15,12 +15,9 @@ using IxnoVik.Screens;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 
-using SP_Game;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Decor;
-using IxnoVik.Entities.Effect;
 using IxnoVik.Entities.ItemManagement;
-using IxnoVik.ProceduralGeneration;
 using IxnoVik.Entities.ItemManagement.Droppables;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.BonusActions;

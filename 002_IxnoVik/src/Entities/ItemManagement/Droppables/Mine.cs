@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.Screens;
 using IxnoVik.Factories;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Entities.Player_Related.Weapons;
 using IxnoVik.Entities.BonusActions;
 using IxnoVik.Entities.Decor;
 

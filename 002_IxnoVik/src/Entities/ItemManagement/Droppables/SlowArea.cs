@@ -16,7 +16,6 @@ using FlatRedBall.Audio;
 using FlatRedBall.Content.Polygon;
 using FlatRedBall.Gui;
 using IxnoVik;
-using IxnoVik.Entities.Player;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Decor;
 using FlatRedBall.Utilities;

@@ -8,8 +8,6 @@ using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using NorroLor;
-using SP_Game;
-using IxnoVik.Localization;
 using IxnoVik.GraphicEngine;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;

@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.Entities.Bullets;
-using SP_Game;
 using IxnoVik.Entities.BonusActions;
 
 namespace IxnoVik.Entities.ItemManagement.Items

@@ -13,9 +13,7 @@ using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 
 using IxnoVik.Screens;
-using SP_Game;
 using IxnoVik.Entities.Decor;
-using IxnoVik.Entities.Effect;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.BonusActions;
 using IxnoVik.Entities.Bullets;

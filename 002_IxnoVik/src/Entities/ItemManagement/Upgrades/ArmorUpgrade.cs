@@ -13,7 +13,6 @@ using IxnoVik.Entities.ItemManagement;
 using FlatRedBall.Graphics;
 using FlatRedBall.Data;
 using FlatRedBall.Math.Collision;
-using IxnoVik.Entities.PlayerManagement;
 namespace IxnoVik.Entities.ItemManagement.Upgrades
 {
 	/// <summary>

@@ -6,9 +6,6 @@ namespace IxnoVik.Entities.ItemManagement.Upgrades
 	using FlatRedBall.Graphics.Particle;
 	using FlatRedBall.Math.Geometry;
 	using FlatRedBall.Math.Splines;
-	using IxnoVik.Entities.Misc;
-	using IxnoVik.Entities.Misc.ScreenMessages;
-	using IxnoVik.Entities.Player;
 
 	using Keys = Microsoft.Xna.Framework.Input.Keys;
 

@@ -4,7 +4,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Model;
-using EditorObjects;
 
 namespace IxnoVik.Entities.ItemManagement.Upgrades
 {

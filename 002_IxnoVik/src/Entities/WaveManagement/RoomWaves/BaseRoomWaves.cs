@@ -5,8 +5,6 @@ using FlatRedBall.Graphics;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.Enemies;
 using FlatRedBall.Graphics.Particle;
-using IxnoVik.Entities.Projectiles;
-using IxnoVik.Entities.Character;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves

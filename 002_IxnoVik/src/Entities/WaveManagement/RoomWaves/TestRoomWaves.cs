@@ -16,7 +16,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using IxnoVik.Entities.VariableObjects;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Screens;
 #if FRB_XNA || SILVERLIGHT

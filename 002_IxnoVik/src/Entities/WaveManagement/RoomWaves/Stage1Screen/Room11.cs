@@ -4,7 +4,6 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.WaveManagement.HealthTypes;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Audio;

@@ -18,10 +18,7 @@ using Microsoft.DirectX.Direct3D;
 #else
 using Microsoft.Xna.Framework;
 #endif
-using EditorObjects.IoC;
 using IxnoVik;
-using IxnoVik.DataStructures;
-using IxnoVik.Entities.CombatSpritesAndText;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Screens;
 using BitmapFont = FlatRedBall.Graphics.BitmapFont;

@@ -15,9 +15,6 @@ using FlatRedBall.Math;
 
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Screens;
-using IxnoVik.Entities.Core;
-using IxnoVik.Entities.WaveManagement.ObjectPointer;
-using IxnoVik.Entities.WaveManagement.EnemySpawning;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen
 {

@@ -16,7 +16,6 @@ using FlatRedBall.Math.Splines;
 using IxnoVik.Entities;
 
 using FlatRedBall.Graphics.Model;
-using SpriteEditorProject;
 using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 using Polygon = FlatRedBall.Math.Geometry.Polygon;
 using Microsoft.Xna.Framework;

@@ -20,7 +20,6 @@ using FlatRedBall.Content.AnimationChain;
 using FlatRedBall.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SharedData.Waves;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen
 {

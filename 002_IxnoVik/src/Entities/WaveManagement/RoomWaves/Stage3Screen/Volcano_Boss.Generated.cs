@@ -5,7 +5,6 @@ using FlatRedBall.Content.AI.Pathfinding;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
-using EasyPak.Location;
 using EasyPak;
 using FlatRedBall.Collision;
 using System.Linq;
@@ -15,7 +14,6 @@ using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Input;
 using InputCategory = FlatRedBall.Input.InputCategories;
-using SwarmEngine;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen

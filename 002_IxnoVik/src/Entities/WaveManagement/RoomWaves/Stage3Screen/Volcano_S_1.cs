@@ -5,7 +5,6 @@ using FlatRedBall.Instructions;
 using FlatRedBall.Audio;
 using FlatRedBall.Graphics.Particle;
 using IxnoVik.Screens;
-using IxnoVik.GameClasses;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;

@@ -11,7 +11,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using EditorObjects;
 using FlatRedBall.Math;
 using FlatRedBall.AI.Pathfinding;
 
@@ -19,24 +18,8 @@ using Microsoft.Xna.Framework;
 using Color = Microsoft.Xna.Framework.Color;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 
-using IxnoVik.Entities.Environnement;
-using IxnoVik.Entities.Environnement.Reward;
-using IxnoVik.Entities.Environnement.Tiles;
-using IxnoVik.Entities.Items;
-using IxnoVik.Entities.Items.Defense;
-using IxnoVik.Entities.Items.Despostif;
-using IxnoVik.Entities.Items.Shop;
-using IxnoVik.Entities.Items.Skill;
-using IxnoVik.Entities.Items.Upgrades;
-using IxnoVik.Entities.Misc;
-using IxnoVik.Entities.Pink;
-using IxnoVik.Entities.Spawners;
-using IxnoVik.Entities.UI;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
-using IxnoVik.Entities.WaveManagement.RoomWaves.ArcticScreen;
-using IxnoVik.Entities.WaveManagement.RoomWaves.BasementScreen;
-using IxnoVik.Entities.WaveManagement.RoomWaves.DemoScreen;
 using IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen;
 using IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen;
 

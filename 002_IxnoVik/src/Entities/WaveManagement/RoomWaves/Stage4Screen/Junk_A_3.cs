@@ -6,18 +6,10 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Animation;
 using EasyPak;
-using IxnoVik.Commands;
 using IxnoVik;
 using IxnoVik.Entities;
-using IxnoVik.Entities.Base;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
-using IxnoVik.Entities.WaveManagement.WaveFiles;
-using IxnoVik.Entities.Base.Enemies;
-using IxnoVik.Entities.Base.HUD;
-using IxnoVik.Entities.Base.AlphaObjectives;
-using IxnoVik.Entities.Base.AlphaObjectives.Junk;
-using IxnoVik.Entities.Base.AlphaObjectives.Junk.AlphaRow;
 using FlatRedBall.Math.Geometry;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen

@@ -2,24 +2,17 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics.Model;
-using IxnoVik.Entities.GameScreens;
 using BitmapFont = CommunityExpress.BitmapFont;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
-using IxnoVik.Entities.Player;
-using IxnoVik.Entities.GameScreens.PlayerStatusDisplay;
-using IxnoVik.Entities.PlayingScreen;
-using IxnoVik.Entities.Player.MouseArm;
 using IxnoVik.Screens;
 using IxnoVik.Entities;
-using IxnoVik.GlobalConstants;
 using Point = FlatRedBall.Math.Geometry.Point;
 using Line = FlatRedBall.Math.Geometry.Line;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics.Particle;
-using IxnoVik.Characters.Yellow;
 using EasyPak;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen
 {

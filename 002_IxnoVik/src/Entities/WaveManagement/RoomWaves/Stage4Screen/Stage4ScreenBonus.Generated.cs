@@ -28,7 +28,6 @@ using System.Linq;
 using FlatRedBall.Screens;
 
 
-using IxnoVik.DataTypes;
 #endregion
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen

@@ -6,8 +6,6 @@ using FlatRedBall.Instructions;
 using FlatRedBall.AI.Pathfinding;
 // Generated Usings
 using IxnoVik.Entities.WaveManagement;
-using IxnoVik.DataTypes.WaveManagement;
-using IxnoVik.DataTypes;
 // End Generated Usings
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage5Screen
 {

@@ -7,13 +7,11 @@ using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
 using FlatRedBall.Gui;
-using IxnoVik.Entities.Core;
 using FlatRedBall.Content;
 using FlatRedBall.Content.Scene;
 using IxnoVik.Performance;
 
 using FlatRedBall.Math.Geometry;
-using IxnoVik.Entities.WaveManagement.Miscellaneous;
 
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen

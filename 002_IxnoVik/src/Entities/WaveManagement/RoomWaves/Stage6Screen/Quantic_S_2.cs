@@ -13,8 +13,6 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Utilities;
 using FlatRedBall.Audio;
-using EntityPlantEasy.Entities;
-using IxnoVik.Entities.DestructibleObjects;
 using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;

@@ -11,7 +11,6 @@ using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Screens;
 using IxnoVik.Entities.WaveManagement; 
-using IxnoVik.Entities.Ships; 
 
 #if FRB_MDX
 using System;

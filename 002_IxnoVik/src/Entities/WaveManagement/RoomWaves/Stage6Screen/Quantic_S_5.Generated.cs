@@ -13,7 +13,6 @@ using FlatRedBall.Math.Splines;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Localization;
 using Microsoft.Xna.Framework.Media;
-using IxnoVik.Entities.WaveManagement.RoomWaves.RoomsWaveInfoTools;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen
 {

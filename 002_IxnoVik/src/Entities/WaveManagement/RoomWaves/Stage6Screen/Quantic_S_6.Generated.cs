@@ -31,27 +31,15 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 
 using IxnoVik.Entities.WaveManagement;
-using IxnoVik.GameEffects;
-using IxnoVik.Entities.Projectiles.Weapons;
-using IxnoVik.Entities.Collision;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using IxnoVik.Screens;
-using IxnoVik.Entities.Character;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Decor;
-using IxnoVik.Entities.Particles;
-using IxnoVik.Entities.Dialogue;
-using IxnoVik.Entities.Projectiles;
 using IxnoVik.Entities;
 using CameraMode = FlatRedBall.Graphics.CameraMode;
-using IxnoVik.ViewModels;
-using IxnoVik.DataTypes;
 using FlatRedBall.Graphics.Model;
 using FlatRedBall.Worlds;
 using IxnoVik.Factories;
-using IxnoVik.Entities.Enemies.BossEnemies.QuanticScientist;
-using IxnoVik.Entities.Projectiles.Ammunitions;
-using IxnoVik.Debugging;
 #endregion
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen

@@ -1,22 +1,15 @@
 using FlatRedBall;
 using FlatRedBall.Graphics.Model;
-using IxnoVik.Entities.Character;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
-using IxnoVik.Entities.Projectiles;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.Enemies;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
 using FlatRedBall.Instructions;
 using FlatRedBall.Collision;
-using IxnoVik.GameEffects;
 using FlatRedBall.Gui;
-using IxnoVik.Entities.Particles;
 using IxnoVik.Screens;
-using IxnoVik.Entities.Dialogue;
-using IxnoVik.Entities.Projectiles.Weapons;
-using IxnoVik.Entities.Collision;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen
 {

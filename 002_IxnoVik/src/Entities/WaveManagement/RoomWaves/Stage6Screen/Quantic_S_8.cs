@@ -25,7 +25,6 @@ using FlatRedBall.Math;
 using FlatRedBall.Debugging;
 using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
-using IxnoVik.Enums;
 using Cursor = FlatRedBall.Gui.Cursor;
 using GuiManager = FlatRedBall.Gui.GuiManager;
 using FlatRedBall.Graphics.Texture;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using FlatRedBall.Graphics;
-using IxnoVik.EntityManager;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen
 {
 	/// <summary>
