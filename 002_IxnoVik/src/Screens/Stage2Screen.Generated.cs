@@ -12,7 +12,7 @@ using FlatRedBall.Math;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Screens;
 using FlatRedBall.Screens;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using IxnoVik;
 using IxnoVik.GraphicEngine;

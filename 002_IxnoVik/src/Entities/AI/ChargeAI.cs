@@ -21,7 +21,7 @@ namespace IxnoVik.Entities.AI
     using Microsoft.Xna.Framework;
     using IxnoVik;
     using NorroLor;
-    using Color = Microsoft.Xna.Framework.Graphics.Color;
+    using Color = Microsoft.Xna.Framework.Color;
 
     #endregion
     

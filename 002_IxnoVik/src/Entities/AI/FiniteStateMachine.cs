@@ -5,7 +5,7 @@ using FlatRedBall.Math.Geometry;
 using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 
 using FlatRedBall.Audio;
 using FlatRedBall.Instructions;

@@ -19,7 +19,7 @@ using IxnoVik.Entities.Loots;
 using IxnoVik.Factories;
 using IxnoVik.Performance;
 using Microsoft.Xna.Framework; // For Quaternion.
-using Color = Microsoft.Xna.Framework.Graphics.Color; // To avoid ambiguous references with System.Drawing.
+using Color = Microsoft.Xna.Framework.Color; // To avoid ambiguous references with System.Drawing.
 using APoint = FlatRedBall.Math.Geometry.Point;
 
 using IxnoVik.GraphicEngine;

@@ -19,8 +19,8 @@ using FlatRedBall.Graphics.Model;
 using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 using Polygon = FlatRedBall.Math.Geometry.Polygon;
 using Microsoft.Xna.Framework;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
-using TextureAddress = Microsoft.Xna.Framework.Graphics.TextureAddress;
+using Color = Microsoft.Xna.Framework.Color;
+using TextureAddress = Microsoft.Xna.Framework.Graphics.TextureAddressMode;
 // Generated Imports
 #endregion
 

@@ -17,7 +17,7 @@ using IxnoVik.Entities;
 using Color = Microsoft.Xna.Framework.Color;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 #elif WINDOWS_PHONE
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 #endif
 
 using FlatRedBall.Graphics;

@@ -10,7 +10,7 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Audio;
 using FlatRedBall.Debugging;

@@ -2,7 +2,7 @@
 #define REQUIRES_PRIMARY_THREAD_LOADING
 #endif
 using BitmapFont = FlatRedBall.Graphics.BitmapFont;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics.Model;

@@ -9,7 +9,7 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen
     using FlatRedBall.Graphics.Animation;
     using FlatRedBall.Graphics.Particle;
     using Microsoft.Xna.Framework.Graphics;
-    using Color = Microsoft.Xna.Framework.Graphics.Color;
+    using Color = Microsoft.Xna.Framework.Color;
     using FlatRedBall.Graphics.Model;
     using Cursor = FlatRedBall.Gui.Cursor;
     using GuiManager = FlatRedBall.Gui.GuiManager;
