@@ -1,0 +1,276 @@
+using System;
+using FlatRedBall;
+using FlatRedBall.Graphics;
+using FlatRedBall.Math.Geometry;
+using Microsoft.Xna.Framework;
+using IxnoVik.Entities.AI;
+using IxnoVik.Entities.Bullets;
+using IxnoVik.Entities.Loots;
+using IxnoVik.Factories;
+using IxnoVik.GraphicEngine;
+
+namespace IxnoVik.Entities.Enemies
+{
+    /// <summary>
+    /// Floor trap: it stays where it is put (dropped by a pounder or an air strike) and hurts the
+    /// player who runs into it until it is shot down.
+    /// </summary>
+    public class TrapEnemy : BaseEnemy, FlatRedBall.Graphics.IDestroyable, IxnoVik.Performance.IPoolable
+    {
+        #region Fields
+        static FlatRedBall.Math.Geometry.ShapeCollection CollisionFile;
+        static float LootXReset;
+        static float LootYReset;
+        static float LootZReset;
+        static float LootXVelocityReset;
+        static float LootYVelocityReset;
+        static float LootZVelocityReset;
+        static float LootRotationXReset;
+        static float LootRotationYReset;
+        static float LootRotationZReset;
+        static float LootRotationXVelocityReset;
+        static float LootRotationYVelocityReset;
+        static float LootRotationZVelocityReset;
+        static object mLockObject = new object();
+        static bool mHasRegisteredUnload = false;
+        static bool IsStaticContentLoaded = false;
+        #endregion
+
+        #region Properties
+        public static new string ContentManagerName
+        {
+            get { return BaseEnemy.ContentManagerName; }
+            set { BaseEnemy.ContentManagerName = value; }
+        }
+
+        public int Index { get; set; }
+        public bool Used { get; set; }
+        #endregion
+
+        #region Initialize
+        public TrapEnemy(string contentManagerName) :
+            this(contentManagerName, true)
+        {
+        }
+
+        public TrapEnemy(string contentManagerName, bool addToManagers) :
+            base(contentManagerName, addToManagers)
+        {
+            ContentManagerName = contentManagerName;
+        }
+
+        protected override void InitializeEntity(bool addToManagers)
+        {
+            LoadStaticContent(ContentManagerName);
+            mCollision = CollisionFile.Clone();
+            mLoot = new IxnoVik.Entities.Loots.NoLoot(ContentManagerName, false);
+            mLoot.Name = "mLoot";
+            LootXReset = Loot.X;
+            LootYReset = Loot.Y;
+            LootZReset = Loot.Z;
+            LootXVelocityReset = Loot.XVelocity;
+            LootYVelocityReset = Loot.YVelocity;
+            LootZVelocityReset = Loot.ZVelocity;
+            LootRotationXReset = Loot.RotationX;
+            LootRotationYReset = Loot.RotationY;
+            LootRotationZReset = Loot.RotationZ;
+            LootRotationXVelocityReset = Loot.RotationXVelocity;
+            LootRotationYVelocityReset = Loot.RotationYVelocity;
+            LootRotationZVelocityReset = Loot.RotationZVelocity;
+            base.InitializeEntity(addToManagers);
+        }
+
+        public override void AddToManagers(FlatRedBall.Graphics.Layer layerToAddTo)
+        {
+            LayerProvidedByContainer = layerToAddTo;
+            base.AddToManagers(layerToAddTo);
+            CustomInitialize();
+        }
+
+        public override void Activity()
+        {
+            base.Activity();
+            Loot.Activity();
+            CustomActivity();
+        }
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            if (Used)
+            {
+                IxnoVik.Factories.TrapEnemyFactory.MakeUnused(this, false);
+            }
+            if (Loot != null)
+            {
+                Loot.Destroy();
+            }
+            if (Collision != null)
+            {
+                Collision.RemoveFromManagers(false);
+            }
+            CustomDestroy();
+        }
+
+        public override void PostInitialize()
+        {
+            base.PostInitialize();
+            X = 0;
+            Y = 0;
+            model_name = "Trap";
+            Life = 10;
+            HitRecoveryTime = 0.5f;
+            FirePower = 10;
+            Weight = 10f;
+            DodgeDistance = 0f;
+            ScorePoints = 5;
+            FloatLife = 10f;
+            IsElite = false;
+            IsKamikaze = false;
+            IsGhost = false;
+            IsMovable = false;
+            ArcadeWeight = 1;
+        }
+
+        public override void AddToManagersBottomUp(FlatRedBall.Graphics.Layer layerToAddTo)
+        {
+            base.AddToManagersBottomUp(layerToAddTo);
+            // Children attach while the parent is at the origin, so their reset values become
+            // their relative offsets; the parent's transform is put back afterwards.
+            float oldRotationX = RotationX;
+            float oldRotationY = RotationY;
+            float oldRotationZ = RotationZ;
+            float oldX = X;
+            float oldY = Y;
+            float oldZ = Z;
+            X = 0;
+            Y = 0;
+            Z = 0;
+            RotationX = 0;
+            RotationY = 0;
+            RotationZ = 0;
+            mLoot.AddToManagers(layerToAddTo);
+            Loot.X = LootXReset;
+            Loot.Y = LootYReset;
+            Loot.Z = LootZReset;
+            Loot.XVelocity = LootXVelocityReset;
+            Loot.YVelocity = LootYVelocityReset;
+            Loot.ZVelocity = LootZVelocityReset;
+            Loot.RotationX = LootRotationXReset;
+            Loot.RotationY = LootRotationYReset;
+            Loot.RotationZ = LootRotationZReset;
+            Loot.RotationXVelocity = LootRotationXVelocityReset;
+            Loot.RotationYVelocity = LootRotationYVelocityReset;
+            Loot.RotationZVelocity = LootRotationZVelocityReset;
+            if (mLoot.Parent == null)
+            {
+                mLoot.AttachTo(this, true);
+            }
+            mCollision.AddToManagers(layerToAddTo);
+            mCollision.AttachAllDetachedTo(this, true);
+            X = oldX;
+            Y = oldY;
+            Z = oldZ;
+            RotationX = oldRotationX;
+            RotationY = oldRotationY;
+            RotationZ = oldRotationZ;
+        }
+
+        public override void ConvertToManuallyUpdated()
+        {
+            base.ConvertToManuallyUpdated();
+            ForceUpdateDependenciesDeep();
+            FlatRedBall.SpriteManager.ConvertToManuallyUpdated(this);
+            Loot.ConvertToManuallyUpdated();
+        }
+
+        public static new void LoadStaticContent(string contentManagerName)
+        {
+            ContentManagerName = contentManagerName;
+            if (!IsStaticContentLoaded)
+            {
+                IsStaticContentLoaded = true;
+                lock (mLockObject)
+                {
+                    if (!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                    {
+                        FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("TrapEnemyStaticUnload", UnloadStaticContent);
+                        mHasRegisteredUnload = true;
+                    }
+                }
+                bool collisionFileExisted = FlatRedBallServices.IsLoaded<FlatRedBall.Math.Geometry.ShapeCollection>(@"content/entities/enemies/trapenemy/collisionfile.shcx", ContentManagerName);
+                CollisionFile = FlatRedBallServices.Load<FlatRedBall.Math.Geometry.ShapeCollection>(@"content/entities/enemies/trapenemy/collisionfile.shcx", ContentManagerName);
+                IxnoVik.Entities.Loots.NoLoot.LoadStaticContent(contentManagerName);
+                if (!collisionFileExisted && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                {
+                    lock (mLockObject)
+                    {
+                        if (!mHasRegisteredUnload && ContentManagerName != FlatRedBallServices.GlobalContentManager)
+                        {
+                            FlatRedBallServices.GetContentManagerByName(ContentManagerName).AddUnloadMethod("TrapEnemyStaticUnload", UnloadStaticContent);
+                            mHasRegisteredUnload = true;
+                        }
+                    }
+                }
+                CustomLoadStaticContent(contentManagerName);
+            }
+        }
+
+        public static new void UnloadStaticContent()
+        {
+            IsStaticContentLoaded = false;
+            mHasRegisteredUnload = false;
+            if (CollisionFile != null)
+            {
+                CollisionFile.RemoveFromManagers(ContentManagerName != "Global");
+                CollisionFile = null;
+            }
+        }
+
+        public static new object GetStaticMember(string memberName)
+        {
+            switch (memberName)
+            {
+                case "CollisionFile":
+                    return CollisionFile;
+            }
+            return null;
+        }
+        #endregion
+
+        #region Methods
+        private void CustomInitialize()
+        {
+        }
+
+        private void CustomActivity()
+        {
+        }
+
+        private void CustomDestroy()
+        {
+        }
+
+        private static void CustomLoadStaticContent(string contentManagerName)
+        {
+        }
+
+        public override void KilledByPlayer()
+        {
+            base.KilledByPlayer();
+            if (_gm == null)
+            {
+                return;
+            }
+            if (_drawable_batch != null)
+            {
+                _gm.ScoreManager.KillEnemy(ScorePoints, _drawable_batch.CurrentSPGModel.IsEmp, Position);
+            }
+            else
+            {
+                _gm.ScoreManager.KillEnemy(ScorePoints, false, Position);
+            }
+        }
+        #endregion
+    }
+}
