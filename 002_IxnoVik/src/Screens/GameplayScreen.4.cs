@@ -34,15 +34,6 @@ namespace IxnoVik.Screens
 {
 	public partial class GameplayScreen : Screen
     {
-        #region Score
-        protected enum ScoreState
-        {
-            General = 0,
-            Reward,
-            Item,
-            PostValidation
-        }
-        #endregion
 
         /// <summary>
         /// Called both when the level is cleared and when the player runs out of lives; NbLifes

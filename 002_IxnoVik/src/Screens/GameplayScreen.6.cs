@@ -39,7 +39,8 @@ namespace IxnoVik.Screens
             TotalScore,
             ScoreLevels,
             Rank,
-            Done
+            Done,
+            Wait
         };
 
         public void UpdateNightMode()

@@ -2,23 +2,6 @@ namespace IxnoVik.Screens
 {
 public partial class ItemChoiceScreen
 {
-enum SelectedFrame
-{
-None,
-Build_Frame,
-Upgrade_Frame,
-LB_Frame,
-RB_Frame,
-LT_Frame,
-RT_Frame
-}
-
-enum InventoryMode
-{
-Cursor,
-RoomInfos
-}
-
 public void CustomActivity(bool firstTimeCalled)
 {
 float delta = FlatRedBall.TimeManager.SecondDifference;

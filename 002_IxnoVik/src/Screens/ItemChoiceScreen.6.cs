@@ -21,16 +21,6 @@ namespace IxnoVik.Screens
     {
         #region Fields
 
-        private enum SelectedFrame
-        {
-            LB_Frame,
-            LT_Frame,
-            RB_Frame,
-            RT_Frame,
-            Build_Frame,
-            Upgrade_Frame,
-            None
-        }
         #endregion
 
         /// <summary>

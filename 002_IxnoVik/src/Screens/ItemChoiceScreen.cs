@@ -45,7 +45,6 @@ namespace IxnoVik.Screens
 
         private bool _need_refresh = false;
 
-        enum SelectedFrame { LB_Frame, RB_Frame, LT_Frame, RT_Frame, None }
         private SelectedFrame _frame_selected = SelectedFrame.None;
         private SelectedFrame _frame_entered = SelectedFrame.None;
 
@@ -83,7 +82,6 @@ namespace IxnoVik.Screens
 
         #region INVENTORY MODE
 
-        enum InventoryMode { RoomInfos, Inventory }
         private InventoryMode _inventory_mode;
 
         #endregion

@@ -21,7 +21,6 @@ namespace IxnoVik.Screens
 {
 	public partial class SplashScreen
 	{
-        private static bool _is_save_loaded;
 
         private static void UpdateHUD()
         {
