@@ -37,7 +37,7 @@ namespace IxnoVik.Entities.Decor
 	/// pylon circles from Start and End. LoadSplines can then move either pylon, and CustomActivity
 	/// runs the on/off cycle.
 	/// </summary>
-	public class ScenaricLaser : BaseEntitiesLevelEditor.GenericDecor, IDestroyable
+	public class ScenaricLaser : GenericDecor, IDestroyable
 	{
         private SPG_LaserBeam _laser;                   //the laser beam itself
 
