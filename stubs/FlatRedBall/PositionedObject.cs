@@ -38,6 +38,9 @@ namespace FlatRedBall
 
         public string Name { get; set; }
 
+        /// <summary>Instructions waiting to run on this object; InstructionManager runs them while SpriteManager updates it.</summary>
+        public FlatRedBall.Instructions.InstructionList Instructions { get; } = new FlatRedBall.Instructions.InstructionList();
+
         public float X { get { return Position.X; } set { Position.X = value; } }
         public float Y { get { return Position.Y; } set { Position.Y = value; } }
         public float Z { get { return Position.Z; } set { Position.Z = value; } }
