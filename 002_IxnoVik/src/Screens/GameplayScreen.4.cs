@@ -10,7 +10,6 @@ using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Locales;
-using IxnoVik.GlobalDataClasses.Settings;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities.Decor;
 using IxnoVik.HUD;
@@ -18,14 +17,11 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
 using IxnoVik.Entities.ItemManagement;
 using IxnoVik.Entities.ItemManagement.Items;
-using IxnoVik.DataTypes;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Factories;
 using IxnoVik.Entities.ItemManagement.Droppables;
 using IxnoVik.Entities.ItemManagement.Upgrades;
-using IxnoVik.Entities.Vehicles;
 using IxnoVik.Entities.BonusActions;
-using StringLeakTest;
 
 using FlatRedBall.Audio;
 using FlatRedBall.Debugging;
@@ -38,15 +34,6 @@ namespace IxnoVik.Screens
 {
 	public partial class GameplayScreen : Screen
     {
-        #region Score
-        protected enum ScoreState
-        {
-            General = 0,
-            Reward,
-            Item,
-            PostValidation
-        }
-        #endregion
 
         /// <summary>
         /// Called both when the level is cleared and when the player runs out of lives; NbLifes

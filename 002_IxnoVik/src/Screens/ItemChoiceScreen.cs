@@ -10,18 +10,13 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.Entities;
-using IxnoVik.Entities.Blocks;
-using IxnoVik.Entities.BonusScreens;
-using IxnoVik.Entities.Cameras;
 using IxnoVik.Entities.Enemies;
-using IxnoVik.Entities.Enemies.Bosses;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Upgrades;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Hero;
 using IxnoVik.HUD;
 using NorroLor;
 using DraleTor.Objects;
@@ -50,7 +45,6 @@ namespace IxnoVik.Screens
 
         private bool _need_refresh = false;
 
-        enum SelectedFrame { LB_Frame, RB_Frame, LT_Frame, RT_Frame, None }
         private SelectedFrame _frame_selected = SelectedFrame.None;
         private SelectedFrame _frame_entered = SelectedFrame.None;
 
@@ -88,7 +82,6 @@ namespace IxnoVik.Screens
 
         #region INVENTORY MODE
 
-        enum InventoryMode { RoomInfos, Inventory }
         private InventoryMode _inventory_mode;
 
         #endregion

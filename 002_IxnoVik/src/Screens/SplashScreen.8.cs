@@ -13,17 +13,14 @@ using IxnoVik;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.HUD;
 using IxnoVik.GraphicEngine;
-using IxnoVik.Input;
 using IxnoVik.Locales;
 using System.Globalization;
 using SP_Game = IxnoVik.BaseClasses.Game;
-using IxnoVik.Screens.MainMenus;
 
 namespace IxnoVik.Screens
 {
 	public partial class SplashScreen
 	{
-        private static bool _is_save_loaded;
 
         private static void UpdateHUD()
         {

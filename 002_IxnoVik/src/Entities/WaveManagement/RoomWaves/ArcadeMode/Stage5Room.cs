@@ -16,12 +16,11 @@ using FlatRedBall.Math.Splines;
 using IxnoVik.Entities;
 
 using FlatRedBall.Graphics.Model;
-using SpriteEditorProject;
 using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 using Polygon = FlatRedBall.Math.Geometry.Polygon;
 using Microsoft.Xna.Framework;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
-using TextureAddress = Microsoft.Xna.Framework.Graphics.TextureAddress;
+using Color = Microsoft.Xna.Framework.Color;
+using TextureAddress = Microsoft.Xna.Framework.Graphics.TextureAddressMode;
 // Generated Imports
 #endregion
 

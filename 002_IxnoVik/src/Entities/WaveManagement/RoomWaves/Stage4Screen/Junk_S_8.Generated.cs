@@ -2,7 +2,7 @@
 #define REQUIRES_PRIMARY_THREAD_LOADING
 #endif
 using BitmapFont = FlatRedBall.Graphics.BitmapFont;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics.Model;
@@ -40,8 +40,6 @@ using FlatRedBall.Math.Collision;
 using System;
 using System.Linq;
 using System.Xml.Serialization;
-using IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen.WaveManagement.RoomWaves.Stage4Screen.Stage_4_03_Screen;
-using IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen.WaveManagement.RoomWaves.Stage4Screen.Stage_4_Screen;
 using FlatRedBall.Math.Splines;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen
 {
