@@ -113,6 +113,23 @@ namespace FlatRedBall
             return contentManager.IsAssetLoaded(assetName);
         }
 
+        /// <summary>
+        /// Unloads the named content manager: its unload methods run and its assets are loaded
+        /// afresh on next use. For the screen manager, when a screen using it ends.
+        /// </summary>
+        public static void Unload(string contentManagerName)
+        {
+            ContentManager contentManager;
+            lock (mContentManagersLock)
+            {
+                if (!mContentManagers.TryGetValue(contentManagerName, out contentManager))
+                {
+                    return;
+                }
+            }
+            contentManager.Unload();
+        }
+
         #endregion
 
         #region Per-frame
