@@ -26,6 +26,7 @@ namespace FlatRedBall.Content
 
         #region Properties
 
+        /// <summary>The name FlatRedBallServices knows this content manager by.</summary>
         public string Name { get; private set; }
 
         #endregion

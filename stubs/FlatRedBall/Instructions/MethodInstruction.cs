@@ -19,11 +19,6 @@ namespace FlatRedBall.Instructions
             TimeToExecute = timeToExecute;
         }
 
-        public T Target
-        {
-            get { return mTarget; }
-        }
-
         /// <summary>
         /// Calls the target's method named methodToCall whose parameters accept the arguments.
         /// Throws MissingMethodException when there is none.
