@@ -28,7 +28,10 @@ namespace FlatRedBall
         protected float mRelativeRotationZ;
 
         PositionedObject mParent;
-        readonly List<PositionedObject> mChildren = new List<PositionedObject>();
+        List<PositionedObject> mChildren = new List<PositionedObject>();
+
+        // The lists (AttachableList<T>) holding this object, so it can leave all of them at once.
+        List<FlatRedBall.Math.IAttachableListMembership> mListsBelongingTo = new List<FlatRedBall.Math.IAttachableListMembership>();
 
         double mLastDependencyUpdate = -1;
 
@@ -215,6 +218,43 @@ namespace FlatRedBall
             {
                 mChildren[mChildren.Count - 1].Detach();
             }
+        }
+
+        #endregion
+
+        #region Lists
+
+        internal List<FlatRedBall.Math.IAttachableListMembership> ListsBelongingTo { get { return mListsBelongingTo; } }
+
+        /// <summary>
+        /// Removes this object from every AttachableList / PositionedObjectList that holds it.
+        /// Called when the object is removed from the engine, so an entity destroyed while a list
+        /// is being walked disappears from that list.
+        /// </summary>
+        public void RemoveSelfFromListsBelongingTo()
+        {
+            for (int i = mListsBelongingTo.Count - 1; i >= 0; i--)
+            {
+                if (i < mListsBelongingTo.Count)
+                {
+                    mListsBelongingTo[i].RemoveMember(this);
+                }
+            }
+            mListsBelongingTo.Clear();
+        }
+
+        /// <summary>
+        /// A copy of this object with the same position, motion, rotation and relative values,
+        /// attached to nothing, with no children and in no list.
+        /// </summary>
+        protected PositionedObject ClonePositionedObject()
+        {
+            PositionedObject clone = (PositionedObject)MemberwiseClone();
+            clone.mParent = null;
+            clone.mChildren = new List<PositionedObject>();
+            clone.mListsBelongingTo = new List<FlatRedBall.Math.IAttachableListMembership>();
+            clone.mLastDependencyUpdate = -1;
+            return clone;
         }
 
         #endregion
