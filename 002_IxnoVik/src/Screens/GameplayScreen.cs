@@ -15,7 +15,7 @@ using FlatRedBall.Math.Splines;
 using Matrix = Microsoft.Xna.Framework.Matrix;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -24,14 +24,11 @@ using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.ItemManagement.Droppables;
 using IxnoVik.Entities;
-using IxnoVik.Entities.Rooms;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using DraleTor;
 using NorroLor;
-using IxnoVik.Managers;
 using IxnoVik.Entities.Events;
-using IxnoVik.Entities.Base;
 using SharedData;
 
 namespace IxnoVik.Screens
