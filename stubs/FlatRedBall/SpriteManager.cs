@@ -46,9 +46,11 @@ namespace FlatRedBall
             }
         }
 
+        /// <summary>Stops moving the object and takes it out of every PositionedObjectList holding it.</summary>
         public static void RemovePositionedObject(PositionedObject objectToRemove)
         {
             mManagedPositionedObjects.Remove(objectToRemove);
+            objectToRemove.RemoveSelfFromListsBelongingTo();
         }
 
         /// <summary>

@@ -34,6 +34,16 @@ namespace FlatRedBall.Input
         }
 
         /// <summary>
+        /// Reads the devices' current state as both this frame's and the last, so nothing counts
+        /// as pushed on the first frame. Called once by FlatRedBallServices.InitializeFlatRedBall.
+        /// </summary>
+        public static void Initialize()
+        {
+            Update();
+            Update();
+        }
+
+        /// <summary>
         /// Reads the keyboard, mouse and gamepads for the new frame; pushed/released compare
         /// with the previous call. Called once per frame by FlatRedBallServices.Update.
         /// </summary>
