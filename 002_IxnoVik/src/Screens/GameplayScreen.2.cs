@@ -21,7 +21,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using CommunityExpress.Async;
 using EasyPak;
 using IxnoVik.Entities.Bullets;
 

@@ -19,7 +19,6 @@ using NorroLor;
 using System.Linq;
 using IxnoVik.GraphicEngine;
 using EasyPak;
-using CommunityExpress;
 using FlatRedBall.Localization;
 
 namespace IxnoVik.Screens

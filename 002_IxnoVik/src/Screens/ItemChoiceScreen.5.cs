@@ -6,7 +6,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Math;
 using IxnoVik.GlobalDataClasses;
 using FlatRedBall.Audio;
-using CommunityExpress;
 using IxnoVik.HUD;
 
 namespace IxnoVik.Screens

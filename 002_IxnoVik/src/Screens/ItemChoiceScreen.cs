@@ -20,7 +20,6 @@ using IxnoVik.GraphicEngine;
 using IxnoVik.HUD;
 using NorroLor;
 using DraleTor.Objects;
-using CommunityExpress;
 
 namespace IxnoVik.Screens
 {

@@ -23,7 +23,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 using FlatRedBall.ManagedSpriteGroups;
 using FlatRedBall.Localization;
 
-using Microsoft.Xna.Framework.GamerServices;
 
 using EasyPak;
 using Microsoft.Xna.Framework.Storage;

@@ -13,8 +13,6 @@ using FlatRedBall.Math.Geometry;
 
 using EasyPak;
 
-using CommunityExpress.GameLibraries.Helpers;
-using CommunityExpress.GameLibraries.Graphics.Screens;
 
 using SharedData;
 

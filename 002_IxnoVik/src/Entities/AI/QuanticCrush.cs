@@ -1,4 +1,3 @@
-using CommunityExpress;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.GraphicEngine;

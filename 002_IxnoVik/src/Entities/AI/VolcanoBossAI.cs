@@ -1,7 +1,6 @@
 using System;
 
 using SharedData;
-using CommunityExpress;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;

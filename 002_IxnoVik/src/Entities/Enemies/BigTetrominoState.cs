@@ -15,7 +15,6 @@ using SS				= IxnoVik.GraphicEngine.SPG_Sprite;
 using PS                = IxnoVik.GraphicEngine.SPG_ParticleHandler;
 using IxnoVik.GraphicEngine;
 using SM                = IxnoVik.Sound.SPG_AudioManager;
-using Particlesystem    = CommunityExpress.Particlesystem;
 using FlatRedBall.Math;
 using IxnoVik.Entities.AI;
 

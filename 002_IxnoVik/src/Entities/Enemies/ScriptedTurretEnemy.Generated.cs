@@ -27,7 +27,6 @@ using IxnoVik.Factories;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Loots;
 using IxnoVik.Entities.Enemies;
-using CommunityExpress;
 using SharedData;
 using IxnoVik.Performance;
 namespace IxnoVik.Entities.Enemies

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
@@ -17,7 +16,6 @@ using FlatRedBall.Graphics.Model;
 
 using FlatRedBall.Math.Splines;
 using ScreenEvents = IxnoVik.Screens;
-using CommunityExpress;
 
 using NorroLor;
 

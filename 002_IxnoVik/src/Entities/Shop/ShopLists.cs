@@ -19,7 +19,6 @@ namespace IxnoVik.Entities.Shop
     using FlatRedBall.Math.Geometry;
     using FlatRedBall.Math.Splines;
     using FlatRedBall.Math.Collision;
-    using CommunityExpress;
     using FlatRedBall.Graphics;
     using FlatRedBall.Math;
     using FlatRedBall.Audio;

@@ -2,8 +2,6 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Input;
-using CommunityExpress;
-using CommunityExpress.Screens;
 using Microsoft.Xna.Framework;
 
 

@@ -17,7 +17,6 @@ using SLL = Microsoft.Xna.Framework.Content;
 using FlatRedBall.IO;
 using FlatRedBall.Instructions.Reflection;
 using FlatRedBall.Gui;
-using CommunityExpress;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen
 {
 	public partial class Jungle_S_5 : BaseRoomWaves, FlatRedBall.Graphics.IDestroyable

@@ -2,7 +2,6 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics.Model;
-using BitmapFont = CommunityExpress.BitmapFont;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using IxnoVik.Screens;

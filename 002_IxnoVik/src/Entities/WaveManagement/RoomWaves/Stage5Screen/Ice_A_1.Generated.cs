@@ -17,7 +17,6 @@ using SLL = Microsoft.Xna.Framework.Content;
 using FlatRedBall.IO;
 using FlatRedBall.Instructions.Reflection;
 using FlatRedBall.Gui;
-using CommunityExpress;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage5Screen
 {
 	public partial class Ice_A_1 : BaseRoomWaves, FlatRedBall.Graphics.IDestroyable
