@@ -12,6 +12,7 @@ using IxnoVik.GlobalDataClasses;
 using IxnoVik.Locales;
 using IxnoVik.HUD;
 using Microsoft.Xna.Framework.Input;
+using Joystick = SlimDX.DirectInput.Joystick;
 
 namespace IxnoVik
 {
