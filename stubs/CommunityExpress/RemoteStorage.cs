@@ -62,7 +62,7 @@ namespace CommunityExpressNS
                 byte[] contents;
                 if (!_files.TryGetValue(fileName, out contents))
                     return null;
-                return new File(fileName, (byte[])contents.Clone());
+                return new File();
             }
         }
     }
