@@ -35,6 +35,8 @@ namespace FlatRedBall
 
         double mLastDependencyUpdate = -1;
 
+        FlatRedBall.Instructions.InstructionList mInstructions = new FlatRedBall.Instructions.InstructionList();
+
         #endregion
 
         #region Properties
@@ -42,7 +44,7 @@ namespace FlatRedBall
         public string Name { get; set; }
 
         /// <summary>Instructions waiting to run on this object; InstructionManager runs them while SpriteManager updates it.</summary>
-        public FlatRedBall.Instructions.InstructionList Instructions { get; } = new FlatRedBall.Instructions.InstructionList();
+        public FlatRedBall.Instructions.InstructionList Instructions { get { return mInstructions; } }
 
         public float X { get { return Position.X; } set { Position.X = value; } }
         public float Y { get { return Position.Y; } set { Position.Y = value; } }
@@ -138,9 +140,9 @@ namespace FlatRedBall
 
         #region Constructor / Initialize
 
+        /// <summary>A new object starts at the origin, at rest, unrotated and unattached.</summary>
         public PositionedObject()
         {
-            Initialize();
         }
 
         /// <summary>
@@ -257,6 +259,7 @@ namespace FlatRedBall
             clone.mChildren = new List<PositionedObject>();
             clone.mListsBelongingTo = new List<FlatRedBall.Math.IAttachableListMembership>();
             clone.mLastDependencyUpdate = -1;
+            clone.mInstructions = new FlatRedBall.Instructions.InstructionList();
             return clone;
         }
 
