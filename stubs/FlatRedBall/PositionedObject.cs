@@ -16,16 +16,15 @@ namespace FlatRedBall
 
         /// <summary>Position in the parent's space (used only while attached).</summary>
         public Vector3 RelativePosition;
-        public Vector3 RelativeVelocity;
-        public Vector3 RelativeAcceleration;
 
         protected float mRotationX;
         protected float mRotationY;
         protected float mRotationZ;
 
-        protected float mRelativeRotationX;
-        protected float mRelativeRotationY;
-        protected float mRelativeRotationZ;
+        // Rotation in the parent's space (used only while attached).
+        float mRelativeRotationX;
+        float mRelativeRotationY;
+        float mRelativeRotationZ;
 
         PositionedObject mParent;
         List<PositionedObject> mChildren = new List<PositionedObject>();
@@ -58,10 +57,6 @@ namespace FlatRedBall
         public float YAcceleration { get { return Acceleration.Y; } set { Acceleration.Y = value; } }
         public float ZAcceleration { get { return Acceleration.Z; } set { Acceleration.Z = value; } }
 
-        public float RelativeX { get { return RelativePosition.X; } set { RelativePosition.X = value; } }
-        public float RelativeY { get { return RelativePosition.Y; } set { RelativePosition.Y = value; } }
-        public float RelativeZ { get { return RelativePosition.Z; } set { RelativePosition.Z = value; } }
-
         public virtual float RotationX { get { return mRotationX; } set { mRotationX = value; } }
         public virtual float RotationY { get { return mRotationY; } set { mRotationY = value; } }
         public virtual float RotationZ { get { return mRotationZ; } set { mRotationZ = value; } }
@@ -70,12 +65,10 @@ namespace FlatRedBall
         public float RotationYVelocity { get; set; }
         public float RotationZVelocity { get; set; }
 
-        public float RelativeRotationX { get { return mRelativeRotationX; } set { mRelativeRotationX = value; } }
-        public float RelativeRotationY { get { return mRelativeRotationY; } set { mRelativeRotationY = value; } }
+        /// <summary>Rotation about Z in the parent's space (used only while attached).</summary>
         public float RelativeRotationZ { get { return mRelativeRotationZ; } set { mRelativeRotationZ = value; } }
 
-        public float RelativeRotationXVelocity { get; set; }
-        public float RelativeRotationYVelocity { get; set; }
+        /// <summary>Change of RelativeRotationZ per second while attached.</summary>
         public float RelativeRotationZVelocity { get; set; }
 
         /// <summary>
@@ -87,7 +80,7 @@ namespace FlatRedBall
         public PositionedObject Parent { get { return mParent; } }
 
         /// <summary>Objects attached to this one.</summary>
-        public IList<PositionedObject> Children { get { return mChildren; } }
+        internal IList<PositionedObject> Children { get { return mChildren; } }
 
         /// <summary>
         /// Absolute rotation as a matrix: rotation about X, then Y, then Z. Setting it sets
@@ -107,7 +100,7 @@ namespace FlatRedBall
         }
 
         /// <summary>Rotation in the parent's space as a matrix (used only while attached).</summary>
-        public Matrix RelativeRotationMatrix
+        Matrix RelativeRotationMatrix
         {
             get { return CreateRotation(mRelativeRotationX, mRelativeRotationY, mRelativeRotationZ); }
             set
@@ -155,12 +148,10 @@ namespace FlatRedBall
             Velocity = Vector3.Zero;
             Acceleration = Vector3.Zero;
             RelativePosition = Vector3.Zero;
-            RelativeVelocity = Vector3.Zero;
-            RelativeAcceleration = Vector3.Zero;
             mRotationX = mRotationY = mRotationZ = 0;
             mRelativeRotationX = mRelativeRotationY = mRelativeRotationZ = 0;
             RotationXVelocity = RotationYVelocity = RotationZVelocity = 0;
-            RelativeRotationXVelocity = RelativeRotationYVelocity = RelativeRotationZVelocity = 0;
+            RelativeRotationZVelocity = 0;
             Drag = 0;
         }
 
@@ -200,7 +191,16 @@ namespace FlatRedBall
                 Matrix inverseParentRotation = Matrix.Transpose(parentRotation);
 
                 RelativePosition = Vector3.Transform(Position - newParent.Position, inverseParentRotation);
-                RelativeRotationMatrix = RotationMatrix * inverseParentRotation;
+                if (mRotationX == 0 && mRotationY == 0 && newParent.mRotationX == 0 && newParent.mRotationY == 0)
+                {
+                    mRelativeRotationX = 0;
+                    mRelativeRotationY = 0;
+                    mRelativeRotationZ = mRotationZ - newParent.mRotationZ;
+                }
+                else
+                {
+                    RelativeRotationMatrix = RotationMatrix * inverseParentRotation;
+                }
             }
 
             mLastDependencyUpdate = -1;
@@ -216,15 +216,6 @@ namespace FlatRedBall
             }
         }
 
-        /// <summary>Detaches every child of this object.</summary>
-        public void DetachChildren()
-        {
-            while (mChildren.Count > 0)
-            {
-                mChildren[mChildren.Count - 1].Detach();
-            }
-        }
-
         #endregion
 
         #region Lists
@@ -236,7 +227,7 @@ namespace FlatRedBall
         /// Called when the object is removed from the engine, so an entity destroyed while a list
         /// is being walked disappears from that list.
         /// </summary>
-        public void RemoveSelfFromListsBelongingTo()
+        internal void RemoveSelfFromListsBelongingTo()
         {
             for (int i = mListsBelongingTo.Count - 1; i >= 0; i--)
             {
@@ -252,7 +243,7 @@ namespace FlatRedBall
         /// A copy of this object with the same position, motion, rotation and relative values,
         /// attached to nothing, with no children and in no list.
         /// </summary>
-        protected PositionedObject ClonePositionedObject()
+        private protected PositionedObject ClonePositionedObject()
         {
             PositionedObject clone = (PositionedObject)MemberwiseClone();
             clone.mParent = null;
@@ -270,9 +261,9 @@ namespace FlatRedBall
         /// <summary>
         /// Moves the object for a frame of secondDifference seconds: drag slows the velocity,
         /// the velocity and acceleration move the position, the acceleration changes the
-        /// velocity and the rotation velocities turn the object. While attached the relative
-        /// values are moved the same way (the absolute ones are then rewritten by
-        /// UpdateDependencies).
+        /// velocity and the rotation velocities turn the object. While attached,
+        /// RelativeRotationZVelocity turns the relative rotation (the absolute values are then
+        /// rewritten from the parent by UpdateDependencies).
         /// </summary>
         public virtual void TimedActivity(float secondDifference)
         {
@@ -292,15 +283,6 @@ namespace FlatRedBall
 
             if (mParent != null)
             {
-                if (Drag != 0)
-                {
-                    RelativeVelocity -= RelativeVelocity * (Drag * secondDifference);
-                }
-                RelativePosition += RelativeVelocity * secondDifference + RelativeAcceleration * halfSquared;
-                RelativeVelocity += RelativeAcceleration * secondDifference;
-
-                mRelativeRotationX += RelativeRotationXVelocity * secondDifference;
-                mRelativeRotationY += RelativeRotationYVelocity * secondDifference;
                 mRelativeRotationZ += RelativeRotationZVelocity * secondDifference;
             }
         }
@@ -327,7 +309,7 @@ namespace FlatRedBall
         }
 
         /// <summary>Brings this object in line with its parent chain now.</summary>
-        public virtual void ForceUpdateDependencies()
+        internal void ForceUpdateDependencies()
         {
             if (mParent != null)
             {
@@ -358,8 +340,23 @@ namespace FlatRedBall
 
         void ApplyParent()
         {
-            Matrix parentRotation = mParent.RotationMatrix;
-            Position = mParent.Position + Vector3.Transform(RelativePosition, parentRotation);
+            PositionedObject parent = mParent;
+            if (parent.mRotationX == 0 && parent.mRotationY == 0 && mRelativeRotationX == 0 && mRelativeRotationY == 0)
+            {
+                // Turning about Z only (the usual top-down case): the angles simply add.
+                float cos = (float)System.Math.Cos(parent.mRotationZ);
+                float sin = (float)System.Math.Sin(parent.mRotationZ);
+                Position.X = parent.Position.X + RelativePosition.X * cos - RelativePosition.Y * sin;
+                Position.Y = parent.Position.Y + RelativePosition.X * sin + RelativePosition.Y * cos;
+                Position.Z = parent.Position.Z + RelativePosition.Z;
+                RotationX = 0;
+                RotationY = 0;
+                RotationZ = parent.mRotationZ + mRelativeRotationZ;
+                return;
+            }
+
+            Matrix parentRotation = parent.RotationMatrix;
+            Position = parent.Position + Vector3.Transform(RelativePosition, parentRotation);
             RotationMatrix = RelativeRotationMatrix * parentRotation;
         }
 

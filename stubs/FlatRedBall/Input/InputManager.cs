@@ -6,7 +6,7 @@ namespace FlatRedBall.Input
 {
     public static class InputManager
     {
-        static Keyboard sKeyboard = new Keyboard();
+        static readonly Keyboard sKeyboard = new Keyboard();
         static readonly Mouse sMouse = new Mouse();
         static readonly Xbox360GamePad[] sXbox360GamePads = new Xbox360GamePad[]
         {
@@ -19,7 +19,6 @@ namespace FlatRedBall.Input
         public static Keyboard Keyboard
         {
             get { return sKeyboard; }
-            set { sKeyboard = value; }
         }
 
         public static Mouse Mouse
@@ -49,10 +48,7 @@ namespace FlatRedBall.Input
         /// </summary>
         public static void Update()
         {
-            if (sKeyboard != null)
-            {
-                sKeyboard.Update();
-            }
+            sKeyboard.Update();
             sMouse.Update();
             for (int i = 0; i < sXbox360GamePads.Length; i++)
             {

@@ -1,11 +1,12 @@
 // Stand-in for the FlatRedBall engine: AttachableList<T>, a list of positioned objects that
-// knows its members (each member knows the lists it belongs to).
+// knows its members (each member knows the lists it belongs to, so it can leave all of them when
+// it is removed from the engine).
 using System.Collections;
 using System.Collections.Generic;
 
 namespace FlatRedBall.Math
 {
-    public class AttachableList<T> : IList<T>, IAttachableListMembership where T : PositionedObject
+    public class AttachableList<T> : IEnumerable<T>, IAttachableListMembership where T : PositionedObject
     {
         readonly List<T> mItems;
 
@@ -21,48 +22,26 @@ namespace FlatRedBall.Math
 
         public int Count { get { return mItems.Count; } }
 
-        public bool IsReadOnly { get { return false; } }
-
         public T this[int index]
         {
             get { return mItems[index]; }
-            set
-            {
-                T old = mItems[index];
-                mItems[index] = value;
-                if (old != null && !mItems.Contains(old))
-                {
-                    old.ListsBelongingTo.Remove(this);
-                }
-                Register(value);
-            }
         }
 
         public void Add(T attachable)
         {
             mItems.Add(attachable);
-            Register(attachable);
+            if (attachable != null && !attachable.ListsBelongingTo.Contains(this))
+            {
+                attachable.ListsBelongingTo.Add(this);
+            }
         }
 
-        public void Insert(int index, T attachable)
+        public void Remove(T attachable)
         {
-            mItems.Insert(index, attachable);
-            Register(attachable);
-        }
-
-        public bool Remove(T attachable)
-        {
-            bool removed = mItems.Remove(attachable);
-            if (removed && attachable != null && !mItems.Contains(attachable))
+            if (mItems.Remove(attachable) && attachable != null && !mItems.Contains(attachable))
             {
                 attachable.ListsBelongingTo.Remove(this);
             }
-            return removed;
-        }
-
-        public void RemoveAt(int index)
-        {
-            Remove(mItems[index]);
         }
 
         public void Clear()
@@ -75,21 +54,6 @@ namespace FlatRedBall.Math
                 }
             }
             mItems.Clear();
-        }
-
-        public bool Contains(T attachable)
-        {
-            return mItems.Contains(attachable);
-        }
-
-        public int IndexOf(T attachable)
-        {
-            return mItems.IndexOf(attachable);
-        }
-
-        public void CopyTo(T[] array, int arrayIndex)
-        {
-            mItems.CopyTo(array, arrayIndex);
         }
 
         /// <summary>The first member whose Name equals nameToSearchFor, or null.</summary>
@@ -125,17 +89,7 @@ namespace FlatRedBall.Math
             T item = member as T;
             if (item != null)
             {
-                while (mItems.Remove(item))
-                {
-                }
-            }
-        }
-
-        void Register(T attachable)
-        {
-            if (attachable != null && !attachable.ListsBelongingTo.Contains(this))
-            {
-                attachable.ListsBelongingTo.Add(this);
+                mItems.RemoveAll(x => x == item);
             }
         }
     }

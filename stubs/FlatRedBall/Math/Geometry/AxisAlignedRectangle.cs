@@ -28,8 +28,6 @@ namespace FlatRedBall.Math.Geometry
         /// <summary>Kept for the game; shapes are not drawn.</summary>
         public bool Visible { get; set; }
 
-        public Color Color { get; set; } = Color.White;
-
         /// <summary>True when the point's X and Y lie inside the rectangle (Z is ignored).</summary>
         public bool IsPointInside(ref Vector3 point)
         {

@@ -47,7 +47,7 @@ namespace FlatRedBall.Math.Geometry
         }
 
         /// <summary>Distance from the polygon's origin to its farthest point.</summary>
-        public float BoundingRadius { get { return mBoundingRadius; } }
+        internal float BoundingRadius { get { return mBoundingRadius; } }
 
         internal bool IsConvex { get { return mIsConvex; } }
 

@@ -36,12 +36,12 @@ namespace FlatRedBall.Math.Geometry
 
         #region Managers
 
-        /// <summary>Adds every shape to the ShapeManager.</summary>
-        public void AddToManagers(Layer layer, bool makeAutomaticallyUpdated = true)
+        /// <summary>Adds every shape to the ShapeManager (automatically updated).</summary>
+        public void AddToManagers(Layer layer)
         {
-            for (int i = 0; i < mCircles.Count; i++) ShapeManager.AddToLayer(mCircles[i], layer, makeAutomaticallyUpdated);
-            for (int i = 0; i < mPolygons.Count; i++) ShapeManager.AddToLayer(mPolygons[i], layer, makeAutomaticallyUpdated);
-            for (int i = 0; i < mAxisAlignedRectangles.Count; i++) ShapeManager.AddToLayer(mAxisAlignedRectangles[i], layer, makeAutomaticallyUpdated);
+            for (int i = 0; i < mCircles.Count; i++) ShapeManager.AddToLayer(mCircles[i], layer);
+            for (int i = 0; i < mPolygons.Count; i++) ShapeManager.AddToLayer(mPolygons[i], layer);
+            for (int i = 0; i < mAxisAlignedRectangles.Count; i++) ShapeManager.AddToLayer(mAxisAlignedRectangles[i], layer);
         }
 
         /// <summary>

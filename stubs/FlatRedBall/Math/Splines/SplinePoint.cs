@@ -8,19 +8,15 @@ namespace FlatRedBall.Math.Splines
         public Vector3 Position;
 
         /// <summary>Velocity at this point (set by Spline.CalculateVelocities).</summary>
-        public Vector3 Velocity;
+        internal Vector3 Velocity;
 
         /// <summary>Constant acceleration from this point to the next (set by Spline.CalculateAccelerations).</summary>
-        public Vector3 Acceleration;
+        internal Vector3 Acceleration;
 
         /// <summary>Seconds from the start of the spline at which it passes this point.</summary>
-        public double Time;
+        internal double Time;
 
-        public SplinePoint()
-        {
-        }
-
-        public SplinePoint(Vector3 position, double time)
+        internal SplinePoint(Vector3 position, double time)
         {
             Position = position;
             Time = time;
