@@ -1,7 +1,5 @@
 using System.Runtime.Serialization.Json;
 using FlatRedBall.Input;
-using SDD		= IxnoVik.GlobalDataClasses.SaveDataDie;
-using IORM		= IxnoVik.InputReplayManager;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;

@@ -26,8 +26,8 @@ namespace IxnoVik
     {
         private const int AA_Value = 2;
 
-        // Only one instance of SP_Game for game performance purpose
-        private static SP_Game m_Instance = new SP_Game();
+        // Only one instance of SP_Game for game performance purpose; the constructor sets it
+        private static SP_Game m_Instance;
 
         public static bool HideHUD = false;
 
@@ -100,6 +100,7 @@ namespace IxnoVik
         /// </summary>
         public SP_Game()
         {
+            m_Instance = this;
             // 16667 ticks is about 1/60 s. It has no effect on pacing because the time step is
             // variable (IsFixedTimeStep is false).
             this.TargetElapsedTime = TimeSpan.FromTicks(16667);

@@ -184,8 +184,8 @@ namespace IxnoVik.GlobalDataClasses
             public ArcadeSave()
             {
                 BossRushUnlocked = false;
-                BonusActions = new bool[(int)BonusActionsType.BA_Max];
-                for(int i = 0; i < (int)BonusActionsType.BA_Max; ++i)
+                BonusActions = new bool[(int)BonusActionsType.BA_Nb];
+                for(int i = 0; i < (int)BonusActionsType.BA_Nb; ++i)
                     BonusActions[i] = false;
                 ArcadeScores = new ArcadeScore[7];
                 for (int i = 0; i < 7; i++)
@@ -899,7 +899,7 @@ namespace IxnoVik.GlobalDataClasses
             //Création des datas des Arcades
             ArcadeDatas = new ArcadeSave();
             ArcadeDatas.BossRushUnlocked = false;
-            ArcadeDatas.BonusActions = new bool[(int)BonusActionsType.BA_Max];
+            ArcadeDatas.BonusActions = new bool[(int)BonusActionsType.BA_Nb];
             ArcadeDatas.ArcadeScores = new ArcadeScore[7];
 
             for (int i = 0; i < 7; i++)

@@ -10,6 +10,10 @@ namespace IxnoVik.GlobalDataClasses
     //Complete Global Save of one game
     public class PlayerDatas
     {
+        // Sizes of ChosenItemsArray and ChosenUpgradesArray: the item and upgrade slots of a build.
+        public const int NUMBER_OF_ITEMS = 4;
+        public const int NUMBER_OF_UPGRADES = 3;
+
         //1 Object for the whole game
         public float MazePositionX;
         /// <summary>
@@ -311,10 +315,10 @@ namespace IxnoVik.GlobalDataClasses
                 // Achievements are awarded from item unlocks only outside arcade mode.
                 // UnlockUpgrade does not make this check.
                 if (AvailableItemsList.Count >= 10 && AvailableUpgradesList.Count >= 10)
-                    SP_Game.SP_Game.UnlockAchievement("ACH_STUFFED");
+                    SP_Game.UnlockAchievement("ACH_STUFFED");
 
                 if (AvailableItemsList.Count + AvailableUpgradesList.Count >= 40)
-                    SP_Game.SP_Game.UnlockAchievement("ACH_COLLECT_THEM_ALL");
+                    SP_Game.UnlockAchievement("ACH_COLLECT_THEM_ALL");
             }
         }
 
@@ -382,10 +386,10 @@ namespace IxnoVik.GlobalDataClasses
                     UnlockedItem = "Upgrades/" + upgradeName;
             }
             if (AvailableItemsList.Count >= 10 && AvailableUpgradesList.Count >= 10)
-                SP_Game.SP_Game.UnlockAchievement("ACH_STUFFED");
+                SP_Game.UnlockAchievement("ACH_STUFFED");
 
             if (AvailableItemsList.Count + AvailableUpgradesList.Count >= 40)
-                SP_Game.SP_Game.UnlockAchievement("ACH_COLLECT_THEM_ALL");
+                SP_Game.UnlockAchievement("ACH_COLLECT_THEM_ALL");
         }
 
         /// <summary>
@@ -545,7 +549,7 @@ namespace IxnoVik.GlobalDataClasses
 
             NbRoomCompleted++;
             if (NbRoomCompleted >= 42)
-                SP_Game.SP_Game.UnlockAchievement("ACH_42");
+                SP_Game.UnlockAchievement("ACH_42");
 
             RoomScore score = new RoomScore();
             // The score is tied to the current unlock cell, which is -1, -1 after a reset.

@@ -49,6 +49,7 @@ using Microsoft.Xna.Framework.Storage;
 
     public class LeaderboardsScreen : Screen
     {
+        public static readonly string ScreenName = typeof(LeaderboardsScreen).FullName;
         #region Custom Variables
         public static string SERVER_URL = "http://leaderboards.example/";
         public static int NB_RANKS_DISPLAYED = 10;

@@ -27,6 +27,7 @@ namespace IxnoVik.Screens
 
     public partial class SplashScreen : Screen
 	{
+        public static readonly string ScreenName = typeof(SplashScreen).FullName;
         private const float SELECT_SIZE_X = 160f;
         private const float SELECT_SIZE_Y = 26f;
         private const float SELECT_ORIGINAL_SIZE = 10f;

@@ -131,9 +131,9 @@ namespace IxnoVik.Entities.AI
             }
             else if (_phase == 5)
             {
-                // On ROGUE the player is unfrozen and the game ends here before any dialogue.
+                // On Hardcore the player is unfrozen and the game ends here before any dialogue.
                 // _phase 10 matches no branch, so the state then does nothing.
-                if (GlobalDatas.Instance.CurrentDatas.Difficulty == DifficultyLevel.ROGUE)
+                if (GlobalDatas.Instance.CurrentDatas.Difficulty == Difficulty.Hardcore)
                 {
                     _current_agent.AI.BossGM.UnFreezePlayer(false);
                     MazeScreen.EndGame = true;

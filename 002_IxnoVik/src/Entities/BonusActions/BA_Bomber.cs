@@ -166,7 +166,7 @@ namespace IxnoVik.Entities.BonusActions
             // drops the rest.
             if (BombKills >= BA_Bomber.MinKills)
             {
-                GlobalDatas.Instance.ArcadeDatas.BonusActions[(int)BonusActionCategory.BA_BOMBER] = true;
+                GlobalDatas.Instance.ArcadeDatas.BonusActions[(int)BonusActionsType.BA_Bomber] = true;
                 DisplayBonusActionValidation();
                 BombKills -= MinKills;
                 if (BombKills < MinKills)

@@ -45,7 +45,7 @@ namespace IxnoVik.Entities.BonusActions
 			// bonus. Resetting below means each further award needs another full 20.
 			if (NitroDist >= MinDist)
 			{
-				GlobalDataClasses.GlobalDatas.Instance.ArcadeDatas.BonusActions[(int)eBonus.NITROTEN] = true;
+				GlobalDataClasses.GlobalDatas.Instance.ArcadeDatas.BonusActions[(int)GlobalDataClasses.BonusActionsType.BA_Highway] = true;
 
 				// Affichage du message de validation 
 				DisplayBonusActionValidation();
