@@ -31,7 +31,8 @@ namespace IxnoVik.GraphicEngine
             JungleBossLambert,
             NormalMap,
             HeroNormalMap,
-            EnnemyNormalMap
+            EnnemyNormalMap,
+            SkinnedModel
         };
 
         public enum ParticleType

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using CommunityExpress;
 
 namespace NorroLor
 {

@@ -326,7 +326,7 @@ namespace NorroLor
 				position += SPG_MathUtils.Instance.RandomPointOnSphere(_settings.Radius);
 				break;
 
-			case SPG_BaseParticleSettings.ParticleEmitterType.Disk:
+			case SPG_BaseParticleSettings.ParticleEmitterType.Diskus:
 				position += SPG_MathUtils.Instance.RandomPointOnCircle(_settings.Radius, _settings.DiskusAxis);
 				break;
 			case SPG_BaseParticleSettings.ParticleEmitterType.Cube:
@@ -371,7 +371,7 @@ namespace NorroLor
 			}
 			// A per-particle random value for the shader. The alpha is always 0.
 			Color ran = new Color((byte)FlatRedBallServices.Random.Next(255),
-				(byte)FlatRedBallServices.Random.Next(255), (byte)FlatRedBallServices.Random.Next(255), 0);
+				(byte)FlatRedBallServices.Random.Next(255), (byte)FlatRedBallServices.Random.Next(255), (byte)0);
 			for (int i = 0; i < NB_VERTEX; i++)
 			{
 				_particles[_first_free_particle * NB_VERTEX + i].Direction = _particle_direction;
