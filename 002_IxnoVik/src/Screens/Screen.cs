@@ -148,13 +148,17 @@ namespace IxnoVik.Screens
         }
 
         /// <summary>
-        /// Subclasses remove their objects here. The base screen leaves a pause it started, so the
-        /// next screen starts unpaused.
+        /// Subclasses remove their objects here. The base screen unloads its content manager,
+        /// which also calls the unload methods the entities registered on it, so their static
+        /// content is loaded again by the next screen that uses them.
         /// </summary>
         public virtual void Destroy()
         {
             if (mIsPaused)
                 UnpauseThisScreen();
+
+            if (mContentManagerName != FlatRedBallServices.GlobalContentManager)
+                FlatRedBallServices.GetContentManagerByName(mContentManagerName).Unload();
         }
 
         #endregion
