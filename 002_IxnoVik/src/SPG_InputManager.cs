@@ -13,6 +13,7 @@ using IxnoVik.Locales;
 using IxnoVik.HUD;
 using Microsoft.Xna.Framework.Input;
 using Joystick = SlimDX.DirectInput.Joystick;
+using Mouse = FlatRedBall.Input.Mouse;
 
 namespace IxnoVik
 {
@@ -1124,7 +1125,7 @@ namespace IxnoVik
                     // the arrow key works alongside the rebound key, so Up responds to both
                     // Keys.Up and KeyUp.KeyButton.
                     if (GetMouseKey(button) != SPG_MouseButtons.None)
-                        return MouseButtonPushed(GetMouseKey(button));
+                        return MouseButtonPushed((Mouse.MouseButtons)GetMouseKey(button));
                     else
                     {
 
@@ -1157,7 +1158,7 @@ namespace IxnoVik
                 if (ControllerType == SPG_ControllerType.MouseKeyboard)
                 {
                     if (GetMouseKey(button) != SPG_MouseButtons.None)
-                        return MouseButtonPushed(GetMouseKey(button));
+                        return MouseButtonPushed((Mouse.MouseButtons)GetMouseKey(button));
                     else
                     {
 
@@ -1184,7 +1185,7 @@ namespace IxnoVik
                 if (ControllerType == SPG_ControllerType.MouseKeyboard)
                 {
                     if (GetMouseKey(button) != SPG_MouseButtons.None)
-                        return MouseButtonPushed(GetMouseKey(button));
+                        return MouseButtonPushed((Mouse.MouseButtons)GetMouseKey(button));
                     else
                     {
 
@@ -1211,7 +1212,7 @@ namespace IxnoVik
                 if (ControllerType == SPG_ControllerType.MouseKeyboard)
                 {
                     if (GetMouseKey(button) != SPG_MouseButtons.None)
-                        return MouseButtonPushed(GetMouseKey(button));
+                        return MouseButtonPushed((Mouse.MouseButtons)GetMouseKey(button));
                     else
                     {
 
@@ -1239,7 +1240,7 @@ namespace IxnoVik
             if (ControllerType == SPG_ControllerType.MouseKeyboard)
             {
                 if (GetMouseKey(button) != SPG_MouseButtons.None)
-                    return MouseButtonPushed(GetMouseKey(button));
+                    return MouseButtonPushed((Mouse.MouseButtons)GetMouseKey(button));
 
 
 
@@ -1269,7 +1270,7 @@ namespace IxnoVik
                 if (ControllerType == SPG_ControllerType.MouseKeyboard)
                 {
                     if (GetMouseKey(button) != SPG_MouseButtons.None)
-                        return MouseButtonDown(GetMouseKey(button));
+                        return MouseButtonDown((Mouse.MouseButtons)GetMouseKey(button));
                     else
                     {
 
@@ -1296,7 +1297,7 @@ namespace IxnoVik
                 if (ControllerType == SPG_ControllerType.MouseKeyboard)
                 {
                     if (GetMouseKey(button) != SPG_MouseButtons.None)
-                        return MouseButtonDown(GetMouseKey(button));
+                        return MouseButtonDown((Mouse.MouseButtons)GetMouseKey(button));
                     else
                     {
 
@@ -1323,7 +1324,7 @@ namespace IxnoVik
                 if (ControllerType == SPG_ControllerType.MouseKeyboard)
                 {
                     if (GetMouseKey(button) != SPG_MouseButtons.None)
-                        return MouseButtonPushed(GetMouseKey(button));
+                        return MouseButtonPushed((Mouse.MouseButtons)GetMouseKey(button));
                     else
                     {
 
@@ -1350,7 +1351,7 @@ namespace IxnoVik
                 if (ControllerType == SPG_ControllerType.MouseKeyboard)
                 {
                     if (GetMouseKey(button) != SPG_MouseButtons.None)
-                        return MouseButtonDown(GetMouseKey(button));
+                        return MouseButtonDown((Mouse.MouseButtons)GetMouseKey(button));
                     else
                     {
 
@@ -1376,7 +1377,7 @@ namespace IxnoVik
             if (ControllerType == SPG_ControllerType.MouseKeyboard)
             {
                 if (GetMouseKey(button) != SPG_MouseButtons.None)
-                    return MouseButtonDown(GetMouseKey(button));
+                    return MouseButtonDown((Mouse.MouseButtons)GetMouseKey(button));
 
                 return InputManager.Keyboard.KeyDown(GetKeyboardKey(button));
             }
@@ -1400,7 +1401,7 @@ namespace IxnoVik
             if (ControllerType == SPG_ControllerType.MouseKeyboard)
             {
                 if (GetMouseKey(button) != SPG_MouseButtons.None)
-                    return MouseButtonReleased(GetMouseKey(button));
+                    return MouseButtonReleased((Mouse.MouseButtons)GetMouseKey(button));
 
                 return InputManager.Keyboard.KeyReleased(GetKeyboardKey(button));
             }

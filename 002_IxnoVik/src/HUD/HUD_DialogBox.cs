@@ -16,6 +16,7 @@ using FlatRedBall.Gui;
 using GuiX = FlatRedBall.Gui;
 using IxnoVik.Screens;
 using IxnoVik.GlobalDataClasses;
+using Mouse = FlatRedBall.Input.Mouse;
 
 
 namespace IxnoVik.HUD

@@ -24,6 +24,7 @@ namespace IxnoVik.Screens
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Media;
     using Microsoft.Xna.Framework.Input;
+    using IxnoVik.HUD;
 
     public partial class SplashScreen : Screen
 	{
