@@ -1674,7 +1674,7 @@ namespace IxnoVik
 
         #region Position & Utilisation du curseur
 
-        public void DrawMouseCursor(bool draw)
+        public void DrawMouseCursor(bool draw = true)
         {
             MouseCursor.DrawCursor = draw;
         }

@@ -452,7 +452,7 @@ namespace IxnoVik.GlobalDataClasses
             }
         }
 
-        public void UnlockSupply(string supply_name, bool bought)
+        public void UnlockSupply(string supply_name, bool bought = false)
         {
             bool dispDatas = false;
             switch (supply_name)
