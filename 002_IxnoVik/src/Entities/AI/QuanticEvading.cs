@@ -221,9 +221,9 @@ namespace IxnoVik.Entities.AI
 					if (!this._launch_dialog)
 					{
 						this._launch_dialog = true;
-						HUDManager.DialogBox.LaunchDialog("Hal","QuanticBoss6", 0.025f);
+						SP_Game.HUDManager.DialogBox.LaunchDialog("Hal","QuanticBoss6", 0.025f);
 					}
-					if (this._launch_dialog && !HUDManager.DialogBox.IsOpen)
+					if (this._launch_dialog && !SP_Game.HUDManager.DialogBox.IsOpen)
 					{
 						this._phase++;	
 						this._current_agent.ForceSetState((int) QuanticBossAgent.States.Evading);
@@ -309,8 +309,8 @@ namespace IxnoVik.Entities.AI
 							
 							enemy.Activity();
 							
-							AudioManager.EmitterPosition = new Vector3(enemy.X, 0.0f, enemy.Y);
-							AudioManager.Play3DSound("EnemySpawn_Mid");
+							SP_Game.AudioManager.EmitterPosition = new Vector3(enemy.X, 0.0f, enemy.Y);
+							SP_Game.AudioManager.Play3DSound("EnemySpawn_Mid");
 
 							this._spaw_timer = 0.0f;
 							this._current_agent.AI.BossGM.NbSpawn++;
@@ -385,16 +385,16 @@ namespace IxnoVik.Entities.AI
 				if (!this._launch_dialog)
 				{
 					this._launch_dialog = true;
-					HUDManager.DialogBox.LaunchDialog("Hal","QuanticBoss7", 0.025f);
+					SP_Game.HUDManager.DialogBox.LaunchDialog("Hal","QuanticBoss7", 0.025f);
 					// Sound effects pause during the death dialog; the death sound plays once it
 					// closes.
-					AudioManager.PauseSFX();
+					SP_Game.AudioManager.PauseSFX();
 				}
-				if (this._launch_dialog && !HUDManager.DialogBox.IsOpen)
+				if (this._launch_dialog && !SP_Game.HUDManager.DialogBox.IsOpen)
 				{
 					this._phase++;	
 					this._current_agent.ForceSetState((int) QuanticBossAgent.States.Evading);
-					AudioManager.PlaySound("Boss_Generic_Death_01");
+					SP_Game.AudioManager.PlaySound("Boss_Generic_Death_01");
 				}
 			}
 			else if (this._phase == 6)
