@@ -4,11 +4,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using IxnoVik.GlobalDataClasses;
-using FlatRedBall.Gui;
 using FlatRedBall.Input;
-using FlatRedBall.Localization;
-using FlatRedBall.Screens;
-using FlatRedBall.Debugging;
 
 namespace IxnoVik
 {

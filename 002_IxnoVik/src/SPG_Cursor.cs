@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using FlatRedBall.IO;
 using FlatRedBall.Instructions;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Upgrades;

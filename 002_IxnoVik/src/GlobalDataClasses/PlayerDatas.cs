@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Upgrades;
 using IxnoVik.Screens;
-using FlatRedBall.IO.Csv;
 
 namespace IxnoVik.GlobalDataClasses
 {
