@@ -290,7 +290,7 @@ namespace IxnoVik.Screens
                 SI_WaveDatas boss_wave = boss_waves.Waves[i];
 
                 // Empty map entries are skipped; each kept entry becomes a single-enemy wave.
-                if (boss_wave.Type != SI_Types.Empty)
+                if (boss_wave.Type != IxnoVik.BossEditor.EnemyType.None)
                 {
                     Wave wave = new Wave();
                     wave.SpawnLocation = boss_wave.SpawnLocation;

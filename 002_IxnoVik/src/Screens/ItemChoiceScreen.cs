@@ -200,7 +200,7 @@ namespace IxnoVik.Screens
                     for (int j = 0; j < data_wave.SpawnPointWaves[i].SpawnWaves.Count; ++j)
                     {
                         var new_wave = new Wave();
-                        new_wave.SpawnLocation = new Vector3(data_wave.SpawnPointWaves[i].SpawnPoint.X, data_wave.SpawnPointWaves[i].SpawnPoint.Y, data_wave.SpawnPointWaves[i].SpawnPoint.Z);
+                        new_wave.SpawnLocation = data_wave.SpawnPointWaves[i].SpawnPoint;
                         new_wave.SpawnTime = data_wave.SpawnPointWaves[i].SpawnWaves[j].StartTime;
                         new_wave.TimeBetweenSpawn = data_wave.SpawnPointWaves[i].SpawnWaves[j].TimeBetweenSpawn;
                         new_wave.WaveIndex = data_wave.SpawnPointWaves[i].SpawnWaves[j].WaveIndex;
