@@ -11,7 +11,7 @@ namespace DraleTor.Objects
 	{
 		public override void Initialize()
 		{          
-			_object_type = MapObject.MapObject_Turret;
+			_object_type = LE_Map.MapObject.MapObject_Turret;
 			_drawable_batch = RenderManager.Instance.AddModel("Models/Meshes/Turret", RenderManager.MaterialType.NormalMap, new Vector3(0,0,0), new Vector3(0,0,0), new Vector3(1));
 			_selection_collision = Polygon.CreateRectangle(1, 1);
 			// The outline is registered with the shape manager but hidden until the object is

@@ -88,7 +88,7 @@ namespace IxnoVik.LevelEditor.Objects
         {
             _name = "ScenaricLaser";
 
-            _object_type = MapObject.MapObject_ScenaricLaser;
+            _object_type = DraleTor.LE_Map.MapObject.MapObject_ScenaricLaser;
 
             _first_pylon_model = RenderManager.Instance.AddModel("Models/DestructibleModels/Jungle_Pillar", RenderManager.MaterialType.NormalMap, new Vector3(0, 0, 0), new Vector3(0, 0, 0), new Vector3(1));
             _second_pylon_model = RenderManager.Instance.AddModel("Models/DestructibleModels/Jungle_Pillar", RenderManager.MaterialType.NormalMap, new Vector3(0, 0, 0), new Vector3(0, 0, 0), new Vector3(1));

@@ -2,6 +2,7 @@
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 #endif
+using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;

@@ -199,7 +199,7 @@ namespace IxnoVik.Entities.ItemManagement.Items
             {
                 // While _locked is set, isUsed keeps its previous value. Overheating always blocks
                 // use.
-                isUsed = CustomInputManager.ButtonDown(CustomInputManager.GetWeaponButton(associatedButton)) && !IsOverHeating;
+                isUsed = SP_Game.CustomInputManager.ButtonDown(SP_Game.CustomInputManager.GetWeaponButton(associatedButton)) && !IsOverHeating;
             }
             
         }
@@ -218,7 +218,7 @@ namespace IxnoVik.Entities.ItemManagement.Items
                 // The minimum heating timer is refilled on every frame of use.
                 _min_heat_timer = HEATING_MIN_ACTIVE_TIME;
 
-                if (playerReference.BulletManager.CurrentBulletType == BulletManager.BulletType.Medium || playerReference.BulletManager.CurrentBulletType == BulletManager.BulletType.Big)
+                if (playerReference.BulletManager.CurrentBulletType == BulletManager.BulletType.Big)
                 {
                     // This multiplies into whatever the specific modifier already holds, e.g. 1.5
                     // becomes 3. Small bullets get no boost and leave the bonus action off.

@@ -154,7 +154,7 @@ namespace IxnoVik.Entities.ItemManagement.Items
         {
             if (!IsCooldowning && !_locked)
             {
-                isUsed = CustomInputManager.ButtonPushed(CustomInputManager.GetWeaponButton(associatedButton));
+                isUsed = SP_Game.CustomInputManager.ButtonPushed(SP_Game.CustomInputManager.GetWeaponButton(associatedButton));
             }
             else
             {
@@ -198,7 +198,7 @@ namespace IxnoVik.Entities.ItemManagement.Items
                 // The first volley waits a full ShootFrequency after activation.
                 _shoot_timer = ShootFrequency;
 
-                AudioManager.PlaySound("Weapon_AddShips_Start_01");
+                SP_Game.AudioManager.PlaySound("Weapon_AddShips_Start_01");
             }
         }
 

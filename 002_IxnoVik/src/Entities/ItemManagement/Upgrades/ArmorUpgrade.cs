@@ -82,11 +82,11 @@ namespace IxnoVik.Entities.ItemManagement.Upgrades
 		{
 			get
 			{
-				return IxnoVik.Entities.ItemManagement.GenericUpgrade.ContentManagerName;
+				return IxnoVik.Entities.ItemManagement.Upgrades.GenericUpgrade.ContentManagerName;
 			}
 			set
 			{
-				IxnoVik.Entities.ItemManagement.GenericUpgrade.ContentManagerName = value;
+				IxnoVik.Entities.ItemManagement.Upgrades.GenericUpgrade.ContentManagerName = value;
 			}
 		}
 		public ArmorUpgrade(string contentManagerName) : 

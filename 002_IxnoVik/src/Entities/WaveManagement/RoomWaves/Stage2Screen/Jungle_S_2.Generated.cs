@@ -64,7 +64,7 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen
             #region Create/Assign Lists and Create Entities
 
 
-            this.mWaves = new FlatRedBall.Math.PositionedObjectList<Waves.Wave>();
+            this.mWaves = new FlatRedBall.Math.PositionedObjectList<Wave>();
             this.mScoreLevels = new FlatRedBall.Math.PositionedObjectList<ScoreLevel>();
             
             
