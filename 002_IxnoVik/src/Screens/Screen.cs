@@ -158,7 +158,7 @@ namespace IxnoVik.Screens
                 UnpauseThisScreen();
 
             if (mContentManagerName != FlatRedBallServices.GlobalContentManager)
-                FlatRedBallServices.GetContentManagerByName(mContentManagerName).Unload();
+                FlatRedBallServices.Unload(mContentManagerName);
         }
 
         #endregion
