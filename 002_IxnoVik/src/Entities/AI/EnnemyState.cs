@@ -34,5 +34,23 @@ namespace IxnoVik.Entities.AI
 		Crush				= 27,
 		Hiding				= 28,
 		Dead				= 29,
+
+		// The junk boss's hands index their state machine with these names; each is the generic
+		// state of the same role, so ids written either way (e.g. a teleport followed by
+		// EnnemyState.Crush) reach the same hand state.
+		JunkHandChasing			= Chasing,
+		JunkHandCaught			= Caught,
+		JunkHandWait			= Waiting,
+		JunkHandShoot			= Shoot,
+		JunkHandEMP				= EMP,
+		JunkHandPreparing		= Preparing,
+		JunkHandIntro			= Intro,
+		JunkHandRoomIntro		= RoomIntro,
+		JunkHandReach			= Reach,
+		JunkHandPrepareClapping	= PrepareClaping,
+		JunkHandClapping		= Claping,
+		JunkHandTeleport		= Teleport,
+		JunkHandCrush			= Crush,
+		JunkHandDead			= Dead,
 	}
 }
