@@ -73,7 +73,7 @@ namespace FlatRedBall
 
         /// <summary>
         /// Fraction of the velocity lost per second: each frame the velocity is reduced by
-        /// Velocity * Drag * secondDifference.
+        /// Velocity * Drag * secondDifference (down to zero at most).
         /// </summary>
         public float Drag { get; set; }
 
@@ -271,7 +271,9 @@ namespace FlatRedBall
 
             if (Drag != 0)
             {
-                Velocity -= Velocity * (Drag * secondDifference);
+                // A long frame may not reverse the velocity: at most it stops it.
+                float kept = 1 - Drag * secondDifference;
+                Velocity *= kept > 0 ? kept : 0;
             }
 
             Position += Velocity * secondDifference + Acceleration * halfSquared;
