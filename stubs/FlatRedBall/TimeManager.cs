@@ -29,8 +29,9 @@ namespace FlatRedBall
         /// <summary>Advances the clock by the frame's elapsed time.</summary>
         public static void Update(GameTime gameTime)
         {
-            mSecondDifference = (float)(gameTime.ElapsedGameTime.TotalSeconds * TimeFactor);
-            CurrentTime += mSecondDifference;
+            double secondDifference = gameTime.ElapsedGameTime.TotalSeconds * TimeFactor;
+            mSecondDifference = (float)secondDifference;
+            CurrentTime += secondDifference;
         }
     }
 }
