@@ -24,9 +24,11 @@ namespace IxnoVik.Screens
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Media;
     using Microsoft.Xna.Framework.Input;
+    using IxnoVik.HUD;
 
     public partial class SplashScreen : Screen
 	{
+        public static readonly string ScreenName = typeof(SplashScreen).FullName;
         private const float SELECT_SIZE_X = 160f;
         private const float SELECT_SIZE_Y = 26f;
         private const float SELECT_ORIGINAL_SIZE = 10f;
