@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Upgrades;
 using IxnoVik.Screens;
-using FlatRedBall.IO.Csv;
 
 namespace IxnoVik.GlobalDataClasses
 {
@@ -452,7 +451,7 @@ namespace IxnoVik.GlobalDataClasses
             }
         }
 
-        public void UnlockSupply(string supply_name, bool bought)
+        public void UnlockSupply(string supply_name, bool bought = false)
         {
             bool dispDatas = false;
             switch (supply_name)
