@@ -174,7 +174,7 @@ namespace IxnoVik.Entities.ItemManagement.Droppables
         /// before that the mine does nothing. Each enemy killed adds its score through ScoreManager
         /// and its XP reward to BA_Patient.NbEnergiesEnemies.
         /// </summary>
-        public override void ApplyZoneEffect(IxnoVik.Entities.Enemies.BaseEnemy enemyReference, Screens.Gameplay.Player playerReference, DestructibleObject destr_object)
+        public override void ApplyZoneEffect(IxnoVik.Entities.Enemies.BaseEnemy enemyReference, Player playerReference, DestructibleObject destr_object)
         {
             if (enemyReference != null && enemyReference.IsActive && !enemyReference.IsGhost && _explosing)
             {

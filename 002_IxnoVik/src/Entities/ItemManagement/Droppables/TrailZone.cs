@@ -71,7 +71,7 @@ namespace IxnoVik.Entities.ItemManagement.Droppables
         /// frames per second. Inactive and ghost enemies are skipped. With PONDERATION_SYSTEM, a
         /// successful hit adds the enemy's XP reward to TrailKills instead of 1.
         /// </summary>
-        public override void ApplyZoneEffect(IxnoVik.Entities.Enemies.BaseEnemy enemyReference, Screens.Gameplay.Player playerReference, DestructibleObject destr_object)
+        public override void ApplyZoneEffect(IxnoVik.Entities.Enemies.BaseEnemy enemyReference, Player playerReference, DestructibleObject destr_object)
         {
             if (enemyReference != null && enemyReference.IsActive && !enemyReference.IsGhost)
             {

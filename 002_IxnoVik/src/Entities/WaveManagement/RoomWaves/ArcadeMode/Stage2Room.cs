@@ -188,11 +188,11 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.ArcadeMode
 			// Gaps between thresholds are 17500, 17500, 14000 and 10500. Only ScoreValue is set
 			// here; MoneyReward is left as ScoreLevel has it. AddToManagersBottomUp repeats these
 			// values.
-			this.Level1.ScoreValue = (Int64) 10500;
-			this.Level2.ScoreValue = (Int64) 28000;
-			this.Level3.ScoreValue = (Int64) 45500;
-			this.Level4.ScoreValue = (Int64) 59500;
-			this.Level5.ScoreValue = (Int64) 70000;
+			this.Level1.ScoreValue = (int) 10500;
+			this.Level2.ScoreValue = (int) 28000;
+			this.Level3.ScoreValue = (int) 45500;
+			this.Level4.ScoreValue = (int) 59500;
+			this.Level5.ScoreValue = (int) 70000;
 
 		}
 		public override void AddToManagersBottomUp(Layer layerToAddTo)
@@ -213,32 +213,32 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.ArcadeMode
 			this.RotationY = 0.0F;
 			this.RotationZ = 0.0F;
 			this.Level1.AddToManagers(layerToAddTo);
-			this.Level1.ScoreValue = (Int64) 10500;
+			this.Level1.ScoreValue = (int) 10500;
 			// A tier that already has a parent keeps that attachment.
 			if (Level1.Parent == null)
 			{
 				this.Level1.AttachTo(this, true);
 			}
 			this.Level2.AddToManagers(layerToAddTo);
-			this.Level2.ScoreValue = (Int64) 28000;
+			this.Level2.ScoreValue = (int) 28000;
 			if (Level2.Parent == null)
 			{
 				this.Level2.AttachTo(this, true);
 			}
 			this.Level3.AddToManagers(layerToAddTo);
-			this.Level3.ScoreValue = (Int64) 45500;
+			this.Level3.ScoreValue = (int) 45500;
 			if (Level3.Parent == null)
 			{
 				this.Level3.AttachTo(this, true);
 			}
 			this.Level4.AddToManagers(layerToAddTo);
-			this.Level4.ScoreValue = (Int64) 59500;
+			this.Level4.ScoreValue = (int) 59500;
 			if (Level4.Parent == null)
 			{
 				this.Level4.AttachTo(this, true);
 			}
 			this.Level5.AddToManagers(layerToAddTo);
-			this.Level5.ScoreValue = (Int64) 70000;
+			this.Level5.ScoreValue = (int) 70000;
 			if (Level5.Parent == null)
 			{
 				this.Level5.AttachTo(this, true);

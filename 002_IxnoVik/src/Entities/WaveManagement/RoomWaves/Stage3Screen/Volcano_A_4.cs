@@ -197,15 +197,15 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen
 			// Thresholds rise 0, 5000, 7000, 8000, 9500 while rewards fall 50, 20, 15, 10, 5.
 			// AddToManagersBottomUp repeats these values, so change both places together.
 			this.Level1.MoneyReward = 50;
-			this.Level1.ScoreValue = (Int64) 0;
+			this.Level1.ScoreValue = (int) 0;
 			this.Level2.MoneyReward = 20;
-			this.Level2.ScoreValue = (Int64) 5000;
+			this.Level2.ScoreValue = (int) 5000;
 			this.Level3.MoneyReward = 15;
-			this.Level3.ScoreValue = (Int64) 7000;
+			this.Level3.ScoreValue = (int) 7000;
 			this.Level4.MoneyReward = 10;
-			this.Level4.ScoreValue = (Int64) 8000;
+			this.Level4.ScoreValue = (int) 8000;
 			this.Level5.MoneyReward = 5;
-			this.Level5.ScoreValue = (Int64) 9500;
+			this.Level5.ScoreValue = (int) 9500;
 
 		}
 		public override void AddToManagersBottomUp(Layer layerToAddTo)
@@ -230,7 +230,7 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen
 			// PostInitialize uses.
 			this.Level1.AddToManagers(layerToAddTo);
 			this.Level1.MoneyReward = 50;
-			this.Level1.ScoreValue = (Int64) 0;
+			this.Level1.ScoreValue = (int) 0;
 			// A child that already has a parent keeps that attachment.
 			if (Level1.Parent == null)
 			{
@@ -238,28 +238,28 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen
 			}
 			this.Level2.AddToManagers(layerToAddTo);
 			this.Level2.MoneyReward = 20;
-			this.Level2.ScoreValue = (Int64) 5000;
+			this.Level2.ScoreValue = (int) 5000;
 			if (Level2.Parent == null)
 			{
 				this.Level2.AttachTo(this, true);
 			}
 			this.Level3.AddToManagers(layerToAddTo);
 			this.Level3.MoneyReward = 15;
-			this.Level3.ScoreValue = (Int64) 7000;
+			this.Level3.ScoreValue = (int) 7000;
 			if (Level3.Parent == null)
 			{
 				this.Level3.AttachTo(this, true);
 			}
 			this.Level4.AddToManagers(layerToAddTo);
 			this.Level4.MoneyReward = 10;
-			this.Level4.ScoreValue = (Int64) 8000;
+			this.Level4.ScoreValue = (int) 8000;
 			if (Level4.Parent == null)
 			{
 				this.Level4.AttachTo(this, true);
 			}
 			this.Level5.AddToManagers(layerToAddTo);
 			this.Level5.MoneyReward = 5;
-			this.Level5.ScoreValue = (Int64) 9500;
+			this.Level5.ScoreValue = (int) 9500;
 			if (Level5.Parent == null)
 			{
 				this.Level5.AttachTo(this, true);
