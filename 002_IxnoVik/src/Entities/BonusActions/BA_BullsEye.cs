@@ -12,8 +12,8 @@ namespace IxnoVik.Entities.BonusActions
 {
 	/// <summary>
 	/// Long shot: an enemy killed while the player is shooting from MIN_DISTANCE or farther. An
-	/// enemy that was active last frame and is no longer active or in the list counts, at the
-	/// distance it had from the player on that last frame.
+	/// enemy that was active last frame and is no longer active counts, at the distance it had
+	/// from the player on that last frame.
 	/// </summary>
 	public class BA_BullsEye : GenericBonusAction, IDestroyable
 	{
@@ -152,7 +152,7 @@ namespace IxnoVik.Entities.BonusActions
             for (int i = 0; i < _far_enemies.Count; ++i)
             {
                 BaseEnemy enemy = _far_enemies[i];
-                if ((!enemy.IsActive || !gm.Enemies.Contains(enemy)) && player.IsShooting && player.IsActive)
+                if (!enemy.IsActive && player.IsShooting && player.IsActive)
                 {
                     GlobalDatas.Instance.ArcadeDatas.BonusActions[(int)BonusActionsType.BA_Bullseye] = true;
                     DisplayBonusActionValidation();

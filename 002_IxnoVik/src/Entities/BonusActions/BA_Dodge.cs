@@ -22,7 +22,7 @@ namespace IxnoVik.Entities.BonusActions
         public const float DODGE_DISTANCE = 2.0f;
 
         private int _nb_dodges;
-        private List<GenericBullet> _close_bullets = new List<GenericBullet>();
+        private List<EnemyBullet> _close_bullets = new List<EnemyBullet>();
 
         private static object mLockObject = new object();
         private static bool mHasRegisteredUnload = false;
@@ -154,11 +154,11 @@ namespace IxnoVik.Entities.BonusActions
             Player player = gm.PlayerInstance;
 
             // Bullets seen close last frame that are still flying but now out of range were
-            // dodged; those gone from the list hit something and are forgotten.
+            // dodged; those given back to their pool hit something and are forgotten.
             for (int i = _close_bullets.Count - 1; i >= 0; --i)
             {
-                GenericBullet bullet = _close_bullets[i];
-                if (!gm.Bullets.Contains(bullet))
+                EnemyBullet bullet = _close_bullets[i];
+                if (!bullet.Used)
                 {
                     _close_bullets.RemoveAt(i);
                 }
@@ -173,7 +173,7 @@ namespace IxnoVik.Entities.BonusActions
             for (int i = 0; i < gm.Bullets.Count; ++i)
             {
                 EnemyBullet bullet = gm.Bullets[i] as EnemyBullet;
-                if (bullet != null && !_close_bullets.Contains(bullet) &&
+                if (bullet != null && bullet.Used && !_close_bullets.Contains(bullet) &&
                     Vector3.Distance(bullet.Position, player.Position) <= DODGE_DISTANCE)
                 {
                     _close_bullets.Add(bullet);
