@@ -1,7 +1,6 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Animation;
 namespace IxnoVik.Factories
 {
 	/// <summary>

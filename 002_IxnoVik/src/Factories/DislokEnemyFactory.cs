@@ -1,7 +1,6 @@
 #region Using Statements
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math;
-using FlatRedBall.Graphics.Animation;
 using IxnoVik.Performance;
 #endregion
 

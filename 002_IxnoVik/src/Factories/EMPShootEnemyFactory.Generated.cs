@@ -4,7 +4,6 @@ using IxnoVik.Performance;
 using FlatRedBall;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
 using Color = Microsoft.Xna.Framework.Color;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 
@@ -12,15 +11,10 @@ using FlatRedBall.Content;
 
 using FlatRedBall.Math.Geometry;
 
-using FlatRedBall.Collision;
 
 using FlatRedBall.Math;
 
 using FlatRedBall.Math.Splines;
-using Cursor = FlatRedBall.Gui.Cursor;
-using GuiManager = FlatRedBall.Gui.GuiManager;
-using FlatRedBall.Localization;
-using FlatRedBall.IO;
 
 namespace IxnoVik.Factories
 {

@@ -3,10 +3,6 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
@@ -16,7 +12,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Performance.Measurement;
 using IxnoVik.Performance;
 
 using IxnoVik.Entities.Decor;

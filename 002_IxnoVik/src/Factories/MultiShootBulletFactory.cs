@@ -4,7 +4,6 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Performance;
-using FlatRedBall.Performance.Measurement;
 using FlatRedBall.Math;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Performance;

@@ -1,15 +1,8 @@
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Utilities;
-using FlatRedBall.TileCollisions;
-using FlatRedBall.Content.AnimationChain;
-using FlatRedBall.Content.Particle;
-using FlatRedBall.Localization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

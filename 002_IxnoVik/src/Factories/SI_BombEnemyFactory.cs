@@ -5,16 +5,11 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using FlatRedBall;
-using FlatRedBall.Audio;
-using FlatRedBall.Collision;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.ManagedSpriteGroups;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 
-using FlatRedBall.Content.Math.Geometry;
 
 
 using IxnoVik.Entities.Enemies;

@@ -3,8 +3,6 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Performance;
 

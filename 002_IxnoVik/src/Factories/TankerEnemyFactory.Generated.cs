@@ -4,12 +4,9 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Instructions;
 using FlatRedBall.Input;
-using FlatRedBall.Performance.SpriteDrawing;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
 using EasyPak;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Utilities;
 
 using IxnoVik.Entities.Enemies;

@@ -1,7 +1,6 @@
 using System;
 
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace IxnoVik.Factories

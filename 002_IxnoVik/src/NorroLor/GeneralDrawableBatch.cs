@@ -5,7 +5,6 @@ namespace NorroLor
 	using Microsoft.Xna.Framework.Graphics;
 	using Microsoft.Xna.Framework;
 	using FlatRedBall;
-	using FlatRedBall.Graphics.Model;
 	using FlatRedBall.Math.Geometry;
 	using FlatRedBall.Math;
 	using FlatRedBall.Math.Splines;
@@ -13,7 +12,6 @@ namespace NorroLor
 	using System.Collections.Generic;
 	using FlatRedBall;
 	using FlatRedBall.Graphics;
-	using FlatRedBall.Graphics.Model;
 	using FlatRedBall.Math.Geometry;
 
 

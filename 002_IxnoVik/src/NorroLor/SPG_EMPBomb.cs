@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
-using FlatRedBall.Graphics.Model;
 using NorroLor;
 
 namespace NorroLor

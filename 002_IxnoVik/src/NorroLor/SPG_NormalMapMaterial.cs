@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.ManagedSpriteGroups;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using IxnoVik.GraphicEngine;

@@ -1,6 +1,5 @@
 using System;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

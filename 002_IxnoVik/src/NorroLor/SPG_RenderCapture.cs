@@ -4,7 +4,6 @@ namespace NorroLor
 	using Microsoft.Xna.Framework.Graphics;
 	using Microsoft.Xna.Framework;
 	using FlatRedBall;
-	using FlatRedBall.Graphics.Model;
 	using FlatRedBall.Math.Geometry;
 	using FlatRedBall.Math;
 	using FlatRedBall.Math.Splines;

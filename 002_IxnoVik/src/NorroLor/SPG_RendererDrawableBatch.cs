@@ -3,7 +3,6 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using IxnoVik.GraphicEngine;

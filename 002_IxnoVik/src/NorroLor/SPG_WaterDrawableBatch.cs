@@ -4,8 +4,6 @@ namespace NorroLor
 	using FlatRedBall;
 	using FlatRedBall.Input;
 	using FlatRedBall.Instructions;
-	using FlatRedBall.AI.Pathfinding;
-	using FlatRedBall.Graphics.Animation;
 	using Microsoft.Xna.Framework;
 	using Microsoft.Xna.Framework.Graphics;
 

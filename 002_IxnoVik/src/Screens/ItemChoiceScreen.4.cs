@@ -1,11 +1,7 @@
 using FlatRedBall;
-using FlatRedBall.IO;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Screens;
 using Microsoft.Xna.Framework;
 using IxnoVik.HUD;
 using IxnoVik.Entities.ItemManagement.Items;

@@ -1,19 +1,11 @@
 namespace IxnoVik.Screens
 {
     using FlatRedBall;
-    using FlatRedBall.Content.Scene;
     using FlatRedBall.Graphics;
-    using FlatRedBall.Graphics.Animation;
-    using FlatRedBall.Graphics.Model;
-    using FlatRedBall.Graphics.Particle;
-    using FlatRedBall.Graphics.PostProcessing;
     using FlatRedBall.Input;
     using FlatRedBall.Instructions;
-    using FlatRedBall.Instructions.Reflection;
-    using FlatRedBall.IO;
     using FlatRedBall.Math;
     using FlatRedBall.Math.Splines;
-    using FlatRedBall.Screens;
     using FlatRedBall.Utilities;
     using Microsoft.Xna.Framework.Graphics;
     using NorroLor;

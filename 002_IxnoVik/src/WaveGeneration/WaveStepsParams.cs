@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using FlatRedBall.Content.AI.Pathfinding;
 using Microsoft.Xna.Framework;
 
 namespace IxnoVik.WaveGeneration

@@ -4,8 +4,6 @@ namespace DraleTor.Objects
 	using System.Collections.Generic;
 	using FlatRedBall;
 	using FlatRedBall.Input;
-	using FlatRedBall.Graphics.Particle;
-	using FlatRedBall.Graphics.Animation;
 	using FlatRedBall.Utilities;
 	using IxnoVik.GraphicEngine;
 	using IxnoVik;

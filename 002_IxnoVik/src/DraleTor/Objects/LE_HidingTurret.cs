@@ -1,6 +1,5 @@
 using FlatRedBall.Math.Geometry;
 using System.Xml.Serialization;
-using FlatRedBall.Graphics.Model;
 using IxnoVik.GraphicEngine;
 using Microsoft.Xna.Framework;
 

@@ -1,13 +1,11 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework;
 using NorroLor;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Worlds;
 #if FRB_MDX
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;

@@ -4,18 +4,10 @@ namespace IxnoVik.Entities.AI
 
     using System;
     using FlatRedBall;
-    using FlatRedBall.Graphics.Animation;
-    using FlatRedBall.Graphics.Particle;
-    using FlatRedBall.Graphics.Model;
     using FlatRedBall.Graphics;
-    using FlatRedBall.IO;
     using FlatRedBall.Input;
-    using FlatRedBall.Gui;
     using FlatRedBall.Instructions;
     using FlatRedBall.Utilities;
-    using FlatRedBall.ManagedSpriteGroups;
-    using BitmapFont = FlatRedBall.Graphics.BitmapFont;
-    using FlatRedBall.Localization;
     using IxnoVik.Entities.Bullets;
     using IxnoVik.Entities.Enemies;
     using Microsoft.Xna.Framework;

@@ -12,20 +12,12 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 #endif
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.AI.Pathfinding;
 
 using FlatRedBall.Input;
-using FlatRedBall.Gui;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Text;
-using FlatRedBall.Localization;
 using FlatRedBall.Math;
-using FlatRedBall.Screens;
 using IxnoVik.Screens;
 using IxnoVik.Entities.Decor;
 

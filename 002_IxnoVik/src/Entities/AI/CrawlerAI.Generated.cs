@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Debugging;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;

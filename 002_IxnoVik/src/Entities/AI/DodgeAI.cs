@@ -1,21 +1,14 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using FlatRedBall.Math.Collision;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Arrow.Glue;
-using FlatRedBall.Arrow.Particles;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Color = System.Drawing.Color;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Screens;
 using IxnoVik;
 using Microsoft.Xna.Framework.Storage;
 using IxnoVik.Screens;
@@ -24,16 +17,7 @@ using IxnoVik.Entities.AI;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.Enemies;
 
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Performance.Measurement;
-using FlatRedBall.IO;
-using FlatRedBall.Content.AnimationChain;
-using FlatRedBall.Localization;
-using Cursor = FlatRedBall.Gui.Cursor;
-using GuiManager = FlatRedBall.Gui.GuiManager;
-using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 using NorroLor;
-using FlatRedBall.Gui;
 
 
 

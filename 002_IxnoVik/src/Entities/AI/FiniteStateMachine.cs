@@ -1,19 +1,12 @@
 using Microsoft.Xna.Framework;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall;
 using FlatRedBall.Math.Geometry;
-using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Color = Microsoft.Xna.Framework.Color;
 
-using FlatRedBall.Audio;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Scripting;
-using FlatRedBall.Graphics.Particle;
 using System.Xml.Serialization;
-using FlatRedBall.Debugging;
 
 using Microsoft.Xna.Framework.Audio;
 

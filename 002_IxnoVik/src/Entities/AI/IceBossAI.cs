@@ -8,13 +8,8 @@ using Vector3 = Microsoft.Xna.Framework.Vector3;
 using System;
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Entities;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Instructions;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Texture;
 
 using Microsoft.Xna.Framework.Audio;
 using NorroLor;

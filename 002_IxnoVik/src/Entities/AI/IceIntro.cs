@@ -2,9 +2,6 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.AI

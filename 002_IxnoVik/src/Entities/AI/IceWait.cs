@@ -2,8 +2,6 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
 
 namespace IxnoVik.Entities.AI
 {

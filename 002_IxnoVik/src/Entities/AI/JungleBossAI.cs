@@ -1,12 +1,9 @@
 namespace IxnoVik.Entities.AI
 {
     using FlatRedBall;
-    using FlatRedBall.AI.Pathfinding;
     using FlatRedBall.Graphics;
-    using FlatRedBall.Graphics.Particle;
     using FlatRedBall.Input;
     using FlatRedBall.Instructions;
-    using FlatRedBall.Instructions.Reflection;
     using FlatRedBall.Math;
     using FlatRedBall.Math.Geometry;
     using FlatRedBall.Utilities;

@@ -1,5 +1,4 @@
 using System.Linq;
-using FlatRedBall.AI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using FlatRedBall;

@@ -1,9 +1,7 @@
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities.AI;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall;
 using IxnoVik.GraphicEngine;
-using FlatRedBall.Audio;
 
 namespace IxnoVik.Entities.AI
 {

@@ -1,6 +1,5 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;

@@ -1,10 +1,8 @@
 using FlatRedBall;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Localization;
 using FlatRedBall.Math.Geometry;
 
 namespace IxnoVik.Entities.AI

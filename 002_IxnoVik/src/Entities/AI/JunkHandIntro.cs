@@ -1,9 +1,6 @@
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.IO;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Audio;
 using IxnoVik.Performance;
 
 namespace IxnoVik.Entities.AI

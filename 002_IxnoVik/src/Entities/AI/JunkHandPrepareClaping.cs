@@ -1,13 +1,10 @@
 using FlatRedBall;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Localization;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.Audio;
-using FlatRedBall.Graphics.Animation;
 
 namespace IxnoVik.Entities.AI
 {

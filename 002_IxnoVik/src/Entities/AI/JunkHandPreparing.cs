@@ -1,5 +1,4 @@
 using FlatRedBall;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;

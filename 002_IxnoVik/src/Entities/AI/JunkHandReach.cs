@@ -1,8 +1,6 @@
 using FlatRedBall;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework.Graphics;

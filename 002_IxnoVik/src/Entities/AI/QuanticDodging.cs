@@ -1,4 +1,3 @@
-using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Screens;

@@ -1,4 +1,3 @@
-using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

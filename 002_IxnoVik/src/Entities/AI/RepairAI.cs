@@ -3,7 +3,6 @@ using FlatRedBall;
 using FlatRedBall.Content;
 using FlatRedBall.Graphics;
 using FlatRedBall.Performance;
-using FlatRedBall.Entities;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;

@@ -1,18 +1,11 @@
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Screens;
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Localization;
-using FlatRedBall.IO;
 using IxnoVik.Entities.AI;
 
 namespace IxnoVik.Entities.AI

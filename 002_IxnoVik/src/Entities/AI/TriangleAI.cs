@@ -12,13 +12,9 @@ using Microsoft.Xna.Framework.Graphics;// Generated
 using Microsoft.Xna.Framework.Input;// Generated
 using Microsoft.Xna.Framework.Media;// Generated
 using FlatRedBall;// Generated
-using FlatRedBall.Audio;// Generated
 using FlatRedBall.Graphics;// Generated
-using FlatRedBall.Graphics.Model;// Generated
-using FlatRedBall.Graphics.Animation;// Generated
 using FlatRedBall.Math;// Generated
 using FlatRedBall.Input;// Generated
-using FlatRedBall.Screens;// Generated
 using IxnoVik.Screens;// Generated
 using IxnoVik.Entities;// Generated
 using NorroLor;// Generated

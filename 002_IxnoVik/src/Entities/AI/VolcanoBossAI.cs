@@ -4,17 +4,12 @@ using SharedData;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Utilities;
 
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Audio;
 using IxnoVik.Screens;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Decor;

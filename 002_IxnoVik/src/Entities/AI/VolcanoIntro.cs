@@ -1,14 +1,10 @@
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Localization;
 
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Audio;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities;
 using IxnoVik.Entities.AI;

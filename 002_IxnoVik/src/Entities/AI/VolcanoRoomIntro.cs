@@ -1,10 +1,7 @@
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Localization;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using IxnoVik.Entities;

@@ -2,7 +2,6 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Locales;

@@ -3,15 +3,10 @@ using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Skeleton;
 using FlatRedBall.Math;
 using Microsoft.Xna.Framework;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Graphics.Texture;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 #endregion

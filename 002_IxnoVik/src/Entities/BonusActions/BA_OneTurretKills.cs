@@ -2,13 +2,7 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model.SkinnedSupport;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Localization;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using FlatRedBall.Math;
 

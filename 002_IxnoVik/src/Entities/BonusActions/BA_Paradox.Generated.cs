@@ -2,23 +2,14 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Audio;
-using FlatRedBall.Debugging;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Content.AnimationChain;
 using F = FlatRedBall.Math.MathFunctions;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Screens;
 using IxnoVik.Entities.BonusActions;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.GlobalDataClasses;
-using FlatRedBall.Localization;
-using FlatRedBall.IO;
 
 namespace IxnoVik.Entities.BonusActions
 {

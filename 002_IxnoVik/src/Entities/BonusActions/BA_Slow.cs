@@ -1,13 +1,7 @@
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Audio;
-using FlatRedBall.ManagedSpriteGroups;
-using FlatRedBall.Localization;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.Graphics;
 using Color = Microsoft.Xna.Framework.Color;
@@ -15,7 +9,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using FlatRedBall.Math;
-using FlatRedBall.Screens;
 
 
 

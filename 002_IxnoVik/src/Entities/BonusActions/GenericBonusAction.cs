@@ -2,9 +2,6 @@ using System;
 using FlatRedBall;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Graphics;
-using FlatRedBall.Design;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
 
 
 namespace IxnoVik.Entities.BonusActions

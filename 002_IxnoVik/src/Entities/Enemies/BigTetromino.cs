@@ -5,7 +5,6 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

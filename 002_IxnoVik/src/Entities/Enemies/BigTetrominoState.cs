@@ -1,15 +1,10 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Input;
-using FlatRedBall.Audio;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
-using Plane				= FlatRedBall.Math.Geometry.Plane;
 using IxnoVik;
 using SS				= IxnoVik.GraphicEngine.SPG_Sprite;
 using PS                = IxnoVik.GraphicEngine.SPG_ParticleHandler;

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Instructions;
 
 using EasyPak;

@@ -1,6 +1,5 @@
 using System;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Audio;
 using IxnoVik.GraphicEngine;
 using Microsoft.Xna.Framework;
 

@@ -3,25 +3,20 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using IxnoVik.GlobalDataClasses;
 using FlatRedBall.Graphics;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Factories;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Math.Statistics;
 using IxnoVik.Entities.Loots;
 using Microsoft.Xna.Framework.Input;
 using IxnoVik.Entities.AI;
 using IxnoVik.Screens;
-using FlatRedBall.Particle.Emitters;
 using IxnoVik.Entities.Enemies;
 using NorroLor;
-using FlatRedBall.Content.Math;
 
 namespace IxnoVik.Entities.Enemies
 {

@@ -1,16 +1,11 @@
 using Microsoft.Xna.Framework;
 using FlatRedBall;
-using FlatRedBall.Audio;
 using FlatRedBall.Utilities;
-using FlatRedBall.AI;
 using FlatRedBall.Instructions;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Screens;
-using FlatRedBall.Localization;
 using Microsoft.Xna.Framework.Input;
 using IxnoVik.Entities.Loots;
 using IxnoVik.Performance;

@@ -5,7 +5,6 @@ namespace IxnoVik.Entities.Enemies
     using FlatRedBall;
     using FlatRedBall.Graphics;
     using FlatRedBall.Math.Geometry;
-    using FlatRedBall.Graphics.Particle;
     using Microsoft.Xna.Framework;
     using IxnoVik.Entities;
     using IxnoVik.Entities.Bullets;

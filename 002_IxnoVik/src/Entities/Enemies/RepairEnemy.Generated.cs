@@ -2,13 +2,8 @@ using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
-using FlatRedBall.Screens;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Localization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,12 +1,7 @@
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Input;
-using FlatRedBall.Screens;
-using FlatRedBall.Audio;
-using FlatRedBall.Localization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 #if FRB_XNA || SILVERLIGHT

@@ -10,8 +10,6 @@ namespace IxnoVik.Entities.Enemies
     using FlatRedBall.Graphics;
     using NorroLor;
 
-	using FlatRedBall.Graphics.Animation;
-	using FlatRedBall.Attributes;
 
 
 

@@ -1,16 +1,10 @@
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Collision;
 using FlatRedBall.Instructions;
 using FlatRedBall.Input;
-using FlatRedBall.Localization;
-using FlatRedBall.Gui;
-using FlatRedBall.Audio;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Factories;

@@ -1,11 +1,7 @@
 using FlatRedBall;
-using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Input;
-using FlatRedBall.Audio;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using IxnoVik;

@@ -3,7 +3,6 @@ namespace IxnoVik.Entities.Enemies
   using System;
   using System.Collections.Generic;
   using FlatRedBall;
-  using FlatRedBall.Graphics.Model;
   using Microsoft.Xna.Framework;
   using NorroLor;
   using IxnoVik.Entities.AI;

@@ -10,16 +10,12 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 
 using FlatRedBall.Math.Splines;
 using ScreenEvents = IxnoVik.Screens;
 
 using NorroLor;
 
-using FlatRedBall.Localization;
 using IxnoVik.Entities.Loots;
 using FlatRedBall.Math.Geometry;
 using IxnoVik.Factories;

@@ -3,18 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using FlatRedBall;
-using FlatRedBall.Audio;
 using FlatRedBall.Math;
 using IxnoVik.GlobalDataClasses;
-using FlatRedBall.Screens;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Localization;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics;
-using FlatRedBall.IO;
 using FlatRedBall.Input;
-using FlatRedBall.Performance.Measurement;
-using InputCategory = FlatRedBall.Input.InputManager.InputCategory;
 using IxnoVik.Entities.AI;
 using IxnoVik.Entities.BonusActions;
 using FlatRedBall.Utilities;
@@ -22,7 +15,6 @@ using NorroLor;
 using IxnoVik.Entities.Loots;
 
 // Generated Usings
-using FlatRedBall.Content.AI.Pathfinding;
 using IxnoVik.Entities;
 // End Generated Usings
 

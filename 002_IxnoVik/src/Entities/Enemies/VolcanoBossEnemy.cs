@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using System.Diagnostics;
 using IxnoVik.Entities.AI;

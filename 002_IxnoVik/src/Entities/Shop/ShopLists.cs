@@ -2,7 +2,6 @@ namespace IxnoVik.Entities.Shop
 {
 	using InstructionManager = FlatRedBall.Instructions.InstructionManager;
 	using IDestroyable = FlatRedBall.Graphics.IDestroyable;
-	using Screen = FlatRedBall.Screens.Screen;	
 
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;
@@ -13,15 +12,10 @@ namespace IxnoVik.Entities.Shop
     using FlatRedBall;
     using FlatRedBall.Input;
     using FlatRedBall.Instructions;
-    using FlatRedBall.Graphics.Animation;
-    using FlatRedBall.Graphics.Particle;
-    using FlatRedBall.Graphics.Model;
     using FlatRedBall.Math.Geometry;
     using FlatRedBall.Math.Splines;
-    using FlatRedBall.Math.Collision;
     using FlatRedBall.Graphics;
     using FlatRedBall.Math;
-    using FlatRedBall.Audio;
 
 
 	/// <summary>

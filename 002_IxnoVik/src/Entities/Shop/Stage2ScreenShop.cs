@@ -5,14 +5,12 @@ namespace IxnoVik.Entities.Shop
     using FlatRedBall;
     using FlatRedBall.Input;
     using FlatRedBall.Instructions;
-    using FlatRedBall.AI.Pathfinding;
     using FlatRedBall.Graphics;
     using FlatRedBall.Math;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Media;
-    using FlatRedBall.Graphics.Model;
     using SpriteManager = FlatRedBall.SpriteManager;
     using FlatRedBall.Math.Geometry;
 

@@ -11,8 +11,6 @@ using Microsoft.Xna.Framework.Storage;
 
 using FlatRedBall;
 using FlatRedBall.Math;
-using FlatRedBall.Audio;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using Color = Microsoft.Xna.Framework.Color;

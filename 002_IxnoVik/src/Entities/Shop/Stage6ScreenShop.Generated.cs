@@ -5,22 +5,12 @@ using IxnoVik.Entities.ItemManagement.Supplies;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Gui;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 
-using FlatRedBall.ManagedSpriteGroups;
-using FlatRedBall.Performance.Measurement;
-using FlatRedBall.IO; 
-using FlatRedBall.Content.Scene; 
-using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 
-using FlatRedBall.Content.Instructions; 
 
-using FlatRedBall.Math.Collision;
 
 using Math = System.Math;
 using FlatRedBall.Input;

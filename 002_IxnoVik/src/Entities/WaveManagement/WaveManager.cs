@@ -4,7 +4,6 @@ using System.Linq;
 using FlatRedBall.Content;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math;
 using Microsoft.Xna.Framework;
 

@@ -1,6 +1,5 @@
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Model;
 
 using IxnoVik.GraphicEngine;
 

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DraleTor;
 #endif
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
 using IxnoVik.GraphicEngine;
 using DraleTor.Objects;

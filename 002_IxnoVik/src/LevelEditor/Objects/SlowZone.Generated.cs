@@ -6,12 +6,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DraleTor;
 #endif
-using FlatRedBall.Gui;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall;
-using FlatRedBall.Screens;
 using FlatRedBall.Math.Geometry;
 using IxnoVik.GraphicEngine;
 using DraleTor.Objects;

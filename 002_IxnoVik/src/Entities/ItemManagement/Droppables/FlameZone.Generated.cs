@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Entities;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
-using FlatRedBall.Audio;
-using FlatRedBall.Screens;
-using FlatRedBall.Performance.Measurement;
 using Microsoft.Xna.Framework;
 
 namespace IxnoVik.Entities.ItemManagement.Droppables

@@ -1,18 +1,14 @@
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
 
 
-using FlatRedBall.Gui;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
 
 
-using FlatRedBall.Screens;
 using IxnoVik.Screens;
 
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 
 using IxnoVik.Entities.Enemies;

@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using FlatRedBall;
-using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Instructions;
-using FlatRedBall.Localization;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Screens;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Graphics.Model;
 using SpriteManager = FlatRedBall.SpriteManager;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Decor;

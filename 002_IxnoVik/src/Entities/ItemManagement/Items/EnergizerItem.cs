@@ -1,9 +1,6 @@
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;

@@ -10,12 +10,6 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Gui;
-using FlatRedBall.Sounds;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
@@ -23,7 +17,6 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
 
-using FlatRedBall.Localization;
 namespace IxnoVik.Entities.ItemManagement.Items
 {
 	public class FlameThrowerItem : GenericItem, FlatRedBall.Graphics.IDestroyable

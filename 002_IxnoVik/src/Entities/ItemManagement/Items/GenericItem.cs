@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics.Model;
-using SS = FlatRedBall.Math.Geometry.ShapeState;
 using Microsoft.Xna.Framework.Audio;
 using IxnoVik.HUD;
 using IxnoVik.GraphicEngine;

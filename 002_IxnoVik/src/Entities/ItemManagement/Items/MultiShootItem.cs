@@ -2,12 +2,9 @@ using IxnoVik.GraphicEngine;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Graphics.ParticleSystems;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework.Media;
 

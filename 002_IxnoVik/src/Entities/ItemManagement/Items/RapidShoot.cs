@@ -1,13 +1,8 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
-using FlatRedBall.Audio;
 using FlatRedBall.Input;
-using FlatRedBall.IO;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

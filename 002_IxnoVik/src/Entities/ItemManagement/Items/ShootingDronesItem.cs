@@ -1,15 +1,11 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
 
-using FlatRedBall.Gui;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using FlatRedBall.Screens;
 
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 
 using IxnoVik.Screens;

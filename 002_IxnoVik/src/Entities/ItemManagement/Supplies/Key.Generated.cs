@@ -3,15 +3,10 @@
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Utilities;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 
-using FlatRedBall.Content.Instructions;
-using FlatRedBall.Content.AI.SteeringBehaviors;
 using IxnoVik.Entities;
 using IxnoVik.Entities.ItemManagement.Supplies;
 
@@ -19,7 +14,6 @@ using FlatRedBall.Graphics;
 using IxnoVik.Entities;
 using IxnoVik.Entities.ItemManagement.Supplies;
 
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities;

@@ -4,13 +4,11 @@ namespace IxnoVik.Entities.ItemManagement.Upgrades
     using FlatRedBall;
     using FlatRedBall.Input;
     using FlatRedBall.Instructions;
-    using FlatRedBall.AI.Pathfinding;
     using FlatRedBall.Graphics;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Media;
-    using FlatRedBall.Graphics.Model;
     using SpriteManager = FlatRedBall.SpriteManager;
     using FlatRedBall.Math.Geometry;
 

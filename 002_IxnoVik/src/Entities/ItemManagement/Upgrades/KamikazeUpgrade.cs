@@ -1,9 +1,6 @@
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using IxnoVik.Entities;
 using IxnoVik.Screens;
 using IxnoVik.GraphicEngine;

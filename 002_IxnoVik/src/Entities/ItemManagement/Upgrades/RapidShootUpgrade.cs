@@ -2,8 +2,6 @@ namespace IxnoVik.Entities.ItemManagement.Upgrades
 {
 	using FlatRedBall;
 	using FlatRedBall.Graphics;
-	using FlatRedBall.Graphics.Animation;
-	using FlatRedBall.Graphics.Particle;
 	using FlatRedBall.Math.Geometry;
 	using FlatRedBall.Math.Splines;
 

@@ -1,9 +1,6 @@
 using FlatRedBall;
 using FlatRedBall.Instructions;
 using FlatRedBall.Input;
-using FlatRedBall.Audio;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
 
 namespace IxnoVik.Entities.ItemManagement.Upgrades
 {

@@ -4,7 +4,6 @@ using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.Enemies;
-using FlatRedBall.Graphics.Particle;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves

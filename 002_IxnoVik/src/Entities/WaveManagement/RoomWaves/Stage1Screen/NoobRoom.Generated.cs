@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using FlatRedBall;
-using FlatRedBall.Screens;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -14,12 +13,8 @@ using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Gui;
-using FlatRedBall.Localization;
 using FlatRedBall.Utilities;
 
 #endregion

@@ -6,15 +6,9 @@ using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Screens;
 using System.Xml.Serialization;
-using FlatRedBall.Content.Instructions;
 using FlatRedBall.Content;
-using FlatRedBall.Content.Particle;
 using FlatRedBall.Utilities;
-using FlatRedBall.Content.AnimationChain;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 
 

@@ -1,17 +1,10 @@
 using System;
 using System.Linq;
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Math.Collision;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Gui;
-using FlatRedBall.Localization;
 using FlatRedBall.Utilities;
-using FlatRedBall.Debugging;
-using FlatRedBall.GuiDisplay;
 #if FRB_MDX
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
@@ -21,7 +14,6 @@ using Microsoft.Xna.Framework;
 using IxnoVik;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Screens;
-using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen
 {

@@ -3,18 +3,12 @@ using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using SpriteManager = FlatRedBall.SpriteManager;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Input;
 using IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen;
 using Entity = FlatRedBall.PositionedObject;
-using FlatRedBall.Content.AnimationChain;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Gui;
 using FlatRedBall.Math;
-using FlatRedBall.Localization;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen
 {

@@ -4,8 +4,6 @@ using System.Linq;
 
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
-using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework.Input;
 
 using FlatRedBall.Graphics;
@@ -15,8 +13,6 @@ using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using IxnoVik.Entities;
 
-using FlatRedBall.Graphics.Model;
-using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 using Polygon = FlatRedBall.Math.Geometry.Polygon;
 using Microsoft.Xna.Framework;
 using Color = Microsoft.Xna.Framework.Color;

@@ -3,18 +3,11 @@ using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Screens;
 using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement;
 using FlatRedBall.Graphics;
-using FlatRedBall.Data;
-using FlatRedBall.Math.Collision;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen
 {
     /// <summary>

@@ -2,9 +2,6 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Localization;
-using FlatRedBall.Graphics.Particle;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen
 {
 	/// <summary>

@@ -8,8 +8,6 @@ using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.Utilities;
-using FlatRedBall.Audio;
-using FlatRedBall.IO;
 using FlatRedBall.Math;
 using IxnoVik.Entities;
 
@@ -22,7 +20,6 @@ using Color = Microsoft.Xna.Framework.Color;
 
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Localization;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen
 {

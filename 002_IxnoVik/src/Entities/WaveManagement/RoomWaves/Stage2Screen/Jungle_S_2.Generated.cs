@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using FlatRedBall;
-using FlatRedBall.Screens;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen
 {

@@ -1,19 +1,12 @@
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Content.AI.Pathfinding;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
 using EasyPak;
-using FlatRedBall.Collision;
 using System.Linq;
-using FlatRedBall.Screens;
 using IxnoVik.Entities;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Input;
-using InputCategory = FlatRedBall.Input.InputCategories;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen

@@ -1,22 +1,14 @@
 using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Input;
-using FlatRedBall.Localization;
 using FlatRedBall.Math.Geometry;
 using EasyPak;
-using FlatRedBall.Math.Collision;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Sounds;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SLL = Microsoft.Xna.Framework.Content;
-using FlatRedBall.IO;
-using FlatRedBall.Instructions.Reflection;
-using FlatRedBall.Gui;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen
 {
 	public partial class Jungle_S_5 : BaseRoomWaves, FlatRedBall.Graphics.IDestroyable

@@ -3,9 +3,6 @@ using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework;
@@ -13,10 +10,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Color = Microsoft.Xna.Framework.Color;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Audio;
-using FlatRedBall.Debugging;
-using FlatRedBall.Gui;
-using FlatRedBall.TileCollisions;
-using FlatRedBall.Content.EditorSavedData;
 
 using FlatRedBall.Graphics;
 

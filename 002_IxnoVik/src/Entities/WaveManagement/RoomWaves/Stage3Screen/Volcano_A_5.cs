@@ -1,23 +1,10 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
 using FlatRedBall.Instructions;
-using FlatRedBall.Instructions.Reflection;
-using FlatRedBall.Localization;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Audio;
-using FlatRedBall.Content.AI.Pathfinding;
-using FlatRedBall.Content.Scene;
-using FlatRedBall.Content.Polygon;
-using FlatRedBall.Content.Particle;
-using FlatRedBall.Content.Model;
-using FlatRedBall.Content.AnimationChain;
-using FlatRedBall.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

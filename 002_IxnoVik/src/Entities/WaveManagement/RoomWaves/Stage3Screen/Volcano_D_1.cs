@@ -5,15 +5,10 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen
 	using FlatRedBall;
 	using FlatRedBall.Input;
 	using FlatRedBall.Instructions;
-	using FlatRedBall.Graphics.Animation;
-	using FlatRedBall.Graphics.Particle;
-	using FlatRedBall.Graphics.Model;
 	using FlatRedBall.Math.Geometry;
 	using FlatRedBall.Math.Splines;
-	using FlatRedBall.Math.Collision;
 	using InstructionManager = FlatRedBall.Instructions.InstructionManager;
 	using IDestroyable = FlatRedBall.Graphics.IDestroyable;
-	using Screen = FlatRedBall.Screens.Screen;	
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Content;
@@ -22,7 +17,6 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen
     using Microsoft.Xna.Framework.Media;
     using FlatRedBall.Graphics;
     using FlatRedBall.Math;
-    using FlatRedBall.Audio;
 
 
 	public class Volcano_D_1 : BaseRoomWaves, IDestroyable

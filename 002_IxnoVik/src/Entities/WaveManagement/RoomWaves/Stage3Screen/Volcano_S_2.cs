@@ -17,12 +17,8 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using FlatRedBall.Screens;
 using SpriteManager = FlatRedBall.SpriteManager;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen
 {

@@ -3,16 +3,11 @@ using System;
 
 
 using FlatRedBall;
-using FlatRedBall.Debugging;
-using FlatRedBall.Audio;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Math;
-using FlatRedBall.AI.Pathfinding;
 
 using Microsoft.Xna.Framework;
 using Color = Microsoft.Xna.Framework.Color;

@@ -2,11 +2,8 @@ using System;
 using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
-using FlatRedBall.Graphics.Particle;
 using IxnoVik.Screens;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen

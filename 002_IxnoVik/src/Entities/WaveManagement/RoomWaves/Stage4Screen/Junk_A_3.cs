@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 #endif
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
 using EasyPak;
 using IxnoVik;
 using IxnoVik.Entities;

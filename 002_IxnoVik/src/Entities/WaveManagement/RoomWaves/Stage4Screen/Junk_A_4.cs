@@ -1,17 +1,14 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 using IxnoVik.Screens;
 using IxnoVik.Entities;
 using Point = FlatRedBall.Math.Geometry.Point;
-using Line = FlatRedBall.Math.Geometry.Line;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics.Particle;
 using EasyPak;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen
 {

@@ -2,10 +2,8 @@ using IxnoVik.Entities.WaveManagement;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using EntityStateMachine = FlatRedBall.Graphics.StateManagement.StateInterpolationPlugin;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage4Screen
 {
 	/// <summary>

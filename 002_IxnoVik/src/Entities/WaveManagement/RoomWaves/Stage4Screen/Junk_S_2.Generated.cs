@@ -3,14 +3,9 @@
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Localization;
 using System.Linq;
-using FlatRedBall.Screens;
-using FlatRedBall.Instructions.Reflection;
 
 using Microsoft.Xna.Framework;
 #endregion

@@ -3,7 +3,6 @@ using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 // Generated Usings
 using IxnoVik.Entities.WaveManagement;
 // End Generated Usings

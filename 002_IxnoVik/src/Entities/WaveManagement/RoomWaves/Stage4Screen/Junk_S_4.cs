@@ -1,10 +1,7 @@
 using FlatRedBall;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Graphics.Animation;
 using Color = Microsoft.Xna.Framework.Color;
 
 

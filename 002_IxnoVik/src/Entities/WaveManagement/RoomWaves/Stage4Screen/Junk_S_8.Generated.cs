@@ -1,42 +1,19 @@
 #if ANDROID || IOS || DESKTOP_GL || STANDARD
 #define REQUIRES_PRIMARY_THREAD_LOADING
 #endif
-using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 using Color = Microsoft.Xna.Framework.Color;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Graphics.Model;
 
 
 using FlatRedBall;
-using FlatRedBall.Audio;
-using FlatRedBall.Content.AI.Pathfinding;
-using FlatRedBall.Content.Instructions;
 using FlatRedBall.Instructions;
-using FlatRedBall.Content.Models;
-using FlatRedBall.Content.Particle;
-using FlatRedBall.Content.Polygon;
-using FlatRedBall.Debugging;
 using FlatRedBall.Graphics;
-using FlatRedBall.IO;
-using FlatRedBall.Localization;
-using FlatRedBall.Localization.Analysis;
 using FlatRedBall.Math;
-using FlatRedBall.Math.Collision;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Math.Statistics;
-using FlatRedBall.Performance.Measurement;
-using FlatRedBall.Screens;
-using FlatRedBall.Sounds;
 using FlatRedBall.Utilities;
 using FlatRedBall.Input;
 
-using Cursor = FlatRedBall.Gui.Cursor;
-using GuiManager = FlatRedBall.Gui.GuiManager;
-using FlatRedBall.Math.Collision;
 using System;
 using System.Linq;
 using System.Xml.Serialization;

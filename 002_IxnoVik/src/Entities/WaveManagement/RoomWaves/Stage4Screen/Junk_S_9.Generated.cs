@@ -4,13 +4,8 @@ using FlatRedBall;
 using FlatRedBall.Instructions;
 using FlatRedBall.Utilities;
 using FlatRedBall.Input;
-using FlatRedBall.Gui;
-using FlatRedBall.Graphics.Model;
 using SpriteManager = FlatRedBall.SpriteManager;
-using DecalManager = FlatRedBall.Graphics.DecalManager;
 using FlatRedBall.Graphics;
-using ParticleSystem = FlatRedBall.Graphics.ParticleSystem.ParticleSystem;
-using EmitterList = FlatRedBall.Graphics.ParticleSystem.EmitterList;
 #if FRB_MDX
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;

@@ -3,29 +3,16 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
-using FlatRedBall.Math.Collision;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall;
-using FlatRedBall.Audio;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Texture;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.BitmapFont;
 using SpriteManager = FlatRedBall.SpriteManager;
 using FlatRedBall.Instructions;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Utilities;
-using FlatRedBall.Data; 
 using FlatRedBall.Math; 
-using FlatRedBall.IO; 
-using FlatRedBall.Content.Scene; 
-using FlatRedBall.Performance.Measurement; 
-using FlatRedBall.Localization; 
 using System.Linq; 
-using FlatRedBall.Screens;
 
 
 #endregion

@@ -1,12 +1,8 @@
 #region Using Statements
 using FlatRedBall;
 using FlatRedBall.Math;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Content.Instructions;
 using FlatRedBall.Instructions;
-using FlatRedBall.Instructions.Reflection;
-using FlatRedBall.Graphics.Particle;
 using System;
 using Color = Microsoft.Xna.Framework.Color;
 #endregion

@@ -2,17 +2,11 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Audio;
 using FlatRedBall.Math.Geometry;
 
-using FlatRedBall.Screens;
 using FlatRedBall.Math;
-using FlatRedBall.Localization;
 using IxnoVik.Entities;
 
 

@@ -2,14 +2,10 @@
 
 using System;
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Instructions;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
-using FlatRedBall.Performance.Measurement;
-using FlatRedBall.Screens;
 
 
 #endregion

@@ -3,19 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
-using FlatRedBall.Specialized;
 using FlatRedBall.Input;
-using FlatRedBall.Localization;
 using FlatRedBall.Math;
-using FlatRedBall.Math.Collision;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Audio;
 using FlatRedBall.Content;
-using FlatRedBall.Debugging;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage5Screen
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using IxnoVik.Entities.WaveManagement;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
 using FlatRedBall;
 using FlatRedBall.Instructions;

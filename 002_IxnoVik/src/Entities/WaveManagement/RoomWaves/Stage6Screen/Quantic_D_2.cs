@@ -1,7 +1,6 @@
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen
 {
     using FlatRedBall;
-    using FlatRedBall.Content.Math.Geometry;
     using FlatRedBall.Graphics;
     using System;
 

@@ -2,13 +2,8 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
-using FlatRedBall.Gui;
 using FlatRedBall.Content;
-using FlatRedBall.Content.Scene;
 using IxnoVik.Performance;
 
 using FlatRedBall.Math.Geometry;

@@ -8,11 +8,8 @@ using Color = Microsoft.Xna.Framework.Color;
 #endif
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Utilities;
-using FlatRedBall.Audio;
 using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement;
 using IxnoVik.Entities.WaveManagement.RoomWaves;

@@ -1,15 +1,9 @@
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FRBDW = FlatRedBall.Debugging.Debugger.Writing;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Screens;
 using IxnoVik.Entities.WaveManagement; 
 
 #if FRB_MDX

@@ -1,4 +1,3 @@
-using FlatRedBall.Content.Polygon;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
@@ -7,11 +6,8 @@ using Microsoft.Xna.Framework;
 using System;
 using System.Linq;
 using FlatRedBall;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Utilities;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Localization;
 using Microsoft.Xna.Framework.Media;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen

@@ -1,4 +1,3 @@
-using FlatRedBall.Content.Polygon;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;

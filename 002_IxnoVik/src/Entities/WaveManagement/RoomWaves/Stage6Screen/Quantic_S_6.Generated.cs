@@ -4,26 +4,16 @@ using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Content;
 using FlatRedBall.Graphics;
-using FlatRedBall.Screens;
 using FlatRedBall.Math;
-using FlatRedBall.Math.Axis;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.Utilities;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Audio;
-using FlatRedBall.Content.Scene;
-using FlatRedBall.Content.Math.Geometry;
-using FlatRedBall.Content.Polygon;
-using FlatRedBall.Content.AI.SteeringBehaviors;
-using FlatRedBall.Graphics.Particle;
 
-using FlatRedBall.Particle;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using FrbDrawableManager = FlatRedBall.Math.CameraSortedDrawableManager<FlatRedBall.Graphics.IDrawableBatch, FlatRedBall.Graphics.Layer>;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Vector4 = Microsoft.Xna.Framework.Vector4;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
@@ -36,9 +26,6 @@ using IxnoVik.Screens;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities;
-using CameraMode = FlatRedBall.Graphics.CameraMode;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Worlds;
 using IxnoVik.Factories;
 #endregion
 

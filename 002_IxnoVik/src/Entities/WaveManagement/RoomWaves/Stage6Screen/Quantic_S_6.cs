@@ -1,14 +1,10 @@
 using FlatRedBall;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.Enemies;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
 using FlatRedBall.Instructions;
-using FlatRedBall.Collision;
-using FlatRedBall.Gui;
 using IxnoVik.Screens;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen

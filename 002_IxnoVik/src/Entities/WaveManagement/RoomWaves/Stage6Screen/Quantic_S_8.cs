@@ -2,32 +2,14 @@ using System;
 using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.PostProcessing;
-using FlatRedBall.Math.Collision;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Instructions;
-using FlatRedBall.Localization;
-using FlatRedBall.Data;
 using FlatRedBall.Utilities;
-using FlatRedBall.Instructions.Reflection;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Content;
-using FlatRedBall.Content.Math.Geometry;
-using FlatRedBall.Content.Particle;
-using FlatRedBall.Content.Polygon;
-using FlatRedBall.Content.AnimationChain;
-using FlatRedBall.Content.Math;
 using FlatRedBall.Math;
-using FlatRedBall.Debugging;
 using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
-using Cursor = FlatRedBall.Gui.Cursor;
-using GuiManager = FlatRedBall.Gui.GuiManager;
-using FlatRedBall.Graphics.Texture;
 
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen
 {

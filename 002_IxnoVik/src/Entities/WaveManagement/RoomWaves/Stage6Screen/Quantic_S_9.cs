@@ -5,19 +5,11 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage6Screen
     using FlatRedBall;
     using FlatRedBall.Input;
     using FlatRedBall.Instructions;
-    using FlatRedBall.Audio;
-    using FlatRedBall.Graphics.Animation;
-    using FlatRedBall.Graphics.Particle;
     using Microsoft.Xna.Framework.Graphics;
     using Color = Microsoft.Xna.Framework.Color;
-    using FlatRedBall.Graphics.Model;
-    using Cursor = FlatRedBall.Gui.Cursor;
-    using GuiManager = FlatRedBall.Gui.GuiManager;
-    using FlatRedBall.Localization;
     using FlatRedBall.Graphics;
     using FlatRedBall.Math.Geometry;
     using FlatRedBall.Math.Splines;
-    using FlatRedBall.Collision;
     using FlatRedBall.Math;
     using IxnoVik.Entities;
 
