@@ -6,10 +6,8 @@ using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using IxnoVik;
-using SS				= IxnoVik.GraphicEngine.SPG_Sprite;
 using PS                = IxnoVik.GraphicEngine.SPG_ParticleHandler;
 using IxnoVik.GraphicEngine;
-using SM                = IxnoVik.Sound.SPG_AudioManager;
 using FlatRedBall.Math;
 using IxnoVik.Entities.AI;
 

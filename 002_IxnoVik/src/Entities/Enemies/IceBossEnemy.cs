@@ -21,7 +21,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 #if !DISABLE_FRB_CONTENT_MANAGERS
-using ContentManagerName = IxnoVik.Screens.GameplayScreen.EnemiesContentManager;
 #endif
 
 

@@ -9,7 +9,6 @@ using IxnoVik.Entities.Loots;
 using IxnoVik.Factories;
 using IxnoVik.GraphicEngine;
 using System.Collections.Generic;
-using FlatRedBall.Screens;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
 using NorroLor;

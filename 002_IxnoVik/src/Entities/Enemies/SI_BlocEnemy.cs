@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall;
+using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using IxnoVik.GlobalDataClasses;

@@ -5,10 +5,8 @@ using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using IxnoVik;
-using SS				= IxnoVik.GraphicEngine.SPG_Sprite;
 using PS				= IxnoVik.GraphicEngine.SPG_ParticleHandler;
 using IxnoVik.GraphicEngine;
-using SM                = IxnoVik.Sound.SPG_AudioManager;
 
 namespace IxnoVik.Entities.Enemies
 {

@@ -2,13 +2,8 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Debugging;
 using FlatRedBall.Math;
 
 using IxnoVik.Entities.Enemies;
