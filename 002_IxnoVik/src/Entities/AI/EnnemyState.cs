@@ -52,5 +52,10 @@ namespace IxnoVik.Entities.AI
 		JunkHandTeleport		= Teleport,
 		JunkHandCrush			= Crush,
 		JunkHandDead			= Dead,
+
+		// Fred's quantic fight names its intro states this way (see Agents).
+		FredQuanticRoomIntro	= RoomIntro,
+		FredQuanticBossIntro	= BossIntro,
+		FredQuanticIntro		= Intro,
 	}
 }

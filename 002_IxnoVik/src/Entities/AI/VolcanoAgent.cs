@@ -1229,6 +1229,26 @@ namespace IxnoVik.Entities.AI
     /// </summary>
     public class VolcanoBossAgent : FiniteStateMachine
     {
+        /// <summary>
+        /// The other names VolcanoIntro, VolcanoRoomIntro and VolcanoChase give the states they
+        /// are or move to; each is the VolcanoStateTag slot of that state.
+        /// </summary>
+        public enum VolcanoBossEnum
+        {
+            VOLCANO_BOSS_AGENT_ROOM_INTRO = VolcanoStateTag.RoomIntro,
+            VOLCANO_BOSS_AGENT_INTRO = VolcanoStateTag.Intro,
+            /// <summary>
+            /// End of the intro dialog: the boss's own camera shots (VolcanoBossIntro).
+            /// </summary>
+            VOLCANO_BOSS_AGENT_END_INTRO = VolcanoStateTag.BossIntro,
+            VOLCANO_BOSS_AGENT_PREPARE_RELEASE_FLAME = VolcanoStateTag.Preparing,
+            VOLCANO_BOSS_AGENT_CHASE = VolcanoStateTag.Chase,
+            /// <summary>
+            /// Once the azot fills the room the boss stops (VolcanoPause).
+            /// </summary>
+            VOLCANO_BOSS_AGENT_FINAL = VolcanoStateTag.Pause
+        }
+
         public Cue _flame_loop;
         public Cue _laser_loop;
         public Cue _weak_loop;
