@@ -34,5 +34,30 @@ namespace IxnoVik.Entities.AI
 		Crush				= 27,
 		Hiding				= 28,
 		Dead				= 29,
+
+		// Falling is a state of its own. The other names below are the ids that some boss
+		// machines give the states above; each is the value of the state it stands for.
+		Falling				= 30,
+
+		EN_STATE_DEAD			= Dead,
+
+		FredQuanticIntro		= Intro,
+		FredQuanticRoomIntro	= RoomIntro,
+		FredQuanticBossIntro	= BossIntro,
+
+		JunkHandIntro			= Intro,
+		JunkHandRoomIntro		= RoomIntro,
+		JunkHandWait			= Waiting,
+		JunkHandPreparing		= Preparing,
+		JunkHandReach			= Reach,
+		JunkHandChasing			= Chasing,
+		JunkHandPrepareClapping	= PrepareClaping,
+		JunkHandClapping		= Claping,
+		JunkHandCaught			= Caught,
+		JunkHandCrush			= Crush,
+		JunkHandShoot			= Shoot,
+		JunkHandTeleport		= Teleport,
+		JunkHandEMP				= EMP,
+		JunkHandDead			= Dead,
 	}
 }

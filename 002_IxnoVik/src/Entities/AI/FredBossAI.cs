@@ -278,7 +278,7 @@ namespace IxnoVik.Entities.AI
             Position = Parent.Position;
           
             if (IsDead)
-                _agent.SetStateAndLock(EnnemyState.EN_STATE_DEAD, true);
+                _agent.SetStateAndLock((int)EnnemyState.EN_STATE_DEAD, true);
 
 
             UpdateFred();

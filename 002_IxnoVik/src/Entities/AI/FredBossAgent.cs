@@ -43,7 +43,7 @@ namespace IxnoVik.Entities.AI
             StatesArray[(int)Agents.FredQuanticBounce]       = new FredQuanticBounce(this);
 
             // States must be registered before FirstInit selects the starting state.
-            FirstInit((int)Agents.FredQuanticRoomIntro);
+            FirstInit((int)Agents.FredQuanticRoomIntro, 0.0f);
 
 
             FirstTime = true;

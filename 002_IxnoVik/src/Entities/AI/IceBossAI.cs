@@ -92,7 +92,7 @@ namespace IxnoVik.Entities.AI
             public void SetDead()
             {
                 Boss.ActivateCollision(1);
-                _agent.SetStateAndLock((int)IceBossAgent.States.Dead);
+                _agent.SetStateAndLock((int)IceBossAgent.States.Dead, true);
             }
 
             private void CustomActivity()
@@ -151,7 +151,7 @@ namespace IxnoVik.Entities.AI
                 if (CanBeTouch && _current_state != EnnemyState.Dead && _current_state != EnnemyState.Dodging && _current_state != EnnemyState.Hooking)
                 {
                     Phase1 = false;
-                    _agent.SetStateAndLock((int)IceBossAgent.States.EMP);
+                    _agent.SetStateAndLock((int)IceBossAgent.States.EMP, true);
                     _current_state = EnnemyState.EMP;
                 }
             }
@@ -226,13 +226,13 @@ namespace IxnoVik.Entities.AI
                 {
                     if (_current_state == EnnemyState.Chasing)
                     {
-                        _agent.SetStateAndLock((int)IceBossAgent.States.Hooking);
+                        _agent.SetStateAndLock((int)IceBossAgent.States.Hooking, true);
                         _current_state = EnnemyState.Hooking;
                     }
                     else if (_current_state == EnnemyState.EMP)
                     {
                         Boss.EnableEmpOnModel(false);
-                        _agent.SetStateAndLock((int)IceBossAgent.States.Hooking);                        
+                        _agent.SetStateAndLock((int)IceBossAgent.States.Hooking, true);                        
                         _current_state = EnnemyState.Hooking;
                         Phase1 = true;
                     }

@@ -6,6 +6,16 @@ namespace IxnoVik.Entities.AI
 {
     public class IceBossAgent : FiniteStateMachine
     {
+        /// <summary>
+        /// The slots IceBossAI sets from outside the states.
+        /// </summary>
+        public enum States
+        {
+            EMP = (int)IceBossEnums.STATE_EMP,
+            Hooking = (int)IceBossEnums.STATE_HOOK,
+            Dead = (int)IceBossEnums.STATE_DEAD,
+        }
+
         public IceBossAI AI;
 
         public IceBossAgent(IceBossAI current_AI)

@@ -25,7 +25,7 @@ namespace IxnoVik.Entities.AI
         }
 
         public JunkThinking(FiniteStateMachine agent)
-            : base(agent, (int)States.JunkThinking)
+            : base(agent, (int)JunkBossAgent.States.JunkThinking)
         {
             _current_agent = Agent as JunkBossAgent;
             _shot_timer = 0f;
@@ -115,7 +115,7 @@ namespace IxnoVik.Entities.AI
 
                 // Thinking re-reads the phase in Enter, so the new shot interval applies when it
                 // is entered again after JunkWait.
-                _current_agent.SetState((int)States.JunkWait);
+                _current_agent.SetState((int)JunkBossAgent.States.JunkWait);
                 return;
             }
 
@@ -165,7 +165,7 @@ namespace IxnoVik.Entities.AI
         }
 
         public JunkEMP(FiniteStateMachine agent)
-            : base(agent, (int)States.JunkEMP)
+            : base(agent, (int)JunkBossAgent.States.JunkEMP)
         {
             _current_agent = Agent as JunkBossAgent;
             _ref_position = Vector3.Zero;
@@ -221,7 +221,7 @@ namespace IxnoVik.Entities.AI
         }
 
         public JunkDead(FiniteStateMachine agent)
-            : base(agent, (int)States.JunkDead)
+            : base(agent, (int)JunkBossAgent.States.JunkDead)
         {
             _current_agent = Agent as JunkBossAgent;
             _phase = 0;
@@ -288,7 +288,7 @@ namespace IxnoVik.Entities.AI
                     _phase++;
                     // Re-entering resets the elapsed time so SHAKING_TIME counts from the start of
                     // the shake.
-                    _current_agent.ForceSetState((int)States.JunkDead);
+                    _current_agent.ForceSetState((int)JunkBossAgent.States.JunkDead);
 
                     // SOUND BOSS Death
                     SP_Game.AudioManager.PlaySound("Boss_Generic_Death_01");
@@ -299,7 +299,7 @@ namespace IxnoVik.Entities.AI
                 if (_current_agent.GetTimeElapsedInCurState() >= SHAKING_TIME)
                 {
                     _phase++;
-                    _current_agent.ForceSetState((int)States.JunkDead);
+                    _current_agent.ForceSetState((int)JunkBossAgent.States.JunkDead);
                     // Returning skips one more shake, so the boss is not moved again after phase 2
                     // has begun.
                     return;
@@ -312,7 +312,7 @@ namespace IxnoVik.Entities.AI
                 if (_current_agent.GetTimeElapsedInCurState() >= DEAD_DURATION)
                 {
                     _phase++;
-                    _current_agent.ForceSetState((int)States.JunkDead);
+                    _current_agent.ForceSetState((int)JunkBossAgent.States.JunkDead);
                 }
             }
             else if (_phase == 3)
@@ -334,6 +334,28 @@ namespace IxnoVik.Entities.AI
 
     public class JunkBossAgent : FiniteStateMachine
     {
+        /// <summary>
+        /// Slots of the states in StatesArray. Each slot is the EnnemyState of the same behaviour,
+        /// since JunkBossAI reads the current state back as an EnnemyState and sets Dead and EMP
+        /// through it.
+        /// </summary>
+        public enum States
+        {
+            JunkChasing = (int)EnnemyState.Chasing,
+            JunkThinking = (int)EnnemyState.Think,
+            JunkEMP = (int)EnnemyState.EMP,
+            JunkWait = (int)EnnemyState.Waiting,
+            JunkPreparing = (int)EnnemyState.Preparing,
+            JunkNervous = (int)EnnemyState.Nervous,
+            JunkIntro = (int)EnnemyState.Intro,
+            JunkRoomIntro = (int)EnnemyState.RoomIntro,
+            JunkBossIntro = (int)EnnemyState.BossIntro,
+            JunkAiming = (int)EnnemyState.Aiming,
+            JunkPrepareHooking = (int)EnnemyState.PrepareHooking,
+            JunkHooking = (int)EnnemyState.Hooking,
+            JunkDead = (int)EnnemyState.Dead,
+        }
+
         public float WaitDuration;
         public JunkBossAI AI;
 

@@ -13,6 +13,57 @@ namespace IxnoVik.Entities.AI
         public const float MAX_LIFE_PHASE1 = 300.0f;
         public const float MAX_LIFE_PHASE2 = 800.0f;
 
+        /// <summary>
+        /// Slots of the states in StatesArray. Each slot is the EnnemyState of the same behaviour,
+        /// since QuanticBossAI reads the current state back as an EnnemyState (Dead, EMP).
+        /// </summary>
+        public enum States
+        {
+            Chasing = (int)EnnemyState.Chasing,
+            Wander = (int)EnnemyState.Wander,
+            Evading = (int)EnnemyState.Evading,
+            Dodging = (int)EnnemyState.Dodging,
+            Think = (int)EnnemyState.Think,
+            EMP = (int)EnnemyState.EMP,
+            Waiting = (int)EnnemyState.Waiting,
+            Preparing = (int)EnnemyState.Preparing,
+            Stuck = (int)EnnemyState.Stuck,
+            Intro = (int)EnnemyState.Intro,
+            RoomIntro = (int)EnnemyState.RoomIntro,
+            BossIntro = (int)EnnemyState.BossIntro,
+            Crush = (int)EnnemyState.Crush,
+            Hiding = (int)EnnemyState.Hiding,
+            Dead = (int)EnnemyState.Dead,
+        }
+
+        /// <summary>
+        /// The same slots under the names some states use. NAVIGATING is QuanticWander; PHASE3_IN
+        /// is QuanticWaiting, the shared transition state whose later entries start fight phase 3.
+        /// </summary>
+        public enum AgentState
+        {
+            NAVIGATING = (int)States.Wander,
+            DODGING = (int)States.Dodging,
+            EMP = (int)States.EMP,
+            PHASE3_IN = (int)States.Waiting,
+            CRUSH = (int)States.Crush,
+            HIDING = (int)States.Hiding,
+            DEAD = (int)States.Dead,
+        }
+
+        // The same slots as ints. STATE_TETRO_INIT, the end of the maze chase, starts fight phase 2
+        // in QuanticDodging; STATE_PLAYER, once the pong walls stand, is QuanticWander, the ball.
+        public const int STATE_ROOM_INTRO = (int)States.RoomIntro;
+        public const int STATE_INTRO = (int)States.Intro;
+        public const int STATE_INTRO_BOSS = (int)States.BossIntro;
+        public const int STATE_CHASING = (int)States.Chasing;
+        public const int STATE_PREPARING = (int)States.Preparing;
+        public const int STATE_WAITING = (int)States.Waiting;
+        public const int STATE_THINK = (int)States.Think;
+        public const int STATE_STUCK = (int)States.Stuck;
+        public const int STATE_TETRO_INIT = (int)States.Dodging;
+        public const int STATE_PLAYER = (int)States.Wander;
+
 
         public QuanticBossAI AI;
         public bool HasFail;

@@ -1230,6 +1230,22 @@ namespace IxnoVik.Entities.AI
     /// </summary>
     public class VolcanoBossAgent : FiniteStateMachine
     {
+        /// <summary>
+        /// The VolcanoStateTag slots under the names of the chase and intro states. FINAL, when the
+        /// azote fills the room, is the stuck state, as in the laser and preparing states;
+        /// END_INTRO, once the player is frozen, is the boss intro; PREPARE_RELEASE_FLAME is the
+        /// flame preparation.
+        /// </summary>
+        public enum VolcanoBossEnum
+        {
+            VOLCANO_BOSS_AGENT_CHASE = VolcanoStateTag.Chase,
+            VOLCANO_BOSS_AGENT_PREPARE_RELEASE_FLAME = VolcanoStateTag.Preparing,
+            VOLCANO_BOSS_AGENT_FINAL = VolcanoStateTag.Stuck,
+            VOLCANO_BOSS_AGENT_INTRO = VolcanoStateTag.Intro,
+            VOLCANO_BOSS_AGENT_ROOM_INTRO = VolcanoStateTag.RoomIntro,
+            VOLCANO_BOSS_AGENT_END_INTRO = VolcanoStateTag.BossIntro,
+        }
+
         public Cue _flame_loop;
         public Cue _laser_loop;
         public Cue _weak_loop;

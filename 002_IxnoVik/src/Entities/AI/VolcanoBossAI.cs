@@ -88,7 +88,7 @@ namespace IxnoVik.Entities.AI
         #region Logic
         public void SetDead()
         {
-            _agent.SetStateAndLock((int)DFSM.VolcanoBoss.States.DEAD, true);
+            _agent.SetStateAndLock(VolcanoStateTag.Dead, true);
         }
         void CustomActivity()
         {

@@ -54,22 +54,22 @@ namespace IxnoVik.Entities.Enemies
     /// <param name="mode">Tetromino mode</param>
     public void Init(QuanticBossAI boss_AI, TetrominoMode mode)
     {
-      StatesArray[(int)TetrominoState.InitState] = new TetrominoStateInit(this);
+      StatesArray[(int)TetrominoState.Init] = new TetrominoStateInit(this);
 
-      StatesArray[(int)TetrominoState.WallState] = new TetrominoStateWall(this);
+      StatesArray[(int)TetrominoState.Wall] = new TetrominoStateWall(this);
 
-      StatesArray[(int)TetrominoState.State1] = new TetrominoStateWait(this);
-      StatesArray[(int)TetrominoState.State2] = new TetrominoStateLaunch(this);
-      StatesArray[(int)TetrominoState.State3] = new TetrominoStateBoundary(this);
-      StatesArray[(int)TetrominoState.State4] = new TetrominoStateGoBack(this);
-      StatesArray[(int)TetrominoState.State5] = new TetrominoStateAway(this);
-      StatesArray[(int)TetrominoState.State6] = new TetrominoStatePreparePacman(this);
-      StatesArray[(int)TetrominoState.State7] = new TetrominoStatePacman(this);
-      StatesArray[(int)TetrominoState.State8] = new TetrominoStatePreparePong(this);
-      StatesArray[(int)TetrominoState.State9] = new TetrominoStatePong(this);
-      StatesArray[(int)TetrominoState.FinishState] = new TetrominoStateFinish(this);
+      StatesArray[(int)TetrominoState.Wait] = new TetrominoStateWait(this);
+      StatesArray[(int)TetrominoState.Launch] = new TetrominoStateLaunch(this);
+      StatesArray[(int)TetrominoState.Boundary] = new TetrominoStateBoundary(this);
+      StatesArray[(int)TetrominoState.GoBack] = new TetrominoStateGoBack(this);
+      StatesArray[(int)TetrominoState.Away] = new TetrominoStateAway(this);
+      StatesArray[(int)TetrominoState.PreparePacman] = new TetrominoStatePreparePacman(this);
+      StatesArray[(int)TetrominoState.Pacman] = new TetrominoStatePacman(this);
+      StatesArray[(int)TetrominoState.PreparePong] = new TetrominoStatePreparePong(this);
+      StatesArray[(int)TetrominoState.Pong] = new TetrominoStatePong(this);
+      StatesArray[(int)TetrominoState.Finish] = new TetrominoStateFinish(this);
 
-      this.FirstInit((int)TetrominoState.InitState, 0.0f);
+      this.FirstInit((int)TetrominoState.Init, 0.0f);
 
       this.BossAI = boss_AI;
 
@@ -137,9 +137,9 @@ namespace IxnoVik.Entities.Enemies
 
     public void UpdateTexture()
     {
-      // State4 is the go-back state, where the current cell shows the trap texture. Index must not
+      // In the go-back state the current cell shows the trap texture. Index must not
       // be -1 at this point.
-      if (this.CurrentState == (int) TetrominoState.State4)
+      if (this.CurrentState == (int) TetrominoState.GoBack)
       {
         BossAI.BossGM.BigTetroList[this.Index].EnableTrapTexture();
       }
