@@ -483,7 +483,7 @@ namespace IxnoVik.Screens
             for (int i = 0; i < Enemies.Count; i++)
             {
                 // Skips enemies already exploded or in a non-normal mode so none explodes twice.
-                if (!Enemies[i].Exploded && Enemies[i].CurrentMode == BaseEnemy.Mode.Normal)
+                if (!Enemies[i].Exploded && Enemies[i].CurrentMode == BaseEnemy.EnemyMode.Walking)
                 {
                     Enemies[i].Explode(false);
                 }

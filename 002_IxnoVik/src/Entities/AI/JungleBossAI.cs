@@ -307,12 +307,12 @@ namespace IxnoVik.Entities.AI
             // Parent must be a BaseEnemy, and a JungleBossEnemy for the casts in the state
             // methods. Otherwise the cast throws.
             var boss = (BaseEnemy)Parent;
-            if (boss.CurrentMode != BaseEnemy.Mode.Life)
+            if (boss.CurrentMode != BaseEnemy.EnemyMode.Walking)
             {
                 return;
             }
             // The ratio divides by _initial_life, so it must be non-zero before the first frame in
-            // Life mode.
+            // Walking mode.
             RefreshPhase(boss.FloatLife / _initial_life);
 
             float time = TimeManager.SecondDifference;

@@ -80,7 +80,7 @@ namespace IxnoVik.Entities.AI
 					// Check number of tetromino
 					for (int i = 0; i < 4; ++i)
 					{
-						if (_current_agent.AI.TetroAgent[i].CurrentState == QuanticTetroAgent.STATE_SHIELD_REACTION)
+						if (_current_agent.AI.TetroAgent[i].CurrentState == (int)Enemies.TetrominoState.Launch)
 						{
 							_nb_tetro++;
 							_current_agent.AI.TetroAgent[i].OrderGoBack = true;

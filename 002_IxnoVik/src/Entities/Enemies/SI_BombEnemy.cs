@@ -172,8 +172,8 @@ namespace IxnoVik.Entities.Enemies
         {
             // Backed by BaseEnemy's static, so setting it changes the name for every enemy type
             // that shares it.
-            get { return IxnoVik.Entities.BaseEnemy.ContentManagerName; }
-            set { IxnoVik.Entities.BaseEnemy.ContentManagerName = value; }
+            get { return IxnoVik.Entities.Enemies.BaseEnemy.ContentManagerName; }
+            set { IxnoVik.Entities.Enemies.BaseEnemy.ContentManagerName = value; }
         }
         public int Index { get; set; }
         public bool Used { get; set; }
