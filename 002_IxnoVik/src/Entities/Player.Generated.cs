@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Performance.Measurement;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
@@ -19,13 +17,9 @@ using IxnoVik.Screens;
 using NorroLor;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
-using FlatRedBall.Entities;
-using FlatRedBall.Screens;
 using FlatRedBall.Math.Geometry;
 using IxnoVik.Entities.Loots;
 using IxnoVik.Entities.AI;
-using PrimitiveLines3D = FlatRedBall.Math.Geometry.LineGrid;
 using Microsoft.Xna.Framework.Input;
 namespace IxnoVik.Entities
 {

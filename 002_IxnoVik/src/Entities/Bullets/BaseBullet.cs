@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
-using InstructionBase = FlatRedBall.Instructions.IInstructable;
 
 using Microsoft.Xna.Framework.Graphics;
 using Effect = Microsoft.Xna.Framework.Graphics.Effect;

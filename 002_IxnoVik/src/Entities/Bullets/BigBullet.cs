@@ -7,7 +7,6 @@ namespace IxnoVik.Entities.Bullets
     using System.Collections.Generic;
     using FlatRedBall;
     using FlatRedBall.Instructions;
-    using FlatRedBall.Audio;
     using FlatRedBall.Math.Geometry;
     using Microsoft.Xna.Framework.Graphics;
     public class BigBullet : IxnoVik.Entities.Bullets.GenericBullet, FlatRedBall.Graphics.IDestroyable, Performance.IPoolable

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
 
 using IxnoVik.Factories;

@@ -1,10 +1,8 @@
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Animation;
 
 // Generated Usings
 using IxnoVik.Entities.Bullets;

@@ -4,16 +4,9 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Themes;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.IO;
-using FlatRedBall.Gui;
 using SpriteManager = FlatRedBall.SpriteManager;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
@@ -25,7 +18,6 @@ using IxnoVik.Entities.ItemManagement.Upgrades;
 
 // Generated Usings
 using Microsoft.Xna.Framework;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Utilities;
 using MathHelp = FlatRedBall.Math.MathFunctions;
 using IxnoVik.GraphicEngine;

@@ -2,10 +2,8 @@ using FlatRedBall;
 using System;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Animation;
 
 // Generated Usings
 using IxnoVik.Entities.Enemies;

@@ -9,23 +9,16 @@
 	using FlatRedBall;
 	using FlatRedBall.Input;
 	using FlatRedBall.Instructions;
-	using FlatRedBall.AI.Pathfinding;
-	using FlatRedBall.Graphics.Animation;
-	using FlatRedBall.Graphics.Particle;
 	using FlatRedBall.Utilities;
-	using FlatRedBall.Gui;
-	using FlatRedBall.Screens;
 	using IxnoVik.Entities.Decor;
 	using IxnoVik.Entities.Enemies;
 	using IxnoVik.GraphicEngine;
 	using Microsoft.Xna.Framework.Graphics;
 	using System.Collections.Generic;
-	using FlatRedBall.Graphics.Model;
 	using FlatRedBall.Math.Geometry;
 	using IxnoVik.GlobalDataClasses;
 	
 	using IxnoVik.Factories;
-	using FlatRedBall.Screens;
 	namespace IxnoVik.Entities.Bullets
 	{
 		/// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Splines;
 

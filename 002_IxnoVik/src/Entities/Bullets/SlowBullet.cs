@@ -9,25 +9,18 @@
 	using FlatRedBall;
 	using FlatRedBall.Input;
 	using FlatRedBall.Instructions;
-	using FlatRedBall.AI.Pathfinding;
-	using FlatRedBall.Graphics.Animation;
-	using FlatRedBall.Graphics.Particle;
 	using FlatRedBall.Utilities;
-	using FlatRedBall.Gui;
-	using FlatRedBall.Screens;
 	using IxnoVik.Entities.Decor;
 	using IxnoVik.Entities.Enemies;
 	using IxnoVik.GraphicEngine;
 	using Microsoft.Xna.Framework.Graphics;
 	using System.Collections.Generic;
-	using FlatRedBall.Graphics.Model;
 	using FlatRedBall.Math.Geometry;
 	using IxnoVik.GraphicEngine;
 	using Microsoft.Xna.Framework.Graphics;
 	using IxnoVik.Entities.Enemies;
 	using IxnoVik.Entities.Decor;
 	using IxnoVik.Factories;
-	using FlatRedBall.Screens;
 	using FlatRedBall.Math;
 	namespace IxnoVik.Entities.Bullets
 	{

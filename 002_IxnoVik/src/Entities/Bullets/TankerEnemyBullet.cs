@@ -4,15 +4,9 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using FlatRedBall.Graphics;
-using FlatRedBall.Localization;
-using FlatRedBall.Math.Collision;
 
 using Microsoft.Xna.Framework.Graphics;
 

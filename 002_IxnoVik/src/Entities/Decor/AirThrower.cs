@@ -9,18 +9,14 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Splines;
 
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Math;
 
 using IxnoVik.GraphicEngine;
 using IxnoVik.Entities.Bullets;
-using FlatRedBall.Graphics.Model;
 using System.Collections.Generic;
 using IxnoVik.Screens;
 using IxnoVik.Entities.AI;

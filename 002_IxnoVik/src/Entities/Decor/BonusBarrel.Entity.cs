@@ -1,19 +1,11 @@
 using System;
 using System.Linq;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall;
 using FlatRedBall.Math.Splines;
-using Cursor = FlatRedBall.Gui.Cursor;
-using GuiManager = FlatRedBall.Gui.GuiManager;
-using FlatRedBall.Gui;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Performance.Measurement;
 
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
@@ -21,7 +13,6 @@ using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Quaternion = Microsoft.Xna.Framework.Quaternion;
 using Color = Microsoft.Xna.Framework.Color;
 
-using FlatRedBall.Screens;
 using IxnoVik.Entities;
 using IxnoVik.Factories;
 using IxnoVik.GraphicEngine;

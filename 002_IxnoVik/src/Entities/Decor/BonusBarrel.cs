@@ -2,22 +2,13 @@ using System;
 using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics;
-using FlatRedBall.Math.Collision;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
-using Cursor = FlatRedBall.Gui.Cursor;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
-using GuiManager = FlatRedBall.Gui.GuiManager;
-using FlatRedBall.Gui;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Model;
 
-using FlatRedBall.Performance.Measurement;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 

@@ -1,7 +1,6 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;

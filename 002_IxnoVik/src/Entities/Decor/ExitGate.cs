@@ -2,13 +2,7 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Audio;
-using FlatRedBall.ManagedSpriteGroups;
-using FlatRedBall.Localization;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Utilities;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.Graphics;
@@ -17,7 +11,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using FlatRedBall.Math;
-using FlatRedBall.Screens;
 
 
 

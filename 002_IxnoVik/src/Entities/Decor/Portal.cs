@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.GraphicEngine;
@@ -12,7 +10,6 @@ using IxnoVik.GlobalDataClasses;
 using IxnoVik.Entities.BonusActions;
 using Camera = FlatRedBall.Camera;
 using Color = Microsoft.Xna.Framework.Color;
-using Cursor = FlatRedBall.Gui.Cursor;
 
 
 using FlatRedBall.Math.Geometry;

@@ -3,14 +3,9 @@ using FlatRedBall;
 using FlatRedBall.Math;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Themes;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.IO;
-using FlatRedBall.Gui;
 using SpriteManager = FlatRedBall.SpriteManager;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
@@ -26,7 +21,6 @@ using NorroLor;
 using IxnoVik.GraphicEngine;
 
 // Generated Usings
-using FlatRedBall.Content.AI.Pathfinding;
 using NorroLor;
 using FlatRedBall.Math.Splines;
 using IxnoVik.Screens;

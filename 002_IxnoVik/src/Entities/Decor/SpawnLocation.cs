@@ -1,10 +1,6 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
-using SpriteBatch = FlatRedBall.Graphics.SpriteBatch;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Vector4 = Microsoft.Xna.Framework.Vector4;
@@ -12,12 +8,8 @@ using Color = Microsoft.Xna.Framework.Color;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Instructions;
-using FlatRedBall.Graphics.Texture;
-using FlatRedBall.Audio;
-using FlatRedBall.Gui;
 using FlatRedBall.Input;
 using FlatRedBall.Math.Splines;
-using EmbeddedResourceType = FlatRedBall.Content.EmbeddedResourceType; // Needed for System.Type.GetType to work
 
 namespace IxnoVik.Entities.Decor
 {

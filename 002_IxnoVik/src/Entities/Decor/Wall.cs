@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Utilities;
 using FlatRedBall.Content;
-using FlatRedBall.Gui;
 using IxnoVik.Factories;
 
 using FlatRedBall.Math.Geometry;

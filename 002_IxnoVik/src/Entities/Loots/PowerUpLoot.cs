@@ -6,12 +6,9 @@ using Microsoft.Xna.Framework;
 using FlatRedBall.Math;
 using FlatRedBall.Input;
 
-using FlatRedBall.Graphics.Model;
 // Generated Imports
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Utilities;
-using FlatRedBall.Screens;
 using FlatRedBall.Math.Splines;
 
 
