@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using FlatRedBall;
 using IxnoVik.Entities.Bullets;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.Factories;

@@ -369,7 +369,7 @@ namespace IxnoVik.Entities.Bullets
         }
         public override void AddSprite()
         {
-            this._shoot_sprite = GraphicEngine.RenderManager.Instance.AddSprite(this._shoot_texture, 0.5f, true, 0f, _shoot_effect);
+            this._shoot_sprite = GraphicEngine.RenderManager.Instance.AddSprite(this._shoot_texture, 0.5f, true, 0f, _shoot_effect, false);
             // The circle is placed on the bullet now so collisions are right before the first
             // update.
             this.Collision.Position = this.Position;
@@ -880,7 +880,7 @@ namespace IxnoVik.Entities.Bullets
         {
             IxnoVik.GraphicEngine.RenderManager.Instance.RemoveSprite(this._shoot_sprite);
 
-            _shoot_sprite = IxnoVik.GraphicEngine.RenderManager.Instance.AddAnimatedSprite(_impact_texture, 0.7f, true, 0, _shoot_effect, 7, false, 0.15f);
+            _shoot_sprite = IxnoVik.GraphicEngine.RenderManager.Instance.AddAnimatedSprite(_impact_texture, 0.7f, true, 0, _shoot_effect, 7, false, 0.15f, false);
             this.XVelocity = 0f;
             this.YVelocity = 0f;
             _impact_mode = true;

@@ -161,11 +161,11 @@ namespace IxnoVik.Entities.Bullets
         {
             if (GlobalDatas.Instance.CurrentStage == "Stage7Screen")
             {
-                _shoot_sprite = RenderManager.Instance.AddSprite(BulletTexture, 0.5f, colorOperation: _effect);
+                _shoot_sprite = RenderManager.Instance.AddSprite(BulletTexture, 0.5f, true, 0f, _effect, false);
             }
             else
             {
-                _shoot_sprite = RenderManager.Instance.AddSprite(BulletTexture, 1f, colorOperation: _effect);
+                _shoot_sprite = RenderManager.Instance.AddSprite(BulletTexture, 1f, true, 0f, _effect, false);
             }
         }
 	}

@@ -253,7 +253,8 @@ namespace IxnoVik.Entities.Decor
         {
             // On ajoute le modèle à la render manageur
             _drawable_batch = RenderManager.Instance.AddModel("Models/DestructibleObjects/" + _model_name,
-                                                              RenderManager.MaterialType.EnnemyLambert);
+                                                              RenderManager.MaterialType.EnnemyLambert,
+                                                              Position, Vector3.Zero, Vector3.One);
 
             //On load la Sheape collection
             ShapeCollection sc = FlatRedBallServices.Load<ShapeCollection>("Content/Models/DestructibleObjects/" + _model_name + ".shcx", ContentManagerName);
