@@ -335,9 +335,9 @@ namespace IxnoVik.Entities.AI
     public class JunkBossAgent : FiniteStateMachine
     {
         /// <summary>
-        /// Slots of the states in StatesArray. Each slot is the EnnemyState of the same behaviour,
-        /// since JunkBossAI reads the current state back as an EnnemyState and sets Dead and EMP
-        /// through it.
+        /// State ids of the junk head. They are the matching EnnemyState values, so the ids that
+        /// JunkBossAI sets directly (EnnemyState.EMP, EnnemyState.Dead) land on JunkEMP and
+        /// JunkDead.
         /// </summary>
         public enum States
         {
@@ -353,7 +353,7 @@ namespace IxnoVik.Entities.AI
             JunkAiming = (int)EnnemyState.Aiming,
             JunkPrepareHooking = (int)EnnemyState.PrepareHooking,
             JunkHooking = (int)EnnemyState.Hooking,
-            JunkDead = (int)EnnemyState.Dead,
+            JunkDead = (int)EnnemyState.Dead
         }
 
         public float WaitDuration;

@@ -1,26 +1,32 @@
 namespace IxnoVik.Entities.AI
 {
 	/// <summary>
-	/// Ids the junk boss hand states give themselves and use for their transitions. Each id is the
-	/// EnnemyState.JunkHand* slot of JunkHandBossAgent holding the state it leads to. Idle, only
-	/// compared with PreviousState, is the EMP stun (after which a state resumes "interrupted");
-	/// ToIdle and Left go to JunkHandWait, Disapear to JunkHandTeleport and Attack, after a
-	/// successful clap, to JunkHandCaught.
+	/// Second set of names the hand states use for the junk hands' state machine. Each value is
+	/// the EnnemyState id the hand state is registered under in JunkHandBossAgent.Init.
 	/// </summary>
 	public enum JunkHandBossState
 	{
-		Chasing		= (int)EnnemyState.JunkHandChasing,
-		Idle		= (int)EnnemyState.JunkHandEMP,
-		ToIdle		= (int)EnnemyState.JunkHandWait,
-		Left		= (int)EnnemyState.JunkHandWait,
-		Shoot		= (int)EnnemyState.JunkHandShoot,
-		Preparing	= (int)EnnemyState.JunkHandPreparing,
-		IntroName	= (int)EnnemyState.JunkHandIntro,
-		InIntro		= (int)EnnemyState.JunkHandRoomIntro,
-		Reach		= (int)EnnemyState.JunkHandReach,
-		PrepareClap	= (int)EnnemyState.JunkHandPrepareClapping,
-		Clap		= (int)EnnemyState.JunkHandClapping,
-		Attack		= (int)EnnemyState.JunkHandCaught,
-		Disapear	= (int)EnnemyState.JunkHandTeleport,
+		IntroName		= (int)EnnemyState.JunkHandIntro,
+		InIntro			= (int)EnnemyState.JunkHandRoomIntro,
+		/// <summary>
+		/// After the room intro the hands wait, then teleport onto their attack positions.
+		/// </summary>
+		Left			= (int)EnnemyState.JunkHandWait,
+		ToIdle			= (int)EnnemyState.JunkHandWait,
+		Shoot			= (int)EnnemyState.JunkHandShoot,
+		Preparing		= (int)EnnemyState.JunkHandPreparing,
+		Reach			= (int)EnnemyState.JunkHandReach,
+		Chasing			= (int)EnnemyState.JunkHandChasing,
+		PrepareClap		= (int)EnnemyState.JunkHandPrepareClapping,
+		Clap			= (int)EnnemyState.JunkHandClapping,
+		/// <summary>
+		/// A clap that closed on the player catches him.
+		/// </summary>
+		Attack			= (int)EnnemyState.JunkHandCaught,
+		Disapear		= (int)EnnemyState.JunkHandTeleport,
+		/// <summary>
+		/// The stunned state: a state entered from here knows it was interrupted by an EMP.
+		/// </summary>
+		Idle			= (int)EnnemyState.JunkHandEMP,
 	}
 }

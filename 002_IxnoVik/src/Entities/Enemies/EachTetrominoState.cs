@@ -1,9 +1,8 @@
 namespace IxnoVik.Entities.Enemies
 {
 	/// <summary>
-	/// The TetrominoState slots the quantic boss forces on its wall tetrominos: OnLineIdle for a
-	/// tetromino back on its line (wait), Shake for one pushed off after a hit (away), the two
-	/// mini-game setups, and Exploding at the end of the fight (finish).
+	/// States the quantic boss forces on its tetromino walls, named for what they mean to the
+	/// boss. Each is the TetrominoState the wall's state machine registers for it.
 	/// </summary>
 	public enum EachTetrominoState
 	{

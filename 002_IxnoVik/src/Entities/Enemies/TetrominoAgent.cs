@@ -20,6 +20,12 @@ namespace IxnoVik.Entities.Enemies
     /// </summary>
     private const int MAX_TETROMINO = 4;
 
+    /// <summary>
+    /// State a wall is in while it stands idle on the line as the boss's shield (see
+    /// TetrominoStateWait); the boss orders walls in it back when it is hurt.
+    /// </summary>
+    public const int STATE_SHIELD_REACTION = (int)TetrominoState.Wait;
+
     public List<SPG_ModelDrawableBatch> TetroList;
     public TetrominoMode Mode;
     public float LifeLost;
@@ -137,7 +143,7 @@ namespace IxnoVik.Entities.Enemies
 
     public void UpdateTexture()
     {
-      // In the go-back state the current cell shows the trap texture. Index must not
+      // GoBack is the go-back state, where the current cell shows the trap texture. Index must not
       // be -1 at this point.
       if (this.CurrentState == (int) TetrominoState.GoBack)
       {
