@@ -10,9 +10,10 @@ using IxnoVik.GraphicEngine;
 namespace IxnoVik.Entities.Loots
 {
     /// <summary>
-    /// Loot carried by an enemy (attached to it). It is shown once the enemy has dropped it, i.e.
-    /// while the enemy is in BaseEnemy.EnemyMode.Loot, and lasts TimeBeforeDestroy seconds from
-    /// Activate: then the carrier enemy is destroyed with it. Picking it up also ends the carrier.
+    /// Loot carried by an enemy (attached to it). It is shown (unless Visible is false) once the
+    /// enemy has dropped it, i.e. while the enemy is in BaseEnemy.EnemyMode.Loot, and lasts
+    /// TimeBeforeDestroy seconds from Activate: then the carrier enemy is destroyed with it.
+    /// Picking it up also ends the carrier.
     /// </summary>
     public class GenericLoot : PositionedObject, IDestroyable, IxnoVik.Performance.IPoolable
     {
@@ -29,6 +30,7 @@ namespace IxnoVik.Entities.Loots
         /// Seconds left before the dropped loot disappears.
         /// </summary>
         protected float timeBeforeDestroy;
+        private bool mVisible = true;
 
         /// <summary>
         /// Probability, from 0 to 1, that the enemy drops this loot when the player kills it.
@@ -48,6 +50,22 @@ namespace IxnoVik.Entities.Loots
         public Circle Collision
         {
             get { return mCollision; }
+        }
+
+        /// <summary>
+        /// False keeps the loot's model hidden, even once dropped.
+        /// </summary>
+        public bool Visible
+        {
+            get { return mVisible; }
+            set
+            {
+                mVisible = value;
+                if (_drawable_batch != null && !value)
+                {
+                    _drawable_batch.Visible = false;
+                }
+            }
         }
 
         public GenericLoot(string contentManagerName) :
@@ -82,6 +100,7 @@ namespace IxnoVik.Entities.Loots
 
             PostInitialize();
             timeBeforeDestroy = TimeBeforeDestroy;
+            mVisible = true;
 
             AddToManagersBottomUp(layerToAddTo);
         }
@@ -125,7 +144,7 @@ namespace IxnoVik.Entities.Loots
 
             if (_drawable_batch != null)
             {
-                _drawable_batch.Visible = dropped;
+                _drawable_batch.Visible = dropped && mVisible;
                 if (dropped)
                 {
                     _drawable_batch.Position = Position;
@@ -171,7 +190,7 @@ namespace IxnoVik.Entities.Loots
             timeBeforeDestroy = TimeBeforeDestroy;
             if (_drawable_batch != null)
             {
-                _drawable_batch.Visible = true;
+                _drawable_batch.Visible = mVisible;
                 _drawable_batch.Position = Position;
                 _drawable_batch.RotationZ = RotationZ;
             }
