@@ -366,7 +366,7 @@ namespace IxnoVik.Entities.Decor
                 if (kam != null)
                 {
                     if (!kam.IsActive
-                        && kam.CurrentMode == KamikazeEnemy.Mode.Patrol)
+                        && kam.CurrentMode == BaseEnemy.EnemyMode.Walking)
                         return;
                 }
 
