@@ -53,9 +53,14 @@ namespace IxnoVik.Entities.AI
 		JunkHandCrush			= Crush,
 		JunkHandDead			= Dead,
 
-		// Fred's quantic fight names its intro states this way (see Agents).
+		// Falling is a state of its own. The names below are the ids that other boss machines give
+		// the states above; each is the value of the state it stands for.
+		Falling					= 30,
+
+		EN_STATE_DEAD			= Dead,
+
+		FredQuanticIntro		= Intro,
 		FredQuanticRoomIntro	= RoomIntro,
 		FredQuanticBossIntro	= BossIntro,
-		FredQuanticIntro		= Intro,
 	}
 }

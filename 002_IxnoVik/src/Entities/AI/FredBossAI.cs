@@ -1,6 +1,9 @@
 using System;
 using FlatRedBall;
+using FlatRedBall.Graphics.Animation;
+using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
+using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework.Audio;
@@ -275,7 +278,7 @@ namespace IxnoVik.Entities.AI
             Position = Parent.Position;
           
             if (IsDead)
-                _agent.SetStateAndLock((int)EnnemyState.Dead, true);
+                _agent.SetStateAndLock((int)EnnemyState.EN_STATE_DEAD, true);
 
 
             UpdateFred();

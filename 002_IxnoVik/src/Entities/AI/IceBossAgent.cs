@@ -7,13 +7,13 @@ namespace IxnoVik.Entities.AI
     public class IceBossAgent : FiniteStateMachine
     {
         /// <summary>
-        /// The ids IceBossAI forces on the machine.
+        /// The slots IceBossAI sets from outside the states.
         /// </summary>
         public enum States
         {
             EMP = (int)IceBossEnums.STATE_EMP,
             Hooking = (int)IceBossEnums.STATE_HOOK,
-            Dead = (int)IceBossEnums.STATE_DEAD
+            Dead = (int)IceBossEnums.STATE_DEAD,
         }
 
         public IceBossAI AI;

@@ -10,65 +10,59 @@ namespace IxnoVik.Entities.AI
     /// </summary>
     public class QuanticBossAgent : FiniteStateMachine
     {
+        public const float MAX_LIFE_PHASE1 = 300.0f;
+        public const float MAX_LIFE_PHASE2 = 800.0f;
+
         /// <summary>
-        /// State ids of the quantic boss. They are the matching EnnemyState values, so the ids
-        /// QuanticBossAI sets directly (EnnemyState.EMP, EnnemyState.Dead) land on the EMP and
-        /// Dead states.
+        /// Slots of the states in StatesArray. Each slot is the EnnemyState of the same behaviour,
+        /// since QuanticBossAI reads the current state back as an EnnemyState (Dead, EMP).
         /// </summary>
         public enum States
         {
+            Chasing = (int)EnnemyState.Chasing,
+            Wander = (int)EnnemyState.Wander,
+            Evading = (int)EnnemyState.Evading,
+            Dodging = (int)EnnemyState.Dodging,
+            Think = (int)EnnemyState.Think,
+            EMP = (int)EnnemyState.EMP,
+            Waiting = (int)EnnemyState.Waiting,
+            Preparing = (int)EnnemyState.Preparing,
+            Stuck = (int)EnnemyState.Stuck,
+            Intro = (int)EnnemyState.Intro,
             RoomIntro = (int)EnnemyState.RoomIntro,
             BossIntro = (int)EnnemyState.BossIntro,
-            Intro = (int)EnnemyState.Intro,
-            Chasing = (int)EnnemyState.Chasing,
-            Preparing = (int)EnnemyState.Preparing,
-            Waiting = (int)EnnemyState.Waiting,
-            Think = (int)EnnemyState.Think,
-            Stuck = (int)EnnemyState.Stuck,
-            Dodging = (int)EnnemyState.Dodging,
-            Wander = (int)EnnemyState.Wander,
-            EMP = (int)EnnemyState.EMP,
-            Dead = (int)EnnemyState.Dead,
             Crush = (int)EnnemyState.Crush,
             Hiding = (int)EnnemyState.Hiding,
-            Evading = (int)EnnemyState.Evading
+            Dead = (int)EnnemyState.Dead,
         }
 
         /// <summary>
-        /// Names the later phases' states use for the same ids: pac-man (DODGING), the pong setup
-        /// that opens phase 3 (PHASE3_IN), the pong ball (NAVIGATING), the rock-paper-scissors
-        /// build (CRUSH) and duel (HIDING).
+        /// The same slots under the names some states use. NAVIGATING is QuanticWander; PHASE3_IN
+        /// is QuanticWaiting, the shared transition state whose later entries start fight phase 3.
         /// </summary>
         public enum AgentState
         {
-            DODGING = (int)States.Dodging,
-            PHASE3_IN = (int)States.Stuck,
             NAVIGATING = (int)States.Wander,
+            DODGING = (int)States.Dodging,
+            EMP = (int)States.EMP,
+            PHASE3_IN = (int)States.Waiting,
             CRUSH = (int)States.Crush,
             HIDING = (int)States.Hiding,
-            EMP = (int)States.EMP,
-            DEAD = (int)States.Dead
+            DEAD = (int)States.Dead,
         }
 
+        // The same slots as ints. STATE_TETRO_INIT, the end of the maze chase, starts fight phase 2
+        // in QuanticDodging; STATE_PLAYER, once the pong walls stand, is QuanticWander, the ball.
         public const int STATE_ROOM_INTRO = (int)States.RoomIntro;
-        public const int STATE_INTRO_BOSS = (int)States.BossIntro;
         public const int STATE_INTRO = (int)States.Intro;
+        public const int STATE_INTRO_BOSS = (int)States.BossIntro;
         public const int STATE_CHASING = (int)States.Chasing;
         public const int STATE_PREPARING = (int)States.Preparing;
         public const int STATE_WAITING = (int)States.Waiting;
         public const int STATE_THINK = (int)States.Think;
         public const int STATE_STUCK = (int)States.Stuck;
-        /// <summary>
-        /// Phase 2 (pac-man), entered when the maze chase of QuanticThink is over.
-        /// </summary>
         public const int STATE_TETRO_INIT = (int)States.Dodging;
-        /// <summary>
-        /// Pong play, entered once QuanticStuck has set the walls up.
-        /// </summary>
         public const int STATE_PLAYER = (int)States.Wander;
-
-        public const float MAX_LIFE_PHASE1 = 300.0f;
-        public const float MAX_LIFE_PHASE2 = 800.0f;
 
 
         public QuanticBossAI AI;

@@ -1,4 +1,5 @@
 using FlatRedBall;
+using FlatRedBall.AI.Pathfinding;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.GraphicEngine;
@@ -1230,23 +1231,19 @@ namespace IxnoVik.Entities.AI
     public class VolcanoBossAgent : FiniteStateMachine
     {
         /// <summary>
-        /// The other names VolcanoIntro, VolcanoRoomIntro and VolcanoChase give the states they
-        /// are or move to; each is the VolcanoStateTag slot of that state.
+        /// The VolcanoStateTag slots under the names of the chase and intro states. FINAL, when the
+        /// azote fills the room, is the stuck state, as in the laser and preparing states;
+        /// END_INTRO, once the player is frozen, is the boss intro; PREPARE_RELEASE_FLAME is the
+        /// flame preparation.
         /// </summary>
         public enum VolcanoBossEnum
         {
-            VOLCANO_BOSS_AGENT_ROOM_INTRO = VolcanoStateTag.RoomIntro,
-            VOLCANO_BOSS_AGENT_INTRO = VolcanoStateTag.Intro,
-            /// <summary>
-            /// End of the intro dialog: the boss's own camera shots (VolcanoBossIntro).
-            /// </summary>
-            VOLCANO_BOSS_AGENT_END_INTRO = VolcanoStateTag.BossIntro,
-            VOLCANO_BOSS_AGENT_PREPARE_RELEASE_FLAME = VolcanoStateTag.Preparing,
             VOLCANO_BOSS_AGENT_CHASE = VolcanoStateTag.Chase,
-            /// <summary>
-            /// Once the azot fills the room the boss stops (VolcanoPause).
-            /// </summary>
-            VOLCANO_BOSS_AGENT_FINAL = VolcanoStateTag.Pause
+            VOLCANO_BOSS_AGENT_PREPARE_RELEASE_FLAME = VolcanoStateTag.Preparing,
+            VOLCANO_BOSS_AGENT_FINAL = VolcanoStateTag.Stuck,
+            VOLCANO_BOSS_AGENT_INTRO = VolcanoStateTag.Intro,
+            VOLCANO_BOSS_AGENT_ROOM_INTRO = VolcanoStateTag.RoomIntro,
+            VOLCANO_BOSS_AGENT_END_INTRO = VolcanoStateTag.BossIntro,
         }
 
         public Cue _flame_loop;
