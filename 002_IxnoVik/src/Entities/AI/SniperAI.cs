@@ -18,6 +18,7 @@ using FlatRedBall.Input;// Generated
 using IxnoVik.Screens;// Generated
 using IxnoVik.Entities;// Generated
 using NorroLor;
+using IxnoVik.Entities.Enemies;
 #if FRB_MDX
 using Point = System.Drawing.Point;// Generated
 using Rectangle = System.Drawing.Rectangle;// Generated

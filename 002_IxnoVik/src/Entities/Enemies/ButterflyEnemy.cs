@@ -48,6 +48,11 @@ namespace IxnoVik.Entities.Enemies
         static bool mHasRegisteredUnload = false;
         static bool IsStaticContentLoaded = false;
 
+        /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 25;
+
         const float SHOOT_SPEED = 12f;
         /// <summary>
         /// Angles of the four bullets of a volley, relative to RotationZ.
@@ -166,7 +171,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 5;
             Weight = 1f;
             DodgeDistance = 2f;
-            ScorePoints = 25;
+            base.ScorePoints = ScorePoints;
             FloatLife = 15f;
             IsElite = false;
             IsKamikaze = false;

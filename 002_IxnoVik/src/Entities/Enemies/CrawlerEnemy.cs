@@ -47,6 +47,11 @@ namespace IxnoVik.Entities.Enemies
         static object mLockObject = new object();
         static bool mHasRegisteredUnload = false;
         static bool IsStaticContentLoaded = false;
+
+        /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 20;
         #endregion
 
         #region Properties
@@ -160,7 +165,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 5;
             Weight = 1f;
             DodgeDistance = 2f;
-            ScorePoints = 20;
+            base.ScorePoints = ScorePoints;
             FloatLife = 15f;
             IsElite = false;
             IsKamikaze = false;

@@ -48,6 +48,11 @@ namespace IxnoVik.Entities.Enemies
         static bool mHasRegisteredUnload = false;
         static bool IsStaticContentLoaded = false;
 
+        /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 30;
+
         const float SHOOT_SPEED = 10f;
         /// <summary>
         /// Seconds the shield stays open after a shot.
@@ -169,7 +174,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 5;
             Weight = 2f;
             DodgeDistance = 2f;
-            ScorePoints = 30;
+            base.ScorePoints = ScorePoints;
             FloatLife = 15f;
             IsElite = false;
             IsKamikaze = false;

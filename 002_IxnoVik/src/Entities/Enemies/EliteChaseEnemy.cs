@@ -46,6 +46,11 @@ namespace IxnoVik.Entities.Enemies
         static object mLockObject = new object();
         static bool mHasRegisteredUnload = false;
         static bool IsStaticContentLoaded = false;
+
+        /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 30;
         #endregion
 
         #region Properties
@@ -159,7 +164,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 5;
             Weight = 2f;
             DodgeDistance = 2f;
-            ScorePoints = 30;
+            base.ScorePoints = ScorePoints;
             FloatLife = 25f;
             IsElite = false;
             IsKamikaze = false;

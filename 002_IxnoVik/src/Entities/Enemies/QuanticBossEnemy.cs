@@ -1093,8 +1093,8 @@ namespace IxnoVik.Entities.Enemies
         public void PlayBackWallFx()
         {
             // Same mapping of the game plane onto the audio emitter's X and Z as in Shoot.
-            AudioManager.EmitterPosition = new Vector3(this.X, 0f, this.Y);
-            AudioManager.Play3DSound("Boss06_Side_Return_01");
+            SP_Game.AudioManager.EmitterPosition = new Vector3(this.X, 0f, this.Y);
+            SP_Game.AudioManager.Play3DSound("Boss06_Side_Return_01");
 
             if (_back_wall != null)
             {
@@ -1496,8 +1496,8 @@ namespace IxnoVik.Entities.Enemies
 
                         
             // The game plane's (X, Y) is mapped to the audio emitter's (X, Z), with height 0.
-            AudioManager.EmitterPosition = new Vector3(this.X, 0f, this.Y);
-            AudioManager.Play3DSound("Boss_Generic_Shot_01");
+            SP_Game.AudioManager.EmitterPosition = new Vector3(this.X, 0f, this.Y);
+            SP_Game.AudioManager.Play3DSound("Boss_Generic_Shot_01");
         }
         
         private void InitExplosion()

@@ -50,6 +50,11 @@ namespace IxnoVik.Entities.Enemies
         static bool IsStaticContentLoaded = false;
 
         /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 30;
+
+        /// <summary>
         /// Radius of the shield circle and how far in front of the enemy's centre it sits.
         /// </summary>
         const float SHIELD_RADIUS = 1.2f;
@@ -174,7 +179,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 10;
             Weight = 3f;
             DodgeDistance = 2f;
-            ScorePoints = 30;
+            base.ScorePoints = ScorePoints;
             FloatLife = 20f;
             IsElite = false;
             IsKamikaze = false;

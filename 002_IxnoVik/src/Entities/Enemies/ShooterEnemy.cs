@@ -48,6 +48,11 @@ namespace IxnoVik.Entities.Enemies
         static bool mHasRegisteredUnload = false;
         static bool IsStaticContentLoaded = false;
 
+        /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 20;
+
         const float SHOOT_SPEED = 13f;
         #endregion
 
@@ -162,7 +167,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 5;
             Weight = 1f;
             DodgeDistance = 2f;
-            ScorePoints = 20;
+            base.ScorePoints = ScorePoints;
             FloatLife = 10f;
             IsElite = false;
             IsKamikaze = false;

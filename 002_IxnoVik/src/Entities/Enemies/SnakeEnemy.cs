@@ -50,6 +50,11 @@ namespace IxnoVik.Entities.Enemies
         static bool IsStaticContentLoaded = false;
 
         /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 40;
+
+        /// <summary>
         /// Number of body parts behind the head (the last one is the tail), the path length between two
         /// parts, and the radius of each part's collision circle.
         /// </summary>
@@ -181,7 +186,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 5;
             Weight = 3f;
             DodgeDistance = 2f;
-            ScorePoints = 40;
+            base.ScorePoints = ScorePoints;
             FloatLife = 30f;
             IsElite = false;
             IsKamikaze = false;

@@ -48,6 +48,11 @@ namespace IxnoVik.Entities.Enemies
         static bool mHasRegisteredUnload = false;
         static bool IsStaticContentLoaded = false;
 
+        /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 40;
+
         const float HEAL_SPEED = 5f;
         bool _healing;
         float _spawn_life;
@@ -164,7 +169,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 10;
             Weight = 5f;
             DodgeDistance = 2f;
-            ScorePoints = 40;
+            base.ScorePoints = ScorePoints;
             FloatLife = 40f;
             IsElite = false;
             IsKamikaze = false;

@@ -49,6 +49,11 @@ namespace IxnoVik.Entities.Enemies
         static bool mHasRegisteredUnload = false;
         static bool IsStaticContentLoaded = false;
 
+        /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 20;
+
         const float SHOOT_SPEED = 13f;
         /// <summary>
         /// Extra height given to the next turret's ray; GameplayScreen resets it to 0 for every room.
@@ -170,7 +175,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 5;
             Weight = 5f;
             DodgeDistance = 0f;
-            ScorePoints = 20;
+            base.ScorePoints = ScorePoints;
             FloatLife = 20f;
             IsElite = false;
             IsKamikaze = false;

@@ -50,6 +50,11 @@ namespace IxnoVik.Entities.Enemies
         static bool IsStaticContentLoaded = false;
 
         /// <summary>
+        /// Score for killing one of these, per type: the wave planner reads it from the type.
+        /// </summary>
+        public static new int ScorePoints = 30;
+
+        /// <summary>
         /// Distance of each reactor from the hull's centre, across the ship's heading.
         /// </summary>
         const float REACTOR_OFFSET = 1f;
@@ -168,7 +173,7 @@ namespace IxnoVik.Entities.Enemies
             FirePower = 5;
             Weight = 2f;
             DodgeDistance = 2f;
-            ScorePoints = 30;
+            base.ScorePoints = ScorePoints;
             FloatLife = 20f;
             IsElite = false;
             IsKamikaze = false;

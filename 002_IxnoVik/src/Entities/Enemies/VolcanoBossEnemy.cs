@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
+using Point = FlatRedBall.Math.Geometry.Point;
 using System.Diagnostics;
 using IxnoVik.Entities.AI;
 using IxnoVik.Entities.BonusActions;
