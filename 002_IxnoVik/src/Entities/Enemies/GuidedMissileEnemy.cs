@@ -351,25 +351,14 @@ namespace IxnoVik.Entities.Enemies
             }
         }
 
+        /// <summary>
+        /// A burst missile stops where it blew up.
+        /// </summary>
         public override void Explode(bool play_sound)
         {
             XVelocity = 0;
             YVelocity = 0;
-            if (play_sound)
-            {
-                SP_Game.AudioManager.EmitterPosition = new Vector3(X, 0, Y);
-                SP_Game.AudioManager.Play3DSound("Explosion");
-            }
-            _explosion = RenderManager.Instance.GetParticleInstance(RenderManager.ParticleType.Explosion);
-            if (_explosion != null)
-            {
-                _explosion.Play(Position + new Vector3(0, 0, 0.5f));
-            }
-            if (_drawable_batch != null)
-            {
-                _drawable_batch.Visible = false;
-            }
-            _exploded = true;
+            base.Explode(play_sound);
         }
         #endregion
     }

@@ -334,24 +334,13 @@ namespace IxnoVik.Entities.Enemies
             IsGhost = part == EnnemyPart.Other;
         }
 
+        /// <summary>
+        /// A shattered stalactite stops where it broke.
+        /// </summary>
         public override void Explode(bool play_sound)
         {
             Velocity = Vector3.Zero;
-            if (play_sound)
-            {
-                SP_Game.AudioManager.EmitterPosition = new Vector3(X, 0, Y);
-                SP_Game.AudioManager.Play3DSound("Explosion");
-            }
-            _explosion = RenderManager.Instance.GetParticleInstance(RenderManager.ParticleType.Explosion);
-            if (_explosion != null)
-            {
-                _explosion.Play(Position + new Vector3(0, 0, 0.5f));
-            }
-            if (_drawable_batch != null)
-            {
-                _drawable_batch.Visible = false;
-            }
-            _exploded = true;
+            base.Explode(play_sound);
         }
         #endregion
     }
