@@ -57,7 +57,6 @@ namespace IxnoVik.Entities.Enemies
 
         bool _ready;
         float _scale;
-        float _spawn_life;
         #endregion
 
         #region Properties
@@ -271,7 +270,6 @@ namespace IxnoVik.Entities.Enemies
             CanUpdateScale = false;
             _ready = false;
             _scale = 0f;
-            _spawn_life = FloatLife;
             IsGhost = true;
         }
 
@@ -330,7 +328,7 @@ namespace IxnoVik.Entities.Enemies
         {
             Desactivation = false;
             _ready = true;
-            FloatLife = _spawn_life;
+            FloatLife = MaxLife;
             if (Model != null)
             {
                 Model.Visible = true;

@@ -335,7 +335,6 @@ namespace IxnoVik.Entities.Enemies
         #region Methods
         private void CustomInitialize()
         {
-            MaxLife = FloatLife;
             AI._initial_life = FloatLife;
             _berserk = false;
             _underground = false;

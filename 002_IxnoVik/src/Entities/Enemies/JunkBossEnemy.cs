@@ -334,7 +334,6 @@ namespace IxnoVik.Entities.Enemies
             UseExplosiveBarrrel = false;
             UseEmpBarrrel = false;
             UseSlowBarrrel = false;
-            MaxLife = FloatLife;
             _body_collision = Collision;
             _xp_damage_done = 0f;
             _is_slowed = false;

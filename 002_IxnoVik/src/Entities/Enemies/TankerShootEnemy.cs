@@ -55,7 +55,6 @@ namespace IxnoVik.Entities.Enemies
 
         const float HEAL_SPEED = 5f;
         bool _healing;
-        float _spawn_life;
         const float SHOOT_SPEED = 10f;
         #endregion
 
@@ -317,7 +316,6 @@ namespace IxnoVik.Entities.Enemies
         private void CustomInitialize()
         {
             _healing = false;
-            _spawn_life = FloatLife;
         }
 
         private void CustomActivity()
@@ -385,9 +383,9 @@ namespace IxnoVik.Entities.Enemies
                 return;
             }
             FloatLife += HEAL_SPEED * TimeManager.SecondDifference;
-            if (FloatLife >= _spawn_life)
+            if (FloatLife >= MaxLife)
             {
-                FloatLife = _spawn_life;
+                FloatLife = MaxLife;
                 _healing = false;
                 if (_drawable_batch != null)
                 {
