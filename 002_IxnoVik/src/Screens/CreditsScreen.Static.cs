@@ -38,11 +38,11 @@ namespace IxnoVik.Screens
 
         public void Init()
         {
-            // Only the E_EndStory_Init slot is filled here, so every transition in this machine
+            // Only the EndStory_State.Init slot is filled here, so every transition in this machine
             // must target that same state.
-            StatesArray[(int)State_Machine_Actions.E_EndStory_Init] = new Init(this);
+            StatesArray[(int)EndStory_State.Init] = new Init(this);
 
-            FirstInit((int)State_Machine_Actions.E_EndStory_Init, 0f);
+            FirstInit((int)EndStory_State.Init, 0f);
         }
     }
 
@@ -81,7 +81,7 @@ namespace IxnoVik.Screens
             return "Init";
         }
 
-        public Init(FiniteStateMachine agent) : base(agent, (int)State_Machine_Actions.E_EndStory_Init)
+        public Init(FiniteStateMachine agent) : base(agent, (int)EndStory_State.Init)
         {
             _current_agent = (Agent as EndStoryAgent);
         }
@@ -177,7 +177,7 @@ namespace IxnoVik.Screens
                     ++_phase;
                     // Re-entering the same state runs Enter with the incremented phase, which sets
                     // up that phase's content.
-                    _current_agent.ForceSetState((int)State_Machine_Actions.E_EndStory_Init);
+                    _current_agent.ForceSetState((int)EndStory_State.Init);
                 }  
             }
             else if (_phase == 1)
@@ -191,7 +191,7 @@ namespace IxnoVik.Screens
                 if (_launch_dialog == true && SP_Game.HUDManager.DialogBox.IsOpen == false)
                 {
                     ++_phase;
-                    _current_agent.ForceSetState((int)State_Machine_Actions.E_EndStory_Init);
+                    _current_agent.ForceSetState((int)EndStory_State.Init);
                 }
             }
             else if(_phase == 2)
@@ -201,7 +201,7 @@ namespace IxnoVik.Screens
                 if (RenderManager.Instance.RestoreBloomByLerp(FADE_IN_DURATION) == true)
                 {
                     ++_phase;
-                    _current_agent.ForceSetState((int)State_Machine_Actions.E_EndStory_Init);
+                    _current_agent.ForceSetState((int)EndStory_State.Init);
                 }
             }
             else if (_phase == 3)
@@ -212,7 +212,7 @@ namespace IxnoVik.Screens
                 {
                     RenderManager.Instance.StopVideo();
                     ++_phase;
-                    _current_agent.ForceSetState((int)State_Machine_Actions.E_EndStory_Init);
+                    _current_agent.ForceSetState((int)EndStory_State.Init);
                 }
             }
 

@@ -601,7 +601,7 @@ namespace IxnoVik.Screens
                 current.TextColor = Microsoft.Xna.Framework.Color.White;
                 // This condition decides whether the Main Menu entry uses option index 2 or 3. The
                 // index has to agree with the one the keyboard and pad navigation assign to it.
-                if (ItemChoiceScreen.ARCADE_MODE || (GlobalDatas.Instance.CurrentDatas.Difficulty <= GlobalDatas.DifficultyMode.NoobAssisted && GlobalDatas.GetCurrentGameMode() != GameMode.BonusRoom && GlobalDatas.GetCurrentGameMode() != GameMode.NoobRoom && _have_items == true))
+                if (ItemChoiceScreen.ARCADE_MODE || (GlobalDatas.Instance.CurrentDatas.Difficulty <= Difficulty.Normal && GlobalDatas.GetCurrentGameMode() != GameMode.BonusRoom && GlobalDatas.GetCurrentGameMode() != GameMode.NoobRoom && _have_items == true))
                 {
                     if (_current_pause_option != 2)
                     {

@@ -14,7 +14,6 @@ using NorroLor;
 using EasyPak;
 using FlatRedBall.Input;
 using IxnoVik.GraphicEngine;
-using WaveUtilities = IxnoVik.Entities.WaveManagement.Enemies.Waves.WaveUtilities;
 using IxnoVik.Locales;
 using IxnoVik.HUD;
 using FlatRedBall.Input.Xbox360;

@@ -529,7 +529,7 @@ namespace IxnoVik.Screens
                                 IxnoVik.GlobalDataClasses.GlobalDatas.Instance.CurrentDatas.UnlockSupply(RoomWaves.UnlockedItem, false);
                             }
 
-                            if (IxnoVik.GlobalDataClasses.GlobalDatas.Instance.CurrentDatas.Difficulty == IxnoVik.GlobalDataClasses.Difficulty.Easy)
+                            if (IxnoVik.GlobalDataClasses.GlobalDatas.Instance.CurrentDatas.Difficulty == IxnoVik.Screens.Difficulty.Easy)
                             {
                                 // Easy difficulty adds one life capped at MaxLives. For example, 2
                                 // of 3 becomes 3, and 3 of 3 stays 3.

@@ -16,8 +16,6 @@ using FlatRedBall.Graphics;
 using IxnoVik.Entities.Enemies;
 using FlatRedBall.Scripting;
 
-using IndependentState = IxnoVik.Screens.ItemChoiceScreen.IndependentState;
-using SpritesState = IxnoVik.Screens.ItemChoiceScreen.SpritesState;
 using FlatRedBall.Utilities;
 using IxnoVik.Entities.WaveManagement;
 

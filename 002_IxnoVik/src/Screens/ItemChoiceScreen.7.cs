@@ -13,9 +13,6 @@ using FlatRedBall.Localization;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Upgrades;
-using FinalGameScreen = IxnoVik.Screens.FinalGameScreen;
-using TextInputterScreen = IxnoVik.Screens.TextInputterScreen;
-using HUDManager = IxnoVik.Managers.HUDManager;
 using System.Diagnostics;
 
 namespace IxnoVik.Screens

@@ -1017,7 +1017,7 @@ namespace IxnoVik.Screens
                     // The flag tutorial is shown once, on the first landing.
                     if (!GlobalDatas.Instance.CurrentDatas.TutoFlagPassed)
                     {
-                        if (GlobalDatas.Instance.CurrentDatas.Difficulty <= Difficulty.Challenger)
+                        if (GlobalDatas.Instance.CurrentDatas.Difficulty <= Difficulty.Normal)
                             SP_Game.HUDManager.DialogBox.LaunchDialog("Fred", "Tuto_Flag", 0.0001f);
                         else if (GlobalDatas.Instance.CurrentDatas.Difficulty == Difficulty.Hard)
                             SP_Game.HUDManager.DialogBox.LaunchDialog("Fred", "Tuto_Flag_Hard", 0.0001f);
@@ -1063,7 +1063,7 @@ namespace IxnoVik.Screens
                     if (_money_timer < 0)
                     {
                         _money_reward.Close();
-                        if (GlobalDatas.Instance.CurrentDatas.Difficulty == Difficulty.Casual)
+                        if (GlobalDatas.Instance.CurrentDatas.Difficulty == Difficulty.Easy)
                             _life_reward.Close();
                         _money_cell = null;
                         // Clearing _money_cell and restarting the timer at 1 moves the next frames
@@ -2652,7 +2652,7 @@ namespace IxnoVik.Screens
                 _money_reward.TextScale = 1f;
                 _money_reward.Open();
 
-                if (GlobalDatas.Instance.CurrentDatas.Difficulty == Difficulty.Casual)
+                if (GlobalDatas.Instance.CurrentDatas.Difficulty == Difficulty.Easy)
                 {
                     _life_reward.TextScale = 1f;
                     _life_reward.Open();
@@ -3234,12 +3234,12 @@ namespace IxnoVik.Screens
                     GlobalDatas.Instance.CurrentDatas.ResetStageDatas();
                     GlobalDatas.Instance.CheckpointDatas.ResetStageDatas();
 
-                    // The final stages go to the story score screen on Challenger and below, or
+                    // The final stages go to the story score screen on Normal and below, or
                     // always for the true ending. On harder difficulties the game goes on to
                     // NextMaze with its intro.
                     if (EndGame || TrueEndGame)
                     {
-                        if (GlobalDatas.Instance.CurrentDatas.Difficulty <= Difficulty.Challenger || TrueEndGame)
+                        if (GlobalDatas.Instance.CurrentDatas.Difficulty <= Difficulty.Normal || TrueEndGame)
                         {
                             StoryScoreScreen.LOAD_AUDIO = false;
                             LoadingScreen.ScreenToLoad = "IxnoVik.Screens.StoryScoreScreen";

@@ -393,7 +393,7 @@ namespace IxnoVik.Screens
                     if (GlobalDatas.Instance.CompleteDatas.StorySaves[GlobalDatas.Instance.CurrentSaveIndex].QuickSave.MazePositionX != -1)
                     {
                         _agent.Continue = true;
-                        _agent.SetState((int)Bob_agent_state.AGENT_FPP_EXPLORE);
+                        _agent.SetState((int)Bob_State.Fly);
                     }
                     else
                     {
@@ -436,7 +436,7 @@ namespace IxnoVik.Screens
                   
                     GlobalDatas.Instance.CurrentDatas.Reset();
                     GlobalDatas.Instance.CheckpointDatas.Reset();
-                    _agent.SetState((int)Bob_agent_state.AGENT_FPP_EXPLORE);
+                    _agent.SetState((int)Bob_State.Fly);
                     break;
                 case Splash_State.ArcadeChoice:
                     // Room numbers start at 1, so the score row is at index room minus one. A room

@@ -33,15 +33,10 @@ namespace IxnoVik.Screens
         }
         void onCustomInitializeStart(object sender, EventArgs e)
         {
-            // This instance is only needed for what Initialize sets up. The reference is dropped
-            // right after, so nothing on this screen keeps the stage alive.
-            Stage0 temp = new Stage0();
-            temp.Initialize();
-            temp = null;
-            // The active slot is loaded only if it holds a save. An empty slot skips loading and
-            // the menu opens with default state.
-            if (SaveGameManager.IsSaveGame(StorageData.ProfilData.ActiveSaveSlot))
-                LoadGame(StorageData.ProfilData.ActiveSaveSlot);
+            // The active slot is loaded only if it holds a save (a quick save X of -1 marks an
+            // empty slot). An empty slot skips loading and the menu opens with default state.
+            if (GlobalDatas.Instance.CompleteDatas.StorySaves[GlobalDatas.Instance.CurrentSaveIndex].QuickSave.MazePositionX != -1)
+                GlobalDatas.Instance.LoadStorySave(GlobalDatas.Instance.CurrentSaveIndex);
             // Texts are filled after any load, so labels that depend on loaded data see the loaded
             // values rather than the defaults.
             UpdateTexts();
@@ -323,7 +318,7 @@ namespace IxnoVik.Screens
             // The key name is read from CustomInputManager each time this runs. It shows the
             // binding as it is at that moment and does not update on its own after a rebind.
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Up));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Up));
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllDown", ref tempWindow);
             if (tempWindow != null)
@@ -331,7 +326,7 @@ namespace IxnoVik.Screens
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllDownInput", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Down));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Down));
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllLeft", ref tempWindow);
             if (tempWindow != null)
@@ -339,14 +334,14 @@ namespace IxnoVik.Screens
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllLeftInput", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Left));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Left));
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllRight", ref tempWindow);
             if (tempWindow != null)
                 tempWindow.SetText(Strings.ControllRight);
             SP_Game.HUDManager.GetWindow("ControllRightInput", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Right));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Right));
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllWeapon1", ref tempWindow);
             if (tempWindow != null)
@@ -354,7 +349,7 @@ namespace IxnoVik.Screens
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllWeapon1Input", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Weapon1));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Weapon1));
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllWeapon2", ref tempWindow);
             if (tempWindow != null)
@@ -362,14 +357,14 @@ namespace IxnoVik.Screens
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllWeapon2Input", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Weapon2));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Weapon2));
             SP_Game.HUDManager.GetWindow("ControllWeapon3", ref tempWindow);
             if (tempWindow != null)
                 tempWindow.SetText(Strings.ControllWeapon3);
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllWeapon3Input", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Weapon3));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Weapon3));
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllWeapon4", ref tempWindow);
             if (tempWindow != null)
@@ -377,7 +372,7 @@ namespace IxnoVik.Screens
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllWeapon4Input", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Weapon4));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Weapon4));
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllFire", ref tempWindow);
             if (tempWindow != null)
@@ -385,7 +380,7 @@ namespace IxnoVik.Screens
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllFireInput", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.Fire));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.Fire));
             tempWindow = null;
             // The boost and grab actions follow the same label and bound-key pattern as the
             // movement and weapon rows.
@@ -395,7 +390,7 @@ namespace IxnoVik.Screens
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllFredBoostInput", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.FredBoost));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.FredBoost));
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllFredGrab", ref tempWindow);
             if (tempWindow != null)
@@ -403,7 +398,7 @@ namespace IxnoVik.Screens
             tempWindow = null;
             SP_Game.HUDManager.GetWindow("ControllFredGrabInput", ref tempWindow);
             if (tempWindow != null)
-                tempWindow.SetText(CustomInputManager.GetKeyName(SPG_Buttons.FredGrab));
+                tempWindow.SetText(SP_Game.CustomInputManager.GetKeyName(SPG_Buttons.FredGrab));
 
             tempWindow = null;
             // This must stay last so the per-slot text it writes is not replaced by the Save_Empty

@@ -15,7 +15,6 @@ using IxnoVik.HUD;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Locales;
 using System.Globalization;
-using SP_Game = IxnoVik.BaseClasses.Game;
 
 namespace IxnoVik.Screens
 {

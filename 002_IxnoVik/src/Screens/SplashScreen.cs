@@ -1,5 +1,10 @@
 namespace IxnoVik.Screens
 {
+    using GlobalDataClasses;
+    using GraphicEngine;
+    using GraphicEngine.DrawableBatches;
+    using HUD;
+    using Locales;
     using FlatRedBall;
     using FlatRedBall.Content.Scene;
     using FlatRedBall.Graphics;
@@ -677,9 +682,9 @@ namespace IxnoVik.Screens
             _agent.Update();
             UpdateBackground();
 
-            // Once the agent reaches Cockpit_Spawn or any later state, key remapping and all menu
+            // Once the agent reaches Fly or any later state, key remapping and all menu
             // input are skipped. The ship, reactor and background above still update.
-            if (_agent.CurrentState >= (int)Bob_State.Cockpit_Spawn) // no menu
+            if (_agent.CurrentState >= (int)Bob_State.Fly) // no menu
                 return;
 
             #region check you can change keys
