@@ -298,7 +298,7 @@ namespace IxnoVik.Screens
             _countdown.Depth += 10;
 
 
-            _current_level = SP_Game.HUDManager.AddWindow("CurrentLevel", "", new Vector2(0.5f, 0.65f), parrent_literal: "Countdown");
+            _current_level = SP_Game.HUDManager.AddWindow("CurrentLevel", "", new Vector2(0.5f, 0.65f), parent_window_name: "Countdown");
             _current_level.TextColor = Color.White;
             _current_level.TextPosition = new Vector2(0.5f, 0.0f);
             _current_level.TextCentered = true;

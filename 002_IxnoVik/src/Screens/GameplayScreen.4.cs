@@ -401,9 +401,9 @@ namespace IxnoVik.Screens
 
         protected virtual void LaunchLoseDialog() {
             if (IsBossMode)
-                SP_Game.HUDManager.DialogBox.LaunchDialog("Hal", "GameOver_NoFred");
+                SP_Game.HUDManager.DialogBox.LaunchDialog("Hal", "GameOver_NoFred", 0.05f);
             else
-                SP_Game.HUDManager.DialogBox.LaunchDialog("Fred", "GameOverDialog");
+                SP_Game.HUDManager.DialogBox.LaunchDialog("Fred", "GameOverDialog", 0.05f);
         }
         #region Collisions
         /// <summary>

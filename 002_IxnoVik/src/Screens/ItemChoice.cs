@@ -275,7 +275,7 @@ void RefreshCursorPosition()
 			/// shown". If exactly one is given, that panel's saturation becomes 0.0 and the other
 			/// keeps 0.02. Equipped markers are reassigned from slot 0 on each call.
 			/// </summary>
-			void RefreshInventory(int item_index, int upgrade_index)
+			void RefreshInventory(int item_index = -1, int upgrade_index = -1)
 			{
 				HUD.HUD_Sprite window=null;
 				int count = 0;

@@ -30,7 +30,7 @@ namespace IxnoVik.Screens
 			HUD_Sprite button_start = null;
 			HUD_Sprite continue_button = null;
             HUD_Sprite background = null;
-			SP_Game.HUDManager.GetWindow("StartButton", out button_start);
+			SP_Game.HUDManager.GetWindow("StartButton", ref button_start);
             // The keyboard branch and the mouse branch below run the same start sequence. Neither
             // returns, so the rest of this method still runs in the frame the player starts.
             if (button_start.Visible && SP_Game.CustomInputManager.ButtonPushed(SPG_Buttons.Valid))
@@ -139,13 +139,13 @@ namespace IxnoVik.Screens
 				button_start.TextScale = 1;
 			}
 
-            SP_Game.HUDManager.GetWindow("BackButton", out continue_button);
+            SP_Game.HUDManager.GetWindow("BackButton", ref continue_button);
 			// Back is the BackButton, reached by the Pause button or a mouse click. It acts only
 			// while StartButton is visible. continue_button is reused to test that, and when the
 			// start button is hidden the press is used up without leaving.
 			if (continue_button.Visible && SP_Game.CustomInputManager.ButtonPushed(SPG_Buttons.Pause))
 			{
-				SP_Game.HUDManager.GetWindow("StartButton", out continue_button);
+				SP_Game.HUDManager.GetWindow("StartButton", ref continue_button);
 				if (continue_button.Visible)
 				{
 					// -1 clears the unlock cell coordinates before leaving.
@@ -187,7 +187,7 @@ namespace IxnoVik.Screens
 				background.Scale = new Vector2(1.1f);
 				if (SP_Game.CustomInputManager.MouseButtonPushed(Mouse.MouseButtons.LeftButton))
 				{
-					SP_Game.HUDManager.GetWindow("StartButton", out continue_button);
+					SP_Game.HUDManager.GetWindow("StartButton", ref continue_button);
 					if (continue_button.Visible)
 					{
 						GlobalDatas.Instance.CurrentDatas.UnlockCellX = -1;
@@ -222,7 +222,7 @@ namespace IxnoVik.Screens
 			}
 			else
 			{
-				SP_Game.HUDManager.GetWindow("BackButton", out background);
+				SP_Game.HUDManager.GetWindow("BackButton", ref background);
 				background.Scale = new Vector2(1);
 			}
 
@@ -234,7 +234,7 @@ namespace IxnoVik.Screens
 				//Hover Build Frames
 				for(int i = 0; i < 4; i++)
 				{
-					SP_Game.HUDManager.GetWindow("Item" + i, out button_start);
+					SP_Game.HUDManager.GetWindow("Item" + i, ref button_start);
 					// Build frames without a texture hold no item and ignore the pointer.
 					if (SP_Game.CustomInputManager.IsMouseCursorOverSprite(button_start) && button_start.Texture != null)
 					{
@@ -272,13 +272,13 @@ namespace IxnoVik.Screens
 							_selected_item_index = _current_selected_item_index;
 							_current_selected_item_index = tmp;
 
-							SP_Game.HUDManager.GetWindow("Item" + _selected_item_index, out button_start);
-							SP_Game.HUDManager.GetWindow("Item_Arrow_Left", out continue_button);
+							SP_Game.HUDManager.GetWindow("Item" + _selected_item_index, ref button_start);
+							SP_Game.HUDManager.GetWindow("Item_Arrow_Left", ref continue_button);
 							continue_button.Visible = true;
 							// The arrows and the cursor are re-parented to the frame that now
 							// holds the carried item.
 							continue_button.ParentWindow = button_start;
-							SP_Game.HUDManager.GetWindow("Item_Arrow_Right", out continue_button);
+							SP_Game.HUDManager.GetWindow("Item_Arrow_Right", ref continue_button);
 							continue_button.Visible = true;
 							continue_button.ParentWindow = button_start;
 							
@@ -321,11 +321,11 @@ namespace IxnoVik.Screens
 								{
 									_selected_item_index = _current_selected_item_index;
 
-									SP_Game.HUDManager.GetWindow("Item" + _selected_item_index, out button_start);
-									SP_Game.HUDManager.GetWindow("Item_Arrow_Left", out continue_button);
+									SP_Game.HUDManager.GetWindow("Item" + _selected_item_index, ref button_start);
+									SP_Game.HUDManager.GetWindow("Item_Arrow_Left", ref continue_button);
 									continue_button.Visible = true;
 									continue_button.ParentWindow = button_start;
-									SP_Game.HUDManager.GetWindow("Item_Arrow_Right", out continue_button);
+									SP_Game.HUDManager.GetWindow("Item_Arrow_Right", ref continue_button);
 									continue_button.Visible = true;
 									continue_button.ParentWindow = button_start;
 									SP_Game.AudioManager.PlaySound("MenuValid");
@@ -344,9 +344,9 @@ namespace IxnoVik.Screens
 								SP_Game.AudioManager.PlaySound("Equip");
 								SwitchInventoryRoomInfos(InventoryMode.RoomInfos);
 
-								SP_Game.HUDManager.GetWindow("Item_Arrow_Left", out button_start);
+								SP_Game.HUDManager.GetWindow("Item_Arrow_Left", ref button_start);
 								button_start.Visible = false;
-								SP_Game.HUDManager.GetWindow("Item_Arrow_Right", out button_start);
+								SP_Game.HUDManager.GetWindow("Item_Arrow_Right", ref button_start);
 								button_start.Visible = false;
 								
 								_frame_selected = SelectedFrame.None;
@@ -366,9 +366,9 @@ namespace IxnoVik.Screens
 						SP_Game.AudioManager.PlaySound("Equip");
 						SwitchInventoryRoomInfos(InventoryMode.RoomInfos);
 
-						SP_Game.HUDManager.GetWindow("Item_Arrow_Left", out button_start);
+						SP_Game.HUDManager.GetWindow("Item_Arrow_Left", ref button_start);
 						button_start.Visible = false;
-						SP_Game.HUDManager.GetWindow("Item_Arrow_Right", out button_start);
+						SP_Game.HUDManager.GetWindow("Item_Arrow_Right", ref button_start);
 						button_start.Visible = false;
 						
 						_frame_selected = SelectedFrame.None;
@@ -379,7 +379,7 @@ namespace IxnoVik.Screens
 				}
 				
 				//Hover Equip Frames
-				SP_Game.HUDManager.GetWindow("LB_Item", out button_start);
+				SP_Game.HUDManager.GetWindow("LB_Item", ref button_start);
 				if (SP_Game.CustomInputManager.IsMouseCursorOverSprite(button_start))
 				{
 					if (_frame_selected != SelectedFrame.LB_Frame)
@@ -426,7 +426,7 @@ namespace IxnoVik.Screens
 
 						HUD_Sprite button;
 
-						SP_Game.HUDManager.GetWindow("LB_Item", out button);
+						SP_Game.HUDManager.GetWindow("LB_Item", ref button);
 						// The slot shows empty while choosing, because hovering the list previews
 						// items in it.
 						SP_Game.HUDManager.SwitchTexture("LB_Item", "Equipements/Equipment_Empty");
@@ -443,7 +443,7 @@ namespace IxnoVik.Screens
 					}
 				}
 
-				SP_Game.HUDManager.GetWindow("RB_Item", out button_start);
+				SP_Game.HUDManager.GetWindow("RB_Item", ref button_start);
 				if (SP_Game.CustomInputManager.IsMouseCursorOverSprite(button_start))
 				{
 					if (_frame_selected != SelectedFrame.RB_Frame)
@@ -482,7 +482,7 @@ namespace IxnoVik.Screens
 
 						HUD_Sprite button;
 						
-						SP_Game.HUDManager.GetWindow("RB_Item", out button);
+						SP_Game.HUDManager.GetWindow("RB_Item", ref button);
 						SP_Game.HUDManager.SwitchTexture("RB_Item", "Equipements/Equipment_Empty");
 						_gear.ParentWindow = button;
 						_gear.Visible = true;
@@ -495,7 +495,7 @@ namespace IxnoVik.Screens
 					}
 				}
 
-				SP_Game.HUDManager.GetWindow("RT_Item", out button_start);
+				SP_Game.HUDManager.GetWindow("RT_Item", ref button_start);
 				if (SP_Game.CustomInputManager.IsMouseCursorOverSprite(button_start))
 				{
 					if (_frame_selected != SelectedFrame.RT_Frame)
@@ -534,7 +534,7 @@ namespace IxnoVik.Screens
 
 						HUD_Sprite button;
 
-						SP_Game.HUDManager.GetWindow("RT_Item", out button);
+						SP_Game.HUDManager.GetWindow("RT_Item", ref button);
 						SP_Game.HUDManager.SwitchTexture("RT_Item", "Equipements/Equipment_Empty");
 						_gear.ParentWindow = button;
 						_gear.Visible = true;
@@ -547,7 +547,7 @@ namespace IxnoVik.Screens
 					}
 				}
 
-				SP_Game.HUDManager.GetWindow("LT_Item", out button_start);
+				SP_Game.HUDManager.GetWindow("LT_Item", ref button_start);
 				if (SP_Game.CustomInputManager.IsMouseCursorOverSprite(button_start))
 				{
 					if (_frame_selected != SelectedFrame.LT_Frame)
@@ -586,7 +586,7 @@ namespace IxnoVik.Screens
 
 						HUD_Sprite button;
 						
-						SP_Game.HUDManager.GetWindow("LT_Item", out button);
+						SP_Game.HUDManager.GetWindow("LT_Item", ref button);
 						SP_Game.HUDManager.SwitchTexture("LT_Item", "Equipements/Equipment_Empty");
 						_gear.ParentWindow = button;
 						_gear.Visible = true;
@@ -602,7 +602,7 @@ namespace IxnoVik.Screens
 				//Hover Upgrade frames
 				for (int i = 0; i< 3; i++)
 				{
-					SP_Game.HUDManager.GetWindow("Upgrade" + i, out button_start);
+					SP_Game.HUDManager.GetWindow("Upgrade" + i, ref button_start);
 					if (SP_Game.CustomInputManager.IsMouseCursorOverSprite(button_start))
 					{
 						if (_frame_selected != SelectedFrame.Upgrade_Frame || _current_selected_upgrade_slot != i)
@@ -625,7 +625,7 @@ namespace IxnoVik.Screens
 							SwitchInventoryRoomInfos(InventoryMode.Upgrades);
 							_selected_upgrade_slot = _current_selected_upgrade_slot;
 							SwitchToIcon("Upgrade" + _selected_upgrade_slot, "Upgrades/Upgrade_Empty");
-							SP_Game.HUDManager.GetWindow("Upgrade" + _selected_upgrade_slot, out button_start);
+							SP_Game.HUDManager.GetWindow("Upgrade" + _selected_upgrade_slot, ref button_start);
 							_gear.ParentWindow = button_start;
 							_gear.Visible = true;
 							_need_refresh = true;
@@ -689,7 +689,7 @@ namespace IxnoVik.Screens
 				// Hovering writes the index straight into the entered slot as a preview.
 				for (i = 0; i < _available_item_list.Count; i++)
 				{
-					SP_Game.HUDManager.GetWindow("InventoryItem" + i, out button_start);
+					SP_Game.HUDManager.GetWindow("InventoryItem" + i, ref button_start);
 					if (SP_Game.CustomInputManager.IsMouseCursorOverSprite(button_start))
 					{
 						current_number = -1;
@@ -857,7 +857,7 @@ namespace IxnoVik.Screens
 				//Inventory hover
 				for (int i = 0; i < _available_upgrade_list.Count; i++)
 				{
-					SP_Game.HUDManager.GetWindow("InventoryUpgrade" + i, out button_start);
+					SP_Game.HUDManager.GetWindow("InventoryUpgrade" + i, ref button_start);
 					if (SP_Game.CustomInputManager.IsMouseCursorOverSprite(button_start))
 					{
 						// _selected_upgrade_slot is set when this list opens. Upgrade entry i maps
@@ -900,7 +900,7 @@ namespace IxnoVik.Screens
 							UpdateUpgradeIcon();
 							_gear.Visible = false;
 
-							SP_Game.HUDManager.GetWindow("Upgrade" + _selected_upgrade_slot, out button_start);
+							SP_Game.HUDManager.GetWindow("Upgrade" + _selected_upgrade_slot, ref button_start);
 							button_start.AddScalePulsation(.2f, 1, 1.2f, false);
 							// Only a confirmed pick is saved. This is the value a later cancel
 							// restores.

@@ -157,7 +157,7 @@ namespace IxnoVik.Screens
                 // GetWindow must find "RB_Item", otherwise hud_sprite stays null and the UV write
                 // throws.
                 HUD.HUD_Sprite hud_sprite = null;
-                SP_Game.HUDManager.GetWindow("RB_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("RB_Item", ref hud_sprite);
                 // The sprite sheet must be switched in before the UVs are set, or the UVs would
                 // apply to the empty-slot texture.
                 GenericItem.GetEquipmentUV(_available_item_list[_rb_index - 1].Icon, ref hud_sprite.DrawableBatch.UV);
@@ -184,7 +184,7 @@ namespace IxnoVik.Screens
                 // Update icon
                 SwitchToIcon("RT_Item", "Equipements/Equipments_Sheet");
                 HUD.HUD_Sprite hud_sprite = null;
-                SP_Game.HUDManager.GetWindow("RT_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("RT_Item", ref hud_sprite);
                 GenericItem.GetEquipmentUV(_available_item_list[_rt_index - 1].Icon, ref hud_sprite.DrawableBatch.UV);
 
                 // Equip item
@@ -214,7 +214,7 @@ namespace IxnoVik.Screens
 
                 // Update icon
                 HUD.HUD_Sprite hud_sprite = null;
-                SP_Game.HUDManager.GetWindow("Upgrade" + _selected_upgrade_slot, out hud_sprite);
+                SP_Game.HUDManager.GetWindow("Upgrade" + _selected_upgrade_slot, ref hud_sprite);
                 GenericUpgrade.GetUpgradeUV(_available_upgrade_list[_upgrade_index[_selected_upgrade_slot] - 1].Icon, ref hud_sprite.DrawableBatch.UV);
             }
         }
@@ -477,29 +477,29 @@ namespace IxnoVik.Screens
             if (_available_item_list.Count > nb_item && _frame_entered != SelectedFrame.LB_Frame && _frame_entered != SelectedFrame.RB_Frame &&
                 _frame_entered != SelectedFrame.LT_Frame && _frame_entered != SelectedFrame.RT_Frame && _selected_upgrade_slot == -1)
             {
-                SP_Game.HUDManager.GetWindow("LB_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("LB_Item", ref hud_sprite);
                 // An empty slot pulses at 3 and a filled one is set to 0. The inner assignments in
                 // both branches are overwritten by the outer one, so only the chosen value stays.
                 hud_sprite.Pulsation = _lb_index <= 0 && _frame_entered != SelectedFrame.LB_Frame ? hud_sprite.Pulsation = 3 : hud_sprite.Pulsation = 0;
 
-                SP_Game.HUDManager.GetWindow("RB_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("RB_Item", ref hud_sprite);
                 hud_sprite.Pulsation = _rb_index <= 0 && _frame_entered != SelectedFrame.RB_Frame ? hud_sprite.Pulsation = 3 : hud_sprite.Pulsation = 0;
 
-                SP_Game.HUDManager.GetWindow("LT_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("LT_Item", ref hud_sprite);
                 hud_sprite.Pulsation = _lt_index <= 0 && _frame_entered != SelectedFrame.LT_Frame ? hud_sprite.Pulsation = 3 : hud_sprite.Pulsation = 0;
 
-                SP_Game.HUDManager.GetWindow("RT_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("RT_Item", ref hud_sprite);
                 hud_sprite.Pulsation = _rt_index <= 0 && _frame_entered != SelectedFrame.RT_Frame ? hud_sprite.Pulsation = 3 : hud_sprite.Pulsation = 0;
             }
             else
             {
-                SP_Game.HUDManager.GetWindow("LB_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("LB_Item", ref hud_sprite);
                 hud_sprite.Pulsation = 0;
-                SP_Game.HUDManager.GetWindow("RB_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("RB_Item", ref hud_sprite);
                 hud_sprite.Pulsation = 0;
-                SP_Game.HUDManager.GetWindow("LT_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("LT_Item", ref hud_sprite);
                 hud_sprite.Pulsation = 0;
-                SP_Game.HUDManager.GetWindow("RT_Item", out hud_sprite);
+                SP_Game.HUDManager.GetWindow("RT_Item", ref hud_sprite);
                 hud_sprite.Pulsation = 0;
             }
 
@@ -521,7 +521,7 @@ namespace IxnoVik.Screens
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    SP_Game.HUDManager.GetWindow("Upgrade" + i, out hud_sprite);
+                    SP_Game.HUDManager.GetWindow("Upgrade" + i, ref hud_sprite);
                     // An empty upgrade slot pulses unless it is the selected slot.
                     hud_sprite.Pulsation = _upgrade_index[i] <= 0 && _selected_upgrade_slot != i ? hud_sprite.Pulsation = 3 : hud_sprite.Pulsation = 0;
                 }
@@ -530,7 +530,7 @@ namespace IxnoVik.Screens
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    SP_Game.HUDManager.GetWindow("Upgrade" + i, out hud_sprite);
+                    SP_Game.HUDManager.GetWindow("Upgrade" + i, ref hud_sprite);
                     hud_sprite.Pulsation = 0;
                 }
             }

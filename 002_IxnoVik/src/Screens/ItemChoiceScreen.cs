@@ -251,32 +251,32 @@ namespace IxnoVik.Screens
                     {
                         case Xbox360GamePad.Button.RightShoulder:
                             SP_Game.HUDManager.SwitchTexture("RB_Item", "Equipements/Equipments_Sheet");
-                            SP_Game.HUDManager.GetWindow("RB_Item", out temp_window);
-                            GenericItem.GetEquipmentUV(_chosen_item_array[i].Icon, out temp_window.DrawableBatch.UV);
+                            SP_Game.HUDManager.GetWindow("RB_Item", ref temp_window);
+                            GenericItem.GetEquipmentUV(_chosen_item_array[i].Icon, ref temp_window.DrawableBatch.UV);
 
                             _rb_index = index;
 
                             break;
                         case Xbox360GamePad.Button.RightTrigger:
                             SP_Game.HUDManager.SwitchTexture("RT_Item", "Equipements/Equipments_Sheet");
-                            SP_Game.HUDManager.GetWindow("RT_Item", out temp_window);
-                            GenericItem.GetEquipmentUV(_chosen_item_array[i].Icon, out temp_window.DrawableBatch.UV);
+                            SP_Game.HUDManager.GetWindow("RT_Item", ref temp_window);
+                            GenericItem.GetEquipmentUV(_chosen_item_array[i].Icon, ref temp_window.DrawableBatch.UV);
 
                             _rt_index = index;
 
                             break;
                         case Xbox360GamePad.Button.LeftShoulder:
                             SP_Game.HUDManager.SwitchTexture("LB_Item", "Equipements/Equipments_Sheet");
-                            SP_Game.HUDManager.GetWindow("LB_Item", out temp_window);
-                            GenericItem.GetEquipmentUV(_chosen_item_array[i].Icon, out temp_window.DrawableBatch.UV);
+                            SP_Game.HUDManager.GetWindow("LB_Item", ref temp_window);
+                            GenericItem.GetEquipmentUV(_chosen_item_array[i].Icon, ref temp_window.DrawableBatch.UV);
 
                             _lb_index = index;
 
                             break;
                         case Xbox360GamePad.Button.LeftTrigger:
                             SP_Game.HUDManager.SwitchTexture("LT_Item", "Equipements/Equipments_Sheet");
-                            SP_Game.HUDManager.GetWindow("LT_Item", out temp_window);
-                            GenericItem.GetEquipmentUV(_chosen_item_array[i].Icon, out temp_window.DrawableBatch.UV);
+                            SP_Game.HUDManager.GetWindow("LT_Item", ref temp_window);
+                            GenericItem.GetEquipmentUV(_chosen_item_array[i].Icon, ref temp_window.DrawableBatch.UV);
 
                             _lt_index = index;
 
@@ -306,9 +306,9 @@ namespace IxnoVik.Screens
                             _previous_upgrade_index[i] = l + 1;
                             SP_Game.HUDManager.SwitchTexture(("Upgrade" + i), "Upgrades/Upgrades_Sheet");
                             HUD_Sprite upgrade_window = null;
-                            SP_Game.HUDManager.GetWindow(("Upgrade" + i), out upgrade_window);
+                            SP_Game.HUDManager.GetWindow(("Upgrade" + i), ref upgrade_window);
                             GenericUpgrade.GetUpgradeUV(_chosen_upgrade_array[i].Icon,
-                                                        out upgrade_window.DrawableBatch.UV);
+                                                        ref upgrade_window.DrawableBatch.UV);
                         }
                 }
             }

@@ -185,7 +185,7 @@ using Microsoft.Xna.Framework.Storage;
 
         private void CustomInitialize()
         {
-            RenderManager.Instance.Load();
+            RenderManager.Instance.Load(false, false);
 
             LoadHUD();
 
@@ -715,7 +715,7 @@ using Microsoft.Xna.Framework.Storage;
                 buffer_sprite = SP_Game.HUDManager.AddWindow("PageDown", "Shop/Arrow_Shop", new Vector2(0.1f, 0.845f), true, false);
                 buffer_sprite.DrawableBatch.RotationZ = (float)Math.PI;
 
-                SP_Game.CustomInputManager.DrawMouseCursor();
+                SP_Game.CustomInputManager.DrawMouseCursor(true);
                 SP_Game.CustomInputManager.MouseCursor.CenterPosition();
             }
 

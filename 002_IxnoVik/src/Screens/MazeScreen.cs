@@ -397,7 +397,7 @@ namespace IxnoVik.Screens
             }
             #endregion
 
-            RenderManager.Instance.ResetBloomSettings();
+            RenderManager.Instance.ResetBloomSettings(false);
 
             GlobalDatas.Instance.CurrentStage = this.GetType().Name;
 
@@ -2488,10 +2488,10 @@ namespace IxnoVik.Screens
                     NoFred = true;
 
                 if (unlocked.ContainsKey)
-                    GlobalDatas.Instance.CurrentDatas.UnlockSupply("Supply_Key");
+                    GlobalDatas.Instance.CurrentDatas.UnlockSupply("Supply_Key", false);
                 if (unlocked.ContainsLife)
                 {
-                    GlobalDatas.Instance.CurrentDatas.UnlockSupply("Supply_LifePart");
+                    GlobalDatas.Instance.CurrentDatas.UnlockSupply("Supply_LifePart", false);
 
                     // Shows the part icon for the kit just added, because NbRepairKits already
                     // counts it.

@@ -431,11 +431,11 @@ namespace IxnoVik.Screens
             _selection_sprite.Depth -= 5;
 
             //Arrows
-            _up_arrow = SP_Game.HUDManager.AddWindow("UpArrow", "Shop/Arrow_Shop", new Vector2(0.5f, 0.11f), false, "MainFrame");
+            _up_arrow = SP_Game.HUDManager.AddWindow("UpArrow", "Shop/Arrow_Shop", new Vector2(0.5f, 0.11f), false, parent_window_name: "MainFrame");
             _up_arrow.AddScalePulsation(0.8f, 0.9f, 1.1f);
             _up_arrow.Depth = -15;
 
-            _down_arrow = SP_Game.HUDManager.AddWindow("DownArrow", "Shop/Arrow_Shop", new Vector2(0.5f, 0.91f), false, "MainFrame");
+            _down_arrow = SP_Game.HUDManager.AddWindow("DownArrow", "Shop/Arrow_Shop", new Vector2(0.5f, 0.91f), false, parent_window_name: "MainFrame");
             // The down arrow reuses the up arrow texture rotated by half a turn.
             _down_arrow.DrawableBatch.RotationZ = (float)Math.PI;
             _down_arrow.AddScalePulsation(0.8f, 0.9f, 1.1f);
@@ -450,10 +450,10 @@ namespace IxnoVik.Screens
                 // Window names are built as a prefix plus the list index; GetWindow,
                 // SwitchToCategory, UpdateItems and CustomDestroy all rebuild the same names, so
                 // prefixes must stay in sync.
-                sprite = SP_Game.HUDManager.AddWindow("WeaponEntry" + i, "Shop/Shop_Sheet", new Rectangle(483, 207, 405, 27), new Vector2(0, 0), true, "MainFrame");
+                sprite = SP_Game.HUDManager.AddWindow("WeaponEntry" + i, "Shop/Shop_Sheet", new Rectangle(483, 207, 405, 27), new Vector2(0, 0), true, parent_window_name: "MainFrame");
                 sprite.Depth += 10;
 
-                sprite = SP_Game.HUDManager.AddWindow("Weapon" + i, "Equipements/Equipments_Sheet", new Vector2(0f, 0.5f), true, "WeaponEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("Weapon" + i, "Equipements/Equipments_Sheet", new Vector2(0f, 0.5f), true, parent_window_name: "WeaponEntry" + i);
                 GenericItem.GetEquipmentUV(_available_shop_weapons[i].Icon, ref sprite.DrawableBatch.UV);
                 sprite.Scale = new Vector2(0.55f);
                 sprite.SetTextColor(255, 255, 255);
@@ -462,7 +462,7 @@ namespace IxnoVik.Screens
                 sprite.TextFontSize = 10;
                 sprite.Depth -= 10;
 
-                sprite = SP_Game.HUDManager.AddWindow("WeaponPrice" + i, "Icons/Icons_Sheet", new Rectangle(29, 70, 30, 30), new Vector2(0.95f, 0.5f), true, "WeaponEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("WeaponPrice" + i, "Icons/Icons_Sheet", new Rectangle(29, 70, 30, 30), new Vector2(0.95f, 0.5f), true, parent_window_name: "WeaponEntry" + i);
                 sprite.SetTextColor(255, 255, 255);
                 sprite.TextPosition = new Vector2(-1.5f, 0.05f);
                 sprite.ScorePrettyPrint(_available_shop_weapons[i].Price);
@@ -472,7 +472,7 @@ namespace IxnoVik.Screens
 
                 // The "new" badge starts hidden and is only shown by SwitchToCategory or
                 // UpdateItems when the item is new and _new_items is set.
-                sprite = SP_Game.HUDManager.AddWindow("NewWeapon" + i, "Shop/Shop_Sheet", new Rectangle(822, 278, 53, NB_ROW), new Vector2(0.95f, -0.2f), false, "WeaponEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("NewWeapon" + i, "Shop/Shop_Sheet", new Rectangle(822, 278, 53, NB_ROW), new Vector2(0.95f, -0.2f), false, parent_window_name: "WeaponEntry" + i);
                 sprite.Depth -= 70f;
 
                 _nb_weapons++;
@@ -484,10 +484,10 @@ namespace IxnoVik.Screens
 
             for (int i = 0; i < _available_shop_upgrades.Count; ++i)
             {
-                sprite = SP_Game.HUDManager.AddWindow("UpgradeEntry" + i, "Shop/Shop_Sheet", new Rectangle(483, 207, 405, 27), new Vector2(0, 0), true, "MainFrame");
+                sprite = SP_Game.HUDManager.AddWindow("UpgradeEntry" + i, "Shop/Shop_Sheet", new Rectangle(483, 207, 405, 27), new Vector2(0, 0), true, parent_window_name: "MainFrame");
                 sprite.Depth += 10;
 
-                sprite = SP_Game.HUDManager.AddWindow("Upgrade" + i, "Upgrades/Upgrades_Sheet", new Vector2(0f, 0.55f), true, "UpgradeEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("Upgrade" + i, "Upgrades/Upgrades_Sheet", new Vector2(0f, 0.55f), true, parent_window_name: "UpgradeEntry" + i);
                 GenericUpgrade.GetUpgradeUV(_available_shop_upgrades[i].Icon, ref sprite.DrawableBatch.UV);
                 sprite.SetTextColor(255, 255, 255);
                 sprite.TextPosition = new Vector2(1.1f, 0.2f);
@@ -496,7 +496,7 @@ namespace IxnoVik.Screens
                 sprite.Scale = new Vector2(0.8f);
                 sprite.Depth -= 10;
 
-                sprite = SP_Game.HUDManager.AddWindow("UpgradePrice" + i, "Icons/Icons_Sheet", new Rectangle(29, 70, 30, 30), new Vector2(0.95f, 0.5f), true, "UpgradeEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("UpgradePrice" + i, "Icons/Icons_Sheet", new Rectangle(29, 70, 30, 30), new Vector2(0.95f, 0.5f), true, parent_window_name: "UpgradeEntry" + i);
                 sprite.SetTextColor(255, 255, 255);
                 sprite.TextPosition = new Vector2(-1.5f, 0.05f);
                 sprite.ScorePrettyPrint(_available_shop_upgrades[i].Price);
@@ -504,7 +504,7 @@ namespace IxnoVik.Screens
                 sprite.Scale = new Vector2(0.7f);
                 sprite.Depth -= 10;
 
-                sprite = SP_Game.HUDManager.AddWindow("NewUpgrade" + i, "Shop/Shop_Sheet", new Rectangle(822, 278, 53, NB_ROW), new Vector2(0.95f, -0.2f), false, "UpgradeEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("NewUpgrade" + i, "Shop/Shop_Sheet", new Rectangle(822, 278, 53, NB_ROW), new Vector2(0.95f, -0.2f), false, parent_window_name: "UpgradeEntry" + i);
                 sprite.Depth -= 70f;
 
                 _nb_upgrades++;
@@ -516,10 +516,10 @@ namespace IxnoVik.Screens
 
             for (int i = 0; i < _available_shop_blue_weapons.Count; ++i)
             {
-                sprite = SP_Game.HUDManager.AddWindow("WeaponBlueEntry" + i, "Shop/Shop_Sheet", new Rectangle(483, 207, 405, 27), new Vector2(0, 0), true, "MainFrame");
+                sprite = SP_Game.HUDManager.AddWindow("WeaponBlueEntry" + i, "Shop/Shop_Sheet", new Rectangle(483, 207, 405, 27), new Vector2(0, 0), true, parent_window_name: "MainFrame");
                 sprite.Depth += 10;
 
-                sprite = SP_Game.HUDManager.AddWindow("WeaponBlue" + i, "Equipements/Equipments_Sheet", new Vector2(0f, 0.55f), true, "WeaponBlueEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("WeaponBlue" + i, "Equipements/Equipments_Sheet", new Vector2(0f, 0.55f), true, parent_window_name: "WeaponBlueEntry" + i);
                 GenericItem.GetEquipmentUV(_available_shop_blue_weapons[i].Icon, ref sprite.DrawableBatch.UV);
                 sprite.SetTextColor(255, 255, 255);
                 sprite.TextPosition = new Vector2(0.9f, 0.335f);
@@ -528,7 +528,7 @@ namespace IxnoVik.Screens
                 sprite.Scale = new Vector2(0.55f);
                 sprite.Depth -= 10;
 
-                sprite = SP_Game.HUDManager.AddWindow("WeaponBluePrice" + i, "Icons/Icons_Sheet", new Rectangle(29, 70, 30, 30), new Vector2(0.95f, 0.5f), true, "WeaponBlueEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("WeaponBluePrice" + i, "Icons/Icons_Sheet", new Rectangle(29, 70, 30, 30), new Vector2(0.95f, 0.5f), true, parent_window_name: "WeaponBlueEntry" + i);
                 sprite.SetTextColor(255, 255, 255);
                 sprite.TextPosition = new Vector2(-1.5f, 0.05f);
                 sprite.ScorePrettyPrint(_available_shop_blue_weapons[i].Price);
@@ -536,7 +536,7 @@ namespace IxnoVik.Screens
                 sprite.Scale = new Vector2(0.7f);
                 sprite.Depth -= 10;
 
-                sprite = SP_Game.HUDManager.AddWindow("NewWeaponBlue" + i, "Shop/Shop_Sheet", new Rectangle(822, 278, 53, NB_ROW), new Vector2(0.95f, -0.2f), false, "WeaponBlueEntry" + i);
+                sprite = SP_Game.HUDManager.AddWindow("NewWeaponBlue" + i, "Shop/Shop_Sheet", new Rectangle(822, 278, 53, NB_ROW), new Vector2(0.95f, -0.2f), false, parent_window_name: "WeaponBlueEntry" + i);
                 sprite.Depth -= 70f;
 
                 _nb_weapons_blue++;
@@ -559,22 +559,22 @@ namespace IxnoVik.Screens
             sprite.Depth += 10f;
 
             //Item required equipment
-            sprite = SP_Game.HUDManager.AddWindow("Required_Equip_Title", "", new Vector2(0.08f, 0.705f), false, "ItemDescription");
+            sprite = SP_Game.HUDManager.AddWindow("Required_Equip_Title", "", new Vector2(0.08f, 0.705f), false, parent_window_name: "ItemDescription");
             sprite.SetTextColor(128, 128, 128);
             sprite.SetText(Locales.Strings.Upgrade_RequiredEquipment);
 
-            sprite = SP_Game.HUDManager.AddWindow("Required_Equip", "", new Vector2(0.08f, 0.750f), false, "ItemDescription");
+            sprite = SP_Game.HUDManager.AddWindow("Required_Equip", "", new Vector2(0.08f, 0.750f), false, parent_window_name: "ItemDescription");
             sprite.SetTextColor(255, 90, 90);
 
             //Item Icon
-            sprite = SP_Game.HUDManager.AddWindow("ItemIcon", "", new Vector2(0.5f, 0.25f), true, "ItemDescription");
+            sprite = SP_Game.HUDManager.AddWindow("ItemIcon", "", new Vector2(0.5f, 0.25f), true, parent_window_name: "ItemDescription");
             sprite.SetTextColor(255, 255, 255);
             sprite.TextPosition = new Vector2(1.2f, -0.25f);
             sprite.TextFontSize = 12;
             sprite.Depth -= 10f;
 
             //Item Description
-            sprite = SP_Game.HUDManager.AddWindow("ItemDescText", "", new Vector2(0.08f, 0.45f), true, "ItemDescription");
+            sprite = SP_Game.HUDManager.AddWindow("ItemDescText", "", new Vector2(0.08f, 0.45f), true, parent_window_name: "ItemDescription");
             sprite.TextFontSize = 10;
             sprite.Depth -= 10f;
             sprite.SetTextColor(128, 128, 128);
@@ -605,15 +605,15 @@ namespace IxnoVik.Screens
 
             #endregion
 
-            sprite = SP_Game.HUDManager.AddWindow("WeaponTab", "Shop/Shop_Sheet", new Rectangle(709, 278, 113, 65), new Vector2(0.25f, 0.02f), true, "MainFrame");
-            sprite = SP_Game.HUDManager.AddWindow("BlueWeaponTab", "Shop/Shop_Sheet", new Rectangle(483, 278, 113, 65), new Vector2(0.5f, 0.02f), true, "MainFrame");
-            sprite = SP_Game.HUDManager.AddWindow("UpgradeTab", "Shop/Shop_Sheet", new Rectangle(596, 278, 113, 65), new Vector2(0.75f, 0.02f), true, "MainFrame");
+            sprite = SP_Game.HUDManager.AddWindow("WeaponTab", "Shop/Shop_Sheet", new Rectangle(709, 278, 113, 65), new Vector2(0.25f, 0.02f), true, parent_window_name: "MainFrame");
+            sprite = SP_Game.HUDManager.AddWindow("BlueWeaponTab", "Shop/Shop_Sheet", new Rectangle(483, 278, 113, 65), new Vector2(0.5f, 0.02f), true, parent_window_name: "MainFrame");
+            sprite = SP_Game.HUDManager.AddWindow("UpgradeTab", "Shop/Shop_Sheet", new Rectangle(596, 278, 113, 65), new Vector2(0.75f, 0.02f), true, parent_window_name: "MainFrame");
 
             // Gamepad and mouse layouts both create a window named ButtonA, because
             // UpdateSelection and the buy logic look it up by that name in either mode.
             if(SP_Game.CustomInputManager.IsMouseKeyboardControl() == false)
             {
-                sprite = SP_Game.HUDManager.AddWindow("ButtonA", "Buttons/Buttons_Sheet", new Rectangle(5, 5, 32, 32), new Vector2(0.34f, 0.9f), true, "ItemDescription");
+                sprite = SP_Game.HUDManager.AddWindow("ButtonA", "Buttons/Buttons_Sheet", new Rectangle(5, 5, 32, 32), new Vector2(0.34f, 0.9f), true, parent_window_name: "ItemDescription");
                 sprite.SetTextColor(255, 255, 255);
                 sprite.TextPosition = new Vector2(1.2f, 0f);
                 sprite.SetText(Locales.Strings.ToolTip_Buy);
@@ -621,10 +621,10 @@ namespace IxnoVik.Screens
                 sprite.TextFontSize = 12;
                 sprite.Stroke = true;
 
-                sprite = SP_Game.HUDManager.AddWindow("ButtonLB", "Buttons/Buttons_Sheet", new Rectangle(79, 42, 32, 32), new Vector2(0.07f, 0.02f), true, "MainFrame");
+                sprite = SP_Game.HUDManager.AddWindow("ButtonLB", "Buttons/Buttons_Sheet", new Rectangle(79, 42, 32, 32), new Vector2(0.07f, 0.02f), true, parent_window_name: "MainFrame");
                 sprite.AddScalePulsation(1f, 1f, 1.1f);
 
-                sprite = SP_Game.HUDManager.AddWindow("ButtonRB", "Buttons/Buttons_Sheet", new Rectangle(153, 5, 32, 32), new Vector2(0.93f, 0.02f), true, "MainFrame");
+                sprite = SP_Game.HUDManager.AddWindow("ButtonRB", "Buttons/Buttons_Sheet", new Rectangle(153, 5, 32, 32), new Vector2(0.93f, 0.02f), true, parent_window_name: "MainFrame");
                 sprite.AddScalePulsation(1f, 1f, 1.1f);
 
                 sprite = SP_Game.HUDManager.AddWindow("ButtonBack", "Buttons/Buttons_Sheet", new Rectangle(42, 5, 32, 32), new Vector2(0.05f, 0.89f), true);
@@ -645,7 +645,7 @@ namespace IxnoVik.Screens
             {
                 SP_Game.HUDManager.LoadTexture("Menus/Back_Arrow");
 
-                sprite = SP_Game.HUDManager.AddWindow("ButtonA", "Shop/Shop_Sheet", new Rectangle(500, 420, 156, 28), new Vector2(0.5f, 0.9f), true, "ItemDescription");
+                sprite = SP_Game.HUDManager.AddWindow("ButtonA", "Shop/Shop_Sheet", new Rectangle(500, 420, 156, 28), new Vector2(0.5f, 0.9f), true, parent_window_name: "ItemDescription");
                 sprite.SetTextColor(255, 255, 255);
                 sprite.TextPosition = new Vector2(0.5f, 0.3f);
                 sprite.TextCentered = true;

@@ -12,6 +12,7 @@ using IxnoVik.GlobalDataClasses;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Mouse = FlatRedBall.Input.Mouse;
 using EasyPak;
 namespace IxnoVik.Screens
 {

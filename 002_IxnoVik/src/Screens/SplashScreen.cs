@@ -264,16 +264,16 @@ namespace IxnoVik.Screens
                 RenderManager.Instance.PrepareBloomSplashScreen();
                 RenderManager.Instance.BlackSplashScreen();
 
-                _galtano_logo = RenderManager.Instance.AddSprite("HUD/Menus/Splash_Galtano", 1.0f);
+                _galtano_logo = RenderManager.Instance.AddSprite("HUD/Menus/Splash_Galtano", 1.0f, true, 0.0f, "Effects/HUDSprite", true);
                 _galtano_logo.Visible = false;
 
-                _lanlevia_logo = RenderManager.Instance.AddSprite("HUD/Menus/LanleViaSplash", 1.0f);
+                _lanlevia_logo = RenderManager.Instance.AddSprite("HUD/Menus/LanleViaSplash", 1.0f, true, 0.0f, "Effects/HUDSprite", true);
                 _lanlevia_logo.Visible = false;
 
-                _flat_logo = RenderManager.Instance.AddSprite("HUD/Menus/FlatSplash", 1.0f);
+                _flat_logo = RenderManager.Instance.AddSprite("HUD/Menus/FlatSplash", 1.0f, true, 0.0f, "Effects/HUDSprite", true);
                 _flat_logo.Visible = false;
 
-                _pad_logo = RenderManager.Instance.AddSprite("HUD/Menus/Pad_Splash", 1.0f);
+                _pad_logo = RenderManager.Instance.AddSprite("HUD/Menus/Pad_Splash", 1.0f, true, 0.0f, "Effects/HUDSprite", true);
                 _pad_logo.Visible = false;
 
                 HUD_Sprite sp = null;

@@ -53,11 +53,11 @@ namespace IxnoVik.Screens
         } // end of TuneShadowCam()
         protected sealed override void LaunchIntroDialog()
         {
-            global::SP_Game.HUDManager.DialogBox.ResetDialogs();
-            global::SP_Game.HUDManager.DialogBox.AddDialog("Intro_2_1", 0.0001f, "Fred");
-            global::SP_Game.HUDManager.DialogBox.AddDialog("Intro_2_2", 0.0001f, "Hal");
-            global::SP_Game.HUDManager.DialogBox.AddDialog("Intro_2_3", 0.0001f, "Fred");
-            global::SP_Game.HUDManager.DialogBox.Open();
+            SP_Game.HUDManager.DialogBox.ResetDialogs();
+            SP_Game.HUDManager.DialogBox.AddDialog("Intro_2_1", 0.0001f, "Fred");
+            SP_Game.HUDManager.DialogBox.AddDialog("Intro_2_2", 0.0001f, "Hal");
+            SP_Game.HUDManager.DialogBox.AddDialog("Intro_2_3", 0.0001f, "Fred");
+            SP_Game.HUDManager.DialogBox.Open();
             // Both the current and the checkpoint data are flagged, so the new shop items still
             // show after a checkpoint reload.
             GlobalDatas.Instance.CurrentDatas.NewItemsInShop = true;
@@ -68,9 +68,9 @@ namespace IxnoVik.Screens
             // Only the boss room has a scripted outro; any other room opens no dialog.
             if (room == "Jungle_Boss")
             {
-                global::SP_Game.HUDManager.DialogBox.ResetDialogs();
-                global::SP_Game.HUDManager.DialogBox.AddDialog("Outro_2_1", 0.0001f, "Fred");
-                global::SP_Game.HUDManager.DialogBox.Open();
+                SP_Game.HUDManager.DialogBox.ResetDialogs();
+                SP_Game.HUDManager.DialogBox.AddDialog("Outro_2_1", 0.0001f, "Fred");
+                SP_Game.HUDManager.DialogBox.Open();
             }
         } // end of CheckScriptedDialogs(string room)
 

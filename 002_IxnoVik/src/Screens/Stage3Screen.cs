@@ -92,10 +92,10 @@ namespace IxnoVik.Screens
 
         protected override sealed void LaunchIntroDialog()
         {
-            HUDManager.DialogBox.ResetDialogs();
-            HUDManager.DialogBox.AddDialog("Intro_3_1", 0.0001f, "Fred");
-            HUDManager.DialogBox.AddDialog("Intro_3_2", 0.0001f, "Hal");
-            HUDManager.DialogBox.Open();
+            SP_Game.HUDManager.DialogBox.ResetDialogs();
+            SP_Game.HUDManager.DialogBox.AddDialog("Intro_3_1", 0.0001f, "Fred");
+            SP_Game.HUDManager.DialogBox.AddDialog("Intro_3_2", 0.0001f, "Hal");
+            SP_Game.HUDManager.DialogBox.Open();
             // The shop flag goes on both current and checkpoint data so it survives a checkpoint
             // reload.
             GlobalDatas.Instance.CurrentDatas.NewItemsInShop = true;

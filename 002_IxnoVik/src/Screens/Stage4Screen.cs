@@ -98,9 +98,9 @@ namespace IxnoVik.Screens
 
         protected override sealed void LaunchIntroDialog()
         {
-            HUDManager.DialogBox.ResetDialogs();
-            HUDManager.DialogBox.AddDialog("Intro_4_1", 0.0001f, "Hal");
-            HUDManager.DialogBox.Open();
+            SP_Game.HUDManager.DialogBox.ResetDialogs();
+            SP_Game.HUDManager.DialogBox.AddDialog("Intro_4_1", 0.0001f, "Hal");
+            SP_Game.HUDManager.DialogBox.Open();
             // Both current and checkpoint data are flagged, so the shop notice survives a reload
             // from the checkpoint.
             GlobalDatas.Instance.CurrentDatas.NewItemsInShop = true;
@@ -112,9 +112,9 @@ namespace IxnoVik.Screens
             // Only the Junk_Boss room has a scripted dialog in this stage.
             if (room == "Junk_Boss")
             {
-                HUDManager.DialogBox.ResetDialogs();
-                HUDManager.DialogBox.AddDialog("Outro_4_1", 0.0001f, "Fred");
-                HUDManager.DialogBox.Open();
+                SP_Game.HUDManager.DialogBox.ResetDialogs();
+                SP_Game.HUDManager.DialogBox.AddDialog("Outro_4_1", 0.0001f, "Fred");
+                SP_Game.HUDManager.DialogBox.Open();
             }
         }
 
