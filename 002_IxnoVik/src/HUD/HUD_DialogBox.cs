@@ -9,13 +9,11 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Text;
 using FlatRedBall.Input;
 using FlatRedBall.Math;
-using FlatRedBall.Gui;
-using GuiX = FlatRedBall.Gui;
 using IxnoVik.Screens;
 using IxnoVik.GlobalDataClasses;
+using Mouse = FlatRedBall.Input.Mouse;
 
 
 namespace IxnoVik.HUD
