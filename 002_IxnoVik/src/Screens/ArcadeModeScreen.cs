@@ -1,10 +1,6 @@
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
@@ -21,7 +17,6 @@ using IxnoVik.Locales;
 using IxnoVik.Factories;
 
 using IxnoVik.Entities.Enemies;
-using FlatRedBall.Input.SpecializedXnaControls;
 using IxnoVik.WaveGeneration;
 using IxnoVik.Entities.Decor;
 

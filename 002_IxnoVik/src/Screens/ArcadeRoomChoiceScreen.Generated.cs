@@ -2,15 +2,12 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
-using FlatRedBall.Screens;
 using IxnoVik.GraphicEngine;
 using IxnoVik.HUD;
 using IxnoVik.Locales;
 using NorroLor;
 using IxnoVik.Entities;
-using Rectangle = FlatRedBall.Math.Geometry.Rectangle;
 namespace IxnoVik.Screens
 {
 	public class ArcadeRoomChoiceScreen : Screen

@@ -1,9 +1,7 @@
 #region Using Statements
 using FlatRedBall;
-using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
-using FlatRedBall.Screens;
 using FlatRedBall.Math;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

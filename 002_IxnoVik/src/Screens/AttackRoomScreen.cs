@@ -14,7 +14,6 @@ namespace IxnoVik.Screens
     using FlatRedBall.Math;
     using FlatRedBall.Math.Geometry;
     using FlatRedBall.Instructions;
-    using FlatRedBall.AI.Pathfinding;
     using FlatRedBall.Input;
     using System.Diagnostics;
     using IxnoVik.Locales;

@@ -11,15 +11,12 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 
 
 
 
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Utilities;
 
-using FlatRedBall.Graphics.Animation;
 
 #endregion
 

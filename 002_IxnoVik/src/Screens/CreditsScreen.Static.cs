@@ -2,13 +2,10 @@ using System.Xml.Serialization;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Screens;
 
 using IxnoVik.Entities;
 using IxnoVik.Entities.AI;

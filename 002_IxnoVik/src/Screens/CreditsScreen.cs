@@ -3,13 +3,10 @@ using System.Xml.Serialization;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Screens;
 
 using IxnoVik.Locales;
 using IxnoVik.HUD;
@@ -18,7 +15,6 @@ using IxnoVik.GlobalDataClasses;
 using DraleTor;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
-using FlatRedBall.Graphics.Model;
 
 using NorroLor;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities;
 using IxnoVik.Entities.Decor;

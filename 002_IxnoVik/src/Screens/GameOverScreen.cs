@@ -2,7 +2,6 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.HUD;
 using IxnoVik.Locales;

@@ -4,16 +4,12 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 
 using IxnoVik.Entities;
 
-using FlatRedBall.Screens;
-using FlatRedBall.Graphics.Particle;
 using IxnoVik.Entities.Enemies;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;

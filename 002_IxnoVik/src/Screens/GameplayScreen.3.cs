@@ -1,13 +1,8 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Debugging;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Gui;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Audio;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework;
@@ -20,10 +15,7 @@ using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;
 using IxnoVik.HUD;
 using IxnoVik.Entities.Decor;
-using FlatRedBall.Screens;
 using NorroLor;
-using FlatRedBall.IO;
-using FlatRedBall.Localization;
 
 namespace IxnoVik.Screens
 {

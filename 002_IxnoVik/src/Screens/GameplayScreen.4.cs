@@ -3,7 +3,6 @@ using System.Linq;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Splines;
 using IxnoVik.Entities;
 using IxnoVik.Entities.Bullets;
@@ -23,12 +22,7 @@ using IxnoVik.Entities.ItemManagement.Droppables;
 using IxnoVik.Entities.ItemManagement.Upgrades;
 using IxnoVik.Entities.BonusActions;
 
-using FlatRedBall.Audio;
-using FlatRedBall.Debugging;
 using FlatRedBall.Instructions;
-using FlatRedBall.Screens;
-using FlatRedBall.Gui;
-using FlatRedBall.Localization;
 
 namespace IxnoVik.Screens
 {

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
@@ -15,28 +14,19 @@ using FlatRedBall.Math.Splines;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using IxnoVik.Entities.WaveManagement;
-using FlatRedBall.Scripting;
-using FlatRedBall.Graphics.Particle;
 
 using IxnoVik.GlobalDataClasses;
 using IxnoVik;
 using IxnoVik.Entities;
 using IxnoVik.HUD;
-using FlatRedBall.Graphics.Model;
 
-using FlatRedBall.Debugging;
-using FlatRedBall.Graphics.Splines;
 using System.Data.Common;
-using FlatRedBall.TileCollisions;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.Enemies;
 using SpawningEditor;
 using System.Xml.Serialization;
 using IxnoVik.GraphicEngine;
-using FlatRedBall.TileEntities;
-using FlatRedBall.IO;
 using IxnoVik.Locales;
-using FlatRedBall.Gui;
 
 
 namespace IxnoVik.Screens

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using FlatRedBall.Graphics;
 using FlatRedBall.Instructions;
-using FlatRedBall.TileEntities;
-using FlatRedBall.IO;
 using FlatRedBall;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities.WaveManagement;
@@ -16,7 +14,6 @@ using FlatRedBall.Input;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Locales;
 using IxnoVik.HUD;
-using FlatRedBall.Input.Xbox360;
 using IxnoVik.Entities;
 
 namespace IxnoVik.Screens

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Math;
@@ -19,7 +18,6 @@ using NorroLor;
 using System.Linq;
 using IxnoVik.GraphicEngine;
 using EasyPak;
-using FlatRedBall.Localization;
 
 namespace IxnoVik.Screens
 {

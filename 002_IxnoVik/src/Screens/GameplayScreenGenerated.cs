@@ -5,14 +5,11 @@ using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Graphics.Particle;
 
 using FlatRedBall.Math.Geometry;
 
 
-using FlatRedBall.Screens;
 using IxnoVik.Entities;
 namespace IxnoVik.Screens
 {

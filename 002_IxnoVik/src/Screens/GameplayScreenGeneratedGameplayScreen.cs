@@ -13,8 +13,6 @@ using SlimDX.Direct3D11;
 #endif
 using GraphicsDevice = Microsoft.DirectX.Direct3D.Device;
 #endif
-using System;
-using Microsoft.Xna.Framework;
 
 namespace IxnoVik.Screens
 {

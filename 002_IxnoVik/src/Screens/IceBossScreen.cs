@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.AI.Pathfinding;
 using IxnoVik.Entities.Enemies;
 #endregion
 

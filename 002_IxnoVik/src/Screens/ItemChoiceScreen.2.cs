@@ -6,7 +6,6 @@ using FlatRedBall.Input;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.Entities.ItemManagement.Upgrades;
-using FlatRedBall.Screens;
 using IxnoVik.HUD;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -14,7 +13,6 @@ using FlatRedBall.Math;
 using IxnoVik.Entities.ItemManagement;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities.Enemies;
-using FlatRedBall.Scripting;
 
 using FlatRedBall.Utilities;
 using IxnoVik.Entities.WaveManagement;

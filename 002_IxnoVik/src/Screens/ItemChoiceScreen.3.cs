@@ -1,12 +1,7 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Audio;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Input;
-using FlatRedBall.Screens;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using IxnoVik.HUD;

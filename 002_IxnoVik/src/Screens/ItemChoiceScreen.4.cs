@@ -1,11 +1,7 @@
 using FlatRedBall;
-using FlatRedBall.IO;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Screens;
 using Microsoft.Xna.Framework;
 using IxnoVik.HUD;
 using IxnoVik.Entities.ItemManagement.Items;
@@ -424,7 +420,7 @@ namespace IxnoVik.Screens
 						// can restore it.
 						_previous_lb_index = _lb_index;
 
-						HUD_Sprite button;
+						HUD_Sprite button = null;
 
 						SP_Game.HUDManager.GetWindow("LB_Item", ref button);
 						// The slot shows empty while choosing, because hovering the list previews
@@ -480,7 +476,7 @@ namespace IxnoVik.Screens
 						_frame_selected = SelectedFrame.RB_Frame;
 						_previous_rb_index = _rb_index;
 
-						HUD_Sprite button;
+						HUD_Sprite button = null;
 						
 						SP_Game.HUDManager.GetWindow("RB_Item", ref button);
 						SP_Game.HUDManager.SwitchTexture("RB_Item", "Equipements/Equipment_Empty");
@@ -532,7 +528,7 @@ namespace IxnoVik.Screens
 						_frame_selected = SelectedFrame.RT_Frame;
 						_previous_rt_index = _rt_index;
 
-						HUD_Sprite button;
+						HUD_Sprite button = null;
 
 						SP_Game.HUDManager.GetWindow("RT_Item", ref button);
 						SP_Game.HUDManager.SwitchTexture("RT_Item", "Equipements/Equipment_Empty");
@@ -584,7 +580,7 @@ namespace IxnoVik.Screens
 						_frame_selected = SelectedFrame.LT_Frame;
 						_previous_lt_index = _lt_index;
 
-						HUD_Sprite button;
+						HUD_Sprite button = null;
 						
 						SP_Game.HUDManager.GetWindow("LT_Item", ref button);
 						SP_Game.HUDManager.SwitchTexture("LT_Item", "Equipements/Equipment_Empty");

@@ -1,11 +1,9 @@
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Instructions;
-using FlatRedBall.IO;
 using FlatRedBall.Input;
 using FlatRedBall.Math;
 using IxnoVik.GlobalDataClasses;
-using FlatRedBall.Audio;
 using IxnoVik.HUD;
 
 namespace IxnoVik.Screens

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Gui;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using Microsoft.Xna.Framework;

@@ -1,12 +1,8 @@
 using FlatRedBall;
-using FlatRedBall.Debugging;
-using FlatRedBall.Localization;
 using FlatRedBall.Graphics;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Input;
 using FlatRedBall.Math;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
 
 using IxnoVik.Entities;
@@ -25,7 +21,6 @@ using IxnoVik.GlobalDataClasses;
 
 using NorroLor;
 
-using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework.Audio;
 
 using System;

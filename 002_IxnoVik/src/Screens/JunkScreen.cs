@@ -22,23 +22,14 @@ using IxnoVik.Factories;
 
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Instructions;
 using FlatRedBall.Input;
-using FlatRedBall.Gui;
-using FlatRedBall.Sound;
-using FlatRedBall.Localization;
-using FlatRedBall.Debugging;
 using FlatRedBall.Content;
-using FlatRedBall.Util;
 
-using FlatRedBall.Graphics.Model;
 using SpriteManager = FlatRedBall.SpriteManager;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Color = Microsoft.Xna.Framework.Color;
 
-using FlatRedBall.Screens;
 using IxnoVik.Screens;
 using IxnoVik.Entities;
 using FlatRedBall.Math.Geometry;

@@ -4,16 +4,9 @@ namespace IxnoVik.Screens
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Content;
     using FlatRedBall;
-    using FlatRedBall.Debugging;
-    using FlatRedBall.Gui;
     using FlatRedBall.Math;
     using FlatRedBall.Input;
     using FlatRedBall.Instructions;
-    using FlatRedBall.Instructions.Reflection;
-    using FlatRedBall.Graphics.Animation;
-    using FlatRedBall.Localization;
-    using FlatRedBall.IO;
-    using FlatRedBall.Screens;
     using NorroLor;
     using DraleTor;
     
@@ -28,8 +21,6 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Linq;
 
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Particle;
 
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;

@@ -10,10 +10,8 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Utilities;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Math.Splines;
 
-using BitmapFont = FlatRedBall.Graphics.BitmapFont;
 
 using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
 

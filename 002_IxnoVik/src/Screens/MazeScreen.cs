@@ -3,11 +3,8 @@
 using System;
 using System.Collections.Generic;
 using FlatRedBall;
-using FlatRedBall.Audio;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.IO;
-using FlatRedBall.Screens;
 using System.Xml.Serialization;
 
 //Custom

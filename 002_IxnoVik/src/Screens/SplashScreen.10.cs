@@ -8,7 +8,6 @@ using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using System.Globalization;
 using IxnoVik.Entities;
 using IxnoVik.HUD;

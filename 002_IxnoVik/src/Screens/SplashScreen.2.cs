@@ -1,11 +1,7 @@
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Audio;
-using FlatRedBall.Screens;
 
 namespace IxnoVik.Screens
 {

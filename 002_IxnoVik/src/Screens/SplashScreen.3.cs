@@ -1,10 +1,6 @@
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Localization;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
-using FlatRedBall.Graphics.Model;
 using IxnoVik.HUD;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Locales;

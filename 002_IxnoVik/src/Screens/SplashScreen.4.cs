@@ -5,11 +5,8 @@ using Microsoft.Xna.Framework.Graphics;
 
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Localization;
 
 using IxnoVik.GraphicEngine;
 using IxnoVik.Locales;

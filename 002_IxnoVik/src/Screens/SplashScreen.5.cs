@@ -2,26 +2,18 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using System.Globalization;
 using GDB = IxnoVik.GlobalDataClasses;
 using HUD = IxnoVik.HUD;
 
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 
-using FlatRedBall.Gui;
-using FlatRedBall.GuiExpress.Controls;
 
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using FlatRedBall.Gui.DataUi;
 using Microsoft.Xna.Framework.Input.Touch;
-using FlatRedBall.ManagedSpriteGroups;
-using FlatRedBall.Localization;
 
 
 using EasyPak;

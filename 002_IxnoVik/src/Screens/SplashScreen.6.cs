@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework.Media;
 
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Collision;
-using FlatRedBall.IO;
 using FlatRedBall.Math.Geometry;
 
 using EasyPak;

@@ -1,11 +1,8 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Localization;
 using IxnoVik;
 using IxnoVik.Locales;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;

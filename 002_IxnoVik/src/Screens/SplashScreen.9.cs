@@ -6,10 +6,6 @@ using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 
 using IxnoVik;
 using IxnoVik.Entities;
@@ -18,7 +14,6 @@ using IxnoVik.HUD;
 using IxnoVik.GraphicEngine;
 using IxnoVik.Locales;
 
-using FlatRedBall.ManagedSpriteGroups;
 using SpriteManager = FlatRedBall.SpriteManager;
 
 namespace IxnoVik.Screens

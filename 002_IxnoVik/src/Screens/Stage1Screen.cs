@@ -4,13 +4,9 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.Screens;
-using FlatRedBall.Graphics.Model;
 using IxnoVik.Entities.WaveManagement;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math.Splines;
-using FlatRedBall.Debugging;
 
 using IxnoVik.Entities;
 using IxnoVik.GraphicEngine;

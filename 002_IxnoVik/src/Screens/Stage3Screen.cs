@@ -1,23 +1,16 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using FlatRedBall.Localization;
-using FlatRedBall.Screens;
 using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
-using Cursor = FlatRedBall.Gui.Cursor;
-using GuiManager = FlatRedBall.Gui.GuiManager;
-using FlatRedBall.SpecializedXnaControls.RegionSelection;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.GraphicEngine;
 

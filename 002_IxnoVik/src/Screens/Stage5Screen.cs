@@ -1,12 +1,7 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Audio;
-using FlatRedBall.Gui;
 using IxnoVik.Entities;
-using FlatRedBall.Screens;
 using IxnoVik.GraphicEngine;
-using FlatRedBall.Localization;
-using FlatRedBall.IO;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;

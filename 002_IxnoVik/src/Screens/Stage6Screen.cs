@@ -2,16 +2,11 @@ using System;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Instructions;
-using FlatRedBall.Sound;
-using FlatRedBall.AI.Pathfinding;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.Linq;
 using Microsoft.Xna.Framework.Media;
-using FlatRedBall.Performance.Measurement;
-using FlatRedBall.IO;
-using FlatRedBall.Localization;
 
 namespace IxnoVik.Screens
 {

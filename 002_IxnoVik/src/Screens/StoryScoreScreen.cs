@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Math.Geometry;
 

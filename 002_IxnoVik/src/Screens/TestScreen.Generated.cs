@@ -1,9 +1,7 @@
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
-using FlatRedBall.Screens;
 using DraleTor;
 using NorroLor;
 using IxnoVik.Entities;

@@ -3,9 +3,7 @@ using System.IO;
 using FlatRedBall;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.AI.Pathfinding;
 using FlatRedBall.Graphics;
-using FlatRedBall.Screens;
 
 using DraleTor;
 using DraleTor.Objects;

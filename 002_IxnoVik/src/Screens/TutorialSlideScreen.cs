@@ -4,18 +4,13 @@ namespace IxnoVik.Screens
 	using FlatRedBall;
 	using FlatRedBall.Math.Geometry;
 	using Microsoft.Xna.Framework.Graphics;
-	using FlatRedBall.Graphics.Model;
 	using IxnoVik.Entities;
 	using FlatRedBall.Math.Splines;
 	using NorroLor;
 	using IxnoVik.GraphicEngine;
 	using Microsoft.Xna.Framework;
 	using FlatRedBall.Graphics;
-	using FlatRedBall.AI.Pathfinding;
 	using FlatRedBall.Graphics;
-	using FlatRedBall.Graphics.Particle;
-	using global::FlatRedBall.Localization;
-	using FlatRedBall.Localization;
 	using Vector3 = Microsoft.Xna.Framework.Vector3;
 	using Color = Microsoft.Xna.Framework.Color;
 	using IxnoVik.HUD;

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework;
 using IxnoVik.Entities;
 using IxnoVik.Entities.Bullets;
