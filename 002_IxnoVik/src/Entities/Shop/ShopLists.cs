@@ -2,7 +2,6 @@ namespace IxnoVik.Entities.Shop
 {
 	using InstructionManager = FlatRedBall.Instructions.InstructionManager;
 	using IDestroyable = FlatRedBall.Graphics.IDestroyable;
-	using Screen = FlatRedBall.Screens.Screen;	
 
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;

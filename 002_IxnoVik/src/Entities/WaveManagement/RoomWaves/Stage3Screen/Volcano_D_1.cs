@@ -13,7 +13,6 @@ namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage3Screen
 	using FlatRedBall.Math.Collision;
 	using InstructionManager = FlatRedBall.Instructions.InstructionManager;
 	using IDestroyable = FlatRedBall.Graphics.IDestroyable;
-	using Screen = FlatRedBall.Screens.Screen;	
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Content;

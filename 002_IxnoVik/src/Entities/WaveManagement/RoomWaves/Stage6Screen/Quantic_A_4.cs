@@ -22,7 +22,6 @@ using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Vector4 = Microsoft.Xna.Framework.Vector4;
 using Cursor = FlatRedBall.Gui.Cursor;
 using GuiManager = FlatRedBall.Gui.GuiManager;
-using Screen = FlatRedBall.Screens.Screen;
 using IxnoVik.Entities;
 using IxnoVik.Entities.WaveManagement.RoomWaves;
 
