@@ -3,7 +3,6 @@ namespace IxnoVik.Screens
     using GlobalDataClasses;
     using GraphicEngine;
     using GraphicEngine.DrawableBatches;
-    using HUD;
     using Locales;
     using FlatRedBall;
     using FlatRedBall.Graphics;
