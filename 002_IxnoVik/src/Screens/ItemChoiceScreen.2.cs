@@ -14,8 +14,6 @@ using IxnoVik.Entities.ItemManagement;
 using FlatRedBall.Graphics;
 using IxnoVik.Entities.Enemies;
 
-using IndependentState = IxnoVik.Screens.ItemChoiceScreen.IndependentState;
-using SpritesState = IxnoVik.Screens.ItemChoiceScreen.SpritesState;
 using FlatRedBall.Utilities;
 using IxnoVik.Entities.WaveManagement;
 

@@ -11,7 +11,6 @@ namespace IxnoVik.Screens
 	using Microsoft.Xna.Framework;
 	using FlatRedBall.Graphics;
 	using FlatRedBall.Graphics;
-	using global::FlatRedBall.Localization;
 	using Vector3 = Microsoft.Xna.Framework.Vector3;
 	using Color = Microsoft.Xna.Framework.Color;
 	using IxnoVik.HUD;
