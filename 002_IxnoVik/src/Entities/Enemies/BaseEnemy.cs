@@ -621,8 +621,9 @@ namespace IxnoVik.Entities.Enemies
                 case "Twin": index = 19; break;
                 case "Triangle": index = 20; break;
                 case "Kamikaze": index = 21; break;
-                case "Boss": index = 23; break;
-                default: index = 22; break; // "Unknown"
+                case "Turret": index = 22; break;
+                case "Boss": index = 24; break;
+                default: index = 23; break; // "Unknown"
             }
             uv.X = (index % ICONS_PER_ROW) * ICON_SIZE;
             uv.Y = (index / ICONS_PER_ROW) * ICON_SIZE;
@@ -631,8 +632,8 @@ namespace IxnoVik.Entities.Enemies
         }
 
         /// <summary>
-        /// Energy (XP) one enemy of the given wave type is worth, as the XPReward of its loot.
-        /// Event, pickup and unknown types are worth 0.
+        /// Energy (XP) one enemy of the given wave type is worth: the XPReward its loot is given
+        /// in the enemy's PostInitialize. Event, pickup and unknown types are worth 0.
         /// </summary>
         public static int GetEnergyValueFromName(string enemyName)
         {
@@ -640,31 +641,31 @@ namespace IxnoVik.Entities.Enemies
             {
                 case "Chase":
                 case "Dodge":
-                case "Shoot":
-                case "ArmoredChase":
-                case "EMP_Disloker":
-                case "EMP_Shield":
                 case "Kamikaze":
                     return 1;
+                case "ArmoredChase":
                 case "Butterfly":
-                case "Grapin":
-                case "Shield":
-                case "Quadra":
-                case "Twin":
-                case "Triangle":
+                case "Crawler":
                 case "Disloker":
-                    return 2;
-                case "Snake":
+                case "EMP_Disloker":
+                case "EMP_Shield":
+                case "Grapin":
+                case "Quadra":
+                case "Shield":
+                case "Shoot":
                 case "ShootTriple":
+                case "Triangle":
+                case "Turret":
+                case "Twin":
+                    return 2;
+                case "EliteChase":
                 case "MissileLauncher":
+                case "Pounder":
+                case "Snake":
                 case "Tanker":
                 case "Tanker_Shoot":
-                case "Crawler":
                 case "Energy":
                     return 3;
-                case "EliteChase":
-                case "Pounder":
-                    return 4;
                 default:
                     return 0;
             }
