@@ -8,6 +8,7 @@ using IxnoVik.Entities.Loots;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.BonusActions;
 using IxnoVik.GraphicEngine;
+using IxnoVik.GlobalDataClasses;
 
 namespace IxnoVik.Entities.Enemies
 {
@@ -21,7 +22,8 @@ namespace IxnoVik.Entities.Enemies
     ///   not active (dead, exploded or carrying its loot).
     /// - A kill by Hit goes through Killed(true): explosion, no score, no loot.
     /// - A kill by the player goes through KilledByPlayer: explosion, then the loot is dropped with
-    ///   the probability Loot.DropRate. The derived KilledByPlayer adds the score.
+    ///   the probability Loot.DropRate, and GlobalDatas.NbEnemiesDestroyed counts it. The derived
+    ///   KilledByPlayer adds the score.
     /// - An enemy that dropped its loot stays in EnemyMode.Loot, invisible and inactive, as the
     ///   carrier of the loot until the loot is picked up or times out. Any other exploded enemy is
     ///   destroyed by its next Activity.
@@ -435,13 +437,15 @@ namespace IxnoVik.Entities.Enemies
         }
 
         /// <summary>
-        /// Death by the player: explosion, then the loot drop. The derived enemies add the score.
+        /// Death by the player: explosion, then the loot drop, counted in the game's destroyed
+        /// enemies. The derived enemies add the score.
         /// </summary>
         public virtual void KilledByPlayer()
         {
             if (!_exploded)
                 Explode(true);
             DropLoot();
+            GlobalDatas.Instance.NbEnemiesDestroyed++;
         }
 
         /// <summary>
@@ -455,6 +459,7 @@ namespace IxnoVik.Entities.Enemies
 
             Explode(false);
             DropLoot();
+            GlobalDatas.Instance.NbEnemiesDestroyed++;
 
             if (_gm != null)
                 _gm.ScoreManager.KillEnemy(ScorePoints, IsEmp, Position);
