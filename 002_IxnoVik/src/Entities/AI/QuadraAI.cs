@@ -145,7 +145,7 @@ namespace IxnoVik.Entities.AI
 
         private void CustomInitialize()
         {
-            _current_state = Entities.Enemies.EnnemyState.Wander;
+            _current_state = EnnemyState.Wander;
             // Starting on a full cooldown means the first shot comes no sooner than ShootTimer
             // seconds after spawning.
             _timer = ShootTimer;
@@ -157,13 +157,13 @@ namespace IxnoVik.Entities.AI
 
             // While stunned, the cooldown timers are not advanced, so they resume where they
             // stopped.
-            if (_current_state == Entities.Enemies.EnnemyState.EMP) { EMPWonder(); return; }
+            if (_current_state == EnnemyState.EMP) { EMPWonder(); return; }
 
             float delta = FlatRedBall.TimeManager.SecondDifference;
 
             // Preparing is handled before the switch and returns early, so the velocity
             // recomputation at the bottom cannot overwrite the zeroed velocities.
-            if (_current_state == Entities.Enemies.EnnemyState.Preparing)
+            if (_current_state == EnnemyState.Preparing)
             {
                 _timer -= delta;
 
@@ -180,7 +180,7 @@ namespace IxnoVik.Entities.AI
             }
             switch(_current_state)
             {
-                case Entities.Enemies.EnnemyState.Wander:
+                case EnnemyState.Wander:
 
                     _max_speed = MaxSpeed;
                     Wander();
@@ -197,7 +197,7 @@ namespace IxnoVik.Entities.AI
                     //process the shooting
                     if (_timer == 0 && Microsoft.Xna.Framework.Vector3.Distance(TargetPosition, Position) < ShootingRange)
                     {
-                        _current_state = Entities.Enemies.EnnemyState.Shoot;
+                        _current_state = EnnemyState.Shoot;
                         (Parent as Entities.Enemies.QuadraEnemy).ActivateSelfIllume();
                         // The wind-up stretches under slowdown, e.g. 0.5 / 0.5 slow power gives 1
                         // second.
@@ -206,7 +206,7 @@ namespace IxnoVik.Entities.AI
 
                     break;
 
-                case Entities.Enemies.EnnemyState.Shoot:
+                case EnnemyState.Shoot:
 
                     Parent.RotationZVelocity = 0f;
                     _max_speed = 0; //stop !
@@ -217,7 +217,7 @@ namespace IxnoVik.Entities.AI
 
                         if (_timer <0 ) //firepower !
                         {
-                            _current_state = Entities.Enemies.EnnemyState.Wander;
+                            _current_state = EnnemyState.Wander;
                             // The cooldown also stretches under slowdown, e.g. 3 / 0.5 gives 6
                             // seconds.
                             _timer = ShootTimer / _slow_power;
@@ -238,7 +238,7 @@ namespace IxnoVik.Entities.AI
 
         public void PrepareFinalShoot()
         {
-            _current_state = Entities.Enemies.EnnemyState.Preparing;
+            _current_state = EnnemyState.Preparing;
             // Unlike the shooting timers, the death delay is not scaled by _slow_power.
             _timer = TimeBeforeDeathShoot;
 
