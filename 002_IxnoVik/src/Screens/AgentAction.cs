@@ -1,13 +1,11 @@
 namespace IxnoVik.Screens
 {
     /// <summary>
-    /// State ids of the QuanticBossScreen BigTetrominoAgent that the screen sets itself: Off when
-    /// the agent is stopped (ForceState), WaitFinish when the boss fight ends (FinishState). Both
-    /// are set with the state change locked.
+    /// States the quantic boss screen locks its checkerboard agent (BigTetrominoAgent) in.
     /// </summary>
     public enum AgentAction
     {
-        Off,
-        WaitFinish
+        Off = (int)IxnoVik.Entities.Enemies.BigTetrominoState.Stand,
+        WaitFinish = (int)IxnoVik.Entities.Enemies.BigTetrominoState.Finish
     }
 }
