@@ -1,5 +1,9 @@
 namespace IxnoVik.Screens
 {
+    using GlobalDataClasses;
+    using GraphicEngine;
+    using GraphicEngine.DrawableBatches;
+    using Locales;
     using FlatRedBall;
     using FlatRedBall.Graphics;
     using FlatRedBall.Input;
@@ -252,16 +256,16 @@ namespace IxnoVik.Screens
                 RenderManager.Instance.PrepareBloomSplashScreen();
                 RenderManager.Instance.BlackSplashScreen();
 
-                _galtano_logo = RenderManager.Instance.AddSprite("HUD/Menus/Splash_Galtano", 1.0f);
+                _galtano_logo = RenderManager.Instance.AddSprite("HUD/Menus/Splash_Galtano", 1.0f, true, 0.0f, "Effects/HUDSprite", true);
                 _galtano_logo.Visible = false;
 
-                _lanlevia_logo = RenderManager.Instance.AddSprite("HUD/Menus/LanleViaSplash", 1.0f);
+                _lanlevia_logo = RenderManager.Instance.AddSprite("HUD/Menus/LanleViaSplash", 1.0f, true, 0.0f, "Effects/HUDSprite", true);
                 _lanlevia_logo.Visible = false;
 
-                _flat_logo = RenderManager.Instance.AddSprite("HUD/Menus/FlatSplash", 1.0f);
+                _flat_logo = RenderManager.Instance.AddSprite("HUD/Menus/FlatSplash", 1.0f, true, 0.0f, "Effects/HUDSprite", true);
                 _flat_logo.Visible = false;
 
-                _pad_logo = RenderManager.Instance.AddSprite("HUD/Menus/Pad_Splash", 1.0f);
+                _pad_logo = RenderManager.Instance.AddSprite("HUD/Menus/Pad_Splash", 1.0f, true, 0.0f, "Effects/HUDSprite", true);
                 _pad_logo.Visible = false;
 
                 HUD_Sprite sp = null;
@@ -670,9 +674,9 @@ namespace IxnoVik.Screens
             _agent.Update();
             UpdateBackground();
 
-            // Once the agent reaches Cockpit_Spawn or any later state, key remapping and all menu
+            // Once the agent reaches Fly or any later state, key remapping and all menu
             // input are skipped. The ship, reactor and background above still update.
-            if (_agent.CurrentState >= (int)Bob_State.Cockpit_Spawn) // no menu
+            if (_agent.CurrentState >= (int)Bob_State.Fly) // no menu
                 return;
 
             #region check you can change keys

@@ -8,6 +8,7 @@ using IxnoVik.Entities.Loots;
 using IxnoVik.Entities.Decor;
 using IxnoVik.Entities.BonusActions;
 using IxnoVik.GraphicEngine;
+using IxnoVik.GlobalDataClasses;
 
 namespace IxnoVik.Entities.Enemies
 {
@@ -21,7 +22,8 @@ namespace IxnoVik.Entities.Enemies
     ///   not active (dead, exploded or carrying its loot).
     /// - A kill by Hit goes through Killed(true): explosion, no score, no loot.
     /// - A kill by the player goes through KilledByPlayer: explosion, then the loot is dropped with
-    ///   the probability Loot.DropRate. The derived KilledByPlayer adds the score.
+    ///   the probability Loot.DropRate, and GlobalDatas.NbEnemiesDestroyed counts it. The derived
+    ///   KilledByPlayer adds the score.
     /// - An enemy that dropped its loot stays in EnemyMode.Loot, invisible and inactive, as the
     ///   carrier of the loot until the loot is picked up or times out. Any other exploded enemy is
     ///   destroyed by its next Activity.
@@ -435,13 +437,15 @@ namespace IxnoVik.Entities.Enemies
         }
 
         /// <summary>
-        /// Death by the player: explosion, then the loot drop. The derived enemies add the score.
+        /// Death by the player: explosion, then the loot drop, counted in the game's destroyed
+        /// enemies. The derived enemies add the score.
         /// </summary>
         public virtual void KilledByPlayer()
         {
             if (!_exploded)
                 Explode(true);
             DropLoot();
+            GlobalDatas.Instance.NbEnemiesDestroyed++;
         }
 
         /// <summary>
@@ -455,6 +459,7 @@ namespace IxnoVik.Entities.Enemies
 
             Explode(false);
             DropLoot();
+            GlobalDatas.Instance.NbEnemiesDestroyed++;
 
             if (_gm != null)
                 _gm.ScoreManager.KillEnemy(ScorePoints, IsEmp, Position);
@@ -621,8 +626,9 @@ namespace IxnoVik.Entities.Enemies
                 case "Twin": index = 19; break;
                 case "Triangle": index = 20; break;
                 case "Kamikaze": index = 21; break;
-                case "Boss": index = 23; break;
-                default: index = 22; break; // "Unknown"
+                case "Turret": index = 22; break;
+                case "Boss": index = 24; break;
+                default: index = 23; break; // "Unknown"
             }
             uv.X = (index % ICONS_PER_ROW) * ICON_SIZE;
             uv.Y = (index / ICONS_PER_ROW) * ICON_SIZE;
@@ -631,8 +637,8 @@ namespace IxnoVik.Entities.Enemies
         }
 
         /// <summary>
-        /// Energy (XP) one enemy of the given wave type is worth, as the XPReward of its loot.
-        /// Event, pickup and unknown types are worth 0.
+        /// Energy (XP) one enemy of the given wave type is worth: the XPReward its loot is given
+        /// in the enemy's PostInitialize. Event, pickup and unknown types are worth 0.
         /// </summary>
         public static int GetEnergyValueFromName(string enemyName)
         {
@@ -640,31 +646,31 @@ namespace IxnoVik.Entities.Enemies
             {
                 case "Chase":
                 case "Dodge":
-                case "Shoot":
-                case "ArmoredChase":
-                case "EMP_Disloker":
-                case "EMP_Shield":
                 case "Kamikaze":
                     return 1;
+                case "ArmoredChase":
                 case "Butterfly":
-                case "Grapin":
-                case "Shield":
-                case "Quadra":
-                case "Twin":
-                case "Triangle":
+                case "Crawler":
                 case "Disloker":
-                    return 2;
-                case "Snake":
+                case "EMP_Disloker":
+                case "EMP_Shield":
+                case "Grapin":
+                case "Quadra":
+                case "Shield":
+                case "Shoot":
                 case "ShootTriple":
+                case "Triangle":
+                case "Turret":
+                case "Twin":
+                    return 2;
+                case "EliteChase":
                 case "MissileLauncher":
+                case "Pounder":
+                case "Snake":
                 case "Tanker":
                 case "Tanker_Shoot":
-                case "Crawler":
                 case "Energy":
                     return 3;
-                case "EliteChase":
-                case "Pounder":
-                    return 4;
                 default:
                     return 0;
             }
