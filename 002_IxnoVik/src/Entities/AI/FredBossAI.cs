@@ -1,9 +1,6 @@
 using System;
 using FlatRedBall;
-using FlatRedBall.Graphics.Animation;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Model;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework.Audio;

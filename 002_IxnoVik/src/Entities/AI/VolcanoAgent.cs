@@ -1,5 +1,4 @@
 using FlatRedBall;
-using FlatRedBall.AI.Pathfinding;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using IxnoVik.GraphicEngine;
