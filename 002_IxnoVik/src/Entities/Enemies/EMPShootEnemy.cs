@@ -326,6 +326,11 @@ namespace IxnoVik.Entities.Enemies
         {
             if (!IsActive)
             {
+                // A dead enemy (or one left as the carrier of its loot) shows no shield.
+                if (_shield != null)
+                {
+                    _shield.Visible = false;
+                }
                 return;
             }
             if (_open_timer > 0f)

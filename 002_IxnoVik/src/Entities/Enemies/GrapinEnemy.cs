@@ -339,9 +339,16 @@ namespace IxnoVik.Entities.Enemies
             {
                 return;
             }
+            if (!IsActive)
+            {
+                // A dead grapin (or one left as the carrier of its loot) lets go and hides its hook.
+                SetGrapin(false);
+                _hook.Hide();
+                return;
+            }
             _hook.Update(new Vector3(X, Y, Z + _hook_offset), RotationZ);
             bool in_cone = false;
-            if (IsActive && mAI.State != EnnemyState.EMP && mAI.Target != null)
+            if (mAI.State != EnnemyState.EMP && mAI.Target != null)
             {
                 Vector3 to_target = mAI.Target.Position - Position;
                 to_target.Z = 0f;
@@ -366,6 +373,7 @@ namespace IxnoVik.Entities.Enemies
             SetGrapin(false);
             if (_hook != null)
             {
+                _hook.Hide();
                 _hook.Remove();
                 _hook = null;
             }

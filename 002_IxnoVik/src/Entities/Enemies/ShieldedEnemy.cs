@@ -329,6 +329,16 @@ namespace IxnoVik.Entities.Enemies
 
         private void CustomActivity()
         {
+            if (!IsActive)
+            {
+                // A dead enemy (or one left as the carrier of its loot) shows no shield.
+                _shield_active = false;
+                if (_shield_model != null)
+                {
+                    _shield_model.Visible = false;
+                }
+                return;
+            }
             float vx = (float)Math.Cos(RotationZ);
             float vy = (float)Math.Sin(RotationZ);
             mShield.X = X + vx * SHIELD_OFFSET;

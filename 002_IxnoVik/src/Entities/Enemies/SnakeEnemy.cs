@@ -347,6 +347,17 @@ namespace IxnoVik.Entities.Enemies
             {
                 RefreshBody(TimeManager.SecondDifference);
             }
+            else
+            {
+                // The body goes with the head (the head model is hidden by the explosion).
+                for (int i = 0; i < NB_SEGMENTS; i++)
+                {
+                    if (_segments[i] != null)
+                    {
+                        _segments[i].Visible = false;
+                    }
+                }
+            }
         }
 
         private void CustomDestroy()

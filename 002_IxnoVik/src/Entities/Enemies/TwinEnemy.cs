@@ -323,6 +323,12 @@ namespace IxnoVik.Entities.Enemies
 
         private void CustomActivity()
         {
+            if (!IsActive)
+            {
+                // Killed by anything but the player: the pods go down with the ship.
+                RemoveReactors();
+                return;
+            }
             UpdateReactors();
         }
 
