@@ -7,10 +7,19 @@ namespace FlatRedBall.Math.Geometry
     {
         public float Radius = 1;
 
+        /// <summary>Units per second the radius grows by while the circle is managed.</summary>
+        public float RadiusVelocity;
+
         /// <summary>Kept for the game; shapes are not drawn.</summary>
         public bool Visible { get; set; }
 
         public Color Color { get; set; } = Color.White;
+
+        public override void TimedActivity(float secondDifference)
+        {
+            base.TimedActivity(secondDifference);
+            Radius += RadiusVelocity * secondDifference;
+        }
 
         public Circle Clone()
         {
