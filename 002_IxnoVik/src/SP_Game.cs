@@ -114,6 +114,13 @@ namespace IxnoVik
             // Multisampling follows AAQuality. Initialize sets a sample count of AA_Value (2) when
             // it is on.
             _graphics_device_manager.PreferMultiSampling = AAQuality;
+            // MonoGame asks the window for 32 samples before the device exists, which fails where fewer
+            // are offered; XNA took what the adapter had. Ask for AA_Value, the count Initialize sets.
+            _graphics_device_manager.PreparingDeviceSettings += (sender, e) =>
+            {
+                if (e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount > 0)
+                    e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = AA_Value;
+            };
             _graphics_device_manager.ApplyChanges();
 
             Content.RootDirectory = "Content";

@@ -7,6 +7,9 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Media;
+// MonoGame's DesktopGL build does not implement video: the stand-in in stubs/XnaVideo plays it.
+using Video = XnaVideo.Video;
+using VideoPlayer = XnaVideo.VideoPlayer;
 using DraleTor;
 using FlatRedBall;
 using FlatRedBall.Graphics;

@@ -15,6 +15,9 @@ using IxnoVik.GlobalDataClasses;
 using DraleTor;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
+// MonoGame's DesktopGL build does not implement video: the stand-in in stubs/XnaVideo plays it.
+using Video = XnaVideo.Video;
+using VideoPlayer = XnaVideo.VideoPlayer;
 
 using NorroLor;
 

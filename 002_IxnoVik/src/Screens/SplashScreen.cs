@@ -19,6 +19,9 @@ namespace IxnoVik.Screens
     using FlatRedBall.Math.Geometry;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Media;
+    // MonoGame's DesktopGL build does not implement video: the stand-in in stubs/XnaVideo plays it.
+    using Video = XnaVideo.Video;
+    using VideoPlayer = XnaVideo.VideoPlayer;
     using Microsoft.Xna.Framework.Input;
     using IxnoVik.HUD;
 
