@@ -18,6 +18,13 @@ namespace ContentPlaceholders
             }
             string content = Path.GetFullPath(args[0]);
             Directory.CreateDirectory(content);
+            EffectPlaceholders.Write(content);
+
+            AudioPlaceholders.Write(content);
+
+            AssetPlaceholders.Write(content);
+
+            DataPlaceholders.Write(content);
             return 0;
         }
     }
