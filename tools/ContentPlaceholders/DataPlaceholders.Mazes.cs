@@ -23,10 +23,12 @@ namespace ContentPlaceholders
 
         /// <summary>
         /// Content/Mazes/&lt;Stage&gt;.MAZ (IxnoVik.MazeDatas.Maze, read row by row) and the maze's light map
-        /// Content/Models/Ground/&lt;Stage&gt;/Maze.MAP. Each maze is three rows: a corridor of open cells in the
-        /// middle row from the start (first column) to the exit (last column), and the stage's rooms, its
-        /// checkpoint, shop and bonus room on either side of it, so every room is next to the corridor.
+        /// Content/Models/Ground/&lt;Stage&gt;/Maze.MAP. Each maze is a corridor of open cells in the middle row
+        /// from the start to the exit (the stage's boss), with the stage's rooms, its checkpoint, shop and bonus
+        /// room on either side of it, so every room is next to the corridor; walls close it all round.
         /// </summary>
+        const int Rows = 5;
+
         static void WriteMazes(string content)
         {
             for (int s = 0; s < Mazes.GetLength(0); s++)
@@ -48,21 +50,21 @@ namespace ContentPlaceholders
                     side.Add(Cell("BonusRoom", "", "BonusRoom"));
                 }
 
-                int width = (side.Count + 1) / 2 + 2;
-                XElement[,] cells = new XElement[3, width];
-                cells[1, 0] = Cell("Start", "", "Survival");
-                for (int j = 1; j < width - 1; j++)
+                int width = (side.Count + 1) / 2 + 4;
+                XElement[,] cells = new XElement[Rows, width];
+                cells[2, 1] = Cell("Start", "", "Survival");
+                for (int j = 2; j < width - 2; j++)
                 {
-                    cells[1, j] = Cell("Empty", "", "Survival");
+                    cells[2, j] = Cell("Empty", "", "Survival");
                 }
-                cells[1, width - 1] = RoomCell(rooms[rooms.Length - 1], "Exit");
+                cells[2, width - 2] = RoomCell(rooms[rooms.Length - 1], "Exit");
                 for (int k = 0; k < side.Count; k++)
                 {
-                    cells[k % 2 == 0 ? 0 : 2, 1 + k / 2] = side[k];
+                    cells[k % 2 == 0 ? 1 : 3, 2 + k / 2] = side[k];
                 }
 
                 XElement datas = new XElement("MazeDatas");
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < Rows; i++)
                 {
                     for (int j = 0; j < width; j++)
                     {
@@ -72,7 +74,7 @@ namespace ContentPlaceholders
                     }
                 }
                 Save(Path.Combine(content, "Mazes", stage + ".MAZ"),
-                    new XElement("Maze", new XElement("Width", width), new XElement("Height", 3), datas));
+                    new XElement("Maze", new XElement("Width", width), new XElement("Height", Rows), datas));
                 Save(Path.Combine(content, "Models", "Ground", stage, "Maze.MAP"), Map(Light(0, 0, 10)));
             }
         }
