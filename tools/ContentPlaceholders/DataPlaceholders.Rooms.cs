@@ -29,6 +29,9 @@ namespace ContentPlaceholders
         /// <summary>Model of the object to defend: the game treats a destructible named "Fred" as Fred.</summary>
         const string FredModel = "Fred";
 
+        /// <summary>Model of the energy pylons of the stage 3 boss room, which the boss screen finds by model.</summary>
+        const string PylonModel = "Energy_Pylon";
+
         /// <summary>Half size of the placeholder arena; walls stand just outside it.</summary>
         const float ArenaHalfWidth = 20f;
         const float ArenaHalfHeight = 14f;
@@ -50,7 +53,7 @@ namespace ContentPlaceholders
                     bool fppBoss = stage == "Stage1Screen" && room == "Boss_Room";
 
                     string pakRoom = Path.Combine(pakMaps, "Maps", stage, room);
-                    Save(Path.Combine(pakRoom, "Level.MAP"), RoomMap(objectives, attack ? GeneratorModel : FredModel, fppBoss));
+                    Save(Path.Combine(pakRoom, "Level.MAP"), RoomMap(objectives, attack ? GeneratorModel : FredModel, fppBoss, stage == "Stage3Screen" && room == "Volcano_Boss"));
                     Save(Path.Combine(pakRoom, "Waves.SPA"), new XElement("Spawning", new XElement("SpawnPointWaves")));
                     if (fppBoss)
                     {
@@ -76,9 +79,10 @@ namespace ContentPlaceholders
         /// <summary>
         /// An empty room: the player's start, the exit gate, two spawn locations, one light, and the named
         /// objects the room class destroys or defends. The stage 1 boss room also gets the grid spawn cells
-        /// its boss waves name.
+        /// its boss waves name; the stage 3 boss room gets the switch and door of each of the boss's three
+        /// phases and its three energy pylons.
         /// </summary>
-        static XElement RoomMap(string[] objectives, string objectiveModel, bool fppBoss)
+        static XElement RoomMap(string[] objectives, string objectiveModel, bool fppBoss, bool volcanoBoss)
         {
             List<XElement> objects = new List<XElement>();
             objects.Add(MapObject("LE_StartPosition", "MapObject_StartPosition", "StartPosition", 0, -8, 0));
@@ -98,6 +102,20 @@ namespace ContentPlaceholders
                 for (int x = 0; x < BossGridWidth; x++)
                 {
                     objects.Add(MapObject("LE_SpawnLocation", "MapObject_SpawnLocation", x + "_1", (x - 5) * 3f, 10, 0));
+                }
+            }
+            if (volcanoBoss)
+            {
+                for (int phase = 1; phase <= 3; phase++)
+                {
+                    float x = (phase - 2) * 10f;
+                    objects.Add(MapObject("LE_ProgressiveDoor", "MapObject_ProgressiveDoor", "Door" + phase, x, -12, 0));
+                    XElement doorSwitch = MapObject("LE_ProgressiveSwitch", "MapObject_ProgressiveSwitch", "Switch" + phase, x, 12, 0);
+                    doorSwitch.Add(new XElement("LinkedDoorName", "Door" + phase));
+                    objects.Add(doorSwitch);
+                    XElement pylon = MapObject("LE_DestructibleObject", "MapObject_DestructibleObject", "Pylon" + phase, x * 1.6f, -4, 0);
+                    pylon.Add(new XElement("Model", PylonModel), new XElement("HP", 100));
+                    objects.Add(pylon);
                 }
             }
             return Map(objects.ToArray());

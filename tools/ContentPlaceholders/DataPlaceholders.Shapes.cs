@@ -136,11 +136,11 @@ namespace ContentPlaceholders
             { "screens/junkscreen/playercollisionfile", "C:Circle1:0.8" },
             { "screens/quanticbossscreen/playercollisionfile", "C:Circle1:0.8" },
 
-            // Destructible objects: the body, and the shield of the objects that have one. Generator and
-            // Fred are the objectives of the placeholder rooms; the rocks and the stalactite fall in air
-            // strikes.
+            // Destructible objects (no shields): Generator and Fred are the objectives of the placeholder
+            // rooms, Energy_Pylon the stage 3 boss's pylons; the rocks and the stalactite fall in air strikes.
             { "Models/DestructibleObjects/Generator", "C:Circle1:1.5" },
             { "Models/DestructibleObjects/Fred", "C:Circle1:1.5" },
+            { "Models/DestructibleObjects/Energy_Pylon", "C:Circle1:1.2" },
             { "Models/DestructibleObjects/Rock1", "C:Circle1:1" },
             { "Models/DestructibleObjects/Rock2", "C:Circle1:1" },
             { "Models/DestructibleObjects/Stalactite", "C:Circle1:0.8" },
