@@ -22,9 +22,9 @@ namespace ContentPlaceholders
 
             AudioPlaceholders.Write(content);
 
-            AssetPlaceholders.Write(content);
-
             DataPlaceholders.Write(content);
+
+            AssetPlaceholders.Write(content);
             return 0;
         }
     }
