@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -30,7 +31,7 @@ namespace ContentPlaceholders
         /// <summary>
         /// Builds the MGFX bytes. parameters: "Name:kind" with kind f (float), b (bool), i (int), v2, v3, v4,
         /// m (4x4 matrix), t (2D texture), tx (any texture), tc (cube texture), optionally followed by
-        /// [n] for an array of n elements. techniques: "Technique" or "Technique:Pass1,Pass2".
+        /// [n] for an array of n elements, or by =x,y,.. for an initial value other than zero. techniques: "Technique" or "Technique:Pass1,Pass2".
         /// </summary>
         static byte[] BuildMgfx(string[] parameters, string[] techniques)
         {
@@ -111,6 +112,13 @@ namespace ContentPlaceholders
             int colon = spec.IndexOf(':');
             string name = spec.Substring(0, colon);
             string kind = spec.Substring(colon + 1);
+            float[] initial = null;
+            int equals = kind.IndexOf('=');
+            if (equals >= 0)
+            {
+                initial = Array.ConvertAll(kind.Substring(equals + 1).Split(','), v => float.Parse(v, CultureInfo.InvariantCulture));
+                kind = kind.Substring(0, equals);
+            }
             int elements = 0;
             int bracket = kind.IndexOf('[');
             if (bracket >= 0)
@@ -135,10 +143,10 @@ namespace ContentPlaceholders
                 default: throw new ArgumentException("unknown parameter kind: " + spec);
             }
 
-            WriteParameter(writer, name, parameterClass, parameterType, rows, columns, elements);
+            WriteParameter(writer, name, parameterClass, parameterType, rows, columns, elements, initial);
         }
 
-        static void WriteParameter(BinaryWriter writer, string name, byte parameterClass, byte parameterType, byte rows, byte columns, int elements)
+        static void WriteParameter(BinaryWriter writer, string name, byte parameterClass, byte parameterType, byte rows, byte columns, int elements, float[] initial)
         {
             writer.Write(parameterClass);
             writer.Write(parameterType);
@@ -149,12 +157,12 @@ namespace ContentPlaceholders
             writer.Write(columns);
             writer.Write(elements);
             for (int i = 0; i < elements; i++)
-                WriteParameter(writer, "", parameterClass, parameterType, rows, columns, 0);
+                WriteParameter(writer, "", parameterClass, parameterType, rows, columns, 0, initial);
             writer.Write(0); // structure members
             if (elements == 0 && parameterType <= TypeSingle)
             {
                 for (int i = 0; i < rows * columns; i++)
-                    writer.Write(0.0f);
+                    writer.Write(initial != null && i < initial.Length ? initial[i] : 0.0f);
             }
         }
 

@@ -21,8 +21,39 @@ namespace ContentPlaceholders
         };
 
         // World and ViewProjection are set by RenderManager on the normal, depth and shadow-depth
-        // effects, which stand in for the model parts' own effects during those passes.
-        static readonly string[] Pass3D = { "World:m", "ViewProjection:m" };
+        // effects, which stand in for the model parts' own effects during those passes. While they do,
+        // SPG_PreLightRenderer.UpdateRender may set the four lighting values on every model part.
+        static readonly string[] Pass3D =
+        {
+            "World:m", "ViewProjection:m", "AmbientColor:v4", "DiffuseColor:v4", "SpecularColor:v4", "LightDirection:v3",
+        };
+
+        // The effect of a model's mesh parts (an EffectMaterial that refers to an effect file): what the
+        // materials (SPG_BaseMaterial and its subclasses), SPG_CustomModel, SPG_InstancedModels,
+        // SPG_PreLightRenderer, the sky sphere and the lava, vegetation and distortion batches set or
+        // read on a model part. SPG_CustomModel casts the material to SPG_DefaultMaterial when the
+        // effect declares TextureScaling and TextureTranslation, so those two are kept apart.
+        static readonly string[] ModelBase =
+        {
+            "World:m", "View:m", "Projection:m", "ViewProjection:m", "WorldView:m", "WorldViewProjection:m",
+            "LightViewProjection:m", "TextureScaleBias:m", "Alpha:f=1", "Timer:f", "Time:f",
+            "SelfIllumeMapEnabled:b", "SelfIllumeBlinkFrequency:f", "SelfIllumeBlinkMinValue:f", "HasSelfIllume:b",
+            "AlphaTestDirection:f", "AlphaTestThreshold:f", "CameraPosition:v3", "ViewportWidth:f", "ViewportHeight:f",
+            "AmbientColor:v4", "DiffuseColor:v4", "SpecularColor:v4", "LightDirection:v3", "TexelSize:f", "State:f",
+            "CatchShadow:b", "CastShadow:b", "IsAlpha:b", "ShadowType:i", "TextureEnabled:b", "Texture:t",
+            "SelfIllumeMap:t", "TargetColor:v3", "SlowColor:v4",
+            // SPG_LavaDrawableBatch
+            "WaveHeight:v3", "WaveSpeed:v3", "WaveFrequencyX:f", "WaveFrequencyY:f", "Texture_Scale:v2",
+            "WaveSpeed1:v2", "WaveSpeed2:v2", "LavaSpeed:v2",
+            // SPG_VegetationDrawableBatch
+            "WindTime:f", "BillboardWidth:f", "BillboardHeight:f", "LightColor:v4", "WindWaveSize:f",
+            "WindRandomness:f", "WindSpeed:f", "WindAmount:f", "WindDirection:v3",
+            // SPG_DistortionDrawableBatch
+            "DistortionScale:f",
+        };
+
+        // SPG_DistortionDrawableBatch selects HeatHaze2 on its model's effects.
+        static readonly string[] ModelTechniques = { "Technique1", "HeatHaze2" };
 
         /// <summary>Effect name (asset path under Content, or the particle effect) -> (parameters, techniques).</summary>
         static readonly Dictionary<string, (string[] Parameters, string[] Techniques)> Effects =
@@ -63,6 +94,10 @@ namespace ContentPlaceholders
                     "ViewportWidth:f", "ViewportHeight:f", "InvViewProjection:m", "WorldViewProjection:m", "LightPosition:v3",
                     "LightColor:v3", "LightAttenuation:f",
                 }, Technique),
+                // Model part effects, referred to by the placeholder models: Default for parts loaded with
+                // a material type derived from SPG_DefaultMaterial, Base for MaterialType.None.
+                ["Effects/Materials/Default"] = (Join(ModelBase, "TextureScaling:v2=1,1", "TextureTranslation:v2"), ModelTechniques),
+                ["Effects/Materials/Base"] = (ModelBase, ModelTechniques),
                 // Embedded in every particle descriptor (SharedData.ParticleSettingsReader, SPG_ParticleSystem).
                 ["ParticleEffect"] = (new[]
                 {
