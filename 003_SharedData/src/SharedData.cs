@@ -727,7 +727,7 @@ namespace SharedData
 
             // WriteOnly buffer: the data is uploaded once here and read back never by this class.
             // Calling Allocate again builds a new buffer in place of the old one.
-            _index_buffer = new IndexBuffer(device, typeof(ushort), indices.Length, BufferUsage.WriteOnly);
+            _index_buffer = new IndexBuffer(device, IndexElementSize.SixteenBits, indices.Length, BufferUsage.WriteOnly);
             _index_buffer.SetData(indices);
         }
 

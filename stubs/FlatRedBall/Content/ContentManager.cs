@@ -174,43 +174,46 @@ namespace FlatRedBall.Content
                 return null;
             }
 
-            string current = root;
-            foreach (string part in relativeName.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                if (part == ".")
-                {
-                    continue;
-                }
-                if (part == "..")
-                {
-                    current = Path.GetDirectoryName(Path.GetFullPath(current));
-                    if (current == null)
-                    {
-                        return null;
-                    }
-                    continue;
-                }
-                if (!Directory.Exists(current))
-                {
-                    return null;
-                }
+            return FindFile(root, relativeName.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries), 0);
+        }
 
-                string match = null;
-                foreach (string entry in Directory.EnumerateFileSystemEntries(current))
+        /// <summary>
+        /// Walks parts[index..] from current. Folders that differ only by case (e.g. "Entities" and
+        /// "entities") are each tried in turn.
+        /// </summary>
+        static string FindFile(string current, string[] parts, int index)
+        {
+            if (index == parts.Length)
+            {
+                return File.Exists(current) ? current : null;
+            }
+            string part = parts[index];
+            if (part == ".")
+            {
+                return FindFile(current, parts, index + 1);
+            }
+            if (part == "..")
+            {
+                current = Path.GetDirectoryName(Path.GetFullPath(current));
+                return current == null ? null : FindFile(current, parts, index + 1);
+            }
+            if (!Directory.Exists(current))
+            {
+                return null;
+            }
+
+            foreach (string entry in Directory.EnumerateFileSystemEntries(current))
+            {
+                if (string.Equals(Path.GetFileName(entry), part, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (string.Equals(Path.GetFileName(entry), part, StringComparison.OrdinalIgnoreCase))
+                    string found = FindFile(entry, parts, index + 1);
+                    if (found != null)
                     {
-                        match = entry;
-                        break;
+                        return found;
                     }
                 }
-                if (match == null)
-                {
-                    return null;
-                }
-                current = match;
             }
-            return File.Exists(current) ? current : null;
+            return null;
         }
 
         #endregion
