@@ -4,8 +4,11 @@ namespace ContentPlaceholders
 {
     public static partial class AssetPlaceholders
     {
-        /// <summary>Texture side: the game reads no pixel and lays nothing out by a texture's size.</summary>
-        const int TextureSize = 4;
+        /// <summary>
+        /// Texture side: the game reads no pixel; animated sprites split a texture's width into up to 7 frames,
+        /// which keeps each frame at least one pixel wide.
+        /// </summary>
+        const int TextureSize = 8;
 
         /// <summary>Textures loaded through HUDManager.LoadTexture (content folder Content/HUD).</summary>
         static readonly string[] HudTextures =
@@ -27,7 +30,8 @@ namespace ContentPlaceholders
             "Ranks/Ranks_Sheet", "Shop/Arrow_Shop", "Shop/Shop_Blueprint", "Shop/Shop_Sheet", "Supplies/Supplies_Sheet",
             "Tutorial/Tuto_Sheet", "Upgrades/Upgrade_Empty", "Upgrades/Upgrades_Sheet",
             // Menus and sprites loaded by path through the game's content managers (folder Content/HUD).
-            "InGame/cursor", "Menus/Spash_Screen_Fpp", "Menus/Spash_Screen_Fpp_normal",
+            "InGame/cursor", "Menus/Build_Background", "Menus/FlatSplash", "Menus/LanleViaSplash", "Menus/Pad_Splash",
+            "Menus/Spash_Screen_Fpp", "Menus/Spash_Screen_Fpp_normal", "Menus/Splash_Galtano",
         };
 
         /// <summary>Icons of the items (Inventory loads "Equipements/" + each item's Icon).</summary>
@@ -41,7 +45,8 @@ namespace ContentPlaceholders
         /// <summary>Other textures loaded by path from the Content folder.</summary>
         static readonly string[] Textures =
         {
-            "Entities/Bullets/BaseBullet/impact_test2", "Entities/Bullets/BaseBullet/shoot", "Entities/Bullets/BigBullet/Fat_shoot",
+            "Entities/Bullets/BaseBullet/impact_test2", "Entities/Bullets/BaseBullet/shoot", "Entities/Bullets/BaseBullet/tir_1",
+            "Entities/Bullets/BaseBullet/tir_3", "Entities/Bullets/BigBullet/Fat_shoot",
             "Entities/Bullets/BigBullet/Shootx2", "Entities/Bullets/BouncingBullet/Disk", "Entities/Bullets/EMPEnemyBullet/EMP_Shoot",
             "Entities/Bullets/EnemyBullet/Enemy_shoot_ball", "Entities/Bullets/EnemyBullet/impact_enemy",
             "Entities/Bullets/EnemyBullet/impact_enemy2", "Entities/Bullets/LaserBullet/Aiming_shoot",
