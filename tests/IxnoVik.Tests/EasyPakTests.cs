@@ -78,6 +78,8 @@ namespace IxnoVik.Tests
             pak.ReleasePakFile();
             Assert.Same(curve, pak.Load<Curve>("maps/speed"));
             Assert.Equal("top level", ReadAll(pak.GetFileStream("readme.txt")));
+            pak.Dispose();
+            Directory.Delete(work, true);
         }
     }
 }

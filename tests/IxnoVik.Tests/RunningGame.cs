@@ -1,22 +1,34 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using CommunityExpressNS;
+using IxnoVik.Screens;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace IxnoVik.Tests
 {
     /// <summary>
     /// The game as Program.Main starts it, in this test process, with Steam running: the one fixture shared by
-    /// every test of the "Game" collection, which run one after the other. Frames are run one at a time.
+    /// every test of the "Game" collection, which run one after the other. Frames are run one at a time, and
+    /// keys are held down where MonoGame's keyboard keeps the keys its window reports.
     /// </summary>
     public sealed class RunningGame : IDisposable
     {
+        private static readonly FieldInfo KeysDown = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
+
         public SP_Game Game { get; private set; }
+
+        /// <summary>Where the game's storage containers (its saves) go for this run.</summary>
+        public string SaveFolder { get; private set; }
 
         public RunningGame()
         {
             // The game reads its content from the folder it runs in (copied next to the tests by the build).
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            SaveFolder = Path.Combine(Path.GetTempPath(), "ixnovik-saves-" + Path.GetRandomFileName());
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
             CommunityExpress.IsClientRunning = true;
             Game = new SP_Game();
             Frames(3);
@@ -28,9 +40,41 @@ namespace IxnoVik.Tests
                 Game.RunOneFrame();
         }
 
+        /// <summary>Runs frames until the condition holds; false if it still does not after the count.</summary>
+        public bool FramesUntil(Func<bool> condition, int count)
+        {
+            for (int i = 0; i < count && !condition(); ++i)
+                Game.RunOneFrame();
+            return condition();
+        }
+
+        /// <summary>Holds the key down for one frame, then lets it go for one.</summary>
+        public void Press(Keys key)
+        {
+            List<Keys> down = (List<Keys>)KeysDown.GetValue(null);
+            down.Add(key);
+            Frames(1);
+            down.Remove(key);
+            Frames(1);
+        }
+
+        /// <summary>Goes back to the title screen the way the game moves between screens, and waits for it.</summary>
+        public void BackToTitle()
+        {
+            if (!(ScreenManager.CurrentScreen is SplashScreen))
+            {
+                LoadingScreen.ScreenToLoad = typeof(SplashScreen).FullName;
+                ScreenManager.CurrentScreen.MoveToScreen(typeof(LoadingScreen).FullName);
+            }
+            Assert.True(FramesUntil(() => ScreenManager.CurrentScreen is SplashScreen, 600));
+            Frames(30);
+        }
+
         public void Dispose()
         {
             Game.Dispose();
+            if (Directory.Exists(SaveFolder))
+                Directory.Delete(SaveFolder, true);
         }
     }
 

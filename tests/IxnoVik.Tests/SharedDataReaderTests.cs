@@ -81,6 +81,7 @@ namespace IxnoVik.Tests
             Assert.True(spark.UseEmitter);
             Assert.False(spark.ForceToCenter);
             Assert.Equal(SPG_BaseParticleSettings.ParticleEmitterType.Cube, descriptor.SettingsList[1].EmitterType);
+            Directory.Delete(folder, true);
         }
 
         [Fact]
@@ -106,6 +107,7 @@ namespace IxnoVik.Tests
             Assert.Equal(5f, curve.Keys[1].Value);
             Assert.Equal(CurveContinuity.Step, curve.Keys[1].Continuity);
             Assert.Equal(1f, curve.Keys[1].TangentIn);
+            Directory.Delete(folder, true);
         }
     }
 }
