@@ -1,9 +1,7 @@
-using System.Reflection;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace IxnoVik.Tests
 {
@@ -11,72 +9,80 @@ namespace IxnoVik.Tests
     public class ArcadeTests
     {
         private readonly RunningGame _game;
-        private readonly ITestOutputHelper _out;
 
-        public ArcadeTests(RunningGame game, ITestOutputHelper output)
+        public ArcadeTests(RunningGame game)
         {
             _game = game;
-            _out = output;
         }
 
-        private static string State()
+        /// <summary>
+        /// Title ▸ Arcade ▸ room 1 (pointed at with the mouse, as the keyboard player does) ▸ build screen ▸ start.
+        /// Room 1 opens once the stage 1 maze has been reached, which the game stores as a first score of 0.
+        /// </summary>
+        internal static void EnterArcadeRoom1(RunningGame game)
         {
-            var s = ScreenManager.CurrentScreen;
-            var f = s.GetType().GetField("_current_state", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
-            return s.GetType().Name + " " + (f != null ? f.GetValue(s) : "");
+            TitleMenu.Choose(game, SplashScreen.Mode.Arcade);
+            TitleMenu.Wait(game, 0.3);
+            // Room 1 is the top left one of the ring of rooms.
+            TitleMenu.PointAt(game, 450f, 260f);
+            game.Press(Keys.Enter);
+            Assert.True(game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
+            game.Frames(60);
+            Assert.True(TitleMenu.IsShown("StartButton"));
+            game.Press(Keys.Enter);
+            Assert.True(game.FramesUntil(() => ScreenManager.CurrentScreen is ArcadeModeScreen, 600));
         }
 
         [Fact]
-        public void ArcadeRoom1()
+        public void ArcadeRoom1RunsAfterTheBuildScreen()
         {
-            int[] first = GlobalDatas.Instance.ArcadeDatas.ArcadeScores[0].Score;
-            int kept = first[0];
-            if (first[0] == -1) first[0] = 0;
+            int[] room1 = GlobalDatas.Instance.ArcadeDatas.ArcadeScores[0].Score;
+            int kept = room1[0];
+            room1[0] = 0;
             try
             {
+                long log = TitleMenu.LogMark();
+                EnterArcadeRoom1(_game);
+                _game.Frames(180);
 
-                TitleMenu.Choose(_game, SplashScreen.Mode.Arcade);
-                _game.Frames(15);
-                // The cursor starts at the middle of the ring of rooms; room 1 is up and left of it.
-                TitleMenu.MoveMouse(_game, -190, -100);
-                _out.WriteLine(State());
-                _game.Press(Keys.Enter);
-                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
-                _game.Frames(120);
-                _out.WriteLine(State() + " | " + TitleMenu.Visible());
-                _game.Press(Keys.Enter);
-                for (int i = 0; i < 10; i++)
-                {
-                    _game.Frames(60);
-                    _out.WriteLine(State() + " | " + TitleMenu.Visible());
-                    if (ScreenManager.CurrentScreen is TutorialSlideScreen) _game.Press(Keys.Enter);
-                }
+                var room = Assert.IsType<ArcadeModeScreen>(ScreenManager.CurrentScreen);
+                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.True(ItemChoiceScreen.ARCADE_MODE);
+                Assert.Equal("Stage1Room", GlobalDatas.Instance.NextRoom);
+                Assert.True(room.PlayerInstance.NbLifes > 0);
+                Assert.True(TitleMenu.IsShown("Score"));
+                Assert.True(TitleMenu.IsShown("Countdown"));
             }
             finally
             {
-                first[0] = kept;
+                room1[0] = kept;
             }
         }
 
+        /// <summary>Title ▸ Boss rush (shown once the credits have been reached) ▸ build screen ▸ start: the first
+        /// boss, stage 1's, runs with the boss rush's lives.</summary>
         [Fact]
-        public void BossRush()
+        public void BossRushStartsWithTheFirstBoss()
         {
             bool kept = GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked;
             GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = true;
             try
             {
-
+                long log = TitleMenu.LogMark();
                 TitleMenu.Choose(_game, SplashScreen.Mode.BossRush);
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
-                _game.Frames(120);
-                _out.WriteLine(State() + " | " + TitleMenu.Visible());
+                _game.Frames(60);
                 _game.Press(Keys.Enter);
-                for (int i = 0; i < 10; i++)
-                {
-                    _game.Frames(60);
-                    _out.WriteLine(State() + " | " + TitleMenu.Visible());
-                    if (ScreenManager.CurrentScreen is TutorialSlideScreen) _game.Press(Keys.Enter);
-                }
+                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is FPPBossRoomScreen, 600));
+                _game.Frames(180);
+
+                var room = Assert.IsType<FPPBossRoomScreen>(ScreenManager.CurrentScreen);
+                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.Equal(0, ItemChoiceScreen.BOSS_RUSH_LEVEL);
+                Assert.Equal("Boss_Room", GlobalDatas.Instance.NextRoom);
+                Assert.True(room.PlayerInstance.NbLifes > 0);
+                Assert.True(TitleMenu.IsShown("Life7"));
+                Assert.True(_game.FramesUntil(() => TitleMenu.IsShown("ProgressBar"), 600));
             }
             finally
             {

@@ -1,9 +1,7 @@
-using System.Reflection;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace IxnoVik.Tests
 {
@@ -11,19 +9,10 @@ namespace IxnoVik.Tests
     public class StoryTests
     {
         private readonly RunningGame _game;
-        private readonly ITestOutputHelper _out;
 
-        public StoryTests(RunningGame game, ITestOutputHelper output)
+        public StoryTests(RunningGame game)
         {
             _game = game;
-            _out = output;
-        }
-
-        private static string State()
-        {
-            var s = ScreenManager.CurrentScreen;
-            var f = s.GetType().GetField("_current_state", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
-            return s.GetType().Name + " " + (f != null ? f.GetValue(s) : "");
         }
 
         private void SelectSlot(int slot)
@@ -31,55 +20,61 @@ namespace IxnoVik.Tests
             for (int i = 0; i < 3 && GlobalDatas.Instance.CurrentSaveIndex != slot; ++i)
                 _game.Press(Keys.Down);
             Assert.Equal(slot, GlobalDatas.Instance.CurrentSaveIndex);
+            TitleMenu.Wait(_game, 0.3);
         }
 
-        /// <summary>Story ▸ empty slot ▸ Normal: after the intro the tutorial room of stage 1 runs, its level
-        /// and waves loaded, with the player's ship alive and Normal's extra life.</summary>
+        /// <summary>Story ▸ empty slot ▸ Normal: after the intro, the tutorial room of stage 1 runs with its waves
+        /// (its level read from Maps.pak), the ship alive, and Normal's extra life.</summary>
         [Fact]
         public void NewGameStartsTheTutorialRoomOfStage1()
         {
-
+            long log = TitleMenu.LogMark();
             TitleMenu.Choose(_game, SplashScreen.Mode.Story);
-            _game.Frames(15);
+            TitleMenu.Wait(_game, 0.3);
             SelectSlot(1);
             Assert.Equal(-1, GlobalDatas.Instance.CompleteDatas.StorySaves[1].QuickSave.MazePositionX);
-            _game.Frames(15);
             _game.Press(Keys.Enter);
-            _game.Frames(15);
-            _out.WriteLine(State());
+            TitleMenu.Wait(_game, 0.3);
             _game.Press(Keys.Enter);
-            _out.WriteLine(State());
 
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is NoobRoomScreen, 3000));
-            _game.Frames(120);
+            _game.Frames(180);
 
             var room = Assert.IsType<NoobRoomScreen>(ScreenManager.CurrentScreen);
-            _out.WriteLine(State() + " lifes " + room.PlayerInstance.NbLifes + " waves " + room.RoomWaves);
+            Assert.Equal("", TitleMenu.ErrorsSince(log));
+            Assert.Equal("IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen.NoobRoom", room.RoomWaves.GetType().FullName);
+            Assert.True(room.PlayerInstance.NbLifes > 0);
             Assert.Equal("Stage1Screen", GlobalDatas.Instance.CurrentStage);
-            Assert.Equal("NoobRoom", GlobalDatas.Instance.NextRoom);
             Assert.Equal(Difficulty.Normal, GlobalDatas.Instance.CurrentDatas.Difficulty);
+            Assert.Equal(5, GlobalDatas.Instance.CurrentDatas.MaxLives);
+            Assert.Equal(5, GlobalDatas.Instance.CurrentDatas.NbLives);
         }
 
+        /// <summary>Story ▸ a slot holding a quick save: the game resumes in the maze of the saved stage, with the
+        /// saved lives.</summary>
         [Fact]
-        public void ContinueResumesAtTheSavedStageMaze()
+        public void ContinueResumesInTheSavedStageMaze()
         {
             var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
             var kept = slot.QuickSave;
             slot.QuickSave = new GlobalDatas.SaveGame { CurrentStage = "Stage2Screen", MaxLives = 4, NbLives = 3, Difficulty = (int)Difficulty.Normal, MazePositionX = 0, MazePositionY = 0 };
             try
             {
+                long log = TitleMenu.LogMark();
                 TitleMenu.Choose(_game, SplashScreen.Mode.Story);
-                _game.Frames(15);
+                TitleMenu.Wait(_game, 0.3);
                 SelectSlot(2);
-                _game.Frames(15);
                 _game.Press(Keys.Enter);
+
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
-                for (int i = 0; i < 10; i++)
-                {
-                    _game.Frames(60);
-                    var pc = ScreenManager.CurrentScreen.GetType().GetField("_player_collision", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(ScreenManager.CurrentScreen);
-                    _out.WriteLine(State() + " | " + TitleMenu.Visible() + " | " + (pc as FlatRedBall.PositionedObject)?.Position);
-                }
+                _game.Frames(180);
+
+                Assert.IsType<Stage2Screen>(ScreenManager.CurrentScreen);
+                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.Equal("Stage2Screen", GlobalDatas.Instance.CurrentStage);
+                Assert.Equal(3, GlobalDatas.Instance.CurrentDatas.NbLives);
+                Assert.True(TitleMenu.IsShown("Life3"));
+                Assert.False(TitleMenu.IsShown("Life4"));
             }
             finally
             {

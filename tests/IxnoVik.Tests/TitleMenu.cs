@@ -1,11 +1,16 @@
+using System.IO;
 using IxnoVik.HUD;
 using IxnoVik.Screens;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace IxnoVik.Tests
 {
-    /// <summary>The title screen's menu, driven with the default keyboard keys (Enter confirms, arrows move).</summary>
+    /// <summary>
+    /// The title screen's menu and the game's HUD as the play tests see them: keys are the default keyboard ones
+    /// (Enter confirms, arrows move, Escape pauses), the mouse moves the game's cursor.
+    /// </summary>
     internal static class TitleMenu
     {
         public static bool IsShown(string window)
@@ -15,21 +20,25 @@ namespace IxnoVik.Tests
             return sprite != null && sprite.Visible;
         }
 
-        public static string Visible()
+        /// <summary>Runs frames for that long: the menus take one confirmation every 0.2 s.</summary>
+        public static void Wait(RunningGame game, double seconds)
         {
-            var f = typeof(HUDManager).GetField("_sprite_list", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            var list = (System.Collections.Generic.List<HUD_Sprite>)f.GetValue(SP_Game.HUDManager);
-            var sb = new System.Text.StringBuilder();
-            foreach (var w in list) if (w != null && w.Visible) sb.Append(w.Name).Append(' ');
-            return sb.ToString();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            game.FramesUntil(() => clock.Elapsed.TotalSeconds >= seconds, 10000);
         }
 
-        /// <summary>Moves the mouse by so many pixels, as the system reports it to the game, and lets the game see it.</summary>
-        public static void MoveMouse(RunningGame game, int dx, int dy)
+        /// <summary>Moves the mouse, as the system reports it to the game, until the game's cursor is on the point.</summary>
+        public static void PointAt(RunningGame game, float x, float y)
         {
-            MouseState mouse = Mouse.GetState();
-            Mouse.SetPosition(mouse.X + dx, mouse.Y + dy);
-            game.Frames(2);
+            for (int i = 0; i < 5; ++i)
+            {
+                Vector2 miss = new Vector2(x, y) - SP_Game.CustomInputManager.MouseCursor.Position;
+                if (miss.Length() < 2f)
+                    return;
+                MouseState mouse = Mouse.GetState();
+                Mouse.SetPosition(mouse.X + (int)miss.X, mouse.Y + (int)miss.Y);
+                game.Frames(2);
+            }
         }
 
         /// <summary>Back to the title screen's mode choice, as the game's own screens go back to it (past the logos
@@ -38,15 +47,46 @@ namespace IxnoVik.Tests
         {
             SplashScreen.MenuState = Splash_State.ModeChoice;
             game.BackToTitle();
-            Assert.True(game.FramesUntil(() => IsShown("PressStart") || IsShown("MainMenu"), 3000));
-            if (!IsShown("MainMenu"))
+            // On the title screen already, a menu below the mode choice is left with Back.
+            Assert.True(game.FramesUntil(() => IsShown("PressStart") || IsShown("MainMenu") || IsShown("Select"), 3000));
+            for (int i = 0; i < 3 && !IsShown("PressStart") && !IsShown("MainMenu"); ++i)
+            {
+                game.Press(Keys.Escape);
+                Wait(game, 0.3);
+            }
+            if (IsShown("PressStart"))
                 game.Press(Keys.Enter);
             Assert.True(game.FramesUntil(() => IsShown("MainMenu"), 60));
+            // The cursor is put where no menu entry is, so that the keys choose, not the cursor's hover.
+            PointAt(game, 1200f, 60f);
             for (int i = 0; i < (int)SplashScreen.Mode.NbModes && SplashScreen._mode != mode; ++i)
                 game.Press(Keys.Down);
             Assert.Equal(mode, SplashScreen._mode);
-            game.Frames(15);
+            Wait(game, 0.3);
             game.Press(Keys.Enter);
+        }
+
+        /// <summary>Where the game's log ends now.</summary>
+        public static long LogMark()
+        {
+            return new FileInfo(LogPath).Length;
+        }
+
+        /// <summary>Errors the game logged after the mark (it logs and quits when a frame throws).</summary>
+        public static string ErrorsSince(long mark)
+        {
+            using (var stream = new FileStream(LogPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                stream.Seek(mark, SeekOrigin.Begin);
+                string text = new StreamReader(stream).ReadToEnd();
+                int at = text.IndexOf("[ERROR]");
+                return at < 0 ? "" : text.Substring(at);
+            }
+        }
+
+        private static string LogPath
+        {
+            get { return Path.Combine(System.AppContext.BaseDirectory, "IxnoVik.log"); }
         }
     }
 }
