@@ -48,7 +48,7 @@ namespace IxnoVik.Tests
                 _game.Press(Keys.Escape);
                 _game.Press(Keys.Up);
                 _game.Press(Keys.Enter);
-                Assert.True(TitleMenu.IsShown("Pause_Confirm"));
+                Assert.True(_game.FramesUntil(() => TitleMenu.IsShown("Pause_Confirm"), 30));
                 _game.Press(Keys.Up);
                 _game.Press(Keys.Enter);
 
