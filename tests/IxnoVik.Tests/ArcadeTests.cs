@@ -55,6 +55,7 @@ namespace IxnoVik.Tests
             }
             finally
             {
+                TitleMenu.Leave(_game);
                 room1[0] = kept;
             }
         }
@@ -86,6 +87,54 @@ namespace IxnoVik.Tests
             }
             finally
             {
+                TitleMenu.Leave(_game);
+                GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = kept;
+            }
+        }
+
+        /// <summary>A room the story has not reached yet (no score of its own) is refused: the title screen stays.</summary>
+        [Fact]
+        public void ArcadeRoomNotYetReachedIsRefused()
+        {
+            int[] room2 = GlobalDatas.Instance.ArcadeDatas.ArcadeScores[1].Score;
+            int kept = room2[0];
+            room2[0] = -1;
+            try
+            {
+                TitleMenu.Choose(_game, SplashScreen.Mode.Arcade);
+                TitleMenu.Wait(_game, 0.3);
+                // Room 2 is the top one of the ring.
+                TitleMenu.PointAt(_game, 640f, 150f);
+                _game.Press(Keys.Enter);
+                TitleMenu.Wait(_game, 1);
+
+                Assert.IsType<SplashScreen>(ScreenManager.CurrentScreen);
+                Assert.True(TitleMenu.IsShown("Back"));
+            }
+            finally
+            {
+                TitleMenu.Leave(_game);
+                room2[0] = kept;
+            }
+        }
+
+        /// <summary>Until the credits have been reached, the mode choice skips Boss rush: down from Arcade is
+        /// Leaderboards.</summary>
+        [Fact]
+        public void BossRushIsSkippedWhileLocked()
+        {
+            bool kept = GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked;
+            GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = false;
+            try
+            {
+                TitleMenu.Highlight(_game, SplashScreen.Mode.Arcade);
+                _game.Press(Keys.Down);
+
+                Assert.Equal(SplashScreen.Mode.Leaderboards, SplashScreen._mode);
+            }
+            finally
+            {
+                TitleMenu.Leave(_game);
                 GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = kept;
             }
         }

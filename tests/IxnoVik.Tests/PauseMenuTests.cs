@@ -57,6 +57,30 @@ namespace IxnoVik.Tests
             }
             finally
             {
+                TitleMenu.Leave(_game);
+                room1[0] = kept;
+            }
+        }
+
+        /// <summary>While the guide speaks at the start of a room, Escape opens no pause menu.</summary>
+        [Fact]
+        public void NoPauseMenuWhileTheGuideSpeaks()
+        {
+            int[] room1 = GlobalDatas.Instance.ArcadeDatas.ArcadeScores[0].Score;
+            int kept = room1[0];
+            room1[0] = 0;
+            try
+            {
+                ArcadeTests.EnterArcadeRoom1(_game);
+                Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 600));
+                _game.Press(Keys.Escape);
+
+                Assert.True(SP_Game.HUDManager.DialogBox.IsOpen);
+                Assert.False(TitleMenu.IsShown("Pause"));
+            }
+            finally
+            {
+                TitleMenu.Leave(_game);
                 room1[0] = kept;
             }
         }

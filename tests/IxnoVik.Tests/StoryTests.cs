@@ -28,26 +28,33 @@ namespace IxnoVik.Tests
         [Fact]
         public void NewGameStartsTheTutorialRoomOfStage1()
         {
-            long log = TitleMenu.LogMark();
-            TitleMenu.Choose(_game, SplashScreen.Mode.Story);
-            TitleMenu.Wait(_game, 0.3);
-            SelectSlot(1);
-            Assert.Equal(-1, GlobalDatas.Instance.CompleteDatas.StorySaves[1].QuickSave.MazePositionX);
-            _game.Press(Keys.Enter);
-            TitleMenu.Wait(_game, 0.3);
-            _game.Press(Keys.Enter);
+            try
+            {
+                long log = TitleMenu.LogMark();
+                TitleMenu.Choose(_game, SplashScreen.Mode.Story);
+                TitleMenu.Wait(_game, 0.3);
+                SelectSlot(1);
+                Assert.Equal(-1, GlobalDatas.Instance.CompleteDatas.StorySaves[1].QuickSave.MazePositionX);
+                _game.Press(Keys.Enter);
+                TitleMenu.Wait(_game, 0.3);
+                _game.Press(Keys.Enter);
 
-            Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is NoobRoomScreen, 3000));
-            _game.Frames(180);
+                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is NoobRoomScreen, 3000));
+                _game.Frames(180);
 
-            var room = Assert.IsType<NoobRoomScreen>(ScreenManager.CurrentScreen);
-            Assert.Equal("", TitleMenu.ErrorsSince(log));
-            Assert.Equal("IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen.NoobRoom", room.RoomWaves.GetType().FullName);
-            Assert.True(room.PlayerInstance.NbLifes > 0);
-            Assert.Equal("Stage1Screen", GlobalDatas.Instance.CurrentStage);
-            Assert.Equal(Difficulty.Normal, GlobalDatas.Instance.CurrentDatas.Difficulty);
-            Assert.Equal(5, GlobalDatas.Instance.CurrentDatas.MaxLives);
-            Assert.Equal(5, GlobalDatas.Instance.CurrentDatas.NbLives);
+                var room = Assert.IsType<NoobRoomScreen>(ScreenManager.CurrentScreen);
+                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.Equal("IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen.NoobRoom", room.RoomWaves.GetType().FullName);
+                Assert.True(room.PlayerInstance.NbLifes > 0);
+                Assert.Equal("Stage1Screen", GlobalDatas.Instance.CurrentStage);
+                Assert.Equal(Difficulty.Normal, GlobalDatas.Instance.CurrentDatas.Difficulty);
+                Assert.Equal(5, GlobalDatas.Instance.CurrentDatas.MaxLives);
+                Assert.Equal(5, GlobalDatas.Instance.CurrentDatas.NbLives);
+            }
+            finally
+            {
+                TitleMenu.Leave(_game);
+            }
         }
 
         /// <summary>Story ▸ a slot holding a quick save: the game resumes in the maze of the saved stage, with the
@@ -78,6 +85,7 @@ namespace IxnoVik.Tests
             }
             finally
             {
+                TitleMenu.Leave(_game);
                 slot.QuickSave = kept;
             }
         }

@@ -45,10 +45,17 @@ namespace IxnoVik.Tests
         /// and "press start" on the first visit), then picks a mode.</summary>
         public static void Choose(RunningGame game, SplashScreen.Mode mode)
         {
+            Highlight(game, mode);
+            game.Press(Keys.Enter);
+        }
+
+        /// <summary>Back to the title screen's mode choice, and down its entries to the mode.</summary>
+        public static void Highlight(RunningGame game, SplashScreen.Mode mode)
+        {
             SplashScreen.MenuState = Splash_State.ModeChoice;
             game.BackToTitle();
             // On the title screen already, a menu below the mode choice is left with Back.
-            Assert.True(game.FramesUntil(() => IsShown("PressStart") || IsShown("MainMenu") || IsShown("Select"), 3000));
+            Assert.True(game.FramesUntil(() => IsShown("PressStart") || IsShown("MainMenu") || IsShown("Select") || IsShown("Back"), 3000));
             for (int i = 0; i < 3 && !IsShown("PressStart") && !IsShown("MainMenu"); ++i)
             {
                 game.Press(Keys.Escape);
@@ -63,7 +70,18 @@ namespace IxnoVik.Tests
                 game.Press(Keys.Down);
             Assert.Equal(mode, SplashScreen._mode);
             Wait(game, 0.3);
-            game.Press(Keys.Enter);
+        }
+
+        /// <summary>Ends a play test back on the title screen (BootTests expects it there whatever ran before).</summary>
+        public static void Leave(RunningGame game)
+        {
+            SplashScreen.MenuState = Splash_State.ModeChoice;
+            if (!(ScreenManager.CurrentScreen is SplashScreen))
+            {
+                LoadingScreen.ScreenToLoad = typeof(SplashScreen).FullName;
+                ScreenManager.CurrentScreen.MoveToScreen(typeof(LoadingScreen).FullName);
+            }
+            game.FramesUntil(() => ScreenManager.CurrentScreen is SplashScreen, 600);
         }
 
         /// <summary>Where the game's log ends now.</summary>
