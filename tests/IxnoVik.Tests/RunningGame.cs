@@ -58,6 +58,19 @@ namespace IxnoVik.Tests
             Frames(1);
         }
 
+        /// <summary>Holds the keys down, frame after frame, until the condition holds (false if it still does not
+        /// after the count), then lets them go.</summary>
+        public bool Hold(Func<bool> condition, int count, params Keys[] keys)
+        {
+            List<Keys> down = (List<Keys>)KeysDown.GetValue(null);
+            down.AddRange(keys);
+            bool held = FramesUntil(condition, count);
+            foreach (Keys key in keys)
+                down.Remove(key);
+            Frames(1);
+            return held;
+        }
+
         /// <summary>Goes back to the title screen the way the game moves between screens, and waits for it.</summary>
         public void BackToTitle()
         {
