@@ -21,14 +21,14 @@ namespace IxnoVik.Tests
         /// </summary>
         internal static void EnterArcadeRoom1(RunningGame game)
         {
-            TitleMenu.Choose(game, SplashScreen.Mode.Arcade);
-            TitleMenu.Wait(game, 0.3);
+            Play.Choose(game, SplashScreen.Mode.Arcade);
+            Play.Wait(game, 0.3);
             // Room 1 is the top left one of the ring of rooms.
-            TitleMenu.PointAt(game, 450f, 260f);
+            Play.PointAt(game, 450f, 260f);
             game.Press(Keys.Enter);
             Assert.True(game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
             game.Frames(60);
-            Assert.True(TitleMenu.IsShown("StartButton"));
+            Assert.True(Play.IsShown("StartButton"));
             game.Press(Keys.Enter);
             Assert.True(game.FramesUntil(() => ScreenManager.CurrentScreen is ArcadeModeScreen, 600));
         }
@@ -41,21 +41,21 @@ namespace IxnoVik.Tests
             room1[0] = 0;
             try
             {
-                long log = TitleMenu.LogMark();
+                long log = Play.LogMark();
                 EnterArcadeRoom1(_game);
                 _game.Frames(180);
 
                 var room = Assert.IsType<ArcadeModeScreen>(ScreenManager.CurrentScreen);
-                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.Equal("", Play.ErrorsSince(log));
                 Assert.True(ItemChoiceScreen.ARCADE_MODE);
                 Assert.Equal("Stage1Room", GlobalDatas.Instance.NextRoom);
                 Assert.True(room.PlayerInstance.NbLifes > 0);
-                Assert.True(TitleMenu.IsShown("Score"));
-                Assert.True(TitleMenu.IsShown("Countdown"));
+                Assert.True(Play.IsShown("Score"));
+                Assert.True(Play.IsShown("Countdown"));
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
                 room1[0] = kept;
             }
         }
@@ -69,8 +69,8 @@ namespace IxnoVik.Tests
             GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = true;
             try
             {
-                long log = TitleMenu.LogMark();
-                TitleMenu.Choose(_game, SplashScreen.Mode.BossRush);
+                long log = Play.LogMark();
+                Play.Choose(_game, SplashScreen.Mode.BossRush);
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
                 _game.Frames(60);
                 _game.Press(Keys.Enter);
@@ -78,16 +78,16 @@ namespace IxnoVik.Tests
                 _game.Frames(180);
 
                 var room = Assert.IsType<FPPBossRoomScreen>(ScreenManager.CurrentScreen);
-                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.Equal("", Play.ErrorsSince(log));
                 Assert.Equal(0, ItemChoiceScreen.BOSS_RUSH_LEVEL);
                 Assert.Equal("Boss_Room", GlobalDatas.Instance.NextRoom);
                 Assert.True(room.PlayerInstance.NbLifes > 0);
-                Assert.True(TitleMenu.IsShown("Life7"));
-                Assert.True(_game.FramesUntil(() => TitleMenu.IsShown("ProgressBar"), 600));
+                Assert.True(Play.IsShown("Life7"));
+                Assert.True(_game.FramesUntil(() => Play.IsShown("ProgressBar"), 600));
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
                 GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = kept;
             }
         }
@@ -101,19 +101,19 @@ namespace IxnoVik.Tests
             room2[0] = -1;
             try
             {
-                TitleMenu.Choose(_game, SplashScreen.Mode.Arcade);
-                TitleMenu.Wait(_game, 0.3);
+                Play.Choose(_game, SplashScreen.Mode.Arcade);
+                Play.Wait(_game, 0.3);
                 // Room 2 is the top one of the ring.
-                TitleMenu.PointAt(_game, 640f, 150f);
+                Play.PointAt(_game, 640f, 150f);
                 _game.Press(Keys.Enter);
-                TitleMenu.Wait(_game, 1);
+                Play.Wait(_game, 1);
 
                 Assert.IsType<SplashScreen>(ScreenManager.CurrentScreen);
-                Assert.True(TitleMenu.IsShown("Back"));
+                Assert.True(Play.IsShown("Back"));
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
                 room2[0] = kept;
             }
         }
@@ -127,14 +127,14 @@ namespace IxnoVik.Tests
             GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = false;
             try
             {
-                TitleMenu.Highlight(_game, SplashScreen.Mode.Arcade);
+                Play.Highlight(_game, SplashScreen.Mode.Arcade);
                 _game.Press(Keys.Down);
 
                 Assert.Equal(SplashScreen.Mode.Leaderboards, SplashScreen._mode);
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
                 GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = kept;
             }
         }

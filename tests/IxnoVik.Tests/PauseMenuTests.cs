@@ -36,28 +36,28 @@ namespace IxnoVik.Tests
 
                 _game.Press(Keys.Escape);
                 Assert.True(room.IsPaused);
-                Assert.True(TitleMenu.IsShown("Pause"));
-                Assert.True(TitleMenu.IsShown("Pause_ResumeGame"));
-                Assert.True(TitleMenu.IsShown("Pause_MainMenu"));
+                Assert.True(Play.IsShown("Pause"));
+                Assert.True(Play.IsShown("Pause_ResumeGame"));
+                Assert.True(Play.IsShown("Pause_MainMenu"));
 
                 _game.Press(Keys.Enter);
                 Assert.False(room.IsPaused);
-                Assert.False(TitleMenu.IsShown("Pause"));
+                Assert.False(Play.IsShown("Pause"));
 
                 _game.Frames(30);
                 _game.Press(Keys.Escape);
                 _game.Press(Keys.Up);
                 _game.Press(Keys.Enter);
-                Assert.True(_game.FramesUntil(() => TitleMenu.IsShown("Pause_Confirm"), 30));
+                Assert.True(_game.FramesUntil(() => Play.IsShown("Pause_Confirm"), 30));
                 _game.Press(Keys.Up);
                 _game.Press(Keys.Enter);
 
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is SplashScreen, 600));
-                Assert.True(_game.FramesUntil(() => TitleMenu.IsShown("MainMenu"), 600));
+                Assert.True(_game.FramesUntil(() => Play.IsShown("MainMenu"), 600));
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
                 room1[0] = kept;
             }
         }
@@ -76,11 +76,11 @@ namespace IxnoVik.Tests
                 _game.Press(Keys.Escape);
 
                 Assert.True(SP_Game.HUDManager.DialogBox.IsOpen);
-                Assert.False(TitleMenu.IsShown("Pause"));
+                Assert.False(Play.IsShown("Pause"));
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
                 room1[0] = kept;
             }
         }

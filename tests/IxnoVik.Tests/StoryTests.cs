@@ -20,7 +20,7 @@ namespace IxnoVik.Tests
             for (int i = 0; i < 3 && GlobalDatas.Instance.CurrentSaveIndex != slot; ++i)
                 _game.Press(Keys.Down);
             Assert.Equal(slot, GlobalDatas.Instance.CurrentSaveIndex);
-            TitleMenu.Wait(_game, 0.3);
+            Play.Wait(_game, 0.3);
         }
 
         /// <summary>Story ▸ empty slot ▸ Normal: after the intro, the tutorial room of stage 1 runs with its waves
@@ -30,20 +30,20 @@ namespace IxnoVik.Tests
         {
             try
             {
-                long log = TitleMenu.LogMark();
-                TitleMenu.Choose(_game, SplashScreen.Mode.Story);
-                TitleMenu.Wait(_game, 0.3);
+                long log = Play.LogMark();
+                Play.Choose(_game, SplashScreen.Mode.Story);
+                Play.Wait(_game, 0.3);
                 SelectSlot(1);
                 Assert.Equal(-1, GlobalDatas.Instance.CompleteDatas.StorySaves[1].QuickSave.MazePositionX);
                 _game.Press(Keys.Enter);
-                TitleMenu.Wait(_game, 0.3);
+                Play.Wait(_game, 0.3);
                 _game.Press(Keys.Enter);
 
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is NoobRoomScreen, 3000));
                 _game.Frames(180);
 
                 var room = Assert.IsType<NoobRoomScreen>(ScreenManager.CurrentScreen);
-                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.Equal("", Play.ErrorsSince(log));
                 Assert.Equal("IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen.NoobRoom", room.RoomWaves.GetType().FullName);
                 Assert.True(room.PlayerInstance.NbLifes > 0);
                 Assert.Equal("Stage1Screen", GlobalDatas.Instance.CurrentStage);
@@ -53,7 +53,7 @@ namespace IxnoVik.Tests
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
             }
         }
 
@@ -67,9 +67,9 @@ namespace IxnoVik.Tests
             slot.QuickSave = new GlobalDatas.SaveGame { CurrentStage = "Stage2Screen", MaxLives = 4, NbLives = 3, Difficulty = (int)Difficulty.Normal, MazePositionX = 0, MazePositionY = 0 };
             try
             {
-                long log = TitleMenu.LogMark();
-                TitleMenu.Choose(_game, SplashScreen.Mode.Story);
-                TitleMenu.Wait(_game, 0.3);
+                long log = Play.LogMark();
+                Play.Choose(_game, SplashScreen.Mode.Story);
+                Play.Wait(_game, 0.3);
                 SelectSlot(2);
                 _game.Press(Keys.Enter);
 
@@ -77,15 +77,15 @@ namespace IxnoVik.Tests
                 _game.Frames(180);
 
                 Assert.IsType<Stage2Screen>(ScreenManager.CurrentScreen);
-                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.Equal("", Play.ErrorsSince(log));
                 Assert.Equal("Stage2Screen", GlobalDatas.Instance.CurrentStage);
                 Assert.Equal(3, GlobalDatas.Instance.CurrentDatas.NbLives);
-                Assert.True(TitleMenu.IsShown("Life3"));
-                Assert.False(TitleMenu.IsShown("Life4"));
+                Assert.True(Play.IsShown("Life3"));
+                Assert.False(Play.IsShown("Life4"));
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
                 slot.QuickSave = kept;
             }
         }
@@ -103,29 +103,29 @@ namespace IxnoVik.Tests
             MazeScreen.INTRO_ENABLED = false;
             try
             {
-                long log = TitleMenu.LogMark();
-                TitleMenu.Choose(_game, SplashScreen.Mode.Story);
-                TitleMenu.Wait(_game, 0.3);
+                long log = Play.LogMark();
+                Play.Choose(_game, SplashScreen.Mode.Story);
+                Play.Wait(_game, 0.3);
                 SelectSlot(2);
                 _game.Press(Keys.Enter);
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is Stage1Screen, 3000));
                 _game.Frames(300);
 
                 // Room4 is up and right of the start; flying into a room shows its "enter" prompt.
-                Assert.True(_game.Hold(() => TitleMenu.IsShown("Popup_A_Bg"), 600, Keys.Right, Keys.Up));
-                TitleMenu.Click(_game);
+                Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 600, Keys.Right, Keys.Up));
+                Play.Click(_game);
 
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ArcadeRoomScreen, 600));
                 _game.Frames(180);
                 var room = Assert.IsType<ArcadeRoomScreen>(ScreenManager.CurrentScreen);
-                Assert.Equal("", TitleMenu.ErrorsSince(log));
+                Assert.Equal("", Play.ErrorsSince(log));
                 Assert.Equal("IxnoVik.Entities.WaveManagement.RoomWaves.Stage1Screen.Room4", room.RoomWaves.GetType().FullName);
                 Assert.True(room.PlayerInstance.NbLifes > 0);
                 Assert.Equal(GameMode.Survival, GlobalDatas.Instance.NextGameMode);
             }
             finally
             {
-                TitleMenu.Leave(_game);
+                Play.Leave(_game);
                 slot.QuickSave = kept;
             }
         }

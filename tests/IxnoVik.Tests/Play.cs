@@ -8,10 +8,10 @@ using Xunit;
 namespace IxnoVik.Tests
 {
     /// <summary>
-    /// The title screen's menu and the game's HUD as the play tests see them: keys are the default keyboard ones
-    /// (Enter confirms, arrows move, Escape pauses), the mouse moves the game's cursor.
+    /// What the play tests do and see: the title menu, the HUD, keys (the default keyboard ones: Enter confirms,
+    /// arrows move, Escape pauses), the mouse (which moves the game's cursor) and the game's log.
     /// </summary>
-    internal static class TitleMenu
+    internal static class Play
     {
         public static bool IsShown(string window)
         {
