@@ -786,9 +786,9 @@ namespace IxnoVik.Screens
             {
 
                 #region Mouse and keyboard behaviour
-                // Menu input is only handled for states that come after ModeChoice in the
-                // Splash_State order, so the order of that enum matters here.
-                if (_current_state > Splash_State.ModeChoice)
+                // Menu input is only handled from ModeChoice on in the Splash_State order, so
+                // the order of that enum matters here.
+                if (_current_state >= Splash_State.ModeChoice)
                 {
                     // The mouse/keyboard and gamepad branches are exclusive. The right mouse
                     // button maps to the leaderboard in one, ClearSlot in the other.
