@@ -34,7 +34,7 @@ namespace Microsoft.Xna.Framework.Storage
         public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
             StorageDevice device = new StorageDevice(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create));
             return StorageAsyncResult.Complete(device, callback, state);
         }
 

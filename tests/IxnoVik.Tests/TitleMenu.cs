@@ -33,8 +33,15 @@ namespace IxnoVik.Tests
             for (int i = 0; i < (int)SplashScreen.Mode.NbModes && SplashScreen._mode != mode; ++i)
                 game.Press(Keys.Down);
             Assert.Equal(mode, SplashScreen._mode);
-            game.Frames(15);
-            game.Press(Keys.Enter);
+            Confirm(game, Keys.Enter);
+        }
+
+        /// <summary>Presses Enter or Escape once the menu's debounce (0.2 s since the last accepted press) is over.</summary>
+        public static void Confirm(RunningGame game, Keys key)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            game.FramesUntil(() => clock.ElapsedMilliseconds > 250, 100000);
+            game.Press(key);
         }
     }
 }
