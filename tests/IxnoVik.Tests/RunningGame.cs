@@ -31,20 +31,25 @@ namespace IxnoVik.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
             CommunityExpress.IsClientRunning = true;
             Game = new SP_Game();
-            Frames(3);
+            // MonoGame's RunOneFrame initializes the game, then ends the run after its frame, as at exit
+            // (EndRun shuts Steam down); so Steam is started again as the game's start does, and later
+            // frames are ticks of the running game.
+            Game.RunOneFrame();
+            SP_Game.SPG_Steam.InitializeSteam();
+            Frames(2);
         }
 
         public void Frames(int count)
         {
             for (int i = 0; i < count; ++i)
-                Game.RunOneFrame();
+                Game.Tick();
         }
 
         /// <summary>Runs frames until the condition holds; false if it still does not after the count.</summary>
         public bool FramesUntil(Func<bool> condition, int count)
         {
             for (int i = 0; i < count && !condition(); ++i)
-                Game.RunOneFrame();
+                Game.Tick();
             return condition();
         }
 

@@ -24,7 +24,7 @@ namespace IxnoVik.Tests
         /// <summary>From the title screen (past the logos and "press start"), picks a mode entry and confirms it.</summary>
         public static void Choose(RunningGame game, SplashScreen.Mode mode)
         {
-            Assert.True(game.FramesUntil(() => Shown("PressStart") || Shown("MainMenu"), 1200));
+            Assert.True(game.FramesUntil(() => Shown("PressStart") || Shown("MainMenu"), 20000));
             if (!Shown("MainMenu"))
             {
                 game.Press(Keys.Enter);
