@@ -16,7 +16,7 @@ namespace IxnoVik.Tests
             _game.BackToTitle();
         }
 
-        /// <summary>Title ▸ Help shows the 8 tutorial slides one after another (Right pages on, wrapping to the first), and Enter returns to the title.</summary>
+        /// <summary>Title ▸ Help shows the 8 tutorial slides one after another (Right pages on, wrapping to the first; Left wraps back to the last), and Enter returns to the title.</summary>
         [Fact]
         public void HelpPagesThroughTheEightSlidesAndReturnsToTheTitle()
         {
@@ -34,6 +34,11 @@ namespace IxnoVik.Tests
             Assert.Equal(Tutorial_Slide.Slide_Basics, TutorialSlideScreen.CURRENT_TUTO_SLIDE);
             Assert.Equal(titles[0], TitleMenu.Window("TitleSprite").Text.ToString());
             Assert.Equal(8, new HashSet<string>(titles).Count);
+
+            // Left from the first slide wraps to the last one.
+            _game.Press(Keys.Left);
+            Assert.Equal(Tutorial_Slide.Slide_BA_2, TutorialSlideScreen.CURRENT_TUTO_SLIDE);
+            Assert.Equal(titles[7], TitleMenu.Window("TitleSprite").Text.ToString());
 
             _game.Press(Keys.Enter);
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is SplashScreen, 600));

@@ -51,6 +51,47 @@ namespace IxnoVik.Tests
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is SplashScreen, 600));
         }
 
+        /// <summary>Right pages through the boards: past room 6 comes boss rush only once unlocked, then the global
+        /// arcade board only online; the local tables wrap straight back to room 1.</summary>
+        [Fact]
+        public void BoardPagingSkipsLockedBossRushAndTheGlobalBoardOffline()
+        {
+            bool boss_rush = GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked;
+            TitleMenu.Choose(_game, SplashScreen.Mode.Leaderboards);
+            Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is LeaderboardsScreen, 600));
+            Assert.Equal(Strings.LeaderboardsTitleOnline, TitleMenu.Window("Title").Text.ToString());
+
+            for (int i = 0; i < (int)LeaderboardMode.LB_ArcadeRoom6; ++i)
+                _game.Press(Keys.Right);
+            _game.Press(Keys.Right);
+            if (boss_rush)
+            {
+                Assert.Equal(Strings.Leaderboards_BossRush, TitleMenu.Window("Mode").Text.ToString());
+                _game.Press(Keys.Right);
+            }
+            Assert.Equal(Strings.Leaderboards_Global, TitleMenu.Window("Mode").Text.ToString());
+            _game.Press(Keys.Right);
+            Assert.Equal(Strings.Leaderboards_Room + "1", TitleMenu.Window("Mode").Text.ToString());
+
+            _game.Press(Keys.X);
+            _game.Press(Keys.X);
+            Assert.Equal(Strings.LeaderboardsTitleLocal, TitleMenu.Window("Title").Text.ToString());
+            _game.Press(Keys.Left);
+            Assert.Equal(boss_rush ? Strings.Leaderboards_BossRush : Strings.Leaderboards_Room + "1", TitleMenu.Window("Mode").Text.ToString());
+            if (boss_rush)
+                _game.Press(Keys.Right);
+            for (int i = 0; i < (int)LeaderboardMode.LB_ArcadeRoom6; ++i)
+                _game.Press(Keys.Right);
+            Assert.Equal(Strings.Leaderboards_Room + "6", TitleMenu.Window("Mode").Text.ToString());
+            _game.Press(Keys.Right);
+            if (boss_rush)
+                _game.Press(Keys.Right);
+            Assert.Equal(Strings.Leaderboards_Room + "1", TitleMenu.Window("Mode").Text.ToString());
+
+            _game.Press(Keys.Escape);
+            Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is SplashScreen, 600));
+        }
+
         private void AssertFirstRow(string name, int score)
         {
             string shown = score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);

@@ -88,6 +88,36 @@ namespace IxnoVik.Tests
             Assert.True(_game.FramesUntil(() => TitleMenu.Shown("MainMenu"), 60));
         }
 
+        /// <summary>Options ▸ Controls: a key another action already uses is refused ("already" message, the capture stays
+        /// open), Escape cancels the capture, and the binding is unchanged.</summary>
+        [Fact]
+        public void KeyBoundElsewhereIsRefusedAndEscapeCancelsTheCapture()
+        {
+            TitleMenu.Choose(_game, SplashScreen.Mode.Options);
+            Assert.True(_game.FramesUntil(() => TitleMenu.Shown("OptionControls"), 60));
+            SelectOption("OptionControls");
+            TitleMenu.Confirm(_game, Keys.Enter);
+            Assert.True(_game.FramesUntil(() => TitleMenu.Shown("ControllUpInput"), 60));
+            Keys up = SP_Game.CustomInputManager.KeyUp.KeyButton;
+
+            TitleMenu.Confirm(_game, Keys.Enter);
+            _game.Press(SP_Game.CustomInputManager.KeyRight.KeyButton);
+            Assert.True(TitleMenu.Shown("ControllAlready"));
+            Assert.False(TitleMenu.Shown("ControllPopup"));
+
+            _game.Press(Keys.Escape);
+            Assert.False(TitleMenu.Shown("ControllAlready"));
+            Assert.False(TitleMenu.Shown("Popup"));
+            _game.Frames(2);
+            Assert.Equal(up, SP_Game.CustomInputManager.KeyUp.KeyButton);
+            Assert.True(TitleMenu.Shown("ControllUpInput"));
+
+            TitleMenu.Confirm(_game, Keys.Escape);
+            Assert.Equal((int)up, SavedUpKey());
+            TitleMenu.Confirm(_game, Keys.Escape);
+            Assert.True(_game.FramesUntil(() => TitleMenu.Shown("MainMenu"), 60));
+        }
+
         /// <summary>Moves up the options list until the entry is the highlighted (black) one.</summary>
         private void SelectOption(string entry)
         {
