@@ -129,22 +129,14 @@ namespace ContentPlaceholders
             foreach (string stage in Stages)
                 WriteModel(content, "Models/Ground/" + stage + "/Maze", "Mesh");
 
-            // Enemies and cells come from their pak; instanced models loaded without a content manager read
-            // "Models/" + name and other calls the main content's "Enemies/" + name, so they are on disk too.
+            // Enemies and cells: every call loads them through the pak's content manager.
             string enemies = Path.Combine(pakSources, "Enemies");
             foreach (string name in EnemyModels)
-            {
                 WriteModel(enemies, "Enemies/" + name, "Mesh");
-                WriteModel(content, "Enemies/" + name, "Mesh");
-                WriteModel(content, "Models/Enemies/" + name, "Mesh");
-            }
             WriteMaterialEffect(enemies);
             string cells = Path.Combine(pakSources, "Cells");
             foreach (string name in CellModels)
-            {
                 WriteModel(cells, "Cells/" + name, "Mesh");
-                WriteModel(content, "Models/Cells/" + name, "Mesh");
-            }
             WriteMaterialEffect(cells);
 
             for (int i = 0; i < RoomBackgrounds.GetLength(0); i++)
