@@ -21,7 +21,7 @@ namespace IxnoVik.Tests
 
         private XElement SavedFile()
         {
-            return XDocument.Load(Path.Combine(_game.SaveFolder, "HexodiusStorage", "Hexodius_save.sav")).Root;
+            return XDocument.Load(_game.SaveFile()).Root;
         }
 
         /// <summary>Options ▸ Sound: Left lowers the music volume, and leaving the page writes it to the save file.</summary>

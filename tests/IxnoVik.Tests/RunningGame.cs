@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using CommunityExpressNS;
 using IxnoVik.Screens;
@@ -37,6 +38,12 @@ namespace IxnoVik.Tests
             Game.RunOneFrame();
             SP_Game.SPG_Steam.InitializeSteam();
             Frames(2);
+        }
+
+        /// <summary>The one save file the game has written into its storage container.</summary>
+        public string SaveFile()
+        {
+            return Directory.GetFiles(SaveFolder, "*.sav", SearchOption.AllDirectories).Single();
         }
 
         public void Frames(int count)

@@ -24,10 +24,10 @@ namespace IxnoVik.Tests
         public void StoryQuickSaveIsLoadedBackAsSaved()
         {
             GlobalDatas datas = GlobalDatas.Instance;
-            string file = Path.Combine(_game.SaveFolder, "HexodiusStorage", "Hexodius_save.sav");
             int save_index = datas.CurrentSaveIndex;
             string stage = datas.CurrentStage;
             datas.InitiateSave();
+            string file = _game.SaveFile();
             byte[] saved_before = File.ReadAllBytes(file);
             try
             {
