@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using CommunityExpressNS;
 using IxnoVik.Screens;
@@ -31,20 +32,31 @@ namespace IxnoVik.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
             CommunityExpress.IsClientRunning = true;
             Game = new SP_Game();
-            Frames(3);
+            // MonoGame's RunOneFrame initializes the game, then ends the run after its frame, as at exit
+            // (EndRun shuts Steam down); so Steam is started again as the game's start does, and later
+            // frames are ticks of the running game.
+            Game.RunOneFrame();
+            SP_Game.SPG_Steam.InitializeSteam();
+            Frames(2);
+        }
+
+        /// <summary>The one save file the game has written into its storage container.</summary>
+        public string SaveFile()
+        {
+            return Directory.GetFiles(SaveFolder, "*.sav", SearchOption.AllDirectories).Single();
         }
 
         public void Frames(int count)
         {
             for (int i = 0; i < count; ++i)
-                Game.RunOneFrame();
+                Game.Tick();
         }
 
         /// <summary>Runs frames until the condition holds; false if it still does not after the count.</summary>
         public bool FramesUntil(Func<bool> condition, int count)
         {
             for (int i = 0; i < count && !condition(); ++i)
-                Game.RunOneFrame();
+                Game.Tick();
             return condition();
         }
 
