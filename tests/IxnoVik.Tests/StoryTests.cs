@@ -64,7 +64,8 @@ namespace IxnoVik.Tests
         {
             var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
             var kept = slot.QuickSave;
-            slot.QuickSave = new GlobalDatas.SaveGame { CurrentStage = "Stage2Screen", MaxLives = 4, NbLives = 3, Difficulty = (int)Difficulty.Normal, MazePositionX = 0, MazePositionY = 0 };
+            // A quick save taken on the start cell of stage 2's maze, one life lost.
+            slot.QuickSave = new GlobalDatas.SaveGame { CurrentStage = "Stage2Screen", MaxLives = 4, NbLives = 3, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f };
             try
             {
                 long log = Play.LogMark();
