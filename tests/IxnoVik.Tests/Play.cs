@@ -41,21 +41,6 @@ namespace IxnoVik.Tests
             }
         }
 
-        /// <summary>A left click where the mouse is. MonoGame reads the buttons from the display server, so the click
-        /// is made there (xdotool, on the test's X display).</summary>
-        public static void Click(RunningGame game)
-        {
-            MouseState mouse = Mouse.GetState();
-            Mouse.SetPosition(mouse.X, mouse.Y);
-            game.Frames(2);
-            foreach (string step in new[] { "mousedown 1", "mouseup 1" })
-            {
-                using (var xdotool = System.Diagnostics.Process.Start("xdotool", step))
-                    xdotool.WaitForExit();
-                game.Frames(3);
-            }
-        }
-
         /// <summary>Back to the title screen's mode choice, as the game's own screens go back to it (past the logos
         /// and "press start" on the first visit), then picks a mode.</summary>
         public static void Choose(RunningGame game, SplashScreen.Mode mode)
