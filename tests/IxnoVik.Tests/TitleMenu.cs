@@ -17,8 +17,7 @@ namespace IxnoVik.Tests
 
         public static bool Shown(string name)
         {
-            HUD_Sprite sprite = Window(name);
-            return sprite != null && sprite.Visible;
+            return Play.IsShown(name);
         }
 
         /// <summary>From the title screen (past the logos and "press start"), picks a mode entry and confirms it.</summary>
