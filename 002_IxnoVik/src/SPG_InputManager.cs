@@ -35,6 +35,15 @@ namespace IxnoVik
 
         private const float CENTER = 32767.5f;
 
+        // DirectInput numbering of a generic pad: buttons 1 to 4 are X, A, B and Y, then the
+        // shoulders, the triggers, Back, Start and the stick clicks. X/Y is the left stick and
+        // Z/RotationZ the right one; the hat is the D-pad.
+        private static readonly Buttons[] DIRECT_INPUT_BUTTONS = new Buttons[]{
+            Buttons.X, Buttons.A, Buttons.B, Buttons.Y,
+            Buttons.LeftShoulder, Buttons.RightShoulder, Buttons.LeftTrigger, Buttons.RightTrigger,
+            Buttons.Back, Buttons.Start, Buttons.LeftStick, Buttons.RightStick
+        };
+
         #endregion
 
         #region Variable privées
@@ -634,14 +643,53 @@ namespace IxnoVik
         }
 
         /// <summary>
-        /// Only the cursor needs a per-frame update. Pad and keyboard states are read directly from
-        /// FlatRedBall on each query.
+        /// The cursor and the DirectInput pads need a per-frame update. Keyboard and Xbox 360 pad
+        /// states are read directly from FlatRedBall on each query.
         /// </summary>
         public void Update()
         {
             if (ControllerType == SPG_ControllerType.MouseKeyboard)
             {
                 MouseCursor.Update();
+            }
+            else if (ControllerType == SPG_ControllerType.GamePad)
+            {
+                // Each joystick is read once a frame, after the frame's queries, and handed to its
+                // pad in the XNA layout that GetGamePadButton uses.
+                for (int i = 0; i < _joystick_list.Count; i++)
+                {
+                    _joystick_list[i].Poll();
+                    var state = _joystick_list[i].GetCurrentState();
+
+                    var buttons = new List<Buttons>();
+                    bool[] pressed = state.GetButtons();
+                    for (int b = 0; b < DIRECT_INPUT_BUTTONS.Length; b++)
+                    {
+                        if (pressed[b])
+                            buttons.Add(DIRECT_INPUT_BUTTONS[b]);
+                    }
+
+                    // The hat gives hundredths of a degree clockwise from up; centred, it is
+                    // outside 0-35999. A diagonal holds both of its directions.
+                    int pov = state.GetPointOfViewControllers()[0];
+                    if (pov >= 0 && pov < 36000)
+                    {
+                        if (pov < 9000 || pov > 27000) buttons.Add(Buttons.DPadUp);
+                        if (pov > 0 && pov < 18000) buttons.Add(Buttons.DPadRight);
+                        if (pov > 9000 && pov < 27000) buttons.Add(Buttons.DPadDown);
+                        if (pov > 18000) buttons.Add(Buttons.DPadLeft);
+                    }
+
+                    // Axes run from 0 to 65535 around CENTER and grow downwards; XNA's Y grows
+                    // upwards.
+                    _game_pad_list[i].Update();
+                    _game_pad_list[i].CurrentGamePadState = new GamePadState(
+                        new Vector2(state.X - CENTER, CENTER - state.Y) / CENTER,
+                        new Vector2(state.Z - CENTER, CENTER - state.RotationZ) / CENTER,
+                        buttons.Contains(Buttons.LeftTrigger) ? 1.0f : 0.0f,
+                        buttons.Contains(Buttons.RightTrigger) ? 1.0f : 0.0f,
+                        buttons.ToArray());
+                }
             }
         }
 

@@ -11,6 +11,7 @@ namespace SlimDX.DirectInput
     {
         private readonly Guid _instance_guid;
         private bool _acquired;
+        private JoystickState _state;
 
         /// <summary>
         /// Opens the attached device with that guid; throws when no such device is attached.
@@ -28,6 +29,24 @@ namespace SlimDX.DirectInput
         public void Acquire()
         {
             _acquired = true;
+        }
+
+        /// <summary>
+        /// Reads what the device reports now. The device must be acquired.
+        /// </summary>
+        public void Poll()
+        {
+            if (!_acquired)
+                throw new InvalidOperationException("The input device " + _instance_guid + " is not acquired.");
+            _state = DirectInput.StateOf(_instance_guid);
+        }
+
+        /// <summary>
+        /// The state of the device, as found by the last Poll.
+        /// </summary>
+        public JoystickState GetCurrentState()
+        {
+            return _state;
         }
 
         /// <summary>
