@@ -25,12 +25,9 @@ namespace IxnoVik.Tests
                 SP_Game.CustomInputManager.Initialize();
                 Assert.Equal(SPG_InputManager.SPG_ControllerType.GamePad, SP_Game.CustomInputManager.ControllerType);
 
-                // The title again, waiting for Start as at the game's start.
+                // The title again, waiting for Start as at the game's start, its menus built for the pad.
                 Assert.True(_game.FramesUntil(() => Play.IsShown("PressStart") || Play.IsShown("MainMenu"), 20000));
-                SplashScreen.MenuState = Splash_State.PressStart;
-                LoadingScreen.ScreenToLoad = typeof(SplashScreen).FullName;
-                ScreenManager.CurrentScreen.MoveToScreen(typeof(LoadingScreen).FullName);
-                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is LoadingScreen, 60));
+                LeaveForTitle(Splash_State.PressStart);
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is SplashScreen, 600));
                 _game.Frames(30);
                 Assert.False(Play.IsShown("MainMenu"));
@@ -49,10 +46,21 @@ namespace IxnoVik.Tests
             }
             finally
             {
+                // The title's menus are built again for keyboard and mouse.
+                LeaveForTitle(Splash_State.ModeChoice);
                 DirectInput.DetachGamePad(pad);
                 SP_Game.CustomInputManager.Initialize();
                 Play.Leave(_game);
             }
+        }
+
+        /// <summary>Goes to the loading screen, which then opens the title in that state.</summary>
+        private void LeaveForTitle(Splash_State state)
+        {
+            SplashScreen.MenuState = state;
+            LoadingScreen.ScreenToLoad = typeof(SplashScreen).FullName;
+            ScreenManager.CurrentScreen.MoveToScreen(typeof(LoadingScreen).FullName);
+            _game.FramesUntil(() => ScreenManager.CurrentScreen is LoadingScreen, 60);
         }
     }
 }
