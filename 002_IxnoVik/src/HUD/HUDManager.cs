@@ -147,7 +147,7 @@ namespace IxnoVik.HUD
                 _sprite_list[i].Position = _sprite_list[i].Position;
         }
 
-        public HUD_Sprite AddWindow(string name, string texture_name, Vector2 position, bool show = true, bool open = false, string parent_window_name = null)
+        public HUD_Sprite AddWindow(string name, string texture_name, Vector2 position, bool show = false, bool open = false, string parent_window_name = null)
         {
             Texture2D texture = null;
             // An unknown texture name leaves texture null, and the window is created without a
@@ -166,7 +166,7 @@ namespace IxnoVik.HUD
 
             return new_window;
         }
-        public HUD_Sprite AddWindow(string name, string texture_name, Rectangle UV, Vector2 position, bool show = true, bool open = false, string parent_window_name = null)
+        public HUD_Sprite AddWindow(string name, string texture_name, Rectangle UV, Vector2 position, bool show = false, bool open = false, string parent_window_name = null)
         {
             Texture2D texture = null;
             GetTexture(texture_name, ref texture);

@@ -285,7 +285,7 @@ namespace IxnoVik.Screens
 
 
             SP_Game.HUDManager.LoadTexture("InGame/TimerArcade_Frame");
-            _countdown = SP_Game.HUDManager.AddWindow("Countdown", "InGame/TimerArcade_Frame", new Vector2(0.5f, 0.08f));
+            _countdown = SP_Game.HUDManager.AddWindow("Countdown", "InGame/TimerArcade_Frame", new Vector2(0.5f, 0.08f), true);
             _countdown.TextColor = Color.Tomato;
             _countdown.TextPosition = new Vector2(0.5f, 0.23f);
             _countdown.TextCentered = true;
@@ -293,7 +293,7 @@ namespace IxnoVik.Screens
             _countdown.Depth += 10;
 
 
-            _current_level = SP_Game.HUDManager.AddWindow("CurrentLevel", "", new Vector2(0.5f, 0.65f), parent_window_name: "Countdown");
+            _current_level = SP_Game.HUDManager.AddWindow("CurrentLevel", "", new Vector2(0.5f, 0.65f), true, parent_window_name: "Countdown");
             _current_level.TextColor = Color.White;
             _current_level.TextPosition = new Vector2(0.5f, 0.0f);
             _current_level.TextCentered = true;

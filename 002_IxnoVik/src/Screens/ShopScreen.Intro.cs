@@ -413,7 +413,7 @@ namespace IxnoVik.Screens
             sprite = SP_Game.HUDManager.AddWindow("Blueprint", "Shop/Shop_Blueprint", new Vector2(0.87f, 0.09f), true);
 
             //Main Frame
-            sprite = SP_Game.HUDManager.AddWindow("MainFrame", "Shop/Shop_Sheet", new Rectangle(0, 0, 483, 449), new Vector2(0.4f, 0.5f));
+            sprite = SP_Game.HUDManager.AddWindow("MainFrame", "Shop/Shop_Sheet", new Rectangle(0, 0, 483, 449), new Vector2(0.4f, 0.5f), true);
             // Depth offsets set the draw order between the frame, entries, icons, the selection
             // bar and the arrows; the relative values matter more than the exact numbers.
             sprite.Depth += 50f;
