@@ -35,6 +35,10 @@ namespace IxnoVik.Tests
                 _game.Press(Keys.Enter);
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
                 _game.Frames(180);
+                // A word from the guide may greet the player; Enter closes it.
+                while (SP_Game.HUDManager.DialogBox.IsOpen)
+                    _game.Press(Keys.Enter);
+                _game.Frames(30);
                 var maze = (MazeScreen)ScreenManager.CurrentScreen;
                 Assert.False(maze.IsPaused);
                 foreach (string window in PauseWindows)
