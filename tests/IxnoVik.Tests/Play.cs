@@ -72,9 +72,17 @@ namespace IxnoVik.Tests
             Wait(game, 0.3);
         }
 
-        /// <summary>Ends a play test back on the title screen (BootTests expects it there whatever ran before).</summary>
+        /// <summary>Ends a play test back on the title screen (BootTests expects it there whatever ran before). The game
+        /// leaves a screen only with its dialog box closed; a dialog still open is closed as the game's own game-over
+        /// exit does it, or the box would keep its speaker and voice cue, and the next dialog of that speaker would
+        /// replay the cue from the sound bank this screen unloads.</summary>
         public static void Leave(RunningGame game)
         {
+            if (SP_Game.HUDManager.DialogBox.IsOpen)
+            {
+                SP_Game.HUDManager.DialogBox.ResetDialogs();
+                SP_Game.HUDManager.DialogBox.UnloadSounds();
+            }
             SplashScreen.MenuState = Splash_State.ModeChoice;
             if (!(ScreenManager.CurrentScreen is SplashScreen))
             {
@@ -105,6 +113,21 @@ namespace IxnoVik.Tests
         private static string LogPath
         {
             get { return Path.Combine(System.AppContext.BaseDirectory, "IxnoVik.log"); }
+        }
+
+        /// <summary>A left click where the mouse is. MonoGame reads the buttons from the display server, so the click
+        /// is made there (xdotool, on the test's X display).</summary>
+        public static void Click(RunningGame game)
+        {
+            MouseState mouse = Mouse.GetState();
+            Mouse.SetPosition(mouse.X, mouse.Y);
+            game.Frames(2);
+            foreach (string step in new[] { "mousedown 1", "mouseup 1" })
+            {
+                using (var xdotool = System.Diagnostics.Process.Start("xdotool", step))
+                    xdotool.WaitForExit();
+                game.Frames(3);
+            }
         }
     }
 }
