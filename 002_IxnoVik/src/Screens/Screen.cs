@@ -3,6 +3,7 @@ using System.Threading;
 
 using FlatRedBall;
 using FlatRedBall.Graphics;
+using FlatRedBall.Instructions;
 
 namespace IxnoVik.Screens
 {
@@ -211,21 +212,28 @@ namespace IxnoVik.Screens
         #region Pause
 
         /// <summary>
-        /// Stops the pause-adjusted clock. Screens test IsPaused to freeze their own logic.
+        /// Pauses the engine (every object it moves stops, their instructions wait) and stops the
+        /// pause-adjusted clock. Screens test IsPaused to freeze their own logic.
         /// </summary>
         public virtual void PauseThisScreen()
         {
             if (!mIsPaused)
             {
+                InstructionManager.PauseEngine();
                 mPauseStartTime = TimeManager.CurrentTime;
                 mIsPaused = true;
             }
         }
 
+        /// <summary>
+        /// Resumes the engine (every object paused gets its motion back) and the pause-adjusted
+        /// clock.
+        /// </summary>
         public virtual void UnpauseThisScreen()
         {
             if (mIsPaused)
             {
+                InstructionManager.UnpauseEngine();
                 mAccumulatedPausedTime += TimeManager.CurrentTime - mPauseStartTime;
                 mIsPaused = false;
             }

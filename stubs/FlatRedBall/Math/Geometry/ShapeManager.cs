@@ -11,6 +11,12 @@ namespace FlatRedBall.Math.Geometry
         static readonly List<PositionedObject> sShapes = new List<PositionedObject>();
         static readonly List<PositionedObject> sAutomaticallyUpdatedShapes = new List<PositionedObject>();
 
+        /// <summary>The shapes moved automatically each frame.</summary>
+        internal static IList<PositionedObject> AutomaticallyUpdatedShapes
+        {
+            get { return sAutomaticallyUpdatedShapes; }
+        }
+
         #region Adding
 
         public static Circle AddCircle()
