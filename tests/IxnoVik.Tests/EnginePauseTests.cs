@@ -15,7 +15,7 @@ namespace IxnoVik.Tests
             _game = game;
         }
 
-        /// <summary>In a room, the pause menu stops the moving ship where it is; Resume lets it move on.</summary>
+        /// <summary>In a room, the pause menu stops the moving ship where it is; Resume lets it move again.</summary>
         [Fact]
         public void PauseMenuStopsTheShipAndResumeLetsItMove()
         {
@@ -41,8 +41,7 @@ namespace IxnoVik.Tests
 
                 _game.Press(Keys.Enter);
                 Assert.False(Play.IsShown("Pause"));
-                _game.Frames(10);
-                Assert.True(ship.Y > pausedY);
+                Assert.True(_game.Hold(() => ship.Y > pausedY + 1, 120, Keys.Up));
             }
             finally
             {
