@@ -77,6 +77,10 @@ namespace IxnoVik.Tests
 
                 Assert.True(SP_Game.HUDManager.DialogBox.IsOpen);
                 Assert.False(Play.IsShown("Pause"));
+                // The guide is heard out: a room left while he speaks keeps his name without his portrait, and the
+                // next dialog with him could not be closed.
+                while (SP_Game.HUDManager.DialogBox.IsOpen)
+                    _game.Press(Keys.Enter);
             }
             finally
             {
