@@ -23,6 +23,38 @@ namespace ContentPlaceholders
             { "Stage6Screen", "Quantic_A_1/A/Generator1+Generator2 Quantic_A_2/A/Generator1+Generator2 Quantic_A_3/A/Generator1+Generator2+Generator3+Generator4 Quantic_A_4/A/Generator1+Generator2+Generator3 Quantic_A_5/A/Generator1+Generator2 Quantic_D_1/D/Fred Quantic_D_2/D/Fred Quantic_D_3/D/Fred Quantic_D_4/D/Fred Quantic_S_1 Quantic_S_2 Quantic_S_3 Quantic_S_4 Quantic_S_5 Quantic_S_6 Quantic_S_7 Quantic_S_8 Quantic_S_9 BonusRoom Quantic_Boss" },
         };
 
+        /// <summary>
+        /// The enemy types (as Wave.Spawn names them) each stage's rooms send, stage 1 first, in three tiers split
+        /// by "/": a room's waves 0, 1 and 2 take their types from tiers 1, 2 and 3, one type per spawn location,
+        /// turning through the tier room after room. The tiers are the arcade's pools for the stage's room
+        /// (WaveGenerator), then the types the arcade leaves out: the invaders of stage 1's boss (SI_), one other
+        /// each further stage.
+        /// </summary>
+        static readonly string[] StageEnemies =
+        {
+            "Chase Dodge Shoot/Grapin Shield MissileLauncher/EliteChase SI_Bloc SI_Turret SI_Bomb SI_Freeze",
+            "Chase Dodge Butterfly/ArmoredChase Grapin ShootTriple/Snake Turret",
+            "Shoot Dodge Crawler/ArmoredChase Shield/Quadra EliteChase Sniper",
+            "Chase Disloker/EMP_Disloker MissileLauncher Tanker/Pounder Tanker_Shoot Repair",
+            "Shoot ArmoredChase Kamikaze/ShootTriple EMP_Shield/Quadra Twin GuidedMissile",
+            "Dodge ArmoredChase Kamikaze Crawler/EMP_Disloker ShootTriple Tanker_Shoot/Twin Triangle Energy",
+        };
+
+        /// <summary>How many enemies a wave of each tier brings from each spawn location.</summary>
+        static readonly int[] TierEnemies = { 3, 2, 1 };
+
+        /// <summary>
+        /// The tutorial room's waves, "index startTime type count", as NoobRoomScreen.CustomActivity steps through
+        /// them: wave 0 only holds the index while the player learns to move and shoot (its enemy is due long after;
+        /// the enemy step drops it and raises the index to 1); wave 1 is the enemy step's; waves 2 and 4 come at once
+        /// on the index the XP and exit steps raise past the next frame (an energy carrier each); wave 3 is the one
+        /// the tutorial waits to see cleared before its exit step.
+        /// </summary>
+        static readonly string[] NoobRoomWaves = { "0 9999 Chase 1", "1 1 Chase 3", "2 0 Energy 1", "3 1 Chase 3", "4 0 Energy 1" };
+
+        /// <summary>The spline a turret of the rooms follows (Wave.Spline names it; TurretAI loads it from the room).</summary>
+        const string TurretSpline = "Spline";
+
         /// <summary>Model of a placeholder object to destroy (Content/Models/DestructibleObjects/Generator).</summary>
         const string GeneratorModel = "Generator";
 
@@ -44,6 +76,7 @@ namespace ContentPlaceholders
             for (int s = 0; s < Rooms.GetLength(0); s++)
             {
                 string stage = Rooms[s, 0];
+                int rooms = 0;
                 foreach (string entry in Rooms[s, 1].Split(' '))
                 {
                     string[] parts = entry.Split('/');
@@ -54,12 +87,23 @@ namespace ContentPlaceholders
 
                     string pakRoom = Path.Combine(pakMaps, "Maps", stage, room);
                     Save(Path.Combine(pakRoom, "Level.MAP"), RoomMap(objectives, attack ? GeneratorModel : FredModel, fppBoss, stage == "Stage3Screen" && room == "Volcano_Boss"));
-                    Save(Path.Combine(pakRoom, "Waves.SPA"), new XElement("Spawning", new XElement("SpawnPointWaves")));
+                    // The boss rooms keep no waves of their own, nor do the bonus rooms (their countdown holds any
+                    // wave) and the arcade's rooms (its WaveGenerator sends theirs).
+                    XElement waves = new XElement("SpawnPointWaves");
+                    if (room == "NoobRoom")
+                    {
+                        waves.Add(NoobRoomSpawnWaves());
+                    }
+                    else if (s > 0 && !room.Contains("Boss") && room != "BonusRoom")
+                    {
+                        waves.Add(RoomSpawnWaves(StageEnemies[s - 1], rooms++));
+                    }
+                    Save(Path.Combine(pakRoom, "Waves.SPA"), new XElement("Spawning", waves));
                     if (fppBoss)
                     {
                         Save(Path.Combine(pakRoom, "Waves.BOS"), BossWaves());
                     }
-                    WriteRoomShapes(Path.Combine(content, "Maps", stage, room));
+                    WriteRoomShapes(Path.Combine(content, "Maps", stage, room), Sends(waves, "Turret"));
                 }
             }
 
@@ -67,7 +111,7 @@ namespace ContentPlaceholders
             Save(Path.Combine(pakMaps, "Maps", "Build", "Build.MAP"), Map(Light(0, 0, 10)));
 
             // The test room reads its shapes from content/TestRoom and its waves through the title container.
-            WriteRoomShapes(Path.Combine(content, "TestRoom"));
+            WriteRoomShapes(Path.Combine(content, "TestRoom"), false);
             Save(Path.Combine(content, "TestRoom", "Waves.SPA"), new XElement("Spawning", new XElement("SpawnPointWaves")));
 
             // The cinematic's map (lights and particles only).
@@ -148,6 +192,75 @@ namespace ContentPlaceholders
 
         #endregion
 
+        #region Waves.SPA (SpawningEditor.Spawning)
+
+        /// <summary>
+        /// Waves 0, 1 and 2 of the stage's room number <paramref name="room"/>: from each spawn location, the type
+        /// of the wave's tier that the room's turn picks (the second location one further on), one after the other.
+        /// </summary>
+        static XElement[] RoomSpawnWaves(string stageEnemies, int room)
+        {
+            string[] tiers = stageEnemies.Split('/');
+            XElement[] points = new XElement[2];
+            for (int p = 0; p < points.Length; p++)
+            {
+                points[p] = SpawnPoint("SpawnLocation" + (p + 1));
+                for (int w = 0; w < tiers.Length; w++)
+                {
+                    string[] types = tiers[w].Split(' ');
+                    points[p].Element("SpawnWaves").Add(SpawnWave(w, 1 + p, types[(room + p) % types.Length], TierEnemies[w]));
+                }
+            }
+            return points;
+        }
+
+        /// <summary>The tutorial's waves (NoobRoomWaves), all from the first spawn location.</summary>
+        static XElement NoobRoomSpawnWaves()
+        {
+            XElement point = SpawnPoint("SpawnLocation1");
+            foreach (string wave in NoobRoomWaves)
+            {
+                string[] w = wave.Split(' ');
+                point.Element("SpawnWaves").Add(SpawnWave(int.Parse(w[0]), Parse(w[1]), w[2], int.Parse(w[3])));
+            }
+            return point;
+        }
+
+        static bool Sends(XElement waves, string enemyType)
+        {
+            foreach (XElement type in waves.Descendants("EnemyType"))
+            {
+                if (type.Value == enemyType)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        static XElement SpawnPoint(string location)
+        {
+            return new XElement("SpawnPointWaves", new XElement("SpawnPoint", location), new XElement("SpawnWaves"));
+        }
+
+        /// <summary>One wave: its enemies come one every 1.5 s from the start time on; a turret names its spline.</summary>
+        static XElement SpawnWave(int index, float startTime, string enemyType, int count)
+        {
+            XElement wave = new XElement("SpawnWave",
+                new XElement("StartTime", F(startTime)),
+                new XElement("TimeBetweenSpawn", F(1.5f)),
+                new XElement("EnemyType", enemyType),
+                new XElement("NbEnemies", count),
+                new XElement("WaveIndex", index));
+            if (enemyType == "Turret")
+            {
+                wave.Add(new XElement("Spline", TurretSpline));
+            }
+            return wave;
+        }
+
+        #endregion
+
         #region Waves.BOS (IxnoVik.BossEditor.SI_BossWaves)
 
         /// <summary>One wave: a row of blocs across the boss grid, each spawned at its "x_y" cell.</summary>
@@ -174,9 +287,10 @@ namespace ContentPlaceholders
 
         /// <summary>
         /// Collision.shcx: four walls around the arena; Collision_Danger.shcx: nothing; Collision_AI.shcx: the
-        /// wander zone (its first polygon) covering the arena; Splines.splx: no splines.
+        /// wander zone (its first polygon) covering the arena; Splines.splx: the turrets' spline where the room
+        /// sends turrets (from the first spawn location towards the middle), else no splines.
         /// </summary>
-        static void WriteRoomShapes(string folder)
+        static void WriteRoomShapes(string folder, bool turrets)
         {
             float w = ArenaHalfWidth, h = ArenaHalfHeight, t = 1f;
             Save(Path.Combine(folder, "Collision.shcx"), new XElement("ShapeCollection",
@@ -187,7 +301,14 @@ namespace ContentPlaceholders
             Save(Path.Combine(folder, "Collision_Danger.shcx"), new XElement("ShapeCollection"));
             Save(Path.Combine(folder, "Collision_AI.shcx"), new XElement("ShapeCollection",
                 Box("WanderZone", 0, 0, w - 1, h - 1)));
-            Save(Path.Combine(folder, "Splines.splx"), new XElement("SplineList"));
+            XElement splines = new XElement("SplineList");
+            if (turrets)
+            {
+                splines.Add(new XElement("Spline", new XAttribute("Name", TurretSpline),
+                    new XElement("SplinePoint", new XAttribute("Time", 0), new XAttribute("X", -12), new XAttribute("Y", 6)),
+                    new XElement("SplinePoint", new XAttribute("Time", 3), new XAttribute("X", -6), new XAttribute("Y", 3))));
+            }
+            Save(Path.Combine(folder, "Splines.splx"), splines);
         }
 
         #endregion
