@@ -40,6 +40,12 @@ namespace ContentPlaceholders
             "Dodge ArmoredChase Kamikaze Crawler/EMP_Disloker ShootTriple Tanker_Shoot/Twin Triangle Energy",
         };
 
+        /// <summary>
+        /// The repairer mends the room's objects to destroy (RepairAI looks for one as it comes), so it comes only in
+        /// the attack rooms; the other rooms skip it in their tier.
+        /// </summary>
+        const string AttackOnly = "Repair";
+
         /// <summary>How many enemies a wave of each tier brings from each spawn location.</summary>
         static readonly int[] TierEnemies = { 3, 2, 1 };
 
@@ -96,7 +102,7 @@ namespace ContentPlaceholders
                     }
                     else if (s > 0 && !room.Contains("Boss") && room != "BonusRoom")
                     {
-                        waves.Add(RoomSpawnWaves(StageEnemies[s - 1], rooms++));
+                        waves.Add(RoomSpawnWaves(StageEnemies[s - 1], rooms++, attack));
                     }
                     Save(Path.Combine(pakRoom, "Waves.SPA"), new XElement("Spawning", waves));
                     if (fppBoss)
@@ -198,8 +204,12 @@ namespace ContentPlaceholders
         /// Waves 0, 1 and 2 of the stage's room number <paramref name="room"/>: from each spawn location, the type
         /// of the wave's tier that the room's turn picks (the second location one further on), one after the other.
         /// </summary>
-        static XElement[] RoomSpawnWaves(string stageEnemies, int room)
+        static XElement[] RoomSpawnWaves(string stageEnemies, int room, bool attack)
         {
+            if (!attack)
+            {
+                stageEnemies = stageEnemies.Replace(" " + AttackOnly, "");
+            }
             string[] tiers = stageEnemies.Split('/');
             XElement[] points = new XElement[2];
             for (int p = 0; p < points.Length; p++)
