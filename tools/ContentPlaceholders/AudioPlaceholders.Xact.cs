@@ -8,8 +8,12 @@ namespace ContentPlaceholders
     /// <summary>The XACT binary files: global settings (.xgs), sound banks (.xsb), in-memory wave banks (.xwb).</summary>
     public static partial class AudioPlaceholders
     {
-        /// <summary>Volume byte of 0 dB in XACT's volume curve.</summary>
-        const byte ZeroDecibels = 0xB4;
+        /// <summary>
+        /// Volume byte nearest 0 dB in XACT's volume curve that stays at or under full volume (-0.06 dB); 0xB4 reads
+        /// +0.04 dB, a volume above 1 that SoundEffectInstance refuses when a category's volume is set over a played
+        /// sound.
+        /// </summary>
+        const byte ZeroDecibels = 0xB3;
         /// <summary>Silent 16-bit mono PCM wave of a few samples.</summary>
         const int SampleRate = 22050, Samples = 64;
 
