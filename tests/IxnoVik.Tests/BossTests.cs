@@ -1,0 +1,148 @@
+using System.Collections.Generic;
+using System.Reflection;
+using IxnoVik.GlobalDataClasses;
+using IxnoVik.Screens;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace IxnoVik.Tests
+{
+    [Collection("Game")]
+    public class BossTests
+    {
+        private readonly RunningGame _game;
+
+        public BossTests(RunningGame game)
+        {
+            _game = game;
+        }
+
+        /// <summary>Story ▸ slot 2, holding the quick save: the game resumes in that stage's maze.</summary>
+        private void ContinueIn(GlobalDatas.SaveGame save)
+        {
+            GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave = save;
+            MazeScreen.INTRO_ENABLED = false;
+            Play.Choose(_game, SplashScreen.Mode.Story);
+            Play.Wait(_game, 0.3);
+            for (int i = 0; i < 3 && GlobalDatas.Instance.CurrentSaveIndex != 2; ++i)
+                _game.Press(Keys.Down);
+            Play.Wait(_game, 0.3);
+            _game.Press(Keys.Enter);
+            Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
+            _game.Frames(120);
+        }
+
+        /// <summary>Enter every 40 frames (the score screens, dialogs and credits go on with it) until the screen
+        /// comes; the screens passed on the way are listed.</summary>
+        private bool EnterUntil<T>(List<string> passed, int presses)
+        {
+            for (int i = 0; i < presses && !_game.FramesUntil(() => ScreenManager.CurrentScreen is T, 40); ++i)
+            {
+                _game.Press(Keys.Enter);
+                string name = ScreenManager.CurrentScreen.GetType().Name;
+                if (passed.Count == 0 || passed[passed.Count - 1] != name)
+                    passed.Add(name);
+            }
+            return ScreenManager.CurrentScreen is T;
+        }
+
+        /// <summary>Stage 1's maze, on the corridor cell before its exit: flying into the exit and clicking it
+        /// starts the boss room; its blocs (Waves.BOS) shot down, the ship flies onto the exit gate; after the
+        /// room's score, the maze's exit cell ends the stage: the stage score, then stage 2's maze, saved.</summary>
+        [Fact]
+        public void BeatenBossLeadsToTheNextStageMaze()
+        {
+            var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
+            var kept = slot.QuickSave;
+            var save = new GlobalDatas.SaveGame { CurrentStage = "Stage1Screen", MaxLives = 5, NbLives = 5, Difficulty = (int)Difficulty.Normal, MazePositionX = 30f, MazePositionY = 8.5f };
+            // The corridor from the start cell to the exit is open.
+            for (int j = 1; j <= 8; ++j)
+                save.LockedCells[2][j] = false;
+            try
+            {
+                long log = Play.LogMark();
+                ContinueIn(save);
+                var maze = Assert.IsType<Stage1Screen>(ScreenManager.CurrentScreen);
+                // Flown into, the exit is selected (its "enter" prompt shows); a click launches it.
+                Assert.True(_game.FramesUntil(() => !Play.IsShown("Popup_A_Bg"), 600));
+                Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 600, Keys.Right));
+                maze.LaunchSelectedRoom();
+
+                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is FPPBossRoomScreen, 3000));
+                var room = (FPPBossRoomScreen)ScreenManager.CurrentScreen;
+                int frame = 0;
+                Assert.True(_game.FramesUntil(() =>
+                {
+                    if (SP_Game.HUDManager.DialogBox.IsOpen && ++frame % 15 == 0)
+                        _game.Press(Keys.Enter);
+                    bool left = room.WaveManager.NbWavesLeft > 0;
+                    for (int i = room.Enemies.Count - 1; i >= 0; --i)
+                        if (room.Enemies[i].IsActive)
+                            left |= !room.Enemies[i].HitByPlayer(100f);
+                    return !left;
+                }, 4000));
+                // The blocs' loot falls onto the ship's rail: the ship sweeps it up, which opens the exit gate, then
+                // stops on the gate (x = 12 on the rail) until the room is left.
+                Assert.True(_game.Hold(() => room.IsExitAvailable, 300, Keys.Left) || _game.Hold(() => room.IsExitAvailable, 600, Keys.Right));
+                Assert.True(_game.FramesUntil(() =>
+                {
+                    if (room.PlayerInstance.X < 11f)
+                        _game.Press(Keys.Right);
+                    else if (room.PlayerInstance.X > 13f)
+                        _game.Press(Keys.Left);
+                    return Play.IsShown("GameOver");
+                }, 1500), "ship at " + room.PlayerInstance.Position);
+                Assert.Equal("", Play.ErrorsSince(log));
+
+                var passed = new List<string>();
+                Assert.True(EnterUntil<Stage1Screen>(passed, 40));
+                maze = (Stage1Screen)ScreenManager.CurrentScreen;
+                // The exit, open now, is flown onto; the right click on it offers to end the stage.
+                _game.Hold(() => false, 60, Keys.Right);
+                maze.ActivateOverRoom();
+                Assert.True(EnterUntil<Stage2Screen>(passed, 60));
+                Assert.Equal("", Play.ErrorsSince(log));
+                Assert.Equal("Stage2Screen", GlobalDatas.Instance.CurrentStage);
+                Assert.True(_game.FramesUntil(() => GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave.CurrentStage == "Stage2Screen", 1500));
+            }
+            finally
+            {
+                Play.Leave(_game);
+                GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave = kept;
+            }
+        }
+
+        /// <summary>Stage 6's maze as the final boss's win leaves it (EndGame): the stage score, the story score,
+        /// then the credits, which unlock boss rush; back on the title screen, Boss rush is offered.</summary>
+        [Fact]
+        public void CreditsUnlockBossRush()
+        {
+            var kept = GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave;
+            bool unlocked = GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked;
+            GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = false;
+            try
+            {
+                long log = Play.LogMark();
+                ContinueIn(new GlobalDatas.SaveGame { CurrentStage = "Stage6Screen", MaxLives = 5, NbLives = 5, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f });
+                MazeScreen.EndGame = true;
+                Assert.True(_game.FramesUntil(() => Play.IsShown("GameOver"), 3000));
+
+                var passed = new List<string>();
+                Assert.True(EnterUntil<SplashScreen>(passed, 80));
+                Assert.Equal("", Play.ErrorsSince(log));
+                Assert.Contains("StoryScoreScreen", passed);
+                Assert.Contains("CreditsScreen", passed);
+                Assert.True(GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked);
+                Play.Highlight(_game, SplashScreen.Mode.BossRush);
+            }
+            finally
+            {
+                Play.Leave(_game);
+                MazeScreen.EndGame = false;
+                GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave = kept;
+                GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
+                GlobalDatas.Instance.InitiateSave();
+            }
+        }
+    }
+}
