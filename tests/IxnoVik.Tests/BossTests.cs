@@ -86,7 +86,10 @@ namespace IxnoVik.Tests
                 Assert.True(_game.Hold(() => room.IsExitAvailable, 300, Keys.Left) || _game.Hold(() => room.IsExitAvailable, 600, Keys.Right));
                 Assert.True(_game.FramesUntil(() =>
                 {
-                    if (room.PlayerInstance.X < 11f)
+                    // A card for an item the loot unlocked pauses the room until it is closed.
+                    if (room.IsPaused && ++frame % 15 == 0)
+                        _game.Press(Keys.Enter);
+                    else if (room.PlayerInstance.X < 11f)
                         _game.Press(Keys.Right);
                     else if (room.PlayerInstance.X > 13f)
                         _game.Press(Keys.Left);
