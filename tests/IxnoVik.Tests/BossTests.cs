@@ -30,6 +30,17 @@ namespace IxnoVik.Tests
             _game.Press(Keys.Enter);
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
             _game.Frames(120);
+            CloseDialogs();
+        }
+
+        /// <summary>Reads through the guide's dialogs (the maze's greeting opens in a full run).</summary>
+        private void CloseDialogs()
+        {
+            for (int i = 0; i < 20 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
+            {
+                _game.Press(Keys.Enter);
+                _game.Frames(10);
+            }
         }
 
         /// <summary>Enter every 40 frames (the score screens, dialogs and credits go on with it) until the screen
@@ -100,8 +111,10 @@ namespace IxnoVik.Tests
                 var passed = new List<string>();
                 Assert.True(EnterUntil<Stage1Screen>(passed, 40));
                 maze = (Stage1Screen)ScreenManager.CurrentScreen;
-                // The exit, open now, is flown onto; the right click on it offers to end the stage.
-                _game.Hold(() => false, 60, Keys.Right);
+                _game.Frames(120);
+                CloseDialogs();
+                // The exit, open now, is flown onto (its prompt shows); the right click on it offers to end the stage.
+                _game.Hold(() => Play.IsShown("Popup_X_Bg"), 120, Keys.Right);
                 maze.ActivateOverRoom();
                 Assert.True(EnterUntil<Stage2Screen>(passed, 60));
                 Assert.Equal("", Play.ErrorsSince(log));
