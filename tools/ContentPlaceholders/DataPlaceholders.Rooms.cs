@@ -110,7 +110,7 @@ namespace ContentPlaceholders
                         Save(Path.Combine(pakRoom, "Waves.BOS"), BossWaves());
                     }
                     WriteRoomShapes(Path.Combine(content, "Maps", stage, room), Sends(waves, "Turret"));
-                                        if (stage == "Stage3Screen" && room == "Volcano_Boss")
+                    if (stage == "Stage3Screen" && room == "Volcano_Boss")
                     {
                         // The stage 3 boss bounces off the room's low walls too (VolcanoBossAI.UpdateBounce).
                         Save(Path.Combine(content, "Maps", stage, room, "LowLevelCollision.shcx"), new XElement("ShapeCollection"));
