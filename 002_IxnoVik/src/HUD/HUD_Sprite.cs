@@ -49,6 +49,9 @@ namespace IxnoVik.HUD
         private float _text_speed = 0.0f;
         private float _text_timer = 0.0f;
 
+        // Set by Close: the window hides at its next Update.
+        private bool _closing = false;
+
         // Scale pulsation: from min to max and back to min over _pulsation_duration seconds,
         // repeated when _pulsation_loop is set.
         private bool _pulsation_active = false;
@@ -179,6 +182,7 @@ namespace IxnoVik.HUD
             set
             {
                 _visible = value;
+                _closing = false;
                 if (_drawable_batch != null)
                     _drawable_batch.Visible = value;
             }
@@ -381,9 +385,14 @@ namespace IxnoVik.HUD
             _text_timer = _text.Length * _text_speed;
         }
 
+        /// <summary>
+        /// Starts the closing: the window hides at its next Update. The screens run before the HUD
+        /// in a frame, so a window the HUD closes on a press (the dialog box) is still open when
+        /// the screen reads that press, the frame after.
+        /// </summary>
         public void Close()
         {
-            Visible = false;
+            _closing = true;
             _text_timer = 0.0f;
         }
 
@@ -441,6 +450,9 @@ namespace IxnoVik.HUD
         public void Update()
         {
             float elapsed = TimeManager.SecondDifference;
+
+            if (_closing)
+                Visible = false;
 
             if (_text_timer > 0.0f)
             {
