@@ -119,10 +119,9 @@ namespace IxnoVik.Tests
                 var room = EnterRoom4(difficulty, 1);
                 room.PlayerInstance.GotHit();
                 Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 600));
-                Play.Wait(_game, 0.5);
+                // Once its text is all shown, one press leaves the lose dialog.
+                Play.Wait(_game, 2);
                 _game.Press(Keys.Enter);
-                while (SP_Game.HUDManager.DialogBox.IsOpen && ScreenManager.CurrentScreen == room)
-                    _game.Press(Keys.Enter);
 
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is GameOverScreen && Play.IsShown("Option0"), 1200));
                 Assert.True(Play.IsShown("Option" + (choices - 1)));
