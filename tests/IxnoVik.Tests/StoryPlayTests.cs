@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework.Input;
@@ -40,8 +41,10 @@ namespace IxnoVik.Tests
             Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 600, Keys.Right, Keys.Up));
             ((MazeScreen)ScreenManager.CurrentScreen).LaunchSelectedRoom();
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ArcadeRoomScreen, 600));
-            // The guide's word at the start of the room is read through.
-            _game.FramesUntil(() => { if (SP_Game.HUDManager.DialogBox.IsOpen) _game.Press(Keys.Enter); return false; }, 200);
+            // The guide's word at the start of the room (the room waits behind it) is read through.
+            Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 200));
+            for (int i = 0; i < 30 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
+                _game.Press(Keys.Enter);
             return (GameplayScreen)ScreenManager.CurrentScreen;
         }
 
@@ -76,7 +79,14 @@ namespace IxnoVik.Tests
             {
                 long log = Play.LogMark();
                 var room = EnterRoom4(Difficulty.Normal, 5);
-                Assert.True(_game.FramesUntil(() => room.IsExitAvailable, 3000));
+                // Its waves are destroyed as they come, until the exit opens.
+                for (int i = 0; i < 300 && !room.IsExitAvailable; ++i)
+                {
+                    foreach (BaseEnemy enemy in room.Enemies.ToList())
+                        enemy.HitByPlayer(enemy.FloatLife + 1);
+                    _game.Frames(10);
+                }
+                Assert.True(room.IsExitAvailable);
                 Assert.True(_game.Hold(() => room.PlayerInstance.Y >= 7.5f, 600, Keys.Up));
                 Assert.True(_game.FramesUntil(() => Play.IsShown("Continue"), 1200));
                 _game.Press(Keys.Enter);
