@@ -80,9 +80,6 @@ namespace IxnoVik.Tests
             }
             finally
             {
-                // The guide is let finish, so that no word of it is left open for the next room.
-                for (int i = 0; i < 60 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
-                    _game.Press(Keys.Enter);
                 Play.Leave(_game);
                 room1[0] = kept;
             }
