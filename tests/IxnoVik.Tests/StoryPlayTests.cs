@@ -37,6 +37,9 @@ namespace IxnoVik.Tests
             _game.Press(Keys.Enter);
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is Stage1Screen, 3000));
             _game.Frames(300);
+            // The maze's greeting (it opens in a full run) is read through.
+            for (int i = 0; i < 20 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
+                _game.Press(Keys.Enter);
 
             Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 600, Keys.Right, Keys.Up));
             ((MazeScreen)ScreenManager.CurrentScreen).LaunchSelectedRoom();
