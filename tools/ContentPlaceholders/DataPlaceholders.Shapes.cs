@@ -60,7 +60,8 @@ namespace ContentPlaceholders
             { "entities/enemies/armoredchaseenemy/collisionfile", "C:Circle1:0.8" },
             { "entities/enemies/barrel/collisionfile", "C:Circle1:0.8" },
             { "entities/enemies/bigtetromino/collisionfile", "C:Circle1:2" },
-            { "entities/enemies/bigtetromino/collisionfile1", "C:Circle1:2" },
+            // The square's collision while it is floor (not a wall or a hole): none, the ship flies over it.
+            { "entities/enemies/bigtetromino/collisionfile1", "" },
             { "entities/enemies/butterflyenemy/collisionfile", "C:Circle1:0.8" },
             { "entities/enemies/chargeenemy/collisionfile", "C:Circle1:0.8" },
             { "entities/enemies/chaseenemy/collisionfile", "C:Circle1:0.8" },
@@ -157,7 +158,7 @@ namespace ContentPlaceholders
             for (int i = 0; i < Shapes.GetLength(0); i++)
             {
                 XElement collection = new XElement("ShapeCollection");
-                foreach (string shape in Shapes[i, 1].Split(' '))
+                foreach (string shape in Shapes[i, 1].Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
                 {
                     string[] p = shape.Split(':');
                     string[] names = Names(p[1]);
