@@ -506,8 +506,8 @@ namespace IxnoVik.Entities.AI
             Position                                    =   Parent.Position;        // transfert boss position to real boss
 
             #region Sounds
-            // And update the cue
-            if (_agent.CurrentState != (int)EnnemyState.Dead && _agent.CurrentState != (int)EnnemyState.Falling && _agent._sound_loop != null)
+            // And update the cue (not the janken duel's ambience loop, a 2D cue the agent holds from its death on)
+            if (_agent.CurrentState != (int)EnnemyState.Dead && _agent.CurrentState != (int)EnnemyState.Falling && !RPSMode && _agent._sound_loop != null)
             {
                 // The game plays on the X/Y plane, while 3D audio uses X/Z as the ground. That is
                 // why (X, Y) becomes (X, 0, Y) here and in every emitter position below.
