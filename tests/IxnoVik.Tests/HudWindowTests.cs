@@ -19,7 +19,7 @@ namespace IxnoVik.Tests
 
         /// <summary>Story ▸ continue: the maze shows none of its pause windows while playing; Pause shows them, and
         /// Pause again hides them.</summary>
-        [Fact(Skip = "Fails in the full run since the last merges: after the tutorial and new-game tests the stage 1 maze takes no key (see the closing note)")]
+        [Fact]
         public void MazePauseWindowsShowOnlyWhenPaused()
         {
             var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
@@ -34,7 +34,8 @@ namespace IxnoVik.Tests
                 Play.Wait(_game, 0.3);
                 _game.Press(Keys.Enter);
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
-                _game.Frames(180);
+                // The maze takes no key while the ship's arrival teleport plays (2 s of game time).
+                Play.Wait(_game, 3);
                 // A word from the guide may greet the player; Enter closes it.
                 while (SP_Game.HUDManager.DialogBox.IsOpen)
                     _game.Press(Keys.Enter);

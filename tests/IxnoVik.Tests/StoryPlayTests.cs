@@ -36,16 +36,17 @@ namespace IxnoVik.Tests
             Play.Wait(_game, 0.3);
             _game.Press(Keys.Enter);
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is Stage1Screen, 3000));
-            _game.Frames(300);
+            // The maze takes no key while the ship's arrival teleport plays (2 s of game time, however fast frames go).
+            Play.Wait(_game, 3);
             // The maze's greeting (it opens in a full run) is read through.
             for (int i = 0; i < 20 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
                 _game.Press(Keys.Enter);
 
-            Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 600, Keys.Right, Keys.Up));
+            Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 3000, Keys.Right, Keys.Up));
             ((MazeScreen)ScreenManager.CurrentScreen).LaunchSelectedRoom();
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ArcadeRoomScreen, 600));
             // The guide's word at the start of the room (the room waits behind it) is read through.
-            Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 200));
+            Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 1200));
             for (int i = 0; i < 30 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
                 _game.Press(Keys.Enter);
             return (GameplayScreen)ScreenManager.CurrentScreen;
@@ -73,7 +74,7 @@ namespace IxnoVik.Tests
 
         /// <summary>Room4 (survival) won: its exit opens once its waves are done, the ship flies onto the gate, the
         /// score panel shows, and Continue goes back to the maze with the room done (unlocked, ranked) and saved.</summary>
-        [Fact(Skip = "Fails in the full run since the last merges: after the tutorial and new-game tests the stage 1 maze takes no key (see the closing note)")]
+        [Fact]
         public void RoomWonGoesBackToTheMazeWithTheCellDoneAndSaved()
         {
             var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
@@ -117,7 +118,7 @@ namespace IxnoVik.Tests
         /// <summary>The last life lost in a room: the lose dialog, then the game-over screen with the difficulty's
         /// choices (Easy/Normal: retry, checkpoint, menu; Hard: checkpoint, menu; Hardcore: menu, the save wiped),
         /// and the chosen one goes where it says.</summary>
-        [Theory(Skip = "Fails in the full run since the last merges: after the tutorial and new-game tests the stage 1 maze takes no key (see the closing note)")]
+        [Theory]
         [InlineData(Difficulty.Easy, 3, 0, "Stage1Screen")]
         [InlineData(Difficulty.Normal, 3, 1, "Stage1Screen")]
         [InlineData(Difficulty.Hard, 2, 1, "SplashScreen")]
