@@ -37,10 +37,7 @@ namespace IxnoVik.Tests
             {
                 long log = Play.LogMark();
                 ArcadeTests.EnterArcadeRoom1(_game);
-                Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 600));
-                for (int i = 0; i < 60 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
-                    _game.Press(Keys.Enter);
-                Assert.False(SP_Game.HUDManager.DialogBox.IsOpen);
+                Assert.True(Play.ReadDialog(_game, 600));
                 var room = (ArcadeModeScreen)ScreenManager.CurrentScreen;
                 Assert.True(_game.FramesUntil(() => room.Countdown < 179f, 600));
 

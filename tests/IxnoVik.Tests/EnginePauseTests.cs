@@ -25,9 +25,7 @@ namespace IxnoVik.Tests
             try
             {
                 ArcadeTests.EnterArcadeRoom1(_game);
-                Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 600));
-                while (SP_Game.HUDManager.DialogBox.IsOpen)
-                    _game.Press(Keys.Enter);
+                Assert.True(Play.ReadDialog(_game, 600));
                 _game.Frames(30);
                 var ship = ((GameplayScreen)ScreenManager.CurrentScreen).PlayerInstance;
                 float startY = ship.Y;

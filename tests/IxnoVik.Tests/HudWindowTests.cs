@@ -37,8 +37,7 @@ namespace IxnoVik.Tests
                 // The maze takes no key while the ship's arrival teleport plays (2 s of game time).
                 Play.Wait(_game, 3);
                 // A word from the guide may greet the player; Enter closes it.
-                while (SP_Game.HUDManager.DialogBox.IsOpen)
-                    _game.Press(Keys.Enter);
+                Play.ReadDialog(_game);
                 _game.Frames(30);
                 var maze = (MazeScreen)ScreenManager.CurrentScreen;
                 Assert.False(maze.IsPaused);

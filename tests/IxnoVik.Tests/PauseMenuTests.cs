@@ -27,9 +27,7 @@ namespace IxnoVik.Tests
             {
                 ArcadeTests.EnterArcadeRoom1(_game);
                 // The room opens with a word from the guide; Enter closes it.
-                Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 600));
-                while (SP_Game.HUDManager.DialogBox.IsOpen)
-                    _game.Press(Keys.Enter);
+                Assert.True(Play.ReadDialog(_game, 600));
                 _game.Frames(30);
                 var room = (GameplayScreen)ScreenManager.CurrentScreen;
                 Assert.False(room.IsPaused);
@@ -77,10 +75,6 @@ namespace IxnoVik.Tests
 
                 Assert.True(SP_Game.HUDManager.DialogBox.IsOpen);
                 Assert.False(Play.IsShown("Pause"));
-                // The guide is heard out: a room left while he speaks keeps his name without his portrait, and the
-                // next dialog with him could not be closed.
-                while (SP_Game.HUDManager.DialogBox.IsOpen)
-                    _game.Press(Keys.Enter);
             }
             finally
             {

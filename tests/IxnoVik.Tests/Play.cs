@@ -41,6 +41,19 @@ namespace IxnoVik.Tests
             }
         }
 
+        /// <summary>Waits for the guide's dialog (at most that many frames) and reads it through with Enter, as a
+        /// player does; true if it opened and is closed now.</summary>
+        public static bool ReadDialog(RunningGame game, int framesToOpen = 0)
+        {
+            bool opened = game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, framesToOpen);
+            for (int i = 0; i < 60 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
+            {
+                game.Press(Keys.Enter);
+                game.Frames(10);
+            }
+            return opened && !SP_Game.HUDManager.DialogBox.IsOpen;
+        }
+
         /// <summary>Back to the title screen's mode choice, as the game's own screens go back to it (past the logos
         /// and "press start" on the first visit), then picks a mode.</summary>
         public static void Choose(RunningGame game, SplashScreen.Mode mode)

@@ -18,15 +18,6 @@ namespace IxnoVik.Tests
             _game = game;
         }
 
-        private void CloseDialogs()
-        {
-            for (int i = 0; i < 20 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
-            {
-                _game.Press(Keys.Enter);
-                _game.Frames(10);
-            }
-        }
-
         /// <summary>Story ▸ new game: the guide of the tutorial room waits for the ship to move and shoot (Fire bound to
         /// a key, as the options let a player bind it), then its enemy step brings the room's first wave; once the
         /// tutorial's waves are destroyed, it reaches its exit step and the exit gate opens.</summary>
@@ -51,13 +42,12 @@ namespace IxnoVik.Tests
                 _game.Press(Keys.Enter);
                 Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is NoobRoomScreen, 3000));
                 var room = (NoobRoomScreen)ScreenManager.CurrentScreen;
-                Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 600));
 
                 // The guide's words on moving, then the ship flown right and left until it tells of shooting.
-                CloseDialogs();
+                Assert.True(Play.ReadDialog(_game, 600));
                 for (int i = 0; i < 20 && !SP_Game.HUDManager.DialogBox.IsOpen; ++i)
                     _game.Hold(() => SP_Game.HUDManager.DialogBox.IsOpen || (i % 2 == 0 ? room.PlayerInstance.X > 6 : room.PlayerInstance.X < -6), 600, i % 2 == 0 ? Keys.D : Keys.Q);
-                CloseDialogs();
+                Play.ReadDialog(_game);
                 fire.KeyButton = Keys.Space;
                 fire.MouseButton = SPG_MouseButtons.None;
                 Assert.True(_game.Hold(() => SP_Game.HUDManager.DialogBox.IsOpen, 1500, Keys.Space));
@@ -65,7 +55,7 @@ namespace IxnoVik.Tests
                 // The enemy step: no enemy came before it; its words read, its wave comes.
                 Assert.Equal(0, room.WaveManager.WaveIndex);
                 Assert.Empty(room.Enemies);
-                CloseDialogs();
+                Play.ReadDialog(_game);
                 Assert.True(_game.FramesUntil(() => room.Enemies.Count > 0, 600));
                 Assert.Equal(1, room.WaveManager.WaveIndex);
                 Assert.All(room.Enemies, enemy => Assert.IsType<ChaseEnemy>(enemy));
@@ -73,7 +63,7 @@ namespace IxnoVik.Tests
                 // Every enemy the tutorial sends is destroyed as it comes, until the exit opens.
                 for (int i = 0; i < 500 && !room.IsExitAvailable; ++i)
                 {
-                    CloseDialogs();
+                    Play.ReadDialog(_game);
                     foreach (BaseEnemy enemy in room.Enemies.ToList())
                         enemy.HitByPlayer(enemy.FloatLife + 1);
                     _game.Frames(10);
