@@ -26,7 +26,7 @@ namespace IxnoVik.Entities.Enemies
     ///   KilledByPlayer adds the score.
     /// - An enemy that dropped its loot stays in EnemyMode.Loot, invisible and inactive, as the
     ///   carrier of the loot until the loot is picked up or times out. Any other exploded enemy is
-    ///   destroyed by its next Activity.
+    ///   destroyed at the end of the frame (TimedActivity).
     /// </summary>
     public abstract class BaseEnemy : PositionedObject, IDestroyable
     {
@@ -236,19 +236,25 @@ namespace IxnoVik.Entities.Enemies
 
         public virtual void Activity()
         {
-            // A dead enemy that carries no loot leaves the screen here, so that an enemy killed
-            // while the screen walks its lists is only removed from the enemy list's own loop.
-            if (_exploded && currentMode != EnemyMode.Loot)
-            {
-                Destroy();
-                return;
-            }
-
             // The model follows the entity.
             if (_drawable_batch != null)
             {
                 _drawable_batch.Position = Position;
                 _drawable_batch.RotationZ = RotationZ;
+            }
+        }
+
+        /// <summary>
+        /// A dead enemy that carries no loot leaves the screen here, in the engine's update after
+        /// the screen's: no screen list is being walked and no derived Activity (run after
+        /// base.Activity) meets the removed enemy.
+        /// </summary>
+        public override void TimedActivity(float secondDifference)
+        {
+            base.TimedActivity(secondDifference);
+            if (_exploded && currentMode != EnemyMode.Loot)
+            {
+                Destroy();
             }
         }
 
@@ -427,7 +433,7 @@ namespace IxnoVik.Entities.Enemies
         }
 
         /// <summary>
-        /// Death without the player's credit. The enemy leaves the screen on its next Activity.
+        /// Death without the player's credit. The enemy leaves the screen at the end of the frame.
         /// </summary>
         public virtual void Killed(bool explode)
         {
@@ -504,8 +510,8 @@ namespace IxnoVik.Entities.Enemies
         }
 
         /// <summary>
-        /// Marks the end of a death sequence run elsewhere (bosses): the enemy leaves the screen on
-        /// its next Activity.
+        /// Marks the end of a death sequence run elsewhere (bosses): the enemy leaves the screen at
+        /// the end of the frame.
         /// </summary>
         public void SetExploded()
         {

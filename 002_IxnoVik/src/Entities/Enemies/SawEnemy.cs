@@ -61,9 +61,8 @@ namespace IxnoVik.Entities.Enemies
 
         private void CustomActivity()
 		{
-            // Linear over one second: 0.5 s into a grow from zero, the scale is 0.25. A saw killed with
-            // Fred has left the screen in base.Activity (its model given back) by the time this runs.
-            if (_scale_amount < 1f && Model != null)
+            // Linear over one second: 0.5 s into a grow from zero, the scale is 0.25.
+            if (_scale_amount < 1f)
             {
                 _scale_amount += TimeManager.SecondDifference;
                 Model.SetScale(NorroLor.SPG_MathUtils.Vec3Lerp(_scale_start, _scale_end, _scale_amount));
