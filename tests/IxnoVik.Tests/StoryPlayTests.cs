@@ -99,6 +99,8 @@ namespace IxnoVik.Tests
                 var done = GlobalDatas.Instance.CurrentDatas;
                 Assert.Equal(1, done.NbRoomCompleted);
                 Assert.Contains(done.RoomScores, score => score.X == 3 && score.Y == 2 && "SABCDEF".Contains(score.Rank));
+                // The room's money (the slot had none) is in the wallet.
+                Assert.True(done.Money > 0);
                 // The maze opens the room's cell and reveals round it, then saves.
                 Assert.True(_game.FramesUntil(() => SavedQuickSave()?.NbRoomCompleted == 1, 1200));
                 var saved = SavedQuickSave();

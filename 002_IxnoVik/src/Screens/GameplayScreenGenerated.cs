@@ -454,9 +454,9 @@ namespace IxnoVik.Screens
                     else
                     {
                         int nbUnlocked = 0;
-                        // Every score threshold reached pays out once through Unlock. NoobRoom
-                        // pays into saved money; other modes pay into MazeScreen.MoneyGained.
-                        // nbUnlocked counts the thresholds reached.
+                        // Every score threshold reached pays out once through Unlock, into saved
+                        // money; out of NoobRoom the sum also goes to MazeScreen.MoneyGained, which
+                        // the maze counts up on its HUD. nbUnlocked counts the thresholds reached.
                         for (int i = 0; i < RoomWaves.ScoreLevels.Count; ++i)
                         {
                             IxnoVik.Entities.WaveManagement.ScoreLevel tmp = RoomWaves.ScoreLevels[i];
@@ -464,7 +464,7 @@ namespace IxnoVik.Screens
                             {
                                 if (IxnoVik.GlobalDataClasses.GlobalDatas.GetCurrentGameMode() == IxnoVik.GlobalDataClasses.GameMode.NoobRoom)
                                 {
-                                    IxnoVik.GlobalDataClasses.GlobalDatas.Instance.CurrentDatas.Money += tmp.Unlock();
+                                    tmp.Unlock();
                                 }
                                 else
                                 {
@@ -474,8 +474,8 @@ namespace IxnoVik.Screens
                             }
                         }
 
-                        // The 2000 money check runs after the payout above, but only saved money
-                        // is compared.
+                        // The 2000 money check runs after the payout above, so it counts this
+                        // room's money.
                         if(IxnoVik.GlobalDataClasses.GlobalDatas.Instance.CurrentDatas.Money >= 2000)
                         {
                            SP_Game.UnlockAchievement("ACH_GOLD_FEVER");

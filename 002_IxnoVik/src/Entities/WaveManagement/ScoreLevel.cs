@@ -77,7 +77,7 @@ namespace IxnoVik.Entities.WaveManagement
         }
 
         /// <summary>
-        /// Gives the tier's lives, item and upgrade to the current player and returns the money
+        /// Gives the tier's lives, item, upgrade and money to the current player and returns the money
         /// earned, multiplied by MoneyUpgrade.MoneyMultiplicator when the money upgrade is on (the amount the reward
         /// screens show).
         /// </summary>
@@ -96,7 +96,9 @@ namespace IxnoVik.Entities.WaveManagement
             {
                 datas.UnlockUpgrade(UnlockedUpgrade, false);
             }
-            return (int)(MoneyReward * (MoneyUpgrade.MONEY_UPGRADE_ON ? MoneyUpgrade.MoneyMultiplicator : 1));
+            int money = (int)(MoneyReward * (MoneyUpgrade.MONEY_UPGRADE_ON ? MoneyUpgrade.MoneyMultiplicator : 1));
+            datas.Money += money;
+            return money;
         }
     }
 }
