@@ -92,7 +92,7 @@ namespace ContentPlaceholders
                     bool fppBoss = stage == "Stage1Screen" && room == "Boss_Room";
 
                     string pakRoom = Path.Combine(pakMaps, "Maps", stage, room);
-                    Save(Path.Combine(pakRoom, "Level.MAP"), RoomMap(objectives, attack ? GeneratorModel : FredModel, fppBoss, stage == "Stage3Screen" && room == "Volcano_Boss"));
+                    Save(Path.Combine(pakRoom, "Level.MAP"), RoomMap(objectives, attack ? GeneratorModel : FredModel, fppBoss, stage == "Stage3Screen" && room == "Volcano_Boss", room == "BonusRoom"));
                     // The boss rooms keep no waves of their own, nor do the bonus rooms (their countdown holds any
                     // wave) and the arcade's rooms (its WaveGenerator sends theirs).
                     XElement waves = new XElement("SpawnPointWaves");
@@ -135,9 +135,9 @@ namespace ContentPlaceholders
         /// An empty room: the player's start, the exit gate, two spawn locations, one light, and the named
         /// objects the room class destroys or defends. The stage 1 boss room also gets the grid spawn cells
         /// its boss waves name; the stage 3 boss room gets the switch and door of each of the boss's three
-        /// phases and its three energy pylons.
+        /// phases and its three energy pylons; a bonus room gets a small, a medium and a large barrel to carry.
         /// </summary>
-        static XElement RoomMap(string[] objectives, string objectiveModel, bool fppBoss, bool volcanoBoss)
+        static XElement RoomMap(string[] objectives, string objectiveModel, bool fppBoss, bool volcanoBoss, bool bonusRoom)
         {
             List<XElement> objects = new List<XElement>();
             objects.Add(MapObject("LE_StartPosition", "MapObject_StartPosition", "StartPosition", 0, -8, 0));
@@ -171,6 +171,16 @@ namespace ContentPlaceholders
                     XElement pylon = MapObject("LE_DestructibleObject", "MapObject_DestructibleObject", "Pylon" + phase, x * 1.6f, -4, 0);
                     pylon.Add(new XElement("Model", PylonModel), new XElement("HP", 100));
                     objects.Add(pylon);
+                }
+            }
+            if (bonusRoom)
+            {
+                string[] sizes = { "S", "M", "L" };
+                for (int i = 0; i < sizes.Length; i++)
+                {
+                    XElement barrel = MapObject("LE_BonusBarrel", "MapObject_BonusBarrel", "Barrel" + sizes[i], (i - 1) * 8f, 0, 0);
+                    barrel.Add(new XElement("Type", sizes[i]));
+                    objects.Add(barrel);
                 }
             }
             return Map(objects.ToArray());

@@ -50,7 +50,7 @@ namespace ContentPlaceholders
             { "entities/decor/airthrower/collisionfile", "P:Polygon1:1.5:4" },
             { "entities/decor/slowingarea/collisionfile", "R:AxisAlignedRectangle1:4:4" },
             { "entities/decor/exitgate/collisionfile", "C:GateCollision:2" },
-            { "entities/decor/bonusbarrel/collisionfile", "C:Circle1:0.8" },
+            { "entities/decor/bonusbarrel/collisionfile", "C:Circle1:0.3" },
             { "entities/decor/treadmill/collisionfile", "P:Polygon1:3:3" },
             { "entities/decor/fixedflamethrower/collisionfile", "P:Polygon2:0.6:0.6 P:FlameZone:1:4" },
             { "entities/decor/wall/collisionfile", "P:WallCollision:2:0.5" },
