@@ -27,10 +27,12 @@ namespace IxnoVik.Tests
             game.FramesUntil(() => clock.Elapsed.TotalSeconds >= seconds, 10000);
         }
 
-        /// <summary>Moves the mouse, as the system reports it to the game, until the game's cursor is on the point.</summary>
+        /// <summary>Moves the mouse, as the system reports it to the game, until the game's cursor is on the point. The
+        /// cursor adds up the mouse's moves and stops at the screen's edges, so a move may take it only part of the way
+        /// (where a screen has put the cursor far from the system pointer).</summary>
         public static void PointAt(RunningGame game, float x, float y)
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < 60; ++i)
             {
                 Vector2 miss = new Vector2(x, y) - SP_Game.CustomInputManager.MouseCursor.Position;
                 if (miss.Length() < 2f)
