@@ -29,7 +29,8 @@ namespace IxnoVik.Tests
             Play.Wait(_game, 0.3);
             _game.Press(Keys.Enter);
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
-            _game.Frames(120);
+            // The maze takes no key while the ship's arrival teleport plays (2 s of game time).
+            Play.Wait(_game, 3);
             CloseDialogs();
         }
 
@@ -55,6 +56,78 @@ namespace IxnoVik.Tests
                     passed.Add(name);
             }
             return ScreenManager.CurrentScreen is T;
+        }
+
+        /// <summary>Stage 1's maze, on the corridor cell before its exit: flying into the exit and clicking it
+        /// starts the boss room; its blocs (Waves.BOS) shot down, the ship flies onto the exit gate; after the
+        /// room's score, the maze's exit cell ends the stage: the stage score, then stage 2's maze, saved.</summary>
+        [Fact]
+        public void BeatenBossLeadsToTheNextStageMaze()
+        {
+            var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
+            var kept = slot.QuickSave;
+            var save = new GlobalDatas.SaveGame { CurrentStage = "Stage1Screen", MaxLives = 5, NbLives = 5, Difficulty = (int)Difficulty.Normal, MazePositionX = 30f, MazePositionY = 8.5f };
+            // The corridor from the start cell to the exit is open.
+            for (int j = 1; j <= 8; ++j)
+                save.LockedCells[2][j] = false;
+            try
+            {
+                long log = Play.LogMark();
+                ContinueIn(save);
+                var maze = Assert.IsType<Stage1Screen>(ScreenManager.CurrentScreen);
+                // Flown into, the exit is selected (its "enter" prompt shows); a click launches it.
+                Assert.True(_game.FramesUntil(() => !Play.IsShown("Popup_A_Bg"), 600));
+                Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 600, Keys.Right));
+                maze.LaunchSelectedRoom();
+
+                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is FPPBossRoomScreen, 3000));
+                var room = (FPPBossRoomScreen)ScreenManager.CurrentScreen;
+                int frame = 0;
+                Assert.True(_game.FramesUntil(() =>
+                {
+                    if (SP_Game.HUDManager.DialogBox.IsOpen && ++frame % 15 == 0)
+                        _game.Press(Keys.Enter);
+                    bool left = room.WaveManager.NbWavesLeft > 0;
+                    for (int i = room.Enemies.Count - 1; i >= 0; --i)
+                        if (room.Enemies[i].IsActive)
+                            left |= !room.Enemies[i].HitByPlayer(100f);
+                    return !left;
+                }, 4000));
+                // The blocs' loot falls onto the ship's rail: the ship sweeps it up, which opens the exit gate, then
+                // stops on the gate (x = 12 on the rail) until the room is left. The ship turns round over an eighth
+                // of a second of a key held (a one-frame tap does not turn it), so it is held towards the gate.
+                Assert.True(_game.Hold(() => room.IsExitAvailable, 300, Keys.Left) || _game.Hold(() => room.IsExitAvailable, 600, Keys.Right));
+                Assert.True(_game.FramesUntil(() =>
+                {
+                    // A card for an item the loot unlocked pauses the room until it is closed.
+                    if (room.IsPaused && ++frame % 15 == 0)
+                        _game.Press(Keys.Enter);
+                    else if (!room.IsPaused && room.PlayerInstance.X < 11f)
+                        _game.Hold(() => room.IsPaused || room.PlayerInstance.X >= 11f, 600, Keys.Right);
+                    else if (!room.IsPaused && room.PlayerInstance.X > 13f)
+                        _game.Hold(() => room.IsPaused || room.PlayerInstance.X <= 13f, 600, Keys.Left);
+                    return Play.IsShown("GameOver");
+                }, 3000), "ship at " + room.PlayerInstance.Position + " paused " + room.IsPaused);
+                Assert.Equal("", Play.ErrorsSince(log));
+
+                var passed = new List<string>();
+                Assert.True(EnterUntil<Stage1Screen>(passed, 40));
+                maze = (Stage1Screen)ScreenManager.CurrentScreen;
+                Play.Wait(_game, 3);
+                CloseDialogs();
+                // The exit, open now, is flown onto (its prompt shows); the right click on it offers to end the stage.
+                _game.Hold(() => Play.IsShown("Popup_X_Bg"), 600, Keys.Right);
+                maze.ActivateOverRoom();
+                Assert.True(EnterUntil<Stage2Screen>(passed, 60));
+                Assert.Equal("", Play.ErrorsSince(log));
+                Assert.Equal("Stage2Screen", GlobalDatas.Instance.CurrentStage);
+                Assert.True(_game.FramesUntil(() => GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave.CurrentStage == "Stage2Screen", 1500));
+            }
+            finally
+            {
+                Play.Leave(_game);
+                GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave = kept;
+            }
         }
 
         /// <summary>Stage 6's maze as the final boss's win leaves it (EndGame): the stage score, the story score,
