@@ -31,17 +31,7 @@ namespace IxnoVik.Tests
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
             // The maze takes no key while the ship's arrival teleport plays (2 s of game time).
             Play.Wait(_game, 3);
-            CloseDialogs();
-        }
-
-        /// <summary>Reads through the guide's dialogs (the maze's greeting opens in a full run).</summary>
-        private void CloseDialogs()
-        {
-            for (int i = 0; i < 20 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
-            {
-                _game.Press(Keys.Enter);
-                _game.Frames(10);
-            }
+            Play.ReadDialog(_game);
         }
 
         /// <summary>Enter every 40 frames (the score screens, dialogs and credits go on with it) until the screen
@@ -114,7 +104,7 @@ namespace IxnoVik.Tests
                 Assert.True(EnterUntil<Stage1Screen>(passed, 40));
                 maze = (Stage1Screen)ScreenManager.CurrentScreen;
                 Play.Wait(_game, 3);
-                CloseDialogs();
+                Play.ReadDialog(_game);
                 // The exit, open now, is flown onto (its prompt shows); the right click on it offers to end the stage.
                 _game.Hold(() => Play.IsShown("Popup_X_Bg"), 600, Keys.Right);
                 maze.ActivateOverRoom();

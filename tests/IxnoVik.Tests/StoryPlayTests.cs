@@ -39,16 +39,13 @@ namespace IxnoVik.Tests
             // The maze takes no key while the ship's arrival teleport plays (2 s of game time, however fast frames go).
             Play.Wait(_game, 3);
             // The maze's greeting (it opens in a full run) is read through.
-            for (int i = 0; i < 20 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
-                _game.Press(Keys.Enter);
+            Play.ReadDialog(_game);
 
             Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 3000, Keys.Right, Keys.Up));
             ((MazeScreen)ScreenManager.CurrentScreen).LaunchSelectedRoom();
             Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ArcadeRoomScreen, 600));
             // The guide's word at the start of the room (the room waits behind it) is read through.
-            Assert.True(_game.FramesUntil(() => SP_Game.HUDManager.DialogBox.IsOpen, 1200));
-            for (int i = 0; i < 30 && SP_Game.HUDManager.DialogBox.IsOpen; ++i)
-                _game.Press(Keys.Enter);
+            Assert.True(Play.ReadDialog(_game, 1200));
             return (GameplayScreen)ScreenManager.CurrentScreen;
         }
 
