@@ -89,13 +89,14 @@ namespace IxnoVik.Entities.Enemies
 
         /// <summary>
         /// Shrinks from the current scale to zero. Reopening _can_compute makes IsReady wait for
-        /// the shrink and lets a later grow start.
+        /// the shrink and lets a later grow start. A saw the player shot down has given its model
+        /// back; it shrinks from zero.
         /// </summary>
         public void ComputeInScale()
         {
             _can_compute = true;
             _scale_amount = 0f;
-            _scale_start = Model.Scale;
+            _scale_start = Model != null ? Model.Scale : Vector3.Zero;
             _scale_end = Vector3.Zero;
         }
 
