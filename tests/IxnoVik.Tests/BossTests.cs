@@ -17,23 +17,6 @@ namespace IxnoVik.Tests
             _game = game;
         }
 
-        /// <summary>Story ▸ slot 2, holding the quick save: the game resumes in that stage's maze.</summary>
-        private void ContinueIn(GlobalDatas.SaveGame save)
-        {
-            GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave = save;
-            MazeScreen.INTRO_ENABLED = false;
-            Play.Choose(_game, SplashScreen.Mode.Story);
-            Play.Wait(_game, 0.3);
-            for (int i = 0; i < 3 && GlobalDatas.Instance.CurrentSaveIndex != 2; ++i)
-                _game.Press(Keys.Down);
-            Play.Wait(_game, 0.3);
-            _game.Press(Keys.Enter);
-            Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
-            // The maze takes no key while the ship's arrival teleport plays (2 s of game time).
-            Play.Wait(_game, 3);
-            Play.ReadDialog(_game);
-        }
-
         /// <summary>Enter every 40 frames (the score screens, dialogs and credits go on with it) until the screen
         /// comes; the screens passed on the way are listed.</summary>
         private bool EnterUntil<T>(List<string> passed, int presses)
@@ -63,7 +46,7 @@ namespace IxnoVik.Tests
             try
             {
                 long log = Play.LogMark();
-                ContinueIn(save);
+                Play.ContinueIn(_game, save);
                 var maze = Assert.IsType<Stage1Screen>(ScreenManager.CurrentScreen);
                 // Flown into, the exit is selected (its "enter" prompt shows); a click launches it.
                 Assert.True(_game.FramesUntil(() => !Play.IsShown("Popup_A_Bg"), 600));
@@ -131,7 +114,7 @@ namespace IxnoVik.Tests
             try
             {
                 long log = Play.LogMark();
-                ContinueIn(new GlobalDatas.SaveGame { CurrentStage = "Stage6Screen", MaxLives = 5, NbLives = 5, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f });
+                Play.ContinueIn(_game, new GlobalDatas.SaveGame { CurrentStage = "Stage6Screen", MaxLives = 5, NbLives = 5, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f });
                 MazeScreen.EndGame = true;
                 Assert.True(_game.FramesUntil(() => Play.IsShown("GameOver"), 3000));
 

@@ -1,4 +1,5 @@
 using System.IO;
+using IxnoVik.GlobalDataClasses;
 using IxnoVik.HUD;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework;
@@ -41,6 +42,25 @@ namespace IxnoVik.Tests
                 Mouse.SetPosition(mouse.X + (int)miss.X, mouse.Y + (int)miss.Y);
                 game.Frames(2);
             }
+        }
+
+        /// <summary>Story ▸ slot 2, holding the quick save: the game resumes in that stage's maze, which takes keys once
+        /// its arrival teleport (2 s of game time) and greeting are over.</summary>
+        public static void ContinueIn(RunningGame game, GlobalDatas.SaveGame save)
+        {
+            GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave = save;
+            // A new game begun before (and left in its first room) would have the maze play the stage's intro.
+            MazeScreen.INTRO_ENABLED = false;
+            Choose(game, SplashScreen.Mode.Story);
+            Wait(game, 0.3);
+            for (int i = 0; i < 3 && GlobalDatas.Instance.CurrentSaveIndex != 2; ++i)
+                game.Press(Keys.Down);
+            Assert.Equal(2, GlobalDatas.Instance.CurrentSaveIndex);
+            Wait(game, 0.3);
+            game.Press(Keys.Enter);
+            Assert.True(game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
+            Wait(game, 3);
+            ReadDialog(game);
         }
 
         /// <summary>Waits for the guide's dialog (at most that many frames) and reads it through with Enter, as a

@@ -22,22 +22,12 @@ namespace IxnoVik.Tests
         {
             var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
             var kept = slot.QuickSave;
-            // A quick save taken on the start cell of stage 1's maze.
-            slot.QuickSave = new GlobalDatas.SaveGame { CurrentStage = "Stage1Screen", MaxLives = 5, NbLives = 5, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f };
-            // A new game begun before (and left in its first room) would have the maze play the stage's intro.
-            MazeScreen.INTRO_ENABLED = false;
             try
             {
                 long log = Play.LogMark();
-                Play.Choose(_game, SplashScreen.Mode.Story);
-                Play.Wait(_game, 0.3);
-                for (int i = 0; i < 3 && GlobalDatas.Instance.CurrentSaveIndex != 2; ++i)
-                    _game.Press(Keys.Down);
-                Assert.Equal(2, GlobalDatas.Instance.CurrentSaveIndex);
-                Play.Wait(_game, 0.3);
-                _game.Press(Keys.Enter);
-                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is Stage1Screen, 3000));
-                _game.Frames(300);
+                // A quick save taken on the start cell of stage 1's maze.
+                Play.ContinueIn(_game, new GlobalDatas.SaveGame { CurrentStage = "Stage1Screen", MaxLives = 5, NbLives = 5, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f });
+                Assert.IsType<Stage1Screen>(ScreenManager.CurrentScreen);
 
                 // Room4 is up and right of the start; flying into a room shows its "enter" prompt.
                 Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 600, Keys.Right, Keys.Up));

@@ -25,21 +25,9 @@ namespace IxnoVik.Tests
         /// checkpoint there), then Room4 (beside the start) flown onto and launched as the click does.</summary>
         private GameplayScreen EnterRoom4(Difficulty difficulty, int lives)
         {
-            var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
-            slot.QuickSave = StartOfStage1(difficulty, lives);
-            slot.CheckpointSave = StartOfStage1(difficulty, 5);
-            MazeScreen.INTRO_ENABLED = false;
-            Play.Choose(_game, SplashScreen.Mode.Story);
-            Play.Wait(_game, 0.3);
-            for (int i = 0; i < 3 && GlobalDatas.Instance.CurrentSaveIndex != 2; ++i)
-                _game.Press(Keys.Down);
-            Play.Wait(_game, 0.3);
-            _game.Press(Keys.Enter);
-            Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is Stage1Screen, 3000));
-            // The maze takes no key while the ship's arrival teleport plays (2 s of game time, however fast frames go).
-            Play.Wait(_game, 3);
-            // The maze's greeting (it opens in a full run) is read through.
-            Play.ReadDialog(_game);
+            GlobalDatas.Instance.CompleteDatas.StorySaves[2].CheckpointSave = StartOfStage1(difficulty, 5);
+            Play.ContinueIn(_game, StartOfStage1(difficulty, lives));
+            Assert.IsType<Stage1Screen>(ScreenManager.CurrentScreen);
 
             Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 3000, Keys.Right, Keys.Up));
             ((MazeScreen)ScreenManager.CurrentScreen).LaunchSelectedRoom();

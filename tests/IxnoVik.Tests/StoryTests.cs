@@ -64,18 +64,11 @@ namespace IxnoVik.Tests
         {
             var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
             var kept = slot.QuickSave;
-            // A quick save taken on the start cell of stage 2's maze, one life lost.
-            slot.QuickSave = new GlobalDatas.SaveGame { CurrentStage = "Stage2Screen", MaxLives = 4, NbLives = 3, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f };
             try
             {
                 long log = Play.LogMark();
-                Play.Choose(_game, SplashScreen.Mode.Story);
-                Play.Wait(_game, 0.3);
-                SelectSlot(2);
-                _game.Press(Keys.Enter);
-
-                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is MazeScreen, 3000));
-                _game.Frames(180);
+                // A quick save taken on the start cell of stage 2's maze, one life lost.
+                Play.ContinueIn(_game, new GlobalDatas.SaveGame { CurrentStage = "Stage2Screen", MaxLives = 4, NbLives = 3, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f });
 
                 Assert.IsType<Stage2Screen>(ScreenManager.CurrentScreen);
                 Assert.Equal("", Play.ErrorsSince(log));
