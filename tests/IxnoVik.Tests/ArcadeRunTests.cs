@@ -80,11 +80,7 @@ namespace IxnoVik.Tests
             try
             {
                 long log = Play.LogMark();
-                Play.Choose(_game, SplashScreen.Mode.BossRush);
-                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
-                _game.Frames(60);
-                _game.Press(Keys.Enter);
-                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is FPPBossRoomScreen, 600));
+                ArcadeTests.EnterBossRush(_game);
                 var first = (GameplayScreen)ScreenManager.CurrentScreen;
                 Assert.True(_game.FramesUntil(() => GlobalDatas.Instance.BossRushTimer > 1f, 1200));
 
@@ -108,6 +104,8 @@ namespace IxnoVik.Tests
             {
                 Play.Leave(_game);
                 BossRushScoreScreen.Boss1Time = 0f;
+                GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
+                GlobalDatas.Instance.CurrentDatas.BR_NbLives = lives;
                 GlobalDatas.Instance.CurrentDatas.BR_NbLives = lives;
                 GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
             }

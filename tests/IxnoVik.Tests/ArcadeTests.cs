@@ -33,6 +33,16 @@ namespace IxnoVik.Tests
             Assert.True(game.FramesUntil(() => ScreenManager.CurrentScreen is ArcadeModeScreen, 600));
         }
 
+        /// <summary>Title ▸ Boss rush ▸ build screen ▸ start: the first boss's room.</summary>
+        internal static void EnterBossRush(RunningGame game)
+        {
+            Play.Choose(game, SplashScreen.Mode.BossRush);
+            Assert.True(game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
+            game.Frames(60);
+            game.Press(Keys.Enter);
+            Assert.True(game.FramesUntil(() => ScreenManager.CurrentScreen is FPPBossRoomScreen, 600));
+        }
+
         [Fact]
         public void ArcadeRoom1RunsAfterTheBuildScreen()
         {
@@ -70,11 +80,7 @@ namespace IxnoVik.Tests
             try
             {
                 long log = Play.LogMark();
-                Play.Choose(_game, SplashScreen.Mode.BossRush);
-                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
-                _game.Frames(60);
-                _game.Press(Keys.Enter);
-                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is FPPBossRoomScreen, 600));
+                EnterBossRush(_game);
                 _game.Frames(180);
 
                 var room = Assert.IsType<FPPBossRoomScreen>(ScreenManager.CurrentScreen);
