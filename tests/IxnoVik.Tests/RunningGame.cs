@@ -52,10 +52,12 @@ namespace IxnoVik.Tests
                 Game.Tick();
         }
 
-        /// <summary>Runs frames until the condition holds; false if it still does not after the count.</summary>
+        /// <summary>Runs frames until the condition holds; false if it still does not after the count, and after the time
+        /// that many frames take at 60 fps: the game runs on real time, and faster than that here.</summary>
         public bool FramesUntil(Func<bool> condition, int count)
         {
-            for (int i = 0; i < count && !condition(); ++i)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; (i < count || clock.Elapsed.TotalSeconds < count / 60.0) && !condition(); ++i)
                 Game.Tick();
             return condition();
         }

@@ -69,7 +69,7 @@ namespace IxnoVik.Tests
                 long log = Play.LogMark();
                 var room = EnterRoom4(Difficulty.Normal, 5);
                 // Its waves are destroyed as they come, until the exit opens.
-                for (int i = 0; i < 300 && !room.IsExitAvailable; ++i)
+                for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 120 && !room.IsExitAvailable; )
                 {
                     foreach (BaseEnemy enemy in room.Enemies.ToList())
                         enemy.HitByPlayer(enemy.FloatLife + 1);

@@ -61,7 +61,7 @@ namespace IxnoVik.Tests
                 Assert.All(room.Enemies, enemy => Assert.IsType<ChaseEnemy>(enemy));
 
                 // Every enemy the tutorial sends is destroyed as it comes, until the exit opens.
-                for (int i = 0; i < 500 && !room.IsExitAvailable; ++i)
+                for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 120 && !room.IsExitAvailable; )
                 {
                     Play.ReadDialog(_game);
                     foreach (BaseEnemy enemy in room.Enemies.ToList())
