@@ -104,8 +104,6 @@ namespace IxnoVik.Tests
             {
                 Play.Leave(_game);
                 BossRushScoreScreen.Boss1Time = 0f;
-                GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
-                GlobalDatas.Instance.CurrentDatas.BR_NbLives = lives;
                 GlobalDatas.Instance.CurrentDatas.BR_NbLives = lives;
                 GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
             }
