@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.HUD;
 using IxnoVik.Screens;
@@ -74,6 +76,19 @@ namespace IxnoVik.Tests
                 game.Frames(10);
             }
             return opened && !SP_Game.HUDManager.DialogBox.IsOpen;
+        }
+
+        /// <summary>Destroys the room's enemies as they come, through the game's own hit, reading the guide's words on the
+        /// way, until the room's exit opens: at most 120 s, as its waves come on the game's real-time clock.</summary>
+        public static void DestroyWavesUntilExit(RunningGame game, GameplayScreen room)
+        {
+            for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 120 && !room.IsExitAvailable; )
+            {
+                ReadDialog(game);
+                foreach (BaseEnemy enemy in room.Enemies.ToList())
+                    enemy.HitByPlayer(enemy.FloatLife + 1);
+                game.Frames(10);
+            }
         }
 
         /// <summary>Back to the title screen's mode choice, as the game's own screens go back to it (past the logos

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Xml.Serialization;
-using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework.Input;
@@ -69,12 +67,7 @@ namespace IxnoVik.Tests
                 long log = Play.LogMark();
                 var room = EnterRoom4(Difficulty.Normal, 5);
                 // Its waves are destroyed as they come, until the exit opens.
-                for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 120 && !room.IsExitAvailable; )
-                {
-                    foreach (BaseEnemy enemy in room.Enemies.ToList())
-                        enemy.HitByPlayer(enemy.FloatLife + 1);
-                    _game.Frames(10);
-                }
+                Play.DestroyWavesUntilExit(_game, room);
                 Assert.True(room.IsExitAvailable);
                 Assert.True(_game.Hold(() => room.PlayerInstance.Y >= 7.5f, 600, Keys.Up));
                 Assert.True(_game.FramesUntil(() => Play.IsShown("Continue"), 1200));

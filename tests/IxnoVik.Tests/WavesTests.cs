@@ -1,4 +1,3 @@
-using System.Linq;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
@@ -61,13 +60,7 @@ namespace IxnoVik.Tests
                 Assert.All(room.Enemies, enemy => Assert.IsType<ChaseEnemy>(enemy));
 
                 // Every enemy the tutorial sends is destroyed as it comes, until the exit opens.
-                for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 120 && !room.IsExitAvailable; )
-                {
-                    Play.ReadDialog(_game);
-                    foreach (BaseEnemy enemy in room.Enemies.ToList())
-                        enemy.HitByPlayer(enemy.FloatLife + 1);
-                    _game.Frames(10);
-                }
+                Play.DestroyWavesUntilExit(_game, room);
                 Assert.True(room.IsExitAvailable);
                 // The exit step raised the index past the wave its CheckWave step waits for (4).
                 Assert.Equal(5, room.WaveManager.WaveIndex);
