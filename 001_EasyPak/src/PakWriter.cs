@@ -263,6 +263,7 @@ namespace EasyPak
             }
 
             // Clean content folder
+            if (isEnabled)
             foreach (var file in addedContentFiles)
             {
                 File.Delete(file);
