@@ -15,6 +15,7 @@ namespace IxnoVik.BossEditor
         /// Another view of the same Waves list. Setting it replaces Waves, so both names always
         /// refer to one list.
         /// </summary>
+        [XmlIgnore]
         public List<SI_WaveDatas> WavesDatas
         {
             get { return Waves; }
