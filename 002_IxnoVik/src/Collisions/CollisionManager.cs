@@ -97,7 +97,7 @@ namespace IxnoVik.Collisions
 					for(int j = cpt + 1; j < enemies.Count; ++j)
 					{
 						enemy2		= enemies[j];
-						// Only enemy2 is checked for IsActive; enemy1 is tested regardless.
+						// enemy2 is checked for IsActive; enemy1 only where it is the missile.
 						if(enemy2.IsActive)
 						{
 							// Guided Missile
@@ -107,6 +107,14 @@ namespace IxnoVik.Collisions
 								{
 									enemy1.Hit(enemy2.FirePower);
 									((GuidedMissileEnemy)enemy2).Explode(true);
+								}
+							}
+							else if(enemy1 is GuidedMissileEnemy && enemy1.IsActive)
+							{
+								if(enemy2.Collision.CollideAgainst(enemy1.Collision))
+								{
+									enemy2.Hit(enemy1.FirePower);
+									((GuidedMissileEnemy)enemy1).Explode(true);
 								}
 							}
 							// Turret VS
