@@ -102,6 +102,8 @@ namespace IxnoVik.Entities.AI
                // and uses its own half speed.
                float speed = _max_speed;
                speed *= _slow_power;
+               if (_current_state == EnnemyState.Think)
+                   speed = 0;
 
                _sight = new Vector2((float)Math.Cos(_orientation), (float)Math.Sin(_orientation));
                Parent.XVelocity = _sight.X * speed;
