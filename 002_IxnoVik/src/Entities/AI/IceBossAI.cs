@@ -132,8 +132,8 @@ namespace IxnoVik.Entities.AI
 
             public void ForcePlayerToCenter()
             {
-                Target.XVelocity = Boss.CenterPosition.X - TargetPosition.X * 2;
-                Target.YVelocity = Boss.CenterPosition.Y - TargetPosition.Y * 2;
+                Target.XVelocity = (Boss.CenterPosition.X - TargetPosition.X) * 2;
+                Target.YVelocity = (Boss.CenterPosition.Y - TargetPosition.Y) * 2;
                 if (CanPlaySpread)
                 {
                     _big_spread.Play(5 * Vector3.UnitZ);
