@@ -408,8 +408,7 @@ namespace IxnoVik.Entities.AI
         }
 
         /// <summary>
-        /// Launches with true like the right-hand method, so the left EMP timer also fires from the
-        /// same side as the right.
+        /// Launches with false, so the left EMP timer fires from the left hand.
         /// </summary>
         public void ShootEMPLeft()
         {
@@ -424,7 +423,7 @@ namespace IxnoVik.Entities.AI
                     _shot_emp_frequency_l = MathHelper.Lerp(SHOT_EMP_FREQUENCY_MIN_PHASE_3, SHOT_EMP_FREQUENCY_MAX_PHASE_3, (float)FlatRedBallServices.Random.NextDouble());
                 }
 
-                _current_agent.AI.Boss.LaunchEMPBarrel(true);
+                _current_agent.AI.Boss.LaunchEMPBarrel(false);
 
                 _shot_emp_timer_l = 0f;
             }
