@@ -1198,7 +1198,7 @@ namespace IxnoVik.Entities.AI
 
             // The target slab must differ from the current one; otherwise nothing moves and
             // NbMoves is unchanged.
-            if (AI_Index != target)
+            if (target != -1 && AI_Index != target)
             {
                 Microsoft.Xna.Framework.Vector3 playerPosInWall
                                                     =   Position;
@@ -1575,11 +1575,12 @@ namespace IxnoVik.Entities.AI
                         MovePacmanDown();
                 }
                 // When a vertical step is blocked at the top or bottom row, it becomes a step of
-                // one column toward the target. _way is not changed here.
+                // one column toward the target. _way is set to match that step.
                 if (_way == Way.None)
                 {
                     if (dotx > 0)    Pacman_Index   -= 6;
                     else             Pacman_Index   += 6;
+                    _way    =   dotx > 0 ? Way.Left : Way.Right;
                 }
                 // The slab Pac-Man is heading to gets the trap look, not the validation look the
                 // boss uses.
