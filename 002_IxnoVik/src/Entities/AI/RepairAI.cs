@@ -179,6 +179,7 @@ namespace IxnoVik.Entities.AI
             // chasing its target.
             _no_target = false;
             SearchTarget();
+            _no_target = _current_target == null;
             InitializeWander();
 
         }
