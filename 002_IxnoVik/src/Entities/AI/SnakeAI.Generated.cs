@@ -17,8 +17,8 @@ namespace IxnoVik.Entities.AI
 	public class SnakeAI : BaseAI, FlatRedBall.Graphics.IDestroyable
 	{
         /// <summary>
-        /// WanderHysteresis is used both as extra seconds on the re-plan timer and as extra degrees
-        /// on the turn angle. The two angle fields are in degrees.
+        /// WanderHysteresis is used as extra seconds on the re-plan timer, and TurnAngleHysteresis as
+        /// extra degrees on the turn angle. The two angle fields are in degrees.
         /// </summary>
         public float WanderHysteresis = 0.5f;
         public float MinTurnAngle = 120;
@@ -222,7 +222,7 @@ namespace IxnoVik.Entities.AI
                 // Re-plans every 0.5 to 1.0 s with the default values (WanderTimeOut 0.5 plus up
                 // to 0.5).
                 _wander_timer = WanderTimeOut + (float)FlatRedBallServices.Random.NextDouble() * WanderHysteresis;
-                float turn_angle = MathHelper.ToRadians(MinTurnAngle) + (float)FlatRedBallServices.Random.NextDouble() * MathHelper.ToRadians(WanderHysteresis);
+                float turn_angle = MathHelper.ToRadians(MinTurnAngle) + (float)FlatRedBallServices.Random.NextDouble() * MathHelper.ToRadians(TurnAngleHysteresis);
                 float sense_angle = _orientation + (_side ? turn_angle : -turn_angle);
                 // A probe point one unit ahead in the candidate direction is tested against the
                 // zone.
