@@ -30,6 +30,7 @@ namespace IxnoVik.Entities.Bullets
         private static float BulletCollisionRotationXVelocityReset;
         private static float BulletCollisionRotationYVelocityReset;
         private static float BulletCollisionRotationZVelocityReset;
+        private static float BulletCollisionRadiusReset;
 
         private static object mLockObject = new object();
         private static bool mHasRegisteredUnload = false;
@@ -90,6 +91,7 @@ namespace IxnoVik.Entities.Bullets
             BulletCollisionRotationXVelocityReset = BulletCollision.RotationXVelocity;
             BulletCollisionRotationYVelocityReset = BulletCollision.RotationYVelocity;
             BulletCollisionRotationZVelocityReset = BulletCollision.RotationZVelocity;
+            BulletCollisionRadiusReset = BulletCollision.Radius;
 
             base.InitializeEntity(addToManagers);
         }
@@ -172,6 +174,7 @@ namespace IxnoVik.Entities.Bullets
             BulletCollision.RotationXVelocity = BulletCollisionRotationXVelocityReset;
             BulletCollision.RotationYVelocity = BulletCollisionRotationYVelocityReset;
             BulletCollision.RotationZVelocity = BulletCollisionRotationZVelocityReset;
+            BulletCollision.Radius = BulletCollisionRadiusReset;
             if (BulletCollision.Parent == null)
             {
                 BulletCollision.AttachTo(this, true);
