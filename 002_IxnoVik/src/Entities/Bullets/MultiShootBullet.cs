@@ -551,6 +551,7 @@ namespace IxnoVik.Entities.Bullets
             if (enemy is SnakeEnemy && ((SnakeEnemy)enemy).CollisionWithBody(BulletCollision))
             {
                 BulletCollision.CollideAgainst(enemy.Collision);
+                ImpactAgainstWall();
                 SP_Game.AudioManager.EmitterPosition = new Vector3(X, 0, Y);
                 SP_Game.AudioManager.Play3DSound("ShieldImpact");
                 return;
