@@ -268,6 +268,11 @@ namespace IxnoVik.Entities.Decor
 		}
 		void CustomDestroy()
 		{
+            if (_saw_sound != null)
+            {
+                _saw_sound.Stop(AudioStopOptions.Immediate);
+                _saw_sound = null;
+            }
             if (_model != null)
             {
                 // The model is set to null after removal, so a second destroy skips this block.
