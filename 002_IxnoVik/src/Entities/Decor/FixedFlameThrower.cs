@@ -34,6 +34,7 @@ namespace IxnoVik.Entities.Decor
 		float _timer;
 		float _warning_timer;
 		bool _warning_bool;
+		bool _warning_played;
 		float _delay;
 		IxnoVik.GraphicEngine.SPG_ParticleHandler _particle_effect;
 		NorroLor.SPG_ModelDrawableBatch _model;		
@@ -269,6 +270,7 @@ namespace IxnoVik.Entities.Decor
 					// Deactivating
 					_is_active = false;
 					_timer = SleepTime;
+					_warning_played = false;
 					_model.CurrentSPGModel.EnableSelfIllumeMap(false);
 					if (_particle_effect != null)
 					{
@@ -319,8 +321,9 @@ namespace IxnoVik.Entities.Decor
 							_model.CurrentSPGModel.EnableSelfIllumeMap(_warning_bool);
 						}
 					}
-					else if (_timer < WarningTime + 0.2f)
+					else if (_timer < WarningTime + 0.2f && !_warning_played)
 					{
+						_warning_played = true;
 						_warning_sound = SP_Game.AudioManager.Play3DSound("Object_FireTorch_Warning_OS_01");
 					}
 				}
