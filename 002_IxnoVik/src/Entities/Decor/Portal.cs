@@ -421,7 +421,10 @@ namespace IxnoVik.Entities.Decor
                 {
                     if (!b.DecrementBounce())
                     {
-                        b.Position = _linked_portal.SpawnZone.Position;
+                        if (_linked_portal != null)
+                        {
+                            b.Position = _linked_portal.SpawnZone.Position;
+                        }
                     }
                     else if (!b.Impacting)
                     {
