@@ -219,6 +219,12 @@ namespace IxnoVik.Entities.Decor
 
         private void CustomDestroy()
         {
+            if (_closing_sound != null)
+            {
+                _closing_sound.Stop(Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
+                _closing_sound = null;
+            }
+
             if (_right_door_model != null)
             {
                 IxnoVik.GraphicEngine.RenderManager.Instance.RemoveModel(_right_door_model);
