@@ -701,8 +701,8 @@ namespace IxnoVik.Entities.Enemies
         }
 
         /// <summary>
-        /// Collision is whichever set EnableCollision picked last, and Collision1 is removed
-        /// separately.
+        /// The loaded set is removed whichever set EnableCollision picked last, and Collision1 is
+        /// removed separately.
         /// </summary>
         public override void Destroy()
         {
@@ -717,7 +717,7 @@ namespace IxnoVik.Entities.Enemies
             }
             if (Collision != null)
             {
-                Collision.RemoveFromManagers(false);
+                (_initial_collision ?? Collision).RemoveFromManagers(false);
             }
             if (Collision1 != null)
             {
