@@ -80,6 +80,7 @@ namespace IxnoVik.Entities.Enemies
                     if(_fire != null)
                     {
                         RenderManager.Instance.RemoveParticle(_fire);
+                        _fire = null;
                     }
                     _activate = false;
                     this.Destroy();
@@ -97,7 +98,11 @@ namespace IxnoVik.Entities.Enemies
 		
 		private void CustomDestroy()
 		{
-
+            if (_fire != null)
+            {
+                RenderManager.Instance.RemoveParticle(_fire);
+                _fire = null;
+            }
 		
 		}
         private static void CustomLoadStaticContent(string contentManagerName)
