@@ -970,7 +970,7 @@ namespace IxnoVik.Entities.Enemies
                 }
             }
 
-            return true;
+            return false;
         }
         public sealed override bool Hit(float fire_power)
         {
