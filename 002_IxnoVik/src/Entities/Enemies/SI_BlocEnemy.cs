@@ -26,6 +26,8 @@ namespace IxnoVik.Entities.Enemies
         private static NorroLor.SPG_InstancedModels _instance_generator;
         private static int _nb_instances = 0;
         private static int MAX_INSTANCES = 50;
+        private static bool[] _slot_used = new bool[MAX_INSTANCES];
+        private int _slot = -1;
         /// <summary>
         /// This is false whenever this bloc holds no model instance.
         /// </summary>
@@ -40,11 +42,14 @@ namespace IxnoVik.Entities.Enemies
         private void CustomInitialize()
 		{
             //Add instanced object
-            if (_instance_generator != null)
+            int free_slot = Array.IndexOf(_slot_used, false);
+            if (_instance_generator != null && free_slot >= 0)
             {
-                // The slot index is the number of blocs currently holding an instance. The
+                // The slot index is the first slot not held by a living bloc. The
                 // generator was built with MAX_INSTANCES slots.
-                _instance_model = _instance_generator.GetInstance(_nb_instances);
+                _slot = free_slot;
+                _slot_used[_slot] = true;
+                _instance_model = _instance_generator.GetInstance(_slot);
                 _instance_model.DisplayModel(true);
 
                 _instance_model.ScaleX = 1.0f;
@@ -84,8 +89,9 @@ namespace IxnoVik.Entities.Enemies
 
                 _instance_model.DisplayModel(false);
                 _instance_model = null;
-                // Keeps the count in step with the increment in CustomInitialize, since that count
-                // picks the next slot.
+                _slot_used[_slot] = false;
+                _slot = -1;
+                // Keeps the count in step with the increment in CustomInitialize.
                 _nb_instances--;
             }
 		}
