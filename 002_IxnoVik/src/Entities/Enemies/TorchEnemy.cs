@@ -326,10 +326,11 @@ namespace IxnoVik.Entities.Enemies
 		{
             if (LifeTime < 0f)
             {
-                // The particle system is stopped and removed only on this burn-out path;
-                // CustomDestroy does not touch it.
+                // The particle system is stopped and removed here on burn-out;
+                // CustomDestroy handles any other destruction path.
                 Fire.Stop();
                 IxnoVik.GraphicEngine.RenderManager.Instance.RemoveParticle(Fire);
+                Fire = null;
                 this.Destroy();
                 return;
             }
@@ -338,7 +339,12 @@ namespace IxnoVik.Entities.Enemies
 		
 		private void CustomDestroy()
 		{
-
+            if (Fire != null)
+            {
+                Fire.Stop();
+                IxnoVik.GraphicEngine.RenderManager.Instance.RemoveParticle(Fire);
+                Fire = null;
+            }
 		}
         private static void CustomLoadStaticContent(string contentManagerName)
 		{
