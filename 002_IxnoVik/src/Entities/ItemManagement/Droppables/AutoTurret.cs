@@ -269,6 +269,7 @@ namespace IxnoVik.Entities.ItemManagement.Droppables
                         bullet_manager.BaseBulletTexture, bullet_manager.BaseBulletImpactTexture, bullet_manager.BaseBulletEffect);
 
                     bullet = BaseBulletFactory.CreateNew();
+                    bullet.Turret = this;
                     bullet.Shoot(Position + 0.15f * new Vector3((float)Math.Cos(this.RotationZ - MathHelper.Pi / 2), (float)Math.Sin(this.RotationZ - MathHelper.Pi / 2), 0), this.RotationZ, ShootingSpeed,
                         bullet_manager.BaseBulletTexture, bullet_manager.BaseBulletImpactTexture, bullet_manager.BaseBulletEffect);
 
