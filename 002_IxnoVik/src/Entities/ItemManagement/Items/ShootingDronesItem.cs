@@ -78,21 +78,21 @@ namespace IxnoVik.Entities.ItemManagement.Items
                     _timer = 0f;
                     _is_active = false;
 
-                    for (int i = 0; i < ShootingDronesItem.RealNbDrones; i++)
+                    for (int i = 0; i < _drones.Length; i++)
                     {
                         _drones[i].Visible = false;
                     }
                 }
                 else
                 {
-                    for (int i = 0; i < ShootingDronesItem.RealNbDrones; i++)
+                    for (int i = 0; i < _drones.Length; i++)
                     {
                         // Drones sit evenly on a ring of radius 1 around the player, 2π/N apart.
                         // The ring angle is _timer * RotationSpeed, so it turns 5 rad/s as the
                         // timer counts down. Z bobs 0.5 either side of 1, with a period of 2π/3 ≈
                         // 2.1 s.
-                        _drones[i].X = _player_instance.X + (float)Math.Cos(MathHelper.TwoPi * i / ShootingDronesItem.RealNbDrones + (_timer * RotationSpeed)) * 1.0f;
-                        _drones[i].Y = _player_instance.Y + (float)Math.Sin(MathHelper.TwoPi * i / ShootingDronesItem.RealNbDrones + (_timer * RotationSpeed)) * 1.0f;
+                        _drones[i].X = _player_instance.X + (float)Math.Cos(MathHelper.TwoPi * i / _drones.Length + (_timer * RotationSpeed)) * 1.0f;
+                        _drones[i].Y = _player_instance.Y + (float)Math.Sin(MathHelper.TwoPi * i / _drones.Length + (_timer * RotationSpeed)) * 1.0f;
                         _drones[i].Z = 1      + 0.5f * (float)Math.Cos(3.0f * _timer);
                     }
 
@@ -165,7 +165,7 @@ namespace IxnoVik.Entities.ItemManagement.Items
             _timer  = 0f;
             _is_active = false;
 
-            for (int i = 0; i < ShootingDronesItem.RealNbDrones; i++)
+            for (int i = 0; i < _drones.Length; i++)
             {
                 _drones[i].Visible = false;
             }
@@ -185,7 +185,7 @@ namespace IxnoVik.Entities.ItemManagement.Items
                     _player_instance = playerReference;
                 }
 
-                for (int i = 0; i < ShootingDronesItem.RealNbDrones; i++)
+                for (int i = 0; i < _drones.Length; i++)
                 {
                     _drones[i].Visible = true;
                 }
@@ -208,7 +208,7 @@ namespace IxnoVik.Entities.ItemManagement.Items
 
 
             // Each volley fires one bullet from every drone slot.
-            for (int i = 0; i < ShootingDronesItem.RealNbDrones; i++)
+            for (int i = 0; i < _drones.Length; i++)
             {
                 bullet_instance = BaseBulletFactory.CreateNew();
                 // The heading is the turret rotation plus π, a half turn.
@@ -232,7 +232,7 @@ namespace IxnoVik.Entities.ItemManagement.Items
             _timer = 0f;
             _is_active = false;
 
-            for (int i = 0; i < ShootingDronesItem.RealNbDrones; i++)
+            for (int i = 0; i < _drones.Length; i++)
             {
                 _drones[i].Visible = false;
             }
