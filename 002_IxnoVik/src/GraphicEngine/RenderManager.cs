@@ -728,6 +728,7 @@ namespace IxnoVik.GraphicEngine
             {
                 SpriteManager.RemovePositionedObject(_sprite_list[i]);
                 SpriteManager.RemoveDrawableBatch(_sprite_list[i]);
+                _sprite_pool_list.MakeUnused(_sprite_list[i]);
             }
 
             for (int i = 0; i < _particle_list.Count; i++)
