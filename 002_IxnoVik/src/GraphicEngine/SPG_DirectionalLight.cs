@@ -93,9 +93,10 @@ namespace IxnoVik.GraphicEngine
 
 			// Transform the Direction by the current orbital rotation.
 			_direction = Vector3.Transform(_direction, currentQuat);
-			// If the direction is zero, as it is right after construction, normalizing produces
-			// NaN components.
-			_direction.Normalize();
+			// If the direction is zero, as it is right after construction, normalizing would produce
+			// NaN components, so it is only normalized when it has a length.
+			if (_direction.LengthSquared() > LIGHT_EPSILON)
+				_direction.Normalize();
 
 			// Reset the rotation as it has been applied to the direction.
 			_rotation.X = _rotation.Y = _rotation.Z = 0;
