@@ -20,6 +20,7 @@ namespace IxnoVik.GraphicEngine
         /// </summary>
         public const int MAX_PARTICLE_SYSTEM = 4;
         private int _nb_alive_system = 0;
+        private bool[] _finished_counted = new bool[MAX_PARTICLE_SYSTEM];
         /// <summary>
         /// _nb_system counts loaded slots and _nb_alive_system those still counted as playing.
         /// Loops bounded by the alive count touch only slots 0 to alive - 1.
@@ -60,8 +61,8 @@ namespace IxnoVik.GraphicEngine
         /// </summary>
         public void Update()
         {
-            // Finished slots are skipped for updating. While the alive count is positive, every
-            // pass that meets a finished slot lowers it by one; with KeepAlive the slot stays
+            // Finished slots are skipped for updating. While the alive count is positive, each
+            // finished slot lowers it once per play; with KeepAlive the slot stays
             // loaded for RePlay. Once the count is zero, a finished slot marks the handler
             // available.
             for (int index = 0; index < _nb_system; ++index)
@@ -70,14 +71,15 @@ namespace IxnoVik.GraphicEngine
                 {
                     if (_particle_batch_list[index].IsFinished)
                     {
-                        if (_nb_alive_system > 0)
+                        if (_nb_alive_system > 0 && !_finished_counted[index])
                         {
+                            _finished_counted[index] = true;
                             _nb_alive_system--;
 
                             if (!_keep_alive)
                                 RemoveSystem(index);
                         }
-                        else
+                        else if (_nb_alive_system == 0)
                             _available = true;
                     }
                     else
@@ -119,6 +121,7 @@ namespace IxnoVik.GraphicEngine
                 // Resets the alive count to the loaded count so Update can count finishes down
                 // again. With nothing loaded, Play does nothing and availability is unchanged.
                 _nb_alive_system = _nb_system;
+                Array.Clear(_finished_counted, 0, _finished_counted.Length);
 
                 // All the system start
                 for (int index = 0; index < _nb_alive_system; ++index)
@@ -136,6 +139,7 @@ namespace IxnoVik.GraphicEngine
             {
                 _available = false; // won't be use somewhere else in the code
                 _nb_alive_system = _nb_system;
+                Array.Clear(_finished_counted, 0, _finished_counted.Length);
 
                 // All the system start
                 for (int index = 0; index < _nb_alive_system; ++index)
@@ -156,6 +160,7 @@ namespace IxnoVik.GraphicEngine
             {
                 _available = false; // won't be use somewhere else in the code
                 _nb_alive_system = _nb_system;
+                Array.Clear(_finished_counted, 0, _finished_counted.Length);
 
                 // All the system re-start
                 for (int index = 0; index < _nb_alive_system; ++index)
@@ -357,6 +362,7 @@ namespace IxnoVik.GraphicEngine
             // RemoveDrawableBatch.
             _particle_batch_list[_nb_alive_system].LoadContent();
             SpriteManager.AddDrawableBatch(_particle_batch_list[_nb_alive_system]);
+            _finished_counted[_nb_alive_system] = false;
             ++_nb_alive_system;
         }
 
