@@ -287,6 +287,7 @@ namespace IxnoVik.HUD
             {
                 _character_sprite.Destroy();
                 _character_sprite = null;
+                _current_character = null;
             }
             if (_button_sprite != null)
             {
