@@ -150,6 +150,7 @@ namespace IxnoVik.MazeDatas
         {
             if (_model_instance != null)
             {
+                RenderManager.Instance.RemoveAnInstance(_instance_id, _model_instance);
                 _model_instance = null;
             }
             if(_lock_drawable_batch != null)
@@ -533,7 +534,8 @@ namespace IxnoVik.MazeDatas
                 Vector3 position = new Vector3(_position.X, _position.Y, HEIGHT_OFFSET + 0.9f);
                 Vector3 pitchyawroll = new Vector3(0.0f);
                 Vector3 scale = new Vector3(1.0f);
-                _model_instance = RenderManager.Instance.AddAnInstance(GetModelInstanceId(), ref position, ref pitchyawroll, ref scale);
+                _instance_id = GetModelInstanceId();
+                _model_instance = RenderManager.Instance.AddAnInstance(_instance_id, ref position, ref pitchyawroll, ref scale);
 
                 if (_type == MazeScreen.CellType.Moving)
                 {
@@ -849,7 +851,8 @@ namespace IxnoVik.MazeDatas
                 Vector3 position = new Vector3(_position.X, _position.Y, HEIGHT_OFFSET + 0.9f);
                 Vector3 pitchyawroll = new Vector3(0.0f);
                 Vector3 scale = new Vector3(1.0f);
-                _model_instance = RenderManager.Instance.AddAnInstance(GetModelInstanceId(), ref position, ref pitchyawroll, ref scale);
+                _instance_id = GetModelInstanceId();
+                _model_instance = RenderManager.Instance.AddAnInstance(_instance_id, ref position, ref pitchyawroll, ref scale);
                 if (_type == MazeScreen.CellType.Moving)
                 {
                     _model_instance.RotationZ = (float)Math.PI * GetSide() / 3f;
@@ -948,6 +951,7 @@ namespace IxnoVik.MazeDatas
                     Vector3 position = new Vector3(_position.X, _position.Y, HEIGHT_OFFSET + 0.9f);
                     Vector3 pitchyawroll = new Vector3(0.0f);
                     Vector3 scale = new Vector3(1.0f);
+                    RenderManager.Instance.RemoveAnInstance(_instance_id, _model_instance);
                     _instance_id = ((MazeScreen)(ScreenManager.CurrentScreen))._instance_id[17];
 
                     _model_instance = RenderManager.Instance.AddAnInstance(_instance_id, ref position, ref pitchyawroll, ref scale);
