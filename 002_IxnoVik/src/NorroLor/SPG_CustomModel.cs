@@ -464,8 +464,8 @@ namespace NorroLor
                 {
                     Effect eff = _current_model.Meshes[j].MeshParts[k].Effect;
                     // Update Local Matrix
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
-                    // Material index is mesh index times this mesh's part count plus part index.
+                    i = MaterialIndex(j, k);
+                    // Material index counts the parts of all earlier meshes plus part index.
                     // With 2 parts per mesh, mesh 1 part 0 maps to entry 2. The index checks keep
                     // lookups inside the list when some parts produced no material.
                     if (_custom_material.Count > 0 && i < _custom_material.Count && _custom_material[i] != null)
@@ -698,6 +698,14 @@ namespace NorroLor
 
         #region Custom Methods
 
+        private int MaterialIndex(int mesh, int part)
+        {
+            int index = part;
+            for (int i = 0; i < mesh; i++)
+                index += _current_model.Meshes[i].MeshParts.Count;
+            return index;
+        }
+
         /// <summary>
         /// Return Corresponding Mesh
         /// </summary>
@@ -855,7 +863,7 @@ namespace NorroLor
                     {
                         // Returns the first material found for this mesh. That is normally its
                         // part 0, or null if the index falls outside the list.
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             return _custom_material[i];
@@ -890,7 +898,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     // Only Lambert materials and their subclasses react here. Other material types
                     // are skipped.
                     if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_LambertMaterial)
@@ -910,7 +918,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_LambertMaterial)
                     {
                         ((SPG_LambertMaterial)_custom_material[i]).CatchShadow = enable;
@@ -931,7 +939,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_LambertMaterial)
                         {
                             ((SPG_LambertMaterial)_custom_material[i]).CastShadow = enable;
@@ -952,7 +960,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_LambertMaterial)
                         {
                             ((SPG_LambertMaterial)_custom_material[i]).CatchShadow = enable;
@@ -971,7 +979,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_LambertMaterial)
                     {
                         ((SPG_LambertMaterial)_custom_material[i]).CatchShadow = enable;
@@ -992,7 +1000,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_LambertMaterial)
                         {
                             ((SPG_LambertMaterial)_custom_material[i]).CatchShadow = enable;
@@ -1014,7 +1022,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_LambertMaterial)
                         {
                             ((SPG_LambertMaterial)_custom_material[i]).CatchShadow = enable;
@@ -1035,7 +1043,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     // This cast throws if a material in range is not an SPG_DefaultMaterial.
                     if (i < _custom_material.Count && ((SPG_DefaultMaterial)_custom_material[i]).HasSelfIllume)
                     {
@@ -1057,7 +1065,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             ((SPG_DefaultMaterial)_custom_material[i]).SelfIllumeEnable = enable;
@@ -1079,10 +1087,10 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
-                            ((SPG_LambertMaterial)_custom_material[i]).SelfIllumeEnable = enable;
+                            ((SPG_DefaultMaterial)_custom_material[i]).SelfIllumeEnable = enable;
                         }
                     }
                 }
@@ -1100,7 +1108,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_DefaultMaterial)_custom_material[i]).AlphaDirection = direction;
@@ -1118,7 +1126,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_DefaultMaterial)_custom_material[i]).AlphaThreshold = threshold;
@@ -1136,7 +1144,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_DefaultMaterial)_custom_material[i]).BlinkFrequency = freq;
@@ -1157,7 +1165,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count && _custom_material[i] != null)
                         {
                             ((SPG_DefaultMaterial)_custom_material[i]).BlinkFrequency = freq;
@@ -1179,7 +1187,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             ((SPG_DefaultMaterial)_custom_material[i]).BlinkFrequency = freq;
@@ -1199,7 +1207,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_DefaultMaterial)_custom_material[i]).TextureScale = tex_scale;
@@ -1217,7 +1225,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_DefaultMaterial)_custom_material[i]).TextureScale += tex_scale;
@@ -1235,7 +1243,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_DefaultMaterial)_custom_material[i]).TextureTranslation = tex_translate;
@@ -1255,7 +1263,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                              ((SPG_DefaultMaterial)_custom_material[i]).TextureTranslation = tex_translate;
@@ -1274,7 +1282,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_DefaultMaterial)_custom_material[i]).TextureTranslation += tex_translate;
@@ -1294,15 +1302,16 @@ namespace NorroLor
             int i = 0;
             for (int j = 0; j < _current_model.Meshes.Count; ++j)
             {
+                float mesh_sum = 0.0f;
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
-                        toret += ((SPG_DefaultMaterial)_custom_material[i]).Alpha;
+                        mesh_sum += ((SPG_DefaultMaterial)_custom_material[i]).Alpha;
                     }
                 }
-                toret /= _current_model.Meshes[j].MeshParts.Count;
+                toret += mesh_sum / _current_model.Meshes[j].MeshParts.Count;
             }
             return toret / _current_model.Meshes.Count;
         }
@@ -1316,7 +1325,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         _custom_material[i].Alpha = alpha;
@@ -1339,7 +1348,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             _custom_material[i].Alpha = alpha;
@@ -1361,7 +1370,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             _custom_material[i].Alpha = alpha;
@@ -1383,7 +1392,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             _custom_material[i].IsAlpha = val;
@@ -1402,7 +1411,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     // Stopping a hit clears the flag and resets its timer. Only enemy Lambert
                     // materials are touched.
                     if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_EnnemyLambertMaterial)
@@ -1425,7 +1434,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_EnnemyLambertMaterial)
                         {
                             ((SPG_EnnemyLambertMaterial)_custom_material[i]).Hit = true;
@@ -1447,7 +1456,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_EnnemyLambertMaterial)
                         {
                             ((SPG_EnnemyLambertMaterial)_custom_material[i]).Hit = true;
@@ -1467,7 +1476,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_EnnemyLambertMaterial)
                     {
                         ((SPG_EnnemyLambertMaterial)_custom_material[i]).Hit = true;
@@ -1487,7 +1496,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count && _custom_material[i] != null && _custom_material[i] is SPG_JungleBossLamberMapMaterial)
                     {
                         ((SPG_JungleBossLamberMapMaterial)_custom_material[i]).Slow = enable;
@@ -1510,7 +1519,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     // This cast throws if the model was built with a material type that is not an
                     // enemy Lambert.
                     if (i < _custom_material.Count)
@@ -1539,7 +1548,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             ((SPG_EnnemyLambertMaterial)_custom_material[i]).Emp = enable;
@@ -1561,7 +1570,7 @@ namespace NorroLor
                 {
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             ((SPG_EnnemyLambertMaterial)_custom_material[i]).Emp = enable;
@@ -1585,7 +1594,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_EnnemyLambertMaterial)_custom_material[i]).Slow = enable;
@@ -1605,7 +1614,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_HeroNormalMapMaterial)_custom_material[i]).Emp = enable;
@@ -1630,7 +1639,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_HeroNormalMapMaterial)_custom_material[i]).Slow = enable;
@@ -1648,7 +1657,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count)
                     {
                         ((SPG_HeroNormalMapMaterial)_custom_material[i]).Slow = false;
@@ -1701,7 +1710,7 @@ namespace NorroLor
 
                     for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (i < _custom_material.Count)
                         {
                             Effect eft = _current_model.Meshes[j].MeshParts[k].Effect;
@@ -1730,7 +1739,7 @@ namespace NorroLor
                 {
                     ModelMeshPart meshpart = _current_model.Meshes[j].MeshParts[k];
                     // Update Local Matrix
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (_custom_material.Count > 0 && i < _custom_material.Count && _custom_material[i] != null)
                     {
                         ((SPG_LambertMaterial)_custom_material[i]).UpdateLighting();
@@ -1859,7 +1868,7 @@ namespace NorroLor
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
                     Effect eff = _current_model.Meshes[j].MeshParts[k].Effect;
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     // Material parameters are pushed before the pass is applied, so the pass sees
                     // this frame's values.
                     if(_custom_material.Count > 0 && i < _custom_material.Count && _custom_material[i] != null)
@@ -1901,7 +1910,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {         
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     // Additive models and alpha parts are left out of this pass. Parts with no
                     // material are left out as well.
                     if (_blend_state != BlendState.Additive && i < _custom_material.Count && !_custom_material[i].IsAlpha)
@@ -1931,7 +1940,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (_blend_state != BlendState.Additive && i < _custom_material.Count && !_custom_material[i].IsAlpha)
                     {
                         // As in DrawNormal, the part effect is left set to the depth effect after
@@ -1962,7 +1971,7 @@ namespace NorroLor
             {
                 for (int k = 0; k < _current_model.Meshes[j].MeshParts.Count; ++k)
                 {
-                    i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                    i = MaterialIndex(j, k);
                     if (i < _custom_material.Count && _custom_material[i] != null)
                     {
                         SPG_LambertMaterial lambert = _custom_material[i] as SPG_LambertMaterial;
@@ -2005,7 +2014,7 @@ namespace NorroLor
  
                     for (int l = 0; l < eff.CurrentTechnique.Passes.Count; l++)
                     {
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (_custom_material.Count > 0 && i < _custom_material.Count && _custom_material[i] != null)
                         {
                             // Update Material Effect information
@@ -2050,7 +2059,7 @@ namespace NorroLor
                     for (int l = 0; l < eff.CurrentTechnique.Passes.Count; l++)
                     {
                         // Update Local Matrix
-                        i = j * _current_model.Meshes[j].MeshParts.Count + k;
+                        i = MaterialIndex(j, k);
                         if (_custom_material.Count > 0 && i < _custom_material.Count && _custom_material[i] != null)
                         {
                             // The sky sphere receives its world and the supplied view projection
