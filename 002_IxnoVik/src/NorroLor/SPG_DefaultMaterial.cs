@@ -185,9 +185,8 @@ namespace NorroLor
             }
             if (_texture_translation_parameter != null)
             {
-                // Tests the sum, not each component, so (1,-1) counts as zero and sends
-                // Vector2.Zero instead of the stored value.
-                if ((_texture_translation.X + _texture_translation.Y) != 0.0f)
+                // Tests each component, so any nonzero translation sends the stored value.
+                if (_texture_translation != Vector2.Zero)
                 {
                     _texture_translation_parameter.SetValue(_texture_translation);
                 }
