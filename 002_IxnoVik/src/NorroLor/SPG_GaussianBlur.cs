@@ -111,9 +111,14 @@ namespace NorroLor
             if (_result_capture != null)
                 _result_capture.Begin();
 
+            SPG_RenderCapture source_capture = RenderManager.Instance.RenderCapture;
+            RenderManager.Instance.RenderCapture = _capture;
+
             _effect.Parameters["Offsets"].SetValue(_offsets_V);
             _effect.Parameters["Weights"].SetValue(_weights_V);
             base.Draw();
+
+            RenderManager.Instance.RenderCapture = source_capture;
 
             if (_result_capture != null)
                 _result_capture.End();
