@@ -96,15 +96,16 @@ namespace NorroLor
 
         // ----- PUBLIC METHODS -----
         public void DisplayModel(bool val) {
+            if (_display_model == val) return;
             _display_model = val;
             if (val) {
-                // This restores whatever was saved by the last hide. If the model was never
-                // hidden, ScaleSaved is still zero, so showing it would make it invisible.
+                // This restores whatever was saved by the last hide. A call that does not change
+                // the display state returns early, so the scale is left as it is.
                 _scale = ScaleSaved;
                 _vertex_infos.Z = 1f;
             }
             else {
-                // Calling this with false twice in a row overwrites the saved scale with zero.
+                // Only reached when the model is currently shown, so the saved scale is never zero.
                 ScaleSaved = _scale;
                 _scale = Vector3.Zero;
                 _vertex_infos.Z = -1f;
