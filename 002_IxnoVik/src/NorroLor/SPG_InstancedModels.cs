@@ -39,8 +39,8 @@ namespace NorroLor
         List<SPG_Instance> _instances;
 
         /// <summary>
-        /// This counts instances added through the constructor, AddInstance and RemoveInstance.
-        /// RemoveLastInstance leaves it unchanged.
+        /// This counts instances, tracking the constructor, AddInstance, RemoveInstance and
+        /// RemoveLastInstance.
         /// </summary>
         int _nb_instances;
         public int NbInstances
@@ -491,10 +491,10 @@ namespace NorroLor
 
         public void RemoveInstance(int index)
         {
-            // Index 0 is rejected along with out-of-range values and throws "Invalid index".
+            // Out-of-range values are rejected and throw "Invalid index".
             // Indices above the removed one are decremented so that each instance's Index stays
             // equal to its list position.
-            if (index > 0 && index < _instances.Count)
+            if (index >= 0 && index < _instances.Count)
             {
                 _instances.RemoveAt(index);
                 for (int i = index; i < _instances.Count; i++)
@@ -515,11 +515,13 @@ namespace NorroLor
         }
 
         /// <summary>
-        /// Throws when the list is empty. _nb_instances is not changed here.
+        /// Throws when the list is empty. _nb_instances is decremented here.
         /// </summary>
         public void RemoveLastInstance()
         {
             _instances.RemoveAt(_instances.Count - 1);
+
+            _nb_instances--;
 
             System.Array.Resize(ref _instance_transforms, _instances.Count);
 
@@ -545,6 +547,14 @@ namespace NorroLor
             return _instances[_instances.Count - 1];
         }
 
+        private int MaterialIndex(int mesh, int part)
+        {
+            int index = part;
+            for (int i = 0; i < mesh; i++)
+                index += _instanced_model.Meshes[i].MeshParts.Count;
+            return index;
+        }
+
         //for lambert and ennemy lambert shaders
         public void UpdateLighting()
         {
@@ -554,11 +564,11 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    // This flat index assumes materials were added mesh by mesh, part by part, and
-                    // that every mesh has the same part count. For example, with 3 parts per mesh,
-                    // mesh 2 part 1 maps to 2 * 3 + 1 = 7. The same rule applies in every loop
+                    // This flat index assumes materials were added mesh by mesh, part by part. It
+                    // counts the parts of all earlier meshes. For example, with 3 parts per mesh,
+                    // mesh 2 part 1 maps to 3 + 3 + 1 = 7. The same rule applies in every loop
                     // below that computes an index this way.
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     if (_custom_material[index] != null)
                         (_custom_material[index] as SPG_LambertMaterial).UpdateLighting();
@@ -585,20 +595,20 @@ namespace NorroLor
                     if (tag != null)
                         tag.CachedEffect = _instanced_model.Meshes[mesh].MeshParts[part].Effect;
 
-                    // _first_pass is cleared inside the inner loop. As a result, world parameters
-                    // are pushed once for the lifetime of this object, and only to the first mesh
+                    // _first_pass is cleared after both loops. As a result, world parameters
+                    // are pushed once for the lifetime of this object, to every mesh
                     // part's material.
                     if (_first_pass)
                     {
-                        index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                        index = MaterialIndex(mesh, part);
 
                         if (_custom_material[index] != null)
                             _custom_material[index].UpdateWorldEffectParameters(_instanced_model_bones[_instanced_model.Meshes[mesh].ParentBone.Index]);
-
-                        _first_pass = false;
                     }
                 }
             }
+
+            _first_pass = false;
         }
 
         /// <summary>
@@ -667,7 +677,7 @@ namespace NorroLor
 
                     FlatRedBall.FlatRedBallServices.GraphicsDevice.Indices = current_mesh_part.IndexBuffer;
 
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     if (_custom_material[index] != null)
                     {
@@ -703,7 +713,7 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     // Additive models and parts marked as alpha are left out of the normal and
                     // depth buffers, so they do not write opaque data for see-through surfaces.
@@ -748,7 +758,7 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     if (_blend_state != BlendState.Additive && _custom_material[index].IsAlpha == false)
                     {
@@ -791,7 +801,7 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     if(_custom_material[index] != null)
                     {
@@ -861,7 +871,7 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     (_custom_material[index] as SPG_DefaultMaterial).TextureScale = tex_scale;
                 }
@@ -876,7 +886,7 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     (_custom_material[index] as SPG_DefaultMaterial).UpdateTextureTranslation(tex_translation);
                 }
@@ -884,9 +894,9 @@ namespace NorroLor
         }
 
         /// <summary>
-        /// Each mesh's running sum is divided by that mesh's part count. The result is then divided
-        /// by the mesh count. For one mesh with parts at 1.0 and 0.5, the result is 1.5 / 2 / 1 =
-        /// 0.75.
+        /// Each part's alpha is divided by its mesh's part count before summing. The result is then
+        /// divided by the mesh count. For one mesh with parts at 1.0 and 0.5, the result is
+        /// (1.0 + 0.5) / 2 / 1 = 0.75.
         /// </summary>
         public float GetAverageAlpha()
         {
@@ -897,12 +907,10 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
-                    average_alpha += (_custom_material[index] as SPG_DefaultMaterial).Alpha;
+                    average_alpha += (_custom_material[index] as SPG_DefaultMaterial).Alpha / _instanced_model.Meshes[mesh].MeshParts.Count;
                 }
-
-                average_alpha /= _instanced_model.Meshes[mesh].MeshParts.Count;
             }
 
             return average_alpha / (float)_instanced_model.Meshes.Count;
@@ -920,7 +928,7 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     _custom_material[index].Alpha = alpha;
                     if (alpha < 1.0f)
@@ -945,7 +953,7 @@ namespace NorroLor
                 {
                     for (int part = 0; part < _instanced_model.Meshes[i].MeshParts.Count; part++)
                     {
-                        index = i * _instanced_model.Meshes[i].MeshParts.Count + part;
+                        index = MaterialIndex(i, part);
 
                         _custom_material[index].Alpha = alpha;
                         if (alpha < 1.0f)
@@ -968,7 +976,7 @@ namespace NorroLor
                 {
                     for (int part = 0; part < _instanced_model.Meshes[i].MeshParts.Count; part++)
                     {
-                        index = i * _instanced_model.Meshes[i].MeshParts.Count + part;
+                        index = MaterialIndex(i, part);
 
                         _custom_material[index].Alpha = alpha;
                         if (alpha < 1.0f)
@@ -987,7 +995,7 @@ namespace NorroLor
                 {
                     for (int part = 0; part < _instanced_model.Meshes[i].MeshParts.Count; part++)
                     {
-                        index = i * _instanced_model.Meshes[i].MeshParts.Count + part;
+                        index = MaterialIndex(i, part);
 
                         _custom_material[index].IsAlpha = val;
                     }
@@ -1008,7 +1016,7 @@ namespace NorroLor
                 {
                     for (int part = 0; part < _instanced_model.Meshes[i].MeshParts.Count; part++)
                     {
-                        index = i * _instanced_model.Meshes[i].MeshParts.Count + part;
+                        index = MaterialIndex(i, part);
 
                         (_custom_material[index] as SPG_DefaultMaterial).SelfIllumeEnable = enable;
                     }
@@ -1028,7 +1036,7 @@ namespace NorroLor
             {
                 for (int part = 0; part < _instanced_model.Meshes[mesh].MeshParts.Count; part++)
                 {
-                    index = mesh * _instanced_model.Meshes[mesh].MeshParts.Count + part;
+                    index = MaterialIndex(mesh, part);
 
                     (_custom_material[index] as SPG_DefaultMaterial).BlinkFrequency = freq;
                     (_custom_material[index] as SPG_DefaultMaterial).BlinkMinValue = min;
@@ -1046,7 +1054,7 @@ namespace NorroLor
                 {
                     for (int part = 0; part < _instanced_model.Meshes[i].MeshParts.Count; part++)
                     {
-                        index = i * _instanced_model.Meshes[i].MeshParts.Count + part;
+                        index = MaterialIndex(i, part);
 
                         if (_custom_material[index] != null)
                         {
