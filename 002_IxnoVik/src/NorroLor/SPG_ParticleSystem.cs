@@ -135,10 +135,10 @@ namespace NorroLor
 		{
 			_settings.EmitterDirectionX = MathHelper.Lerp(_settings.MinEmitterHorizontalDirection,
 				_settings.MaxEmitterHorizontalDirection, (float)FlatRedBallServices.Random.NextDouble());
-			_settings.EmitterDirectionY = MathHelper.Lerp(_settings.MinEmitterVerticalDirection,
-				_settings.MaxEmitterVerticalDirection, (float)FlatRedBallServices.Random.NextDouble());
-			_settings.EmitterDirectionZ = MathHelper.Lerp(_settings.MinEmitterDepthDirection,
+			_settings.EmitterDirectionY = MathHelper.Lerp(_settings.MinEmitterDepthDirection,
 				_settings.MaxEmitterDepthDirection, (float)FlatRedBallServices.Random.NextDouble());
+			_settings.EmitterDirectionZ = MathHelper.Lerp(_settings.MinEmitterVerticalDirection,
+				_settings.MaxEmitterVerticalDirection, (float)FlatRedBallServices.Random.NextDouble());
 
 			_viewproj_parameter = _particle_effect.Parameters["ViewProjection"];
 			_current_time_parameter = _particle_effect.Parameters["CurrentTime"];
