@@ -239,11 +239,10 @@ namespace NorroLor
             int idx = 0;
             for (int i = 0; i < mdl.CurrentModel.Meshes.Count; i++)
             {
-                for (int j = 0; j < mdl.CurrentModel.Meshes[i].MeshParts.Count; j++)
+                for (int j = 0; j < mdl.CurrentModel.Meshes[i].MeshParts.Count; j++, idx++)
                 {
-                    // The material index is the mesh index times this mesh's part count, plus the
-                    // part index. For mesh 1 with 2 parts, part 0 gives index 2.
-                    idx = i * mdl.CurrentModel.Meshes[i].MeshParts.Count + j;
+                    // The material index counts parts across all meshes in order. For mesh 1
+                    // after a mesh with 3 parts, part 0 gives index 3.
                     // Parts with no material entry, or a null one, are skipped. Only Lambert
                     // materials get the lighting values.
                     if (idx < mdl.CustomMaterial.Count && mdl.CustomMaterial[idx] != null)
