@@ -38,7 +38,7 @@ namespace NorroLor
 			set { this._z_sort = value; }
 		}
 
-		public bool UpdateEveryFrame { get { return false; } }
+		public bool UpdateEveryFrame { get { return true; } }
 
 		public SPG_WaterDrawableBatch() {}
 
