@@ -66,7 +66,7 @@ namespace IxnoVik
             {
                 Matrix localWorld;
 
-                    localWorld = world * modelTransforms[mesh.ParentBone.Index];
+                    localWorld = modelTransforms[mesh.ParentBone.Index] * world;
 
                 foreach (Effect effect in mesh.Effects)
                 {
