@@ -105,9 +105,9 @@ namespace IxnoVik
             bool release = false;
             if (_current_gamepad_state.IsConnected)
             {
-                // This is true for every frame the button is up, not only the frame it is let go,
-                // and false when the pad is disconnected.
-                release = _current_gamepad_state.IsButtonUp(button);
+                // True only on the frame the button is let go: up now and down in the state saved
+                // by the last Update. False when the pad is disconnected.
+                release = _current_gamepad_state.IsButtonUp(button) && _last_gamepad_state.IsButtonDown(button);
             }
             return release;
         }
@@ -138,9 +138,8 @@ namespace IxnoVik
         /// <returns></returns>
         public bool StickLeft()
         {
-            // This fires when X crosses to +0.5 or more, which is the stick moving right, although
-            // the method is named left.
-            return (LastSmoothThumbSticksLeft().X < 0.5f) && (SmoothThumbSticksLeft().X >= 0.5f);
+            // This fires when X crosses to -0.5 or less, which is the stick moving left.
+            return (LastSmoothThumbSticksLeft().X > -0.5f) && (SmoothThumbSticksLeft().X <= -0.5f);
         }
 
         /// <summary>
@@ -149,9 +148,8 @@ namespace IxnoVik
         /// <returns></returns>
         public bool StickRight()
         {
-            // This fires when X crosses to -0.5 or less, which is the stick moving left, although
-            // the method is named right.
-            return (LastSmoothThumbSticksLeft().X > -0.5f) && (SmoothThumbSticksLeft().X <= -0.5f);
+            // This fires when X crosses to +0.5 or more, which is the stick moving right.
+            return (LastSmoothThumbSticksLeft().X < 0.5f) && (SmoothThumbSticksLeft().X >= 0.5f);
         }
 
         /// <summary>
