@@ -625,10 +625,10 @@ namespace IxnoVik.Screens
 						{
 							if (PlayerInstance.Berserk)
 							{
-								// This return leaves the whole method, not just this enemy, so the
-								// enemies after the boss get no collision checks this frame.
+								// This continue skips only the rest of this enemy's contact
+								// handling; the enemies after the boss are still checked.
 								if (t_ee is IxnoVik.Entities.Enemies.IceBossEnemy && Boss.IsInMachine)
-									return;
+									continue;
 								#region Portage
 								if (!t_ee.IsGhost)
 								{
