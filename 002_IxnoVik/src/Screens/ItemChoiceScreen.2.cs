@@ -195,7 +195,7 @@ namespace IxnoVik.Screens
             w = SP_Game.HUDManager.AddWindow("Required_Equip", "", new Vector2(0.08f, 0.750f), false, false, "Item_Description");
             w.SetTextColor(255, 90, 90);
 
-            w = SP_Game.HUDManager.AddWindow("Item_Icon", "Equipment_Empty_Desc", new Vector2(0.5f, 0.25f), true, false, "Item_Description");
+            w = SP_Game.HUDManager.AddWindow("Item_Icon", "Equipements/Equipment_Empty_Desc", new Vector2(0.5f, 0.25f), true, false, "Item_Description");
 
             //Description de l'item
             w = SP_Game.HUDManager.AddWindow("Description_Title", "", new Vector2(0.08f, 0.350f), true, false, "Item_Description");
