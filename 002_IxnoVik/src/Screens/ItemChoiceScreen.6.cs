@@ -782,7 +782,7 @@ namespace IxnoVik.Screens
 
         private int ComputeNewIndexLeft(int index)
         {
-            bool isCDFirst = true;
+            bool isCDFirst = _available_item_list.Any(item => item.Cooldown > 0);
             if (index > 0)
                 isCDFirst = _available_item_list[index - 1].Cooldown > 0;
 
@@ -835,7 +835,7 @@ namespace IxnoVik.Screens
 
         private int ComputeNewIndexRight(int index)
         {
-            bool isCDFirst = true;
+            bool isCDFirst = _available_item_list.Any(item => item.Cooldown > 0);
             if (index > 0)
                 isCDFirst = _available_item_list[index - 1].Cooldown > 0;
 
