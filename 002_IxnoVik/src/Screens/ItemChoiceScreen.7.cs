@@ -302,9 +302,8 @@ namespace IxnoVik.Screens
 #endregion
                 case "Stage4Room":
 #region Stage04
-                    // The count here is 8, but only Enemy0 to Enemy6 (seven windows) are added for
-                    // this stage.
-                    _nb_enemy_type = 8;
+                    // This stage adds seven windows, Enemy0 to Enemy6.
+                    _nb_enemy_type = 7;
                     enemy = SP_Game.HUDManager.AddWindow("Enemy0", "Enemies/Enemies_Sheet", new Vector2(0.15f, 0.48f), true, false, "RoomInfos");
                     Entities.Enemies.BaseEnemy.GetEnemiesUV("Chase", ref enemy.DrawableBatch.UV);
                     enemy = SP_Game.HUDManager.AddWindow("Enemy1", "Enemies/Enemies_Sheet", new Vector2(0.32f, 0.48f), true, false, "RoomInfos");
