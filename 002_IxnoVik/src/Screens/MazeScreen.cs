@@ -940,6 +940,7 @@ namespace IxnoVik.Screens
                 return;
 
             UpdateMap();
+            UpdateScan();
             UpdateSwitch();
 
             UpdateHero(delta_time);
