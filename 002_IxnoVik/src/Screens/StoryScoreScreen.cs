@@ -254,7 +254,7 @@ namespace IxnoVik.Screens
 			float base_pos_y = 0.2f;
 			float base_increment_y = 0.07f;
 			float base_increment_rank_y = 0.025f;
-			// Stays true only if every one of the seven stages is ranked S; it upgrades a total A
+			// Stays true only if every played stage is ranked S; it upgrades a total A
 			// to S.
 			bool aucun_f = true;
 			int total_point = 0;
@@ -268,7 +268,7 @@ namespace IxnoVik.Screens
 				hud_window.SetTextColor(255, 255, 255);
 
 				char rank = GlobalDatas.Instance.CurrentDatas.StageRanks[i];
-				if (rank != 'S') aucun_f = false;
+				if (rank != 'S' && (i < 6 || GlobalDatas.Instance.CurrentDatas.Difficulty >= Difficulty.Hard)) aucun_f = false;
 				// A 'G' rank gets no rank sprite and no sound; it adds no points because no case
 				// matches it.
 				if (rank != 'G')
