@@ -38,7 +38,7 @@ namespace IxnoVik.Screens
         /// Full type name of the screen to load on leaving. It is handed to LoadingScreen and
         /// compared against typeof(...).FullName to choose the extra setup done on exit.
         /// </summary>
-        public static string NEXT_GAME_MODE = "IxnoVik.Screen.MazeScreen";
+        public static string NEXT_GAME_MODE = "IxnoVik.Screens.MazeScreen";
         /// <summary>
         /// When false, the screen is opened as help from elsewhere: paging is switched off and "B"
         /// becomes a resume button instead of a back-to-map button.
