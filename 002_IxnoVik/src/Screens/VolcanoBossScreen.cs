@@ -691,6 +691,7 @@ namespace IxnoVik.Screens
 		protected sealed override void UpdateZonesEffects()
 		{
 			PlayerInstance.CanShoot = true;
+			bool boss_in_slow_area = false;
 			for (int i = 0; i < ZoneInstances.Count; i++)
 			{
 				GenericZone _zone = ZoneInstances[i];
@@ -699,13 +700,13 @@ namespace IxnoVik.Screens
 					_zone.ApplyZoneEffect(null, PlayerInstance, null);
 				}
 
-				// The slow zone is edge-triggered with one flag for all zones. Any zone the boss
-				// is not touching clears the flag, so with several zones the slow effect can
-				// toggle within a single frame.
+				// The slow zone is edge-triggered with one flag for all zones. The flag is cleared
+				// only after every zone is checked and the boss touches no slow area.
 				if (_boss.Collision.CollideAgainst(_zone.EffectArea))
 				{
 					if (_zone is SlowArea)
 					{
+						boss_in_slow_area = true;
 						if (!_is_in_slow_zone)
 						{
 							_is_in_slow_zone = true;
@@ -715,14 +716,6 @@ namespace IxnoVik.Screens
 					else
 					{
 						_zone.ApplyZoneEffect(_boss, null, null);
-					}
-				}
-				else
-				{
-					if (_is_in_slow_zone)
-					{
-						_is_in_slow_zone = false;
-						_boss.AI.DesactivateSlowZone();
 					}
 				}
 
@@ -740,6 +733,15 @@ namespace IxnoVik.Screens
 				if (_zone is Mine)
 				{
 					((Mine)_zone).Exploded = ((Mine)_zone).Explosing;
+				}
+			}
+
+			if (!boss_in_slow_area)
+			{
+				if (_is_in_slow_zone)
+				{
+					_is_in_slow_zone = false;
+					_boss.AI.DesactivateSlowZone();
 				}
 			}
 		}
