@@ -454,7 +454,10 @@ namespace IxnoVik.Entities.Decor
                     {
                         if (!b.DecrementBounce())
                         {
-                            b.Position = _linked_portal.SpawnZone.Position;
+                            if (_linked_portal != null)
+                            {
+                                b.Position = _linked_portal.SpawnZone.Position;
+                            }
                         }
                         else if (!b.Impacting)
                         {
@@ -485,7 +488,10 @@ namespace IxnoVik.Entities.Decor
                         {
                             if (!b2.DecrementBounce())
                             {
-                                b2.Position = _linked_portal.SpawnZone.Position;
+                                if (_linked_portal != null)
+                                {
+                                    b2.Position = _linked_portal.SpawnZone.Position;
+                                }
                             }
                             else if (!b2.Impacting)
                             {
@@ -516,7 +522,10 @@ namespace IxnoVik.Entities.Decor
                             {
                                 if (!b3.DecrementBounce())
                                 {
-                                    b3.Position = _linked_portal.SpawnZone.Position;
+                                    if (_linked_portal != null)
+                                    {
+                                        b3.Position = _linked_portal.SpawnZone.Position;
+                                    }
                                 }
                                 else if (!b3.Impacting)
                                 {
@@ -544,7 +553,10 @@ namespace IxnoVik.Entities.Decor
                                 {
                                     if (!b4.DecrementBounce())
                                     {
-                                        b4.Position = _linked_portal.SpawnZone.Position;
+                                        if (_linked_portal != null)
+                                        {
+                                            b4.Position = _linked_portal.SpawnZone.Position;
+                                        }
                                     }
                                     else if (!b4.Impacting)
                                     {
