@@ -349,6 +349,11 @@ namespace IxnoVik.Entities.Decor
 	
 		private void CustomDestroy()
 		{
+			if (_flame_sound != null)
+			{
+				_flame_sound.Stop(AudioStopOptions.Immediate);
+				_flame_sound = null;
+			}
 			if (_particle_effect != null)
 			{
 				GraphicEngine.RenderManager.Instance.RemoveParticle(_particle_effect);
