@@ -56,6 +56,8 @@ namespace IxnoVik.Entities.Enemies
         private static NorroLor.SPG_InstancedModels _instance_generator;
         private static int _nb_instances = 0;
         private static int MAX_INSTANCES = 50;
+        private static bool[] _slot_used = new bool[MAX_INSTANCES];
+        private int _slot = -1;
         #endregion
 
         #region Properties
@@ -306,9 +308,12 @@ namespace IxnoVik.Entities.Enemies
         #region Methods
         private void CustomInitialize()
         {
-            if (_instance_generator != null)
+            int free_slot = Array.IndexOf(_slot_used, false);
+            if (_instance_generator != null && free_slot >= 0)
             {
-                _instance_model = _instance_generator.GetInstance(_nb_instances);
+                _slot = free_slot;
+                _slot_used[_slot] = true;
+                _instance_model = _instance_generator.GetInstance(_slot);
                 _instance_model.DisplayModel(true);
                 _instance_model.ScaleX = 1.0f;
                 _instance_model.ScaleY = 1.0f;
@@ -346,6 +351,8 @@ namespace IxnoVik.Entities.Enemies
                 _instance_model.Slow = false;
                 _instance_model.DisplayModel(false);
                 _instance_model = null;
+                _slot_used[_slot] = false;
+                _slot = -1;
                 _nb_instances--;
             }
         }
