@@ -251,7 +251,7 @@ namespace IxnoVik.Entities.Enemies
 
             if (Collision != null)
             {
-                Collision.RemoveFromManagers(ContentManagerName != "Global");
+                (InitialCollision ?? Collision).RemoveFromManagers(ContentManagerName != "Global");
             }
             if (AI != null)
             {

@@ -226,7 +226,7 @@ namespace IxnoVik.Entities.Enemies
             
             if (Collision != null)
             {
-                Collision.RemoveFromManagers(ContentManagerName != "Global");
+                (InitialCollision ?? Collision).RemoveFromManagers(ContentManagerName != "Global");
             }
             
             if (Collision2 != null)
