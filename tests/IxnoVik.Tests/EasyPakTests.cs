@@ -11,14 +11,14 @@ namespace IxnoVik.Tests
     public class EasyPakTests
     {
         /// <summary>Runs the PakWriter task from an MSBuild project, as a content build would.</summary>
-        private static void RunPakWriter(string work, string contentDir, string outDir)
+        private static void RunPakWriter(string work, string contentDir, string outDir, string isEnabled = "true")
         {
             string project = Path.Combine(work, "pack.proj");
             File.WriteAllText(project,
                 "<Project>\n" +
                 "  <UsingTask TaskName=\"EasyPak.PakWriter\" AssemblyFile=\"" + typeof(PakFile).Assembly.Location + "\" />\n" +
                 "  <Target Name=\"Pack\">\n" +
-                "    <PakWriter PakName=\"Maps.pak\" OutDir=\"" + outDir + "\" ContentDir=\"" + contentDir + "\" IsEnabled=\"true\" ExcludeExtensions=\".tmp\" />\n" +
+                "    <PakWriter PakName=\"Maps.pak\" OutDir=\"" + outDir + "\" ContentDir=\"" + contentDir + "\" IsEnabled=\"" + isEnabled + "\" ExcludeExtensions=\".tmp\" />\n" +
                 "  </Target>\n" +
                 "</Project>\n");
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "msbuild \"" + project + "\" -t:Pack -nologo -noAutoResponse -nodeReuse:false")
@@ -79,6 +79,23 @@ namespace IxnoVik.Tests
             Assert.Same(curve, pak.Load<Curve>("maps/speed"));
             Assert.Equal("top level", ReadAll(pak.GetFileStream("readme.txt")));
             pak.Dispose();
+            Directory.Delete(work, true);
+        }
+
+        [Fact]
+        public void DisabledPakWriterKeepsTheContentFiles()
+        {
+            string work = Path.Combine(Path.GetTempPath(), "ixnovik-pak-" + Path.GetRandomFileName());
+            string contentDir = Path.Combine(work, "Content");
+            Directory.CreateDirectory(contentDir);
+            File.WriteAllText(Path.Combine(contentDir, "Readme.txt"), "top level");
+            string outDir = Path.Combine(work, "Out");
+
+            RunPakWriter(work, contentDir, outDir, "false");
+
+            // Nothing is packed, so nothing is deleted.
+            Assert.False(File.Exists(Path.Combine(outDir, "Maps.pak")));
+            Assert.Equal("top level", File.ReadAllText(Path.Combine(contentDir, "Readme.txt")));
             Directory.Delete(work, true);
         }
     }
