@@ -2,6 +2,7 @@ namespace IxnoVik.Screens
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Linq;
 	using System.IO;
 	using FlatRedBall;
 	using FlatRedBall.Graphics;
@@ -1322,7 +1323,7 @@ namespace IxnoVik.Screens
                         // 0.5, or back to 1.
                         if (zone is SlowArea)
                         {
-                            if (this.BossEnemy.Collision.Circles[0].CollideAgainst(zone.EffectArea))
+                            if (this.ZoneInstances.Any(z => z is SlowArea && this.BossEnemy.Collision.Circles[0].CollideAgainst(z.EffectArea)))
                             {
                                 // Multiply on entry and divide on exit give back the original
                                 // speed. Example: 8 -> 6 -> 8.
@@ -1334,7 +1335,7 @@ namespace IxnoVik.Screens
                                 if (this.BossEnemy.AI.PongMode) { if (!this._is_outside_slow_zone1) { this.BossEnemy.Collision.Circles[0].Velocity /= 0.75f; this._is_outside_slow_zone1 = true; this._is_in_slow_zone1 = false; } }
                                 else this.BossEnemy.AI.SlowPower = 1f;
                             }
-                            if (this.BossEnemy.Collision.Circles[1].CollideAgainst(zone.EffectArea))
+                            if (this.ZoneInstances.Any(z => z is SlowArea && this.BossEnemy.Collision.Circles[1].CollideAgainst(z.EffectArea)))
                             {
                                 if (this.BossEnemy.AI.PongMode) { if (!this._is_in_slow_zone2) { this.BossEnemy.Collision.Circles[1].Velocity *= 0.50f; this._is_in_slow_zone2 = true; this._is_outside_slow_zone2 = false; } }
                             }
