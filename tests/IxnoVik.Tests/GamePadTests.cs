@@ -1,4 +1,6 @@
+using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 using SlimDX.DirectInput;
 using Xunit;
 
@@ -51,6 +53,60 @@ namespace IxnoVik.Tests
                 DirectInput.DetachGamePad(pad);
                 SP_Game.CustomInputManager.Initialize();
                 Play.Leave(_game);
+            }
+        }
+
+        /// <summary>Stage 1's build screen, its one owned item (the shield) without a cooldown: with a generic pad, LB
+        /// enters the empty LB slot and the stick left and right browse the items, and A puts the shield in the slot.</summary>
+        [Fact]
+        public void APadBrowsesItemsWithoutCooldownInAnEmptySlot()
+        {
+            var slot = GlobalDatas.Instance.CompleteDatas.StorySaves[2];
+            var kept = slot.QuickSave;
+            JoystickState pad = null;
+            try
+            {
+                long log = Play.LogMark();
+                var save = new GlobalDatas.SaveGame { CurrentStage = "Stage1Screen", MaxLives = 5, NbLives = 5, Difficulty = (int)Difficulty.Normal, MazePositionX = 3.75f, MazePositionY = 10.65f, IsTutoPassed = true };
+                save.UnlockedItems[0] = "Equipment_Shield";
+                Play.ContinueIn(_game, save);
+                Assert.True(_game.Hold(() => Play.IsShown("Popup_A_Bg"), 600, Keys.Right, Keys.Up));
+                Play.Click(_game);
+                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is ItemChoiceScreen, 600));
+                _game.Frames(60);
+
+                pad = DirectInput.AttachGamePad();
+                SP_Game.CustomInputManager.Initialize();
+                _game.Frames(2);
+                pad.GetButtons()[4] = true;
+                _game.Frames(2);
+                pad.GetButtons()[4] = false;
+                _game.Frames(2);
+                foreach (int x in new[] { 0, 65535 })
+                {
+                    pad.X = x;
+                    _game.Frames(2);
+                    pad.X = 32767;
+                    _game.Frames(2);
+                }
+                pad.GetButtons()[1] = true;
+                _game.Frames(2);
+                pad.GetButtons()[1] = false;
+                _game.Frames(2);
+
+                Assert.Equal("", Play.ErrorsSince(log));
+                Assert.IsType<ItemChoiceScreen>(ScreenManager.CurrentScreen);
+                Assert.Equal("Equipment_Shield", GlobalDatas.Instance.CurrentDatas.ChosenItemsArray[0].Icon);
+            }
+            finally
+            {
+                if (pad != null)
+                {
+                    DirectInput.DetachGamePad(pad);
+                    SP_Game.CustomInputManager.Initialize();
+                }
+                Play.Leave(_game);
+                slot.QuickSave = kept;
             }
         }
 
