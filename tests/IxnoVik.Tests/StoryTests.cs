@@ -1,5 +1,6 @@
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -81,6 +82,36 @@ namespace IxnoVik.Tests
             {
                 Play.Leave(_game);
                 slot.QuickSave = kept;
+            }
+        }
+
+        /// <summary>The story score on Normal, where the story ends after stage 6 and stage 7 keeps the rank it starts
+        /// with: six stages ranked S give a total rank S.</summary>
+        [Fact]
+        public void SixStagesRankedSOnNormalGiveATotalS()
+        {
+            PlayerDatas datas = GlobalDatas.Instance.CurrentDatas;
+            Difficulty difficulty = datas.Difficulty;
+            char[] ranks = datas.StageRanks;
+            try
+            {
+                datas.Difficulty = Difficulty.Normal;
+                datas.StageRanks = "SSSSSSF".ToCharArray();
+                StoryScoreScreen.LOAD_AUDIO = true;
+                LoadingScreen.ScreenToLoad = typeof(StoryScoreScreen).FullName;
+                ScreenManager.CurrentScreen.MoveToScreen(typeof(LoadingScreen).FullName);
+                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is StoryScoreScreen, 600));
+                _game.Frames(10);
+
+                Rectangle s = new Rectangle();
+                GlobalDatas.GetRankUV('S', ref s);
+                Assert.Equal(s, TitleMenu.Window("TotalRank").DrawableBatch.UV);
+            }
+            finally
+            {
+                Play.Leave(_game);
+                datas.Difficulty = difficulty;
+                datas.StageRanks = ranks;
             }
         }
     }
