@@ -791,10 +791,10 @@ namespace IxnoVik.Entities.AI
                 // to 1.5 s with the defaults.
                 _wander_timer = WanderTimeOut + (float)FlatRedBallServices.Random.NextDouble() * WanderHysteresis;
 
-                // The turn is MinTurnAngle plus 0.6 × random × WanderHysteresis degrees. With the
-                // defaults that is 100° to 100.3°.
+                // The turn is MinTurnAngle plus 0.6 × random × TurnAngleHysteresis degrees. With the
+                // defaults that is 100° to 148°.
                 float turnangle = MathHelper.ToRadians(MinTurnAngle) +
-                    0.6f * (float)FlatRedBallServices.Random.NextDouble() * MathHelper.ToRadians(WanderHysteresis);
+                    0.6f * (float)FlatRedBallServices.Random.NextDouble() * MathHelper.ToRadians(TurnAngleHysteresis);
                 float targangle = _orientation + (_side ? turnangle : -turnangle);
                 targ = Position + 1.0f * new Vector3((float)Math.Cos(targangle), (float)Math.Sin(targangle), 0);
 
