@@ -72,28 +72,28 @@ public class ChaseAI : BaseAI, FlatRedBall.Graphics.IDestroyable, IxnoVik.Perfor
 		{
 			mMinTimeBeforeChase -= secondDifference;
 		}
-		float num = mChaseDistance;
-		float num2 = mCaughtDistance;
+		float chaseDistance = mChaseDistance;
+		float caughtDistance = mCaughtDistance;
 		switch (_current_state)
 		{
 			case EnnemyState.Wander:
-				num -= _hysteresis / 2f;
+				chaseDistance -= _hysteresis / 2f;
 				break;
 			case EnnemyState.Chasing:
-				num += _hysteresis / 2f;
-				num2 -= _hysteresis / 2f;
+				chaseDistance += _hysteresis / 2f;
+				caughtDistance -= _hysteresis / 2f;
 				break;
 			case EnnemyState.Caught:
-				num2 += _hysteresis / 2f;
+				caughtDistance += _hysteresis / 2f;
 				break;
 		}
 		Vector3 position = Vector3.Zero;
-		if (!(Vector3.Distance(base.Position, TargetPosition) < num))
+		if (!(Vector3.Distance(base.Position, TargetPosition) < chaseDistance))
 		{
 			GameplayScreen gameplayScreen = (GameplayScreen)IxnoVik.Screens.ScreenManager.CurrentScreen;
 			for (int i = 0; i < gameplayScreen.DestructibleObjectInstances.Count; i++)
 			{
-				if (gameplayScreen.DestructibleObjectInstances[i].ToBeDefended && Vector3.Distance(base.Position, gameplayScreen.DestructibleObjectInstances[i].Position) < num)
+				if (gameplayScreen.DestructibleObjectInstances[i].ToBeDefended && Vector3.Distance(base.Position, gameplayScreen.DestructibleObjectInstances[i].Position) < chaseDistance)
 				{
 					position = gameplayScreen.DestructibleObjectInstances[i].Position;
 					break;
@@ -134,24 +134,24 @@ public class ChaseAI : BaseAI, FlatRedBall.Graphics.IDestroyable, IxnoVik.Perfor
 		{
 			_current_state = EnnemyState.Wander;
 		}
-		float num3 = 0f;
+		float speed = 0f;
 		if (_current_state == EnnemyState.Chasing)
 		{
 			_orientation = NorroLor.SPG_MathUtils.TurnToFace(base.Position, position, _orientation, _max_turn_speed);
-			num3 = mMaxChaseSpeed;
+			speed = mMaxChaseSpeed;
 		}
 		else if (_current_state == EnnemyState.Wander)
 		{
 			Wander();
-			num3 = _max_speed;
+			speed = _max_speed;
 		}
 		else
 		{
-			num3 = 0f;
+			speed = 0f;
 		}
 		_sight = new Vector2((float)Math.Cos(_orientation), (float)Math.Sin(_orientation));
-		Parent.XVelocity = _sight.X * num3 * _slow_power;
-		Parent.YVelocity = _sight.Y * num3 * _slow_power;
+		Parent.XVelocity = _sight.X * speed * _slow_power;
+		Parent.YVelocity = _sight.Y * speed * _slow_power;
 		Parent.RotationZ = _orientation;
 	}
 

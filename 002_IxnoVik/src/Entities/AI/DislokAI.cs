@@ -43,12 +43,12 @@ public class DislokAI : BaseAI, FlatRedBall.Graphics.IDestroyable, IxnoVik.Perfo
 			return;
 		}
 		float secondDifference = TimeManager.SecondDifference;
-		float num = 0f;
+		float speed = 0f;
 		switch (_current_state)
 		{
 			case EnnemyState.Wander:
 				Wander();
-				num = MaxSpeed;
+				speed = MaxSpeed;
 				if (Vector3.Distance(TargetPosition, base.Position) < DetectionRange)
 				{
 					_current_state = EnnemyState.Chasing;
@@ -56,12 +56,12 @@ public class DislokAI : BaseAI, FlatRedBall.Graphics.IDestroyable, IxnoVik.Perfo
 				break;
 			case EnnemyState.Chasing:
 				_orientation = NorroLor.SPG_MathUtils.TurnToFace(base.Position, TargetPosition, _orientation, _max_turn_speed);
-				num = MaxSpeed;
+				speed = MaxSpeed;
 				break;
 		}
 		_sight = new Vector2((float)Math.Cos(_orientation), (float)Math.Sin(_orientation));
-		Parent.XVelocity = _sight.X * num * _slow_power;
-		Parent.YVelocity = _sight.Y * num * _slow_power;
+		Parent.XVelocity = _sight.X * speed * _slow_power;
+		Parent.YVelocity = _sight.Y * speed * _slow_power;
 		Parent.RotationZ = _orientation;
 	}
 
