@@ -21,14 +21,14 @@ namespace ContentPlaceholders
             { "Stage7Screen", "Boss_Room:FPPBoss Jungle_Boss:JungleBoss Volcano_Boss:VolcanoBoss Junk_Boss:JunkBoss Ice_Boss:IceBoss Quantic_Boss:QuanticBoss" },
         };
 
+        const int Rows = 5;
+
         /// <summary>
         /// Content/Mazes/&lt;Stage&gt;.MAZ (IxnoVik.MazeDatas.Maze, read row by row) and the maze's light map
         /// Content/Models/Ground/&lt;Stage&gt;/Maze.MAP. Each maze is a corridor of open cells in the middle row
         /// from the start to the exit (the stage's boss), with the stage's rooms, its checkpoint, shop and bonus
         /// room on either side of it, so every room is next to the corridor; walls close it all round.
         /// </summary>
-        const int Rows = 5;
-
         static void WriteMazes(string content)
         {
             for (int s = 0; s < Mazes.GetLength(0); s++)
