@@ -245,8 +245,8 @@ namespace ContentPlaceholders
             XElement point = SpawnPoint("SpawnLocation1");
             foreach (string wave in NoobRoomWaves)
             {
-                string[] w = wave.Split(' ');
-                point.Element("SpawnWaves").Add(SpawnWave(int.Parse(w[0]), Parse(w[1]), w[2], int.Parse(w[3])));
+                string[] parts = wave.Split(' ');
+                point.Element("SpawnWaves").Add(SpawnWave(int.Parse(parts[0]), Parse(parts[1]), parts[2], int.Parse(parts[3])));
             }
             return point;
         }

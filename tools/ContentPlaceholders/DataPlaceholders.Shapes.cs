@@ -160,22 +160,22 @@ namespace ContentPlaceholders
                 XElement collection = new XElement("ShapeCollection");
                 foreach (string shape in Shapes[i, 1].Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
                 {
-                    string[] p = shape.Split(':');
-                    string[] names = Names(p[1]);
+                    string[] parts = shape.Split(':');
+                    string[] names = Names(parts[1]);
                     for (int n = 0; n < names.Length; n++)
                     {
-                        switch (p[0])
+                        switch (parts[0])
                         {
                             case "C":
                                 collection.Add(new XElement("Circle", new XAttribute("Name", names[n]),
-                                    new XAttribute("Radius", p[2])));
+                                    new XAttribute("Radius", parts[2])));
                                 break;
                             case "P":
-                                collection.Add(Box(names[n], 0, 0, Parse(p[2]), Parse(p[3])));
+                                collection.Add(Box(names[n], 0, 0, Parse(parts[2]), Parse(parts[3])));
                                 break;
                             case "R":
                                 collection.Add(new XElement("AxisAlignedRectangle", new XAttribute("Name", names[n]),
-                                    new XAttribute("ScaleX", p[2]), new XAttribute("ScaleY", p[3])));
+                                    new XAttribute("ScaleX", parts[2]), new XAttribute("ScaleY", parts[3])));
                                 break;
                         }
                     }
