@@ -114,15 +114,15 @@ namespace NorroLor
 				// about π, a half circle where cos is at most 0.
 				for (int i1 = 0; i1 < 13; i1++)
 				{
-					float num1 = 0.2617994f;
-					float num2 = (float)(0.5f * (double)MathHelper.Pi + i1 * num1);
-					float num3 = num2 + num1 * 0.5f;
+					float stepAngle = 0.2617994f;
+					float angle = (float)(0.5f * (double)MathHelper.Pi + i1 * stepAngle);
+					float midAngle = angle + stepAngle * 0.5f;
 					// Even slot holds a centre vertex at radius 0 whose angle is the middle of its
 					// segment; the odd slot holds the rim point at the segment start.
-					vertexArray[k] = new SPG_LineVertex(new Vector3(0f, 0f, 0f), new Vector2(0f, num3), new Vector2(0f, 0f), index);
-					float num4 = (float)Math.Cos(num2);
-					float num5 = (float)Math.Sin(num2);
-					vertexArray[k + 1] = new SPG_LineVertex(new Vector3(num4, num5, 0f), new Vector2(1f, num2), new Vector2(1f, 0f), index);
+					vertexArray[k] = new SPG_LineVertex(new Vector3(0f, 0f, 0f), new Vector2(0f, midAngle), new Vector2(0f, 0f), index);
+					float rimX = (float)Math.Cos(angle);
+					float rimY = (float)Math.Sin(angle);
+					vertexArray[k + 1] = new SPG_LineVertex(new Vector3(rimX, rimY, 0f), new Vector2(1f, angle), new Vector2(1f, 0f), index);
 					// The 13th pair only supplies the closing rim vertex. Each triangle joins a
 					// centre, its rim point and the next rim point (k + 3).
 					if (i1 < 12)
@@ -140,13 +140,13 @@ namespace NorroLor
 				// instead of 0 in the last Vector2's second component.
 				for (int i1 = 0; i1 < 13; i1++)
 				{
-					float num1 = 0.2617994f;
-					float num2 = (float)(1.5f * (double)MathHelper.Pi + i1 * num1);
-					float num3 = num2 + num1 * 0.5f;
-					vertexArray[k] = new SPG_LineVertex(new Vector3(0f, 0f, 0f), new Vector2(0f, num3), new Vector2(0f, 1f), index);
-					float num4 = (float)Math.Cos(num2);
-					float num5 = (float)Math.Sin(num2);
-					vertexArray[k + 1] = new SPG_LineVertex(new Vector3(num4, num5, 0f), new Vector2(1f, num2), new Vector2(1f, 1f), index);
+					float stepAngle = 0.2617994f;
+					float angle = (float)(1.5f * (double)MathHelper.Pi + i1 * stepAngle);
+					float midAngle = angle + stepAngle * 0.5f;
+					vertexArray[k] = new SPG_LineVertex(new Vector3(0f, 0f, 0f), new Vector2(0f, midAngle), new Vector2(0f, 1f), index);
+					float rimX = (float)Math.Cos(angle);
+					float rimY = (float)Math.Sin(angle);
+					vertexArray[k + 1] = new SPG_LineVertex(new Vector3(rimX, rimY, 0f), new Vector2(1f, angle), new Vector2(1f, 1f), index);
 					if (i1 < 12)
 					{
 						indices[l] = (short)k;
