@@ -380,12 +380,12 @@ namespace IxnoVik
         /// </summary>
         public void RefreshKeysFromBindings()
         {
-            // Slots 7, 6 and 9 are forced to F1, F2 and F3 before anything is read. Whatever the
-            // array held there never reaches the Key* fields.
-            _input_bindings.InputBindings[7][0] = (int)Keys.F1;
-            _input_bindings.InputBindings[6][0] = (int)Keys.F2;
+            // The CamRotateLeft, CamRotateRight and Rank slots are forced to F1, F2 and F3 before
+            // anything is read. Whatever the array held there never reaches the Key* fields.
+            _input_bindings.InputBindings[(int)SPG_Buttons.CamRotateLeft][0] = (int)Keys.F1;
+            _input_bindings.InputBindings[(int)SPG_Buttons.CamRotateRight][0] = (int)Keys.F2;
 
-            _input_bindings.InputBindings[9][0] = (int)Keys.F3;
+            _input_bindings.InputBindings[(int)SPG_Buttons.Rank][0] = (int)Keys.F3;
 
             KeyUp.KeyButton = (Keys)_input_bindings.InputBindings[(int)SPG_Buttons.Up][0];
             KeyUp.MouseButton = (SPG_MouseButtons)_input_bindings.InputBindings[(int)SPG_Buttons.Up][1];
