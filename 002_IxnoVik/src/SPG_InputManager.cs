@@ -1498,7 +1498,7 @@ namespace IxnoVik
             {
                 // Length of the smoothed stick vector. For a unit-range stick, (0.6, 0.8) gives
                 // 1.0.
-                return (float)_game_pad_list[0].SmoothThumbSticksRight().Length();
+                return _game_pad_list[0].SmoothThumbSticksRight().Length();
             }
 
             throw new Exception("Invalid case");
@@ -1524,7 +1524,7 @@ namespace IxnoVik
             }
             else if (ControllerType == SPG_ControllerType.GamePad)
             {
-                return (float)_game_pad_list[0].SmoothThumbSticksLeft().Length();
+                return _game_pad_list[0].SmoothThumbSticksLeft().Length();
             }
 
             throw new Exception("Invalid case");

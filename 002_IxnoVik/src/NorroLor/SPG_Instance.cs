@@ -147,7 +147,7 @@ namespace NorroLor
                     Hit = false;
                 }
                 else {
-                    HitTimer += (float)TimeManager.SecondDifference;
+                    HitTimer += TimeManager.SecondDifference;
                 }
             }
             else if (Emp) {
