@@ -464,10 +464,10 @@ namespace IxnoVik.GraphicEngine
 
         public void LoadParticle(string name)
         {
-            var temp = _particles_content.Load<SPG_ParticleDescriptor>("ParticleEffects/" + name);
-            temp.Name = name;
-            temp.Allocate(FlatRedBallServices.GraphicsDevice);
-            _particle_descriptor_list.Add(temp);
+            var descriptor = _particles_content.Load<SPG_ParticleDescriptor>("ParticleEffects/" + name);
+            descriptor.Name = name;
+            descriptor.Allocate(FlatRedBallServices.GraphicsDevice);
+            _particle_descriptor_list.Add(descriptor);
         }
 
         public void ChangeFullScreenMode()

@@ -64,12 +64,12 @@ namespace NorroLor
 				// (s 0.25 and 0.75) and leave 0.05.
 				if (time >= 0.0f)
 				{
-					float temp = _time_left_over + time;
+					float time_to_spend = _time_left_over + time;
 					float t = -_time_left_over;
-					while (temp > _time_between_particles)
+					while (time_to_spend > _time_between_particles)
 					{
 						t += _time_between_particles;
-						temp -= _time_between_particles;
+						time_to_spend -= _time_between_particles;
 
 						float s = t / time;
 
@@ -77,7 +77,7 @@ namespace NorroLor
 
 						particle_system.AddParticle(position);
 					}
-					_time_left_over = temp;
+					_time_left_over = time_to_spend;
 				}
 				else
 					throw new System.ArgumentNullException("elapsedTime is null");
