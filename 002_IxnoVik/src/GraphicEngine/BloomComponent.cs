@@ -231,17 +231,17 @@ namespace IxnoVik.GraphicEngine
             _render_target2 = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, width, height, false, _format, DepthFormat.None);
 
             // Fix ScreenSpaceQuad Center
-            Matrix matrix = Matrix.CreateOrthographicOffCenter(0, FlatRedBallServices.GraphicsDevice.Viewport.Width, FlatRedBallServices.GraphicsDevice.Viewport.Height, 0, 0, 1);
-            // matrix2 * matrix applies the half-pixel shift before the projection in XNA's
-            // row-vector order. This lines texels up with pixels under the Direct3D 9 pixel-center
-            // rule.
-            Matrix matrix2 = Matrix.CreateTranslation(-0.5f, -0.5f, 0);
+            Matrix projection = Matrix.CreateOrthographicOffCenter(0, FlatRedBallServices.GraphicsDevice.Viewport.Width, FlatRedBallServices.GraphicsDevice.Viewport.Height, 0, 0, 1);
+            // halfPixelOffset * projection applies the half-pixel shift before the projection in
+            // XNA's row-vector order. This lines texels up with pixels under the Direct3D 9
+            // pixel-center rule.
+            Matrix halfPixelOffset = Matrix.CreateTranslation(-0.5f, -0.5f, 0);
 
             // MatrixTransform is optional in the combine effect; the lookup returns null when the
             // shader does not declare it.
             if (_bloom_combine_effect.Parameters["MatrixTransform"] != null)
             {
-                _bloom_combine_effect.Parameters["MatrixTransform"].SetValue(matrix2 * matrix);
+                _bloom_combine_effect.Parameters["MatrixTransform"].SetValue(halfPixelOffset * projection);
             }
         }
 
