@@ -975,18 +975,18 @@ namespace SharedData
 
             // The list and each element are read through their own readers, so every element is
             // built by ParticleSettingsReader.
-            List<SPG_ParticleSettings> _settings = input.ReadObject<List<SPG_ParticleSettings>>();
-            int size = _settings.Count;
+            List<SPG_ParticleSettings> settings = input.ReadObject<List<SPG_ParticleSettings>>();
+            int size = settings.Count;
             // Capacity is set to the final count because every accepted entry is added and any
             // null throws.
             existingInstance.SettingsList= new List<SPG_ParticleSettings>(size);
-            for (int i = 0; i < _settings.Count; ++i)
+            for (int i = 0; i < settings.Count; ++i)
             {
                 // A null entry aborts the whole load rather than leaving gaps in the list, so
                 // Allocate can assume every element is present.
-                if (_settings[i] != null)
+                if (settings[i] != null)
                 {
-                    existingInstance.AddSetting(_settings[i]);
+                    existingInstance.AddSetting(settings[i]);
                 }
                 else
                 {
