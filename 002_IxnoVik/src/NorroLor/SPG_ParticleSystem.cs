@@ -294,7 +294,7 @@ namespace NorroLor
 			{
 				_vertex_buffer.SetData(_first_new_particle * stride * NB_VERTEX, _particles,
 					_first_new_particle * NB_VERTEX,
-					(_first_free_particle - _first_new_particle) * 4, stride, SetDataOptions.NoOverwrite);
+					(_first_free_particle - _first_new_particle) * NB_VERTEX, stride, SetDataOptions.NoOverwrite);
 			}
 			else
 			{
