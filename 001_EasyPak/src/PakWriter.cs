@@ -84,7 +84,6 @@ namespace EasyPak
 
         public override bool Execute()
         {
-            string currentPath = Directory.GetCurrentDirectory();
             string outputFile = Path.Combine(OutDir, PakName);
             string fullContentDir = Path.GetFullPath(ContentDir);
 

@@ -108,7 +108,6 @@ namespace NorroLor
             _light_mesh = RenderManager.Instance.StaticContent.Load<Model>("Models/Meshes/PPLightMesh");
 
             // initialize render target
-            PresentationParameters pp = FlatRedBallServices.GraphicsDevice.PresentationParameters;
             // Depth is kept as a single half-float channel, while normals and light use colour
             // format. All three targets match the viewport size at the time of construction.
             _depth_trg = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, FlatRedBallServices.GraphicsDevice.Viewport.Width, FlatRedBallServices.GraphicsDevice.Viewport.Height, false, SurfaceFormat.HalfSingle, DepthFormat.Depth24);

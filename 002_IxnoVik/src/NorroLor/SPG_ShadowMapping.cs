@@ -81,7 +81,6 @@ namespace NorroLor
                 half_pixel, half_pixel, 0.0f, 1.0f
                 );
 
-            var pres = FlatRedBallServices.GraphicsDevice.PresentationParameters;
             // Rg32 holds two 16-bit channels per texel. A Depth24 buffer is attached so the shadow
             // pass can depth-test.
             _render_target = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, _size, _size, false, SurfaceFormat.Rg32, DepthFormat.Depth24);
