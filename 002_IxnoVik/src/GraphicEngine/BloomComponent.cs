@@ -225,10 +225,10 @@ namespace IxnoVik.GraphicEngine
 
             // The targets reuse the backbuffer format and have no depth buffer, since only
             // full-screen 2D quads are drawn into them.
-            SurfaceFormat _format = pp.BackBufferFormat;
+            SurfaceFormat format = pp.BackBufferFormat;
 
-            _render_target1 = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, width, height, false, _format, DepthFormat.None);
-            _render_target2 = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, width, height, false, _format, DepthFormat.None);
+            _render_target1 = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, width, height, false, format, DepthFormat.None);
+            _render_target2 = new RenderTarget2D(FlatRedBallServices.GraphicsDevice, width, height, false, format, DepthFormat.None);
 
             // Fix ScreenSpaceQuad Center
             Matrix projection = Matrix.CreateOrthographicOffCenter(0, FlatRedBallServices.GraphicsDevice.Viewport.Width, FlatRedBallServices.GraphicsDevice.Viewport.Height, 0, 0, 1);
