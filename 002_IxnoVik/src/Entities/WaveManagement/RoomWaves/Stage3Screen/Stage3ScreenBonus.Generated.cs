@@ -1,5 +1,5 @@
 #if ANDROID || IOS || DESKTOP_GL || STANDARD
-#define GLUT
+#define REQUIRES_PRIMARY_THREAD_LOADING
 #endif
 using System;
 using FlatRedBall;
