@@ -135,12 +135,12 @@ namespace IxnoVik.Entities.Loots
             // The entity is moved to the origin with no rotation before attaching. That way
             // AttachTo with changeRelative true turns the collision's absolute reset values into
             // the same relative offsets. The saved transform is put back afterwards.
-            float tempPosition0 = base.RotationX;
-            float tempPosition1 = base.RotationY;
-            float tempPosition2 = base.RotationZ;
-            float tempPosition3 = base.X;
-            float tempPosition4 = base.Y;
-            float tempPosition5 = base.Z;
+            float tempRotationX = base.RotationX;
+            float tempRotationY = base.RotationY;
+            float tempRotationZ = base.RotationZ;
+            float tempX = base.X;
+            float tempY = base.Y;
+            float tempZ = base.Z;
             this.X = 0;
             this.Y = 0;
             this.Z = 0;
@@ -171,12 +171,12 @@ namespace IxnoVik.Entities.Loots
             {
                 mCollision.AttachTo(this, true);
             }
-            X = tempPosition3;
-            Y = tempPosition4;
-            Z = tempPosition5;
-            RotationX = tempPosition0;
-            RotationY = tempPosition1;
-            RotationZ = tempPosition2;
+            X = tempX;
+            Y = tempY;
+            Z = tempZ;
+            RotationX = tempRotationX;
+            RotationY = tempRotationY;
+            RotationZ = tempRotationZ;
             
 
         }

@@ -78,24 +78,24 @@ namespace IxnoVik.Entities.ItemManagement.Upgrades
             // With no shapes to attach, zeroing and restoring leaves position and rotation as they
             // were.
             base.AddToManagersBottomUp(layerToAddTo);
-            float tempPosition0 = base.RotationX;
-            float tempPosition1 = base.RotationY;
-            float tempPosition2 = base.RotationZ;
-            float tempPosition3 = base.X;
-            float tempPosition4 = base.Y;
-            float tempPosition5 = base.Z;
+            float tempRotationX = base.RotationX;
+            float tempRotationY = base.RotationY;
+            float tempRotationZ = base.RotationZ;
+            float tempX = base.X;
+            float tempY = base.Y;
+            float tempZ = base.Z;
             this.X = 0;
             this.Y = 0;
             this.Z = 0;
             this.RotationX = 0;
             this.RotationY = 0;
             this.RotationZ = 0;
-            X = tempPosition3;
-            Y = tempPosition4;
-            Z = tempPosition5;
-            RotationX = tempPosition0;
-            RotationY = tempPosition1;
-            RotationZ = tempPosition2;
+            X = tempX;
+            Y = tempY;
+            Z = tempZ;
+            RotationX = tempRotationX;
+            RotationY = tempRotationY;
+            RotationZ = tempRotationZ;
 
         }
         public override void ConvertToManuallyUpdated()
