@@ -1070,12 +1070,12 @@ namespace IxnoVik.Entities
                 return;
 
             this._pu_text_timer -= delta_time;
-            int toto_x = 0;
-            int toto_y = 0;
+            int window_x = 0;
+            int window_y = 0;
             // The text rises as its timer runs out. Height goes from Z + 1.04 at 0.8 s to Z + 2 at
             // zero, projected to window coordinates each frame.
-            FlatRedBall.Math.MathFunctions.AbsoluteToWindow(this.X, this.Y, this.Z + 2.0f - 1.2f * this._pu_text_timer, ref toto_x, ref toto_y, FlatRedBall.SpriteManager.Camera);
-            this._text_display.RealPosition = new Vector3(toto_x, toto_y, 0.0f);
+            FlatRedBall.Math.MathFunctions.AbsoluteToWindow(this.X, this.Y, this.Z + 2.0f - 1.2f * this._pu_text_timer, ref window_x, ref window_y, FlatRedBall.SpriteManager.Camera);
+            this._text_display.RealPosition = new Vector3(window_x, window_y, 0.0f);
             if (this._pu_text_timer <= 0.0f)
             {
                 this._pu_text_timer = 0.0f;
