@@ -12,7 +12,7 @@ using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 
 using FlatRedBall.Math.Splines;
-using ScreenEvents = IxnoVik.Screens;
+using Screens = IxnoVik.Screens;
 
 using NorroLor;
 
@@ -533,7 +533,7 @@ namespace IxnoVik.Entities.Enemies
                 Vector3.Zero, 
                 Vector3.Zero, 
                 Vector3.One, 
-                ScreenEvents.GameplayScreen.EnemiesContent);
+                Screens.GameplayScreen.EnemiesContent);
             _shield.SetAlpha(0.95f, BlendState.Additive, RenderManager.ModelAlphaSortValue.Shield_Triangle);
             
             // store bones initial transform
