@@ -4,7 +4,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
-using F = FlatRedBall.Math.MathFunctions;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Math.Splines;
 using IxnoVik.Entities.BonusActions;

@@ -8,7 +8,6 @@ using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SLL = Microsoft.Xna.Framework.Content;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage2Screen
 {
 	public partial class Jungle_S_5 : BaseRoomWaves, FlatRedBall.Graphics.IDestroyable

@@ -8,7 +8,6 @@ using FlatRedBall.Math;
 using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SLL = Microsoft.Xna.Framework.Content;
 namespace IxnoVik.Entities.WaveManagement.RoomWaves.Stage5Screen
 {
 	public partial class Ice_A_1 : BaseRoomWaves, FlatRedBall.Graphics.IDestroyable
