@@ -205,7 +205,7 @@ namespace IxnoVik.Entities.AI
         {
             // The amount isn't clamped, so the frame that crosses 1 can tilt slightly past the end
             // value. With velocity 2 at 60 fps, it takes about 32 frames.
-            this._lerp_rotation_amount += this.LerpRotationVelocity * (float)TimeManager.SecondDifference * this._slow_power;
+            this._lerp_rotation_amount += this.LerpRotationVelocity * TimeManager.SecondDifference * this._slow_power;
             this._rotation_X = MathHelper.Lerp(this._lerp_rotation_start_X, this._lerp_rotation_end_X, this._lerp_rotation_amount);
 
             
@@ -229,7 +229,7 @@ namespace IxnoVik.Entities.AI
             if (ScreenManager.CurrentScreen.IsPaused)
                 return false;
 
-            this._lerp_amount += this.LerpVelocity * (float)TimeManager.SecondDifference * this._slow_power;
+            this._lerp_amount += this.LerpVelocity * TimeManager.SecondDifference * this._slow_power;
 
             this.Parent.Position = SPG_MathUtils.Vec3Lerp(
                 this._lerp_position,
@@ -250,7 +250,7 @@ namespace IxnoVik.Entities.AI
                 return false;
 
             // Unlike LerpPosition, this ignores slow power and keeps the interpolated Z.
-            this._lerp_amount += this.LerpVelocity * (float)TimeManager.SecondDifference;
+            this._lerp_amount += this.LerpVelocity * TimeManager.SecondDifference;
 
             this.Parent.Position = SPG_MathUtils.Vec3Lerp(
                 this._lerp_position,
@@ -266,7 +266,7 @@ namespace IxnoVik.Entities.AI
                 return false;
             if (this._lerp_amount <= 1f)
             {
-                this._lerp_amount               += this.LerpVelocity * (float)TimeManager.SecondDifference;
+                this._lerp_amount               += this.LerpVelocity * TimeManager.SecondDifference;
 
                 this.Parent.Position.X = MathHelper.Lerp(this._lerp_position.X, this._lerp_target.X, this._lerp_amount);
                 this.Parent.Position.Y = MathHelper.Lerp(this._lerp_position.Y, this._lerp_target.Y, this._lerp_amount);
