@@ -227,7 +227,7 @@ namespace IxnoVik.Entities.AI
 		{
             States(event_state, _current_state);
 
-            int safety_count = 10;
+            int safety_count = SAFETY_COUNT;
 
             // At most 10 transitions run per call: --safety_count goes 9 down to 0. If Enter keeps
             // requesting changes, the last request stays pending for the next Process.
