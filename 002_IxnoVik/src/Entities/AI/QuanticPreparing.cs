@@ -73,7 +73,7 @@ namespace IxnoVik.Entities.AI
 					_min_trap_index += 2;
 					_max_trap_index += 2;
 					_current_agent.AI.NbHitPhase1++;
-					if (_current_agent.AI.NbHitPhase1 >= 3)
+					if (_current_agent.AI.NbHitPhase1 >= NB_HIT_TO_CHANGE_PHASE)
 						return;
 					_nb_tetro = 0;
 
@@ -105,7 +105,7 @@ namespace IxnoVik.Entities.AI
 			}
 			
 			// Prepare the trap
-			if (_phase == 1 && _current_agent.AI.NbHitPhase1 < 3)
+			if (_phase == 1 && _current_agent.AI.NbHitPhase1 < NB_HIT_TO_CHANGE_PHASE)
 			{
 				// Next(1, 2) always returns 1, so exactly one trap is laid per visit before phase
 				// 4.
@@ -169,7 +169,7 @@ namespace IxnoVik.Entities.AI
 		{
 			// This check runs before any phase handling, so the third hit leaves at once whatever
 			// phase is current. The hit counter is cleared for the next fight phase.
-			if(_current_agent.AI.NbHitPhase1 >= 3)
+			if(_current_agent.AI.NbHitPhase1 >= NB_HIT_TO_CHANGE_PHASE)
 			{
 				_current_agent.AI.NbHitPhase1 = 0;
 				_current_agent.AI.Boss.LifeLost = 800f;
