@@ -778,7 +778,7 @@ namespace IxnoVik.Entities.Enemies
                 _laser_list[5].UpdatePositionV3(_enmy_fake_list[6].Position, _enmy_fake_list[5].Position);
                 _laser_index = 6;
             }
-            if (_enmy_fake_list[6].Ready == true && count_enemy == 7)
+            if (_enmy_fake_list[6].Ready == true && count_enemy == NB_FAKE_ENEMY)
             {
                 _laser_list[6].SetVisibility(true);
                 _laser_list[6].UpdatePositionV3(_enmy_fake_list[6].Position, Position);

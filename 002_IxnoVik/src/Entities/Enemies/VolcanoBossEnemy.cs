@@ -147,7 +147,7 @@ namespace IxnoVik.Entities.Enemies
 			this.FlameThrowerCollision.Polygons[2].Position = new Vector3(500f);
 			this.FlameThrowerCollision.Polygons[3].Position = new Vector3(500f);
 
-			this._original_shell_transforms = new List<Matrix>(8);
+			this._original_shell_transforms = new List<Matrix>(NB_SHELL);
 
 			if (_drawable_batch != null && _drawable_batch.CurrentSPGModel != null && _drawable_batch.CurrentSPGModel.CurrentModel != null)
 			{
