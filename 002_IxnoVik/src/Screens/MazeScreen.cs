@@ -2174,7 +2174,7 @@ namespace IxnoVik.Screens
                 {
                     if (SP_Game.CustomInputManager.RightStickMagnitude() > 0.3f)
                     {
-                        _camera_angle = (_camera_angle + (float)SP_Game.CustomInputManager.RightStickPosition().X * TimeManager.SecondDifference) % (2 * (float)Math.PI);
+                        _camera_angle = (_camera_angle + SP_Game.CustomInputManager.RightStickPosition().X * TimeManager.SecondDifference) % (2 * (float)Math.PI);
                     }
                     if (!UpdateMovingCell() && SP_Game.CustomInputManager.LeftStickMagnitude() > 0.3f)
                     {
@@ -2190,9 +2190,9 @@ namespace IxnoVik.Screens
                                 * Math.Min(0.05f, TimeManager.SecondDifference);
                     }
                     if (SP_Game.CustomInputManager.LeftTriggerPosition() > 0.1f)
-                        _camera_zoom = (float)Math.Min(2f, _camera_zoom + SP_Game.CustomInputManager.LeftTriggerPosition() * TimeManager.SecondDifference);
+                        _camera_zoom = Math.Min(2f, _camera_zoom + SP_Game.CustomInputManager.LeftTriggerPosition() * TimeManager.SecondDifference);
                     if (SP_Game.CustomInputManager.RightTriggerPosition() > 0.1f)
-                        _camera_zoom = (float)Math.Max(1f, _camera_zoom - SP_Game.CustomInputManager.RightTriggerPosition() * TimeManager.SecondDifference);
+                        _camera_zoom = Math.Max(1f, _camera_zoom - SP_Game.CustomInputManager.RightTriggerPosition() * TimeManager.SecondDifference);
                 }
             }
         }

@@ -121,7 +121,7 @@ namespace IxnoVik.Screens
                         // Rooms sit 240 units apart on one row of the sheet. Stages 1–5 give X =
                         // 0, 240, 480, 720, 960. Stage 6 wraps back to X = 0 and is told apart
                         // only by the Y offset set below.
-                        window.DrawableBatch.UV.X = (int)((i - 1) % 5) * 240;
+                        window.DrawableBatch.UV.X = ((i - 1) % 5) * 240;
                         window.DrawableBatch.UV.Y = 0;
                         // Stage 6 is the only room drawn from the second row of the sheet, at Y =
                         // 230.
