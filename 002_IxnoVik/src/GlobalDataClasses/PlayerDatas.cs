@@ -63,9 +63,9 @@ namespace IxnoVik.GlobalDataClasses
 
         public Difficulty Difficulty;
 
-        public GenericItem[] ChosenItemsArray = new GenericItem[4];
+        public GenericItem[] ChosenItemsArray = new GenericItem[NUMBER_OF_ITEMS];
 
-        public GenericUpgrade[] ChosenUpgradesArray = new GenericUpgrade[3];
+        public GenericUpgrade[] ChosenUpgradesArray = new GenericUpgrade[NUMBER_OF_UPGRADES];
 
         public float TimeElapsed;
 
@@ -197,17 +197,16 @@ namespace IxnoVik.GlobalDataClasses
             this.TimeElapsed = datas.TimeElapsed;
             this.NbRoomCompleted = datas.NbRoomCompleted;
 
-            // The fixed counts 7, 4 and 3 assume both objects still have their default array
-            // sizes.
+            // The fixed counts assume both objects still have their default array sizes.
             for (int i = 0; i < 7; ++i)
             {
                 StageRanks[i] = datas.StageRanks[i];
             }
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < NUMBER_OF_ITEMS; ++i)
             {
                 ChosenItemsArray[i] = datas.ChosenItemsArray[i];
             }
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < NUMBER_OF_UPGRADES; ++i)
             {
                 ChosenUpgradesArray[i] = datas.ChosenUpgradesArray[i];
             }
