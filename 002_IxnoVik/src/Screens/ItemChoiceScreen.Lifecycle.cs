@@ -499,9 +499,8 @@ namespace IxnoVik.Screens
 
 
             int nb_upgrade = 0;
-            // This counts filled upgrade slots. It is hard-coded to 3 and must match MAX_UPGRADES,
-            // the size of _upgrade_index.
-            for (int i = 0; i < 3; i++)
+            // This counts filled upgrade slots.
+            for (int i = 0; i < MAX_UPGRADES; i++)
             {
                 if(_upgrade_index[i] > 0)
                     ++nb_upgrade;
@@ -513,7 +512,7 @@ namespace IxnoVik.Screens
             if (_available_upgrade_list.Count > nb_upgrade && _frame_entered != SelectedFrame.LB_Frame && _frame_entered != SelectedFrame.RB_Frame &&
                 _frame_entered != SelectedFrame.LT_Frame && _frame_entered != SelectedFrame.RT_Frame && _selected_upgrade_slot == -1)
             {
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < MAX_UPGRADES; i++)
                 {
                     SP_Game.HUDManager.GetWindow("Upgrade" + i, ref hud_sprite);
                     // An empty upgrade slot pulses unless it is the selected slot.
@@ -522,7 +521,7 @@ namespace IxnoVik.Screens
             }
             else
             {
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < MAX_UPGRADES; i++)
                 {
                     SP_Game.HUDManager.GetWindow("Upgrade" + i, ref hud_sprite);
                     hud_sprite.Pulsation = 0;
