@@ -256,7 +256,7 @@ namespace IxnoVik.Screens
 			float base_increment_rank_y = 0.025f;
 			// Stays true only if every played stage is ranked S; it upgrades a total A
 			// to S.
-			bool aucun_f = true;
+			bool all_s = true;
 			int total_point = 0;
 			// Always reads seven stage ranks, even on difficulties where only six are revealed, so
 			// a seventh rank still counts toward the total.
@@ -268,7 +268,7 @@ namespace IxnoVik.Screens
 				hud_window.SetTextColor(255, 255, 255);
 
 				char rank = GlobalDatas.Instance.CurrentDatas.StageRanks[i];
-				if (rank != 'S' && (i < 6 || GlobalDatas.Instance.CurrentDatas.Difficulty >= Difficulty.Hard)) aucun_f = false;
+				if (rank != 'S' && (i < 6 || GlobalDatas.Instance.CurrentDatas.Difficulty >= Difficulty.Hard)) all_s = false;
 				// A 'G' rank gets no rank sprite and no sound; it adds no points because no case
 				// matches it.
 				if (rank != 'G')
@@ -313,7 +313,7 @@ namespace IxnoVik.Screens
 			char best_rank = 'F';
 
 			if (total_point > nb_boss * A_RANK_VALUE)
-				best_rank = aucun_f ? 'S' : 'A';
+				best_rank = all_s ? 'S' : 'A';
 			else if (total_point > nb_boss * B_RANK_VALUE)
 				best_rank = 'B';
 			else if (total_point > nb_boss * C_RANK_VALUE)
