@@ -62,7 +62,7 @@ namespace IxnoVik.Screens
         /// On the items slide, true while the first phase (equipment in use) is shown and false
         /// during the cooldown phase.
         /// </summary>
-        private bool _utility_bool;
+        private bool _items_in_use_phase;
 
 		#region Methods
 
@@ -258,7 +258,7 @@ namespace IxnoVik.Screens
                     #region Slide_Items
                     // The countdown runs in both phases; each phase ends when it goes below zero.
                     _timer -= TimeManager.SecondDifference;
-                    if (_utility_bool)
+                    if (_items_in_use_phase)
                     {
                         _sprites[1].Visible = false;
                         _sprites[2].Visible = true;
@@ -274,7 +274,7 @@ namespace IxnoVik.Screens
                         {
                             // Reloads the 4-second countdown and flips to the cooldown phase.
                             _timer = 4.0f;
-                            _utility_bool = false;
+                            _items_in_use_phase = false;
                         }
                     }
                     else
@@ -295,7 +295,7 @@ namespace IxnoVik.Screens
                         if (_timer < 0.0f)
                         {
                             _timer = 4.0f;
-                            _utility_bool = true;
+                            _items_in_use_phase = true;
                         }
                     }
                     break;
@@ -995,7 +995,7 @@ namespace IxnoVik.Screens
 
                     // Starts the items animation in the in-use phase with a full 4-second
                     // countdown each time the slide is entered.
-                    _utility_bool = true;
+                    _items_in_use_phase = true;
                     _timer = 4.0f;
 
                     break;
