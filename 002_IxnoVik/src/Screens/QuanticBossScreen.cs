@@ -259,10 +259,10 @@ namespace IxnoVik.Screens
                 // hard-coded index in this class depends on this order.
                 for (int j = 0; j < 6; j++)
                 {
-                    var TEMP = BigTetrominoFactory.CreateNew();
+                    var square = BigTetrominoFactory.CreateNew();
                     // Example: i = 4, j = 1 gives square 25 at (-3, -6.75, 30).
-                    TEMP.Prepare(new Vector3(POS_START_X + i * SQUARE_LENGTH, POS_START_Y + j * SQUARE_HEIGHT, POS_START_Z));
-                    BigTetroList.Add(TEMP);
+                    square.Prepare(new Vector3(POS_START_X + i * SQUARE_LENGTH, POS_START_Y + j * SQUARE_HEIGHT, POS_START_Z));
+                    BigTetroList.Add(square);
                 }
             }
 
@@ -449,14 +449,14 @@ namespace IxnoVik.Screens
             {
                 if (this.DestructibleObjectInstances[i] != null && this.DestructibleObjectInstances[i].ModelName.Equals("Energy_Pylon"))
                 {
-                    var TEMP = this.DestructibleObjectInstances[i];
-                    TEMP.AllowPopXp = true;
-                    TEMP.CanBeTouch = true;
-                    if (i == 0) { TEMP.LootHorizontal = new Vector2(0, 1); TEMP.LootVertical = new Vector2(0, 1); }
-                    else if (i == 1) { TEMP.LootHorizontal = new Vector2(0, 1); TEMP.LootVertical = new Vector2(-1, 0); }
-                    else if (i == 2) { TEMP.LootHorizontal = new Vector2(-1, 0); TEMP.LootVertical = new Vector2(-1, 0); }
-                    else if (i == 3) { TEMP.LootHorizontal = new Vector2(-1, 0); TEMP.LootVertical = new Vector2(0, 1); }
-                    TEMP.DrawableBatch.CurrentSPGModel.EnableSelfIllumeMap(true);
+                    var pylon = this.DestructibleObjectInstances[i];
+                    pylon.AllowPopXp = true;
+                    pylon.CanBeTouch = true;
+                    if (i == 0) { pylon.LootHorizontal = new Vector2(0, 1); pylon.LootVertical = new Vector2(0, 1); }
+                    else if (i == 1) { pylon.LootHorizontal = new Vector2(0, 1); pylon.LootVertical = new Vector2(-1, 0); }
+                    else if (i == 2) { pylon.LootHorizontal = new Vector2(-1, 0); pylon.LootVertical = new Vector2(-1, 0); }
+                    else if (i == 3) { pylon.LootHorizontal = new Vector2(-1, 0); pylon.LootVertical = new Vector2(0, 1); }
+                    pylon.DrawableBatch.CurrentSPGModel.EnableSelfIllumeMap(true);
                 }
             }
 
