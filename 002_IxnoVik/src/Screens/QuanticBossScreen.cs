@@ -54,7 +54,7 @@ namespace IxnoVik.Screens
         // Values
         private const int MAX_INDEX_HORIZONTAL = 10;
         /// <summary>
-        /// Used as the row count of the grid; the loops that build the grid write the literal 6.
+        /// Used as the row count of the grid.
         /// </summary>
         private const int MAX_INDEX_VERTICAL = 6;
         private const int NB_TETRO_TO_VALIDATE = 4;
@@ -257,7 +257,7 @@ namespace IxnoVik.Screens
             {
                 // Inner loop runs over rows, so the add order gives index = i * 6 + j. Every
                 // hard-coded index in this class depends on this order.
-                for (int j = 0; j < 6; j++)
+                for (int j = 0; j < MAX_INDEX_VERTICAL; j++)
                 {
                     var square = BigTetrominoFactory.CreateNew();
                     // Example: i = 4, j = 1 gives square 25 at (-3, -6.75, 30).
