@@ -1081,8 +1081,7 @@ using Microsoft.Xna.Framework.Storage;
             WebRequest request = WebRequest.Create(URI);
             request.Method = "POST";
             
-            string json = postString;
-            byte[] sendData = Encoding.UTF8.GetBytes(json);
+            byte[] sendData = Encoding.UTF8.GetBytes(postString);
             request.ContentType = "application/x-www-form-urlencoded";
             request.ContentLength = sendData.Length;
 
