@@ -358,14 +358,14 @@ namespace IxnoVik.Screens
 				_floor_amount = 1f;
 			}
 			_translate = MathHelper.Lerp(0f, 6.5f, _floor_amount);
-			Matrix matrix = Matrix.CreateTranslation(new Vector3(-_translate, 0f, 0f));
-			Matrix matrix2 = Matrix.CreateTranslation(new Vector3(_translate, 0f, 0f));
+			Matrix left_translation = Matrix.CreateTranslation(new Vector3(-_translate, 0f, 0f));
+			Matrix right_translation = Matrix.CreateTranslation(new Vector3(_translate, 0f, 0f));
 			// Bone slots 6 and 7 get mirrored offsets: the right door moves +_translate on X and
 			// the left door -_translate, on top of the bone transforms captured in AddAndInitBoss.
 			// That capture must run before any open or close call, or the doors would be offset
 			// from a zero matrix.
-			BackgroundBatch.CurrentSPGModel.ModelTransforms[6] = matrix2 * _original_transform_door_right;
-			BackgroundBatch.CurrentSPGModel.ModelTransforms[7] = matrix * _original_transform_door_left;
+			BackgroundBatch.CurrentSPGModel.ModelTransforms[6] = right_translation * _original_transform_door_right;
+			BackgroundBatch.CurrentSPGModel.ModelTransforms[7] = left_translation * _original_transform_door_left;
 
 			// Lava starts once, past the halfway point, and _lava_play stops Play being called on
 			// every later frame. It is reset in CustomInitialize, but LaunchCloseDoor leaves it
@@ -390,10 +390,10 @@ namespace IxnoVik.Screens
 			// must have reset _floor_amount to 0 first, or the doors would snap straight to
 			// closed.
 			_translate = MathHelper.Lerp(6.5f, 0, _floor_amount);
-			Matrix matrix = Matrix.CreateTranslation(new Vector3(-_translate, 0f, 0f));
-			Matrix matrix2 = Matrix.CreateTranslation(new Vector3(_translate, 0f, 0f));
-			BackgroundBatch.CurrentSPGModel.ModelTransforms[6] = matrix2 * _original_transform_door_right;
-			BackgroundBatch.CurrentSPGModel.ModelTransforms[7] = matrix * _original_transform_door_left;
+			Matrix left_translation = Matrix.CreateTranslation(new Vector3(-_translate, 0f, 0f));
+			Matrix right_translation = Matrix.CreateTranslation(new Vector3(_translate, 0f, 0f));
+			BackgroundBatch.CurrentSPGModel.ModelTransforms[6] = right_translation * _original_transform_door_right;
+			BackgroundBatch.CurrentSPGModel.ModelTransforms[7] = left_translation * _original_transform_door_left;
 
 			// The boss health bar and music appear only after the floor has fully closed. Because
 			// _floor_amount stays clamped at 1, this branch fires on every call after completion.
