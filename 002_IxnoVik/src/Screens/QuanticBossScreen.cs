@@ -602,8 +602,7 @@ namespace IxnoVik.Screens
             // result is returned.
             _cam_lerp_amount += .5f * TimeManager.SecondDifference;
             _cam_position = SPG_MathUtils.Vec3Lerp(_cam_lerp_start_position, _cam_lerp_end_position, this._cam_lerp_amount);
-            float rot = MathHelper.Lerp(_cam_rotation.X, 0, _cam_lerp_amount);
-            FlatRedBall.Graphics.Renderer.Camera.RotationX = rot;
+            FlatRedBall.Graphics.Renderer.Camera.RotationX = MathHelper.Lerp(_cam_rotation.X, 0, _cam_lerp_amount);
             FlatRedBall.Graphics.Renderer.Camera.Position = this._cam_position;
             return (_cam_lerp_amount >= 1);
         }
@@ -871,8 +870,7 @@ namespace IxnoVik.Screens
             if (GlobalDatas.Instance.CurrentStage == "Stage7Screen")
             {
                 // Stage7Screen overrides the map ambient before the light renderer reads it.
-                Vector4 ambient = new Vector4(.012f, 0, .52f, 1);
-                map.Ambient = ambient;
+                map.Ambient = new Vector4(.012f, 0, .52f, 1);
             }
             #endregion
 
