@@ -393,8 +393,9 @@ namespace IxnoVik.Screens
                             }
                             break;
                         case (Difficulty.Hard):
-                            // In Hard mode index 0 is the checkpoint option in the HUD, but this
-                            // branch reloads CurrentStage without LoadFromCheckpoint.
+                            // In Hard mode index 0 is the checkpoint option in the HUD. This branch
+                            // reloads CurrentStage without LoadFromCheckpoint: GameplayScreen.GameOver
+                            // already loaded and saved the checkpoint when the last life was lost.
                             switch (_current_option)
                             {
                                 case (0):
