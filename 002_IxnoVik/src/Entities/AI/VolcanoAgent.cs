@@ -666,9 +666,8 @@ namespace IxnoVik.Entities.AI
 
             if ( _phase == 0 )
             {
-                // ForceSetState re-runs Enter. The increment after it still changes _phase
-                // afterwards, so the re-entered Enter sees the old step. The frequency setup in
-                // step 1 therefore runs only on a later re-entry.
+                // ForceSetState re-runs Enter once this Update has returned, so the re-entered
+                // Enter sees the step raised below and sets up step 1's shot frequency.
                 if ( _current_agent.AI.LerpPosition(3f, true) )
                 {
                     _current_agent.AI.CurrentVelocity = 0f;
@@ -1178,8 +1177,8 @@ namespace IxnoVik.Entities.AI
             {
                 if ( _current_agent.AI.BossGM.LerpCamera() )
                 {
-                    // _phase is incremented before ForceSetState so that the re-entered Enter runs
-                    // the next step. Here the order is needed, unlike in Shoot.
+                    // The re-entered Enter runs after this Update returns, so it sees the next
+                    // step.
                     _phase += 1;
                     _current_agent.ForceSetState(VolcanoStateTag.Dead);
                     SP_Game.AudioManager.PlaySound("Boss_Generic_Death_01");
