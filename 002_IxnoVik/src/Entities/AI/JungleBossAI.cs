@@ -683,10 +683,9 @@ namespace IxnoVik.Entities.AI
                     {
                         _current_state = EnnemyState.Preparing;
                         _max_speed = _initial_speed;
-                        // Hide zeroes _sight, and Waiting and Think leave it unchanged. So after a
-                        // dive this takes the random branch, whose heading points into the
-                        // positive quadrant.
-                        if (_sight.X != 0 || _sight.Y != 0)
+                        // The boss heads for the centre; only at the centre itself does it take
+                        // a random heading into the positive quadrant.
+                        if (Parent.X != 0 || Parent.Y != 0)
                         {
                             _sight.X = -Parent.X;
                             _sight.Y = -Parent.Y;
