@@ -118,9 +118,9 @@ namespace IxnoVik.Entities.Events
         /// </summary>
         public void Initialize(AS_Type type)
         {
+            _type = type;
             if (!ChooseTarget())
                 return;
-            _type = type;
             IsUsed = true;
 
             // The 0.1 offset lifts the marker just above the slot so it draws over the floor.
