@@ -99,9 +99,6 @@ namespace IxnoVik.Entities.ItemManagement.Items
 
 		public override void UseItemPlayerSpecific(Player playerReference)
 		{
-			// enabling visual feedback
-			BonusActions.BA_PowerSteering.Timer = 3f;
-
 			// Set on every call, so the value assigned in PostInitialize only holds until this
 			// runs. Both volleys then use 24 shots.
 			NbShots = 24;
@@ -110,6 +107,8 @@ namespace IxnoVik.Entities.ItemManagement.Items
 			{
 				// The kill counter restarts with each new burst.
 				BonusActions.BA_PowerSteering.NbMultiShootKills = 0;
+				// enabling visual feedback: the burst's kills are counted for 3 s
+				BonusActions.BA_PowerSteering.Timer = 3f;
 
 				for (int i = 0; i < NbShots; i++)
 				{
