@@ -428,13 +428,18 @@ namespace IxnoVik.GlobalDataClasses
         }
 
         /// <summary>
-        /// Loads the whole save. With no file, SplashScreen gets true and the defaults built in the
-        /// constructor stay in place.
+        /// Loads the whole save. With no file, or no connected device as in SaveToDevice,
+        /// SplashScreen gets true and the defaults built in the constructor stay in place.
         /// </summary>
         void LoadFromDevice(IAsyncResult result)
         {
             // Get the selected storage device
             device = StorageDevice.EndShowSelector(result);
+            if (device == null || !device.IsConnected)
+            {
+                SplashScreen.SaveLoaded(true);
+                return;
+            }
             // Open a container.
             IAsyncResult async_result = device.BeginOpenContainer(containerName, null, null);
 
@@ -467,6 +472,7 @@ namespace IxnoVik.GlobalDataClasses
             }
             else
             {
+                container.Dispose();
                 SplashScreen.SaveLoaded(true);
             }
         }
