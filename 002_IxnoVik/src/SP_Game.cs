@@ -298,9 +298,11 @@ namespace IxnoVik
 
                 if (_sounds_paused)
                 {
-                    // Only music is resumed here. Sound effects paused with it are not resumed in
-                    // this method.
+                    // A paused gameplay screen keeps its sound effects paused; it resumes them
+                    // when its pause ends.
                     AudioManager.ResumeMusic();
+                    if (!(ScreenManager.CurrentScreen is GameplayScreen && ScreenManager.CurrentScreen.IsPaused))
+                        AudioManager.ResumeSFX();
                     _sounds_paused = false;
                 }
 
