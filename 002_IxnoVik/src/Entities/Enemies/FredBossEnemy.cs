@@ -672,8 +672,18 @@ namespace IxnoVik.Entities.Enemies
                 LaunchExplosion();
         }
 
+        /// <summary>
+        /// Stops the blades' loop and releases the blades, shield, berserk trail and laser made in
+        /// CustomInitialize. The saws are in the screen's enemy list, which destroys them; the
+        /// explosion systems free themselves once played, or go with the screen's render manager.
+        /// </summary>
         private void CustomDestroy()
         {
+            RemoveBlades();
+            IxnoVik.GraphicEngine.RenderManager.Instance.RemoveModel(_blades);
+            IxnoVik.GraphicEngine.RenderManager.Instance.RemoveModel(_shield);
+            IxnoVik.GraphicEngine.RenderManager.Instance.RemoveParticle(_berserk_particle);
+            _laser.Remove();
         }
 
         private static void CustomLoadStaticContent(string contentManagerName)
