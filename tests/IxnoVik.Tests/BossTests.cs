@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
+using IxnoVik.Entities.AI;
+using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -133,6 +137,47 @@ namespace IxnoVik.Tests
                 GlobalDatas.Instance.CompleteDatas.StorySaves[2].QuickSave = kept;
                 GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
                 GlobalDatas.Instance.InitiateSave();
+            }
+        }
+
+        /// <summary>Boss rush's second boss, the jungle snake, hit below 70 % of its life (phase 1): after its next
+        /// dive it comes out of its pipe heading for the centre of the room. It comes out here of the pipe at
+        /// (15, 10), where a heading into the positive quadrant would lead away from the centre.</summary>
+        [Fact]
+        public void JungleBossInPhase1ResurfacesHeadingForTheCentre()
+        {
+            bool unlocked = GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked;
+            int lives = GlobalDatas.Instance.CurrentDatas.BR_NbLives;
+            GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = true;
+            try
+            {
+                long log = Play.LogMark();
+                ArcadeTests.EnterBossRush(_game);
+                ((GameplayScreen)ScreenManager.CurrentScreen).GameOver();
+                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is JungleBossScreen, 1200));
+                var room = (JungleBossScreen)ScreenManager.CurrentScreen;
+                Assert.True(_game.FramesUntil(() => room._boss != null && room._boss.AI.State == EnnemyState.Wander, 1200));
+                JungleBossEnemy boss = room._boss;
+                boss.HitByPlayer(boss.FloatLife * 0.4f);
+
+                // Sunk into a pipe and moved, as Hide moves it, to the pipe it comes out of.
+                Assert.True(_game.FramesUntil(() => boss.AI.State == EnnemyState.Think, 3000));
+                Assert.Equal(1, boss.AI._current_phase);
+                int pipe = room.PipesPositions.FindIndex(p => p.X > 0 && p.Y > 0);
+                typeof(JungleBossAI).GetField("_pipe_index", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(boss.AI, pipe);
+                boss.Position = room.PipesPositions[pipe];
+
+                Assert.True(_game.FramesUntil(() => boss.AI.State == EnnemyState.Preparing, 1800));
+                Vector3 from = room.PipesPositions[pipe];
+                Assert.Equal(Math.Atan2(-from.Y, -from.X), boss.AI.Orientation, 3);
+                Assert.Equal("", Play.ErrorsSince(log));
+            }
+            finally
+            {
+                Play.Leave(_game);
+                BossRushScoreScreen.Boss1Time = 0f;
+                GlobalDatas.Instance.CurrentDatas.BR_NbLives = lives;
+                GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
             }
         }
     }
