@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using IxnoVik.Entities.AI;
 using IxnoVik.Entities.Enemies;
 using IxnoVik.GlobalDataClasses;
+using IxnoVik.GraphicEngine;
 using IxnoVik.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -176,6 +179,53 @@ namespace IxnoVik.Tests
             {
                 Play.Leave(_game);
                 BossRushScoreScreen.Boss1Time = 0f;
+                GlobalDatas.Instance.CurrentDatas.BR_NbLives = lives;
+                GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
+            }
+        }
+
+        /// <summary>Boss rush's last room, Quantic's, as the fifth boss's win leads there (GameOver), with Fred
+        /// brought in as the Quantic boss's AI does after its duel: Fred, killed, plays his death out and leaves the
+        /// room, and the four laser bolts he put in the render manager's FX batch go with him.</summary>
+        [Fact]
+        public void DeadFredTakesHisLaserBoltsAway()
+        {
+            bool unlocked = GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked;
+            int lives = GlobalDatas.Instance.CurrentDatas.BR_NbLives;
+            GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = true;
+            FieldInfo list = typeof(NorroLor.SPG_FXDrawableBatch).GetField("_bolt_list", BindingFlags.NonPublic | BindingFlags.Instance);
+            Func<int> bolts = () => ((IList)list.GetValue(RenderManager.Instance.FXBatch)).Count;
+            try
+            {
+                long log = Play.LogMark();
+                ArcadeTests.EnterBossRush(_game);
+                _game.Frames(60);
+                ItemChoiceScreen.BOSS_RUSH_LEVEL = 4;
+                ((GameplayScreen)ScreenManager.CurrentScreen).GameOver();
+                Assert.True(_game.FramesUntil(() => ScreenManager.CurrentScreen is QuanticBossScreen, 1200));
+                var room = (QuanticBossScreen)ScreenManager.CurrentScreen;
+                _game.Frames(60);
+                int before = bolts();
+                room.InitializeFredMode();
+                var fred = room.Enemies.OfType<FredBossEnemy>().Single();
+                Assert.Equal(before + 4, bolts());
+
+                fred.HitByPlayer(fred.FloatLife + 1);
+                int frame = 0;
+                Assert.True(_game.FramesUntil(() =>
+                {
+                    if (SP_Game.HUDManager.DialogBox.IsOpen && ++frame % 15 == 0)
+                        _game.Press(Keys.Enter);
+                    return !room.Enemies.Contains(fred);
+                }, 3000));
+                _game.Frames(30);
+                Assert.Equal(before, bolts());
+                Assert.Equal("", Play.ErrorsSince(log));
+            }
+            finally
+            {
+                Play.Leave(_game);
+                BossRushScoreScreen.Boss5Time = 0f;
                 GlobalDatas.Instance.CurrentDatas.BR_NbLives = lives;
                 GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = unlocked;
             }
