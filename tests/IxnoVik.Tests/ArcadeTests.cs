@@ -1,5 +1,11 @@
+using System;
+using FlatRedBall.Input;
+using IxnoVik.Entities.BonusActions;
+using IxnoVik.Entities.Events;
+using IxnoVik.Entities.ItemManagement.Items;
 using IxnoVik.GlobalDataClasses;
 using IxnoVik.Screens;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -95,6 +101,70 @@ namespace IxnoVik.Tests
             {
                 Play.Leave(_game);
                 GlobalDatas.Instance.ArcadeDatas.BossRushUnlocked = kept;
+            }
+        }
+
+        /// <summary>In arcade room 1 (whose placeholder map has no air strike points, so the test gives it two), a
+        /// napalm strike, the room's first, takes a slot without an object lock; a rock strike then locks the other.</summary>
+        [Fact]
+        public void ANapalmStrikeLeavesItsSlotUnlockedARockStrikeLocksIt()
+        {
+            int[] room1 = GlobalDatas.Instance.ArcadeDatas.ArcadeScores[0].Score;
+            int kept = room1[0];
+            room1[0] = 0;
+            var slots = new[] { new AirStrike.AS_Position_State(new Vector3(-8, 8, 0)), new AirStrike.AS_Position_State(new Vector3(8, 8, 0)) };
+            try
+            {
+                EnterArcadeRoom1(_game);
+                _game.Frames(60);
+                var room = Assert.IsType<ArcadeModeScreen>(ScreenManager.CurrentScreen);
+                AirStrike.AirStrikePositions.AddRange(slots);
+
+                room.LaunchAirstrike(AirStrike.AS_Type.Napalm);
+                AirStrike.AS_Position_State napalm = Assert.Single(slots, s => s.Timer > 0);
+                Assert.False(napalm.ObjectLock);
+
+                room.LaunchAirstrike(AirStrike.AS_Type.Rock);
+                Assert.True(Array.Find(slots, s => s != napalm).ObjectLock);
+            }
+            finally
+            {
+                Play.Leave(_game);
+                room1[0] = kept;
+                AirStrike.AirStrikePositions.RemoveAll(s => Array.IndexOf(slots, s) >= 0);
+            }
+        }
+
+        /// <summary>In arcade room 1 with a multi-shot in the build (LB, first to unlock), frames run without the
+        /// item being fired: no burst, so the power-steering kill window stays shut.</summary>
+        [Fact]
+        public void AMultiShotNotFiredOpensNoPowerSteeringWindow()
+        {
+            int[] room1 = GlobalDatas.Instance.ArcadeDatas.ArcadeScores[0].Score;
+            int kept = room1[0];
+            room1[0] = 0;
+            GenericItem[] build = GlobalDatas.Instance.ArcadeChosenItemsArray;
+            var keptBuild = (GenericItem[])build.Clone();
+            try
+            {
+                // The build as a saved arcade build is read back (GlobalDatas.RefreshArcadeEquipment).
+                Array.Clear(build, 0, build.Length);
+                build[0] = GlobalDatas.Instance.CurrentDatas.GetItemByName("Equipment_Multi_Shoot");
+                build[0].UnlockedIndex = 0;
+                build[0].AssociatedButton = Xbox360GamePad.Button.LeftShoulder;
+                EnterArcadeRoom1(_game);
+                var room = Assert.IsType<ArcadeModeScreen>(ScreenManager.CurrentScreen);
+                Assert.IsType<MultiShootItem>(Assert.Single(room.PlayerInstance.Inventory.ItemList));
+
+                _game.Frames(120);
+
+                Assert.Equal(0f, BA_PowerSteering.Timer);
+            }
+            finally
+            {
+                Play.Leave(_game);
+                room1[0] = kept;
+                Array.Copy(keptBuild, build, build.Length);
             }
         }
 
